@@ -24,7 +24,7 @@ namespace MELMEMEX.DAL
 
         public int DelOneByTId(int tId)
         {
-            return Db.Delete(new TdPayCheckFlow { TId = tId });
+            return Db.Delete<TdPayCheckFlow>(new TdPayCheckFlow { TId = tId });
         }
 
         public int DelOneByClientTradeNo(string clientTradeNo)

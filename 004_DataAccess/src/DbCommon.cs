@@ -119,7 +119,7 @@ namespace DataAccess
             return tb;
         }
 
-        public static string InsertSql<T>(T obj = default(T), string prefix = "@", string tableName = "")
+        public static string InsertSql<T>(T obj = default(T), string columns = "", string prefix = "@", string tableName = "")
         {
             if (string.IsNullOrEmpty(prefix)) prefix = Prefix;
             // Uses the static type T, not the runtime type of obj.
@@ -133,8 +133,13 @@ namespace DataAccess
             ist.AppendFormat("Insert Into [{0}] ", string.IsNullOrEmpty(tableName) ? table.TableName : tableName);
             StringBuilder s1 = new StringBuilder();
             StringBuilder s3 = new StringBuilder();
+            var cols = columns.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(o => o.Trim()).ToList();
             foreach (var column in table.Columns)
             {
+                if (cols.Count > 0 && !cols.Any(o => o.Equals(column.ColName, StringComparison.CurrentCultureIgnoreCase)))
+                {
+                    continue;
+                }
                 if (obj == null)
                 {
                     if (column.PrimaryKey == 1 && column.IsIdentity == 1)

@@ -279,8 +279,8 @@ namespace MELMEMEX.Common
                 }
                 using (Ping ping = new Ping())
                 {
-                    // Ping公共DNS
-                    string host = "180.76.76.76";
+                    // Ping appSettings 中 NetCheckHost 配置的检测地址
+                    string host = ConfigurationManager.AppSettings["NetCheckHost"];
                     string buffer = "www.pos-vendor.example";//发送的数据，任意字符串
                     byte[] data = Encoding.ASCII.GetBytes(buffer);
                     int timeout = 1000;//超时时间，单位毫秒

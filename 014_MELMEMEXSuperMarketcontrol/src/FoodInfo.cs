@@ -11,6 +11,7 @@ namespace MELMEMEX.SuperMarket.control
     using MELMEMEX.Bll;
     using MELMEMEX.Common;
     using MELMEMEX.Common.Utility;
+    using Utility = MELMEMEX.Common.Utility;
     using MELMEMEX.Model;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
@@ -24,7 +25,7 @@ namespace MELMEMEX.SuperMarket.control
     public class FoodInfo
     {
         
-        private FoodInfoBll foodbll;
+        private FoodInfoBll foodbll = new FoodInfoBll();
         private TsScInfoBll scinfobll;
         private TsSysInfoBll sysbll;
         private PmSpPriceBll spPricebll;

@@ -1,8 +1,6 @@
 using CefSharp;
 using CefSharp.WinForms;
 using CL.BaseModel;
-using HardWare.Common;
-using HardWare.Device;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -13,27 +11,17 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using System.Web;
 using System.Windows.Forms;
-using System_Core.ESC;
-using MELMEMEX.BaseModel.Common;
 using MELMEMEX.Bll;
 using MELMEMEX.Common;
 using MELMEMEX.Common.Utility;
-using MELMEMEX.LicenseModel;
 using MELMEMEX.Model;
 using MELMEMEX.Model.apiModel;
-using MELMEMEX.Model.baseModel;
 using MELMEMEX.Model.viewModel;
-using static System_Core.ESC.SystemReceipt;
 
 namespace MELMEMEX.SuperMarket.control
 {
     public partial class Order
     {
-        OrderBll orderbll;
-        TsBaseInfoBll baseInfoBll;
-        MbInfoBll mbinfobll;
-        TsPosInfoBll posinfoBll;
-        TsSysInfoBll sysinfoBll;
         #region 无单退货
         public string noSingleReturn(string model1)
         {

@@ -10,19 +10,6 @@ namespace MELMEMEX.SuperMarket.control
     /// </summary>
     public partial class Order
     {
-        MELMEMEX.Bll.OrderBll orderbll;
-
-        MELMEMEX.Bll.TsBaseInfoBll baseInfoBll;
-
-        MELMEMEX.Bll.TsScInfoBll tsScInfobll;
-
-        MELMEMEX.Bll.MbInfoBll mbinfobll;
-
-        MELMEMEX.Bll.TblPosBillBll posbillbll;
-
-        MELMEMEX.Bll.TsPosInfoBll posinfoBll;
-
-        MELMEMEX.Bll.TsSysInfoBll sysinfoBll;
 
         /// <summary>
         /// Builds the customer receipt for one transaction and sends it to the POS printer. Returns

@@ -12,17 +12,14 @@ using MELMEMEX.Common;
 using GuestShowed.model;
 using System.Windows.Forms;
 using System.IO.Ports;
-using MELMEMEX.Common.Message;
 using GuestShowed;
 using log4net;
-using MELMEMEX.Common.ColorDevice;
 using CL.BaseModel;
 using TALVITOR.CommonTool.Extension;
 using TALVITOR.Model;
 using TALVITOR.Hardware;
 using System.Security.Cryptography;
 using System.IO;
-using MELMEMEX.Model.Mobile.JinBuDing;
 using System.Drawing;
 using System.Drawing.Imaging;
 
@@ -30,8 +27,6 @@ namespace MELMEMEX.SuperMarket.control
 {
     public partial class Order
     {
-        private MELMEMEX.Bll.TsPosInfoBll posinfoBll;
-        private MELMEMEX.Bll.TsGroupsBll groupBll;
 
         /// <summary>
         /// 打印收银报表
@@ -292,10 +287,6 @@ namespace MELMEMEX.SuperMarket.control
         }
 
         #region 取重
-        /// <summary>
-        /// 秤服务对象
-        /// </summary>
-        private static WeightReader weight;
         /// <summary>
         /// 网口取重
         /// </summary>

@@ -21,17 +21,12 @@ using MELMEMEX.Model;
 using MELMEMEX.Model.viewModel;
 
 
-using MELMEMEX.SuperMarket.Delegate;
 
 
 namespace MELMEMEX.SuperMarket.control
 {
     public partial class Order
     {
-        MELMEMEX.Bll.OrderBll orderbll = null;
-        TsBaseInfoBll baseInfoBll;
-        TsPosInfoBll posinfoBll;
-        TsGroupsBll groupBll;
         private string WeightDevCom = "";
         private string WeightDevRate = "";
         private string WtDevRoundOp = "";

@@ -66,7 +66,7 @@ namespace MELMEMEX.SuperMarket.control
 
                 // The serial number comes from the POS number, the accounting date and the stored
                 // counter plus one.
-                FlowNo = MELMEMEX.SuperMarket.Common.GetSerialNo(posno, accdate, Convert.ToInt32(FlowNo1) + 1);
+                FlowNo = MELMEMEX.SuperMarket.control.Common.GetSerialNo(posno, accdate, Convert.ToInt32(FlowNo1) + 1);
 
                 // The round trip through a string cuts the time to milliseconds.
                 DateTime FlowDateTime = DateTime.Parse(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"));
@@ -104,7 +104,7 @@ namespace MELMEMEX.SuperMarket.control
                     {
                         return Newtonsoft.Json.JsonConvert.SerializeObject(MELMEMEX.Common.AjaxResult.Error("您当前没有选择支付方式"));
                     }
-                    barcode = MELMEMEX.SuperMarket.Common.GetPayProvider(MELMEMEX.Common.Utility.CacheUser.BarCode);
+                    barcode = MELMEMEX.SuperMarket.control.Common.GetPayProvider(MELMEMEX.Common.Utility.CacheUser.BarCode);
                     if (barcode == null)
                     {
                         return Newtonsoft.Json.JsonConvert.SerializeObject(MELMEMEX.Common.AjaxResult.Error("无效的支付码"));
@@ -122,7 +122,7 @@ namespace MELMEMEX.SuperMarket.control
                             MELMEMEX.Common.Utility.CacheUser.BarCode = "";
                             return Newtonsoft.Json.JsonConvert.SerializeObject(MELMEMEX.Common.AjaxResult.Error("当前选择线上支付,但是未进行扫码支付，请勿结账"));
                         }
-                        barcode = MELMEMEX.SuperMarket.Common.GetPayProvider(!string.IsNullOrEmpty(ScanCode) ? ScanCode : MELMEMEX.Common.Utility.CacheUser.BarCode);
+                        barcode = MELMEMEX.SuperMarket.control.Common.GetPayProvider(!string.IsNullOrEmpty(ScanCode) ? ScanCode : MELMEMEX.Common.Utility.CacheUser.BarCode);
                         if (barcode == null)
                         {
                             return Newtonsoft.Json.JsonConvert.SerializeObject(MELMEMEX.Common.AjaxResult.Error("无效的支付码"));
@@ -133,7 +133,7 @@ namespace MELMEMEX.SuperMarket.control
                 {
                     if (!string.IsNullOrEmpty(MELMEMEX.Common.Utility.CacheUser.BarCode) || !string.IsNullOrEmpty(ScanCode))
                     {
-                        barcode = MELMEMEX.SuperMarket.Common.GetPayProvider(!string.IsNullOrEmpty(ScanCode) ? ScanCode : MELMEMEX.Common.Utility.CacheUser.BarCode);
+                        barcode = MELMEMEX.SuperMarket.control.Common.GetPayProvider(!string.IsNullOrEmpty(ScanCode) ? ScanCode : MELMEMEX.Common.Utility.CacheUser.BarCode);
                     }
                 }
                 decimal unitPrice = modellist1.Sum(t => t.unitPrice);

@@ -10,7 +10,6 @@ using MELMEMEX.Model;
 using Newtonsoft.Json;
 using CL.BaseModel;
 using MELMEMEX.Common.Client.Pay;
-using CL.BaseModel.Const;
 using MELMEMEX.Model.viewModel;
 using System.Data;
 
@@ -19,11 +18,6 @@ namespace MELMEMEX.SuperMarket.control
     public partial class Order
     {
         #region 前置方法
-        private OrderBll orderbll;
-        private TsBaseInfoBll baseInfoBll;
-        private TsScInfoBll tsScInfobll;
-        private TsPosInfoBll posinfoBll;
-        private TsSysInfoBll sysinfoBll;
         #endregion
 
         #region 收款和微信支付宝支付

@@ -10,10 +10,7 @@ using MELMEMEX.Common.Client.Pay;
 using CL.BaseModel;
 using MELMEMEX.Common.Client;
 using TALVITOR.Model;
-using MELMEMEX.Model.Client;
-using MELMEMEX.Model.ClientModel;
 using PaymentModel = MELMEMEX.Model.PaymentModel;
-using MELMEMEX.Bll.ClientBll;
 namespace MELMEMEX.SuperMarket.control
 {
     /// <summary>
@@ -21,9 +18,6 @@ namespace MELMEMEX.SuperMarket.control
     /// </summary>
     public partial class Order
     {
-        MELMEMEX.Bll.OrderBll orderbll = null;
-        MELMEMEX.Bll.TsBaseInfoBll baseInfoBll = null;
-        MELMEMEX.Bll.TsPosInfoBll posinfoBll = null;
 
         #region 结算订单异步执行器(支付宝/微信接口特定产品线在线支付使用)
 

@@ -16,10 +16,6 @@ namespace MELMEMEX.SuperMarket.control
 {
     public partial class Order
     {
-        OrderBll orderbll;
-        TsBaseInfoBll baseInfoBll;
-        TsPosInfoBll posinfoBll;
-        TsSysInfoBll sysinfoBll;
 
         /// <summary>
         /// 结算

@@ -11,9 +11,6 @@ namespace MELMEMEX.SuperMarket.control
 {
     public partial class Order
     {
-        private OrderBll orderbll;
-        private TsBaseInfoBll baseInfoBll;
-        private PosShiftBll shiftbll;
         public string saveTranPay(string model, bool isPrint)
         {
             string shiftflowno;

@@ -1,13 +1,9 @@
 using CL.BaseModel;
 using TALVITOR.CommonTool;
-using TALVITOR.CommonTool.Tools;
 using TALVITOR.Hardware;
 using TALVITOR.Model;
-using TALVITOR.Model.ViewModel;
 using Newtonsoft.Json;
 using PosPrint;
-using PosPrint.Model;
-using PosPrint.Model.Enum;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +11,6 @@ using System.Windows.Forms;
 using MELMEMEX.Bll;
 using MELMEMEX.Common;
 using MELMEMEX.Common.Client.Pay;
-using MELMEMEX.Common.Definitions;
 using MELMEMEX.Common.Utility;
 using MELMEMEX.Model;
 using MELMEMEX.Model.apiModel;
@@ -26,12 +21,6 @@ namespace MELMEMEX.SuperMarket.control
     public partial class Order
     {
         #region 反结账
-        private OrderBll orderbll;
-        private TsBaseInfoBll baseInfoBll;
-        private TsScInfoBll tsScInfobll;
-        private MbInfoBll mbinfobll;
-        private TsPosInfoBll posinfoBll;
-        private TsSysInfoBll sysinfoBll;
 
         /// <summary>
         /// 反结账

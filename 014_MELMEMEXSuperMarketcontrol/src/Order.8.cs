@@ -14,12 +14,6 @@ namespace MELMEMEX.SuperMarket.control
 {
     public partial class Order
     {
-        OrderBll orderbll;
-        TsBaseInfoBll baseInfoBll;
-        TsScInfoBll tsScInfobll;
-
-        MbInfoBll mbinfobll;
-        TsSysInfoBll sysinfoBll;
         /// <summary>
         /// 查询退货小票
         /// </summary>

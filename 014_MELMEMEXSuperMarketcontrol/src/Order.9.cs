@@ -20,12 +20,6 @@ namespace MELMEMEX.SuperMarket.control
 {
     public partial class Order
     {
-        OrderBll orderbll;
-        TsBaseInfoBll baseInfoBll;
-        TsScInfoBll tsScInfobll;
-        MbInfoBll mbinfobll;
-        TsPosInfoBll posinfoBll;
-        TsSysInfoBll sysinfoBll;
         /// <summary>
         /// 储存换货信息
         /// </summary>

@@ -20,35 +20,6 @@ namespace MELMEMEX.SuperMarket.control
     {
         #region Private Fields
 
-        /// <summary>
-        /// 单据Bll层
-        /// </summary>
-        private OrderBll orderbll;
-
-        /// <summary>
-        /// 系统参数Bll层
-        /// </summary>
-        private TsBaseInfoBll baseInfoBll;
-
-        /// <summary>
-        /// 参数设置bll层
-        /// </summary>
-        private TsScInfoBll tsScInfobll;
-
-        /// <summary>
-        /// 会员Bll
-        /// </summary>
-        private MbInfoBll mbinfobll;
-
-        /// <summary>
-        /// POS终端信息
-        /// </summary>
-        private TsPosInfoBll posinfoBll;
-
-        /// <summary>
-        /// 系统参数
-        /// </summary>
-        private TsSysInfoBll sysinfoBll;
 
         #endregion Private Fields
 

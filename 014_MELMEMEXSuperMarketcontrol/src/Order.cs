@@ -9,20 +9,20 @@ namespace MELMEMEX.SuperMarket.control
     /// </summary>
     public partial class Order
     {
-        MELMEMEX.Bll.OrderBll orderbll;
-        MELMEMEX.Bll.TsBaseInfoBll baseInfoBll;
-        MELMEMEX.Bll.PosShiftBll shiftbll;
-        MELMEMEX.Bll.TsScInfoBll tsScInfobll;
-        MELMEMEX.Bll.MbInfoBll mbinfobll;
-        MELMEMEX.Bll.TblPosBillBll posbillbll;
-        MELMEMEX.Bll.TsPosInfoBll posinfoBll;
-        MELMEMEX.Bll.TsSysInfoBll sysinfoBll;
+        MELMEMEX.Bll.OrderBll orderbll = new MELMEMEX.Bll.OrderBll();
+        MELMEMEX.Bll.TsBaseInfoBll baseInfoBll = new MELMEMEX.Bll.TsBaseInfoBll();
+        MELMEMEX.Bll.PosShiftBll shiftbll = new MELMEMEX.Bll.PosShiftBll();
+        MELMEMEX.Bll.TsScInfoBll tsScInfobll = new MELMEMEX.Bll.TsScInfoBll();
+        MELMEMEX.Bll.MbInfoBll mbinfobll = new MELMEMEX.Bll.MbInfoBll();
+        MELMEMEX.Bll.TblPosBillBll posbillbll = new MELMEMEX.Bll.TblPosBillBll();
+        MELMEMEX.Bll.TsPosInfoBll posinfoBll = new MELMEMEX.Bll.TsPosInfoBll();
+        MELMEMEX.Bll.TsSysInfoBll sysinfoBll = new MELMEMEX.Bll.TsSysInfoBll();
         /// <summary>
         /// One reader is held in a static field, so every Order instance shares it rather than each
         /// opening its own.
         /// </summary>
         static GuestShowed.WeightReader weight;
-        MELMEMEX.Bll.TsGroupsBll groupBll;
+        MELMEMEX.Bll.TsGroupsBll groupBll = new MELMEMEX.Bll.TsGroupsBll();
 
 
         /// <summary>

@@ -5,7 +5,6 @@ using MELMEMEX.Model;
 using Newtonsoft.Json;
 using MELMEMEX.Common;
 using Newtonsoft.Json.Converters;
-using ZalnoNia.GlobalVar;
 using MELMEMEX.Common.Client;
 using System.Security.Cryptography;
 using System.Runtime.InteropServices;

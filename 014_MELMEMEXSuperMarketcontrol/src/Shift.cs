@@ -17,7 +17,7 @@ namespace MELMEMEX.SuperMarket.control
     public class Shift
     {
         static PosShiftBll shiftbll;
-        static TsBaseInfoBll baseInfoBll;
+        static TsBaseInfoBll baseInfoBll = new TsBaseInfoBll();
         static TsPosInfoBll posinfoBll;
         static TsSysInfoBll sysinfoBll;
         static OrderBll orderbll;

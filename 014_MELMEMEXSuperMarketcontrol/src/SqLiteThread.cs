@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;
 using System.Net;
 using MELMEMEX.Model;
-using System.Windows;
 using MELMEMEX.Bll;
 using System.Windows.Forms;
 using System.Threading;

@@ -16,7 +16,6 @@ using MELMEMEX.Common;
 using MELMEMEX.Model;
 using MELMEMEX.Model.apiModel;
 using MELMEMEX.Model.viewModel;
-using MELMEMEX.SuperMarket.server;
 
 namespace MELMEMEX.SuperMarket.control
 {

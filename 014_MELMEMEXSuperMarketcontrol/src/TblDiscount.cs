@@ -8,6 +8,7 @@ using System.Runtime.InteropServices;
 using MELMEMEX.Bll;
 using MELMEMEX.Common;
 using MELMEMEX.Common.Utility;
+using Utility = MELMEMEX.Common.Utility;
 using MELMEMEX.Model;
 
 namespace MELMEMEX.SuperMarket.control

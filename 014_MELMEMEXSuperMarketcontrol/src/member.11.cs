@@ -10,7 +10,6 @@ using TALVITOR.CommonTool;
 using MELMEMEX.Model.apiModel;
 using MELMEMEX.Common.Client;
 using MELMEMEX.Common.Client.Pay;
-using MELMEMEX.SuperMarket.method;
 using CL.BaseModel;
 using TALVITOR.Model;
 using MELMEMEX.Common;
@@ -32,7 +31,7 @@ namespace MELMEMEX.SuperMarket.control
             {
                 CacheUser cacheUser = CacheUser.GetCacheUser();
                 dynamic json = JsonConvert.DeserializeObject<object>(jsonData);
-                var orderNo = json.OrderNo.ToString();
+                string orderNo = json.OrderNo.ToString();
                 var tAccount = int.Parse(cacheUser.tAccount);
                 decimal refundAmount = decimal.Parse(json.RefundAmount.ToString());
                 var refundReason = json.RefundReason != null ? json.RefundReason.ToString() : "";

@@ -1,7 +1,6 @@
 using TALVITOR.CommonTool;
 using TALVITOR.Hardware;
 using TALVITOR.Hardware.ICCard;
-using TALVITOR.Hardware.IDCard;
 using TALVITOR.Model;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
@@ -9,11 +8,7 @@ using System.Windows.Forms;
 using MELMEMEX.Bll;
 using MELMEMEX.Common;
 using MELMEMEX.Common.Client;
-using MELMEMEX.Common.Common;
 using MELMEMEX.Model;
-using MELMEMEX.Model.ComModel;
-using MELMEMEX.Model.Request;
-using MELMEMEX.Model.Response;
 
 namespace MELMEMEX.SuperMarket.control
 {

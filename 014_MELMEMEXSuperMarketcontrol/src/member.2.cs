@@ -16,18 +16,13 @@ using System.Security.Cryptography;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PosPrint.model;
-using MELMEMEX.SuperMarket.PosPrint;
 using MELMEMEX.Model.viewModel;
 using MELMEMEX.Model.apiModel;
 using PosPrint;
 using MELMEMEX.Common.Client;
-using MELMEMEX.Model.VipPrice;
 using CL.BaseModel;
 using TALVITOR.Hardware;
 using MELMEMEX.Common.Utility;
-using TALVITOR.CommonTool.Utility;
-using MELMEMEX.Bll.CL.Pos;
-using TALVITOR.Model.Hardware.Scale;
 namespace MELMEMEX.SuperMarket.control
 {
     public partial class member

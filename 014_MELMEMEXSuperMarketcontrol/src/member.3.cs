@@ -13,29 +13,9 @@ namespace MELMEMEX.SuperMarket.control
     /// <summary>
     /// 会员控制
     /// </summary>
-    public class member
+    public partial class member
     {
         #region 成员变量
-        /// <summary>
-        /// 会员Bll
-        /// </summary>
-        MELMEMEX.Bll.MbInfoBll bll;
-        /// <summary>
-        /// 订单Bll
-        /// </summary>
-        MELMEMEX.Bll.OrderBll orderbll;
-        /// <summary>
-        /// 公用基础Bll
-        /// </summary>
-        MELMEMEX.Bll.TsBaseInfoBll baseInfoBll;
-        /// <summary>
-        /// 公用系统信息Bll
-        /// </summary>
-        MELMEMEX.Bll.TsSysInfoBll sysinfoBll;
-        /// <summary>
-        /// 数据库操作
-        /// </summary>
-        DataAccess.DataBase db;
         #endregion
 
         /// <summary>

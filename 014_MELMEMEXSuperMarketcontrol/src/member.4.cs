@@ -2,17 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using MELMEMEX.Bll;
 using MELMEMEX.Common.Utility;
 using MELMEMEX.Model;
 using MELMEMEX.Common;
 using MELMEMEX.Model.apiModel;
-using TALVITOR.Hardware.Power;
 
-using MELMEMEX.Common.Utility.Http;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
-using MELMEMEX.Common.Enum;
-using MELMEMEX.Model.defined;
 using TALVITOR.Model;
 using System.Data.SqlClient;
 
@@ -20,11 +17,6 @@ namespace MELMEMEX.SuperMarket.control
 {
     public partial class member
     {
-        private MbInfoBll bll;//会员接口
-        private OrderBll orderbll;//单据接口
-        private TsBaseInfoBll baseInfoBll;//接口
-        private TsSysInfoBll sysinfoBll;
-        private TblSoluMasterBll soluBll;
 
 
 

@@ -9,18 +9,12 @@ using CL.BaseModel;
 using MELMEMEX.Common.Client;
 using TALVITOR.Model;
 using TALVITOR.CommonTool;
-using DataAccess.Helper;
 using Newtonsoft.Json;
 
 namespace MELMEMEX.SuperMarket.control
 {
-    public class member
+    public partial class member
     {
-        private MbInfoBll bll;
-
-        private OrderBll orderbll;
-        private TsBaseInfoBll baseInfoBll;
-        private TblSoluMasterBll soluBll;
 
         /// <summary>
         /// Reverses the points a returned sale earned. It recalculates them from the type's

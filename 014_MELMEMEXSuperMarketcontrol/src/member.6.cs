@@ -7,14 +7,8 @@ using MELMEMEX.Bll;
 
 namespace MELMEMEX.SuperMarket.control
 {
-   public class member
+   public partial class member
     {
-        MbInfoBll bll;
-        OrderBll orderbll;
-
-        TsBaseInfoBll baseInfoBll;
-        TsSysInfoBll sysinfoBll;
-        TblSoluMasterBll soluBll;
         public bool saveMbTranFlow(bool type, decimal price, decimal discPrice, string TranFlowno,List<PosTranPayModel> tranPayList,List<PosTranFlowModel> tranFlowList)
         {
             try

@@ -1,8 +1,5 @@
 using CefSharp;
 using CefSharp.WinForms;
-using TALVITOR.CommonTool.Utility;
-using TALVITOR.CommonTool.Winform;
-using TALVITOR.Hardware.Camera;
 using TALVITOR.Model;
 using log4net;
 using Newtonsoft.Json;
@@ -14,12 +11,7 @@ using System.Web;
 using System.Windows.Forms;
 using MELMEMEX.Bll;
 using MELMEMEX.Common;
-using MELMEMEX.Common.Client.BLL;
 using MELMEMEX.Model;
-using MELMEMEX.SuperMarket.control.FM;
-using MELMEMEX.SuperMarket.control.FMB;
-using MELMEMEX.SuperMarket.FM;
-using MELMEMEX.SuperMarket.FM.OuterService;
 
 namespace MELMEMEX.SuperMarket.control
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json;
-using MELMEMEX.SuperMarket.Hardware.Printer;
 using MELMEMEX.Common.Utility;
 using MELMEMEX.Model.apiModel;
 using MELMEMEX.Model;
@@ -11,12 +10,9 @@ using MELMEMEX.Model.viewModel;
 using MELMEMEX.Bll;
 using MELMEMEX.Common;
 using Newtonsoft.Json.Linq;
-using MELMEMEX.SuperMarket.Hardware.IDCard;
-using MELMEMEX.SuperMarket.Hardware.Monitor;
 using log4net;
 using System.Windows.Forms;
 using System.Data.SqlClient;
-using MELMEMEX.SuperMarket.Hardware.CLDeviceInfo;
 using Aspose.Cells;
 using System.Reflection;
 using System.Data;
@@ -27,19 +23,19 @@ using DataAccess;
 
 namespace MELMEMEX.SuperMarket.control
 {
-    public class member
+    public partial class member
     {
        
-        private MbInfoBll bll;
-        private OrderBll orderbll;
-        private TsBaseInfoBll baseInfoBll;
-        private TsPosInfoBll posinfoBll;
-        private TsSysInfoBll sysinfoBll;
+        private MbInfoBll bll = new MbInfoBll();
+        private OrderBll orderbll = new OrderBll();
+        private TsBaseInfoBll baseInfoBll = new TsBaseInfoBll();
+        private TsPosInfoBll posinfoBll = new TsPosInfoBll();
+        private TsSysInfoBll sysinfoBll = new TsSysInfoBll();
         private DataBase db;
 
-        private TblSoluMasterBll soluBll;
+        private TblSoluMasterBll soluBll = new TblSoluMasterBll();
 
-        private SubCardBll subCardBll;
+        private SubCardBll subCardBll = new SubCardBll();
 
        
         [DllImport("winInet.dll")]

@@ -2,6 +2,7 @@ using CL.BaseModel;
 using TALVITOR.CommonTool.Extension;
 using TALVITOR.CommonTool.Tool;
 using System;
+using System.Configuration;
 using MELMEMEX.Common.Client.MasterSvr;
 
 namespace MELMEMEX.Common.Client.Pay
@@ -12,9 +13,9 @@ namespace MELMEMEX.Common.Client.Pay
     /// </summary>
     public class PayClientRouter
     {
-        private const string defaultPayHost = "pay.posvendor.example";
+        private static readonly string defaultPayHost = ConfigurationManager.AppSettings["PayDefaultHost"];
         private const string routeHandlerHttp = "https://{0}/handler/RouteHandler.ashx";
-        private const string routeHandlerWeb = "master.posvendor.example";
+        private static readonly string routeHandlerWeb = ConfigurationManager.AppSettings["PayMasterHost"];
         private const string payClientHttp = "http://{0}/pay/";
       /// <summary>
       /// 路由地址、不带http

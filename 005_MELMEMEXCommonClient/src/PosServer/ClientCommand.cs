@@ -499,10 +499,13 @@ namespace MELMEMEX.Common.Client.PosServer
         /// appended here. With isRcCommand true, the real command is wrapped inside an RC_Command
         /// envelope.
         /// </summary>
-        public string ToCommandXml(bool isRcCommand = true)
+        public string ToCommandXml(bool isRcCommand = true, bool outputXmlDeclaration = true)
         {
             StringBuilder clientCommandStrBuilder = new StringBuilder();
-            clientCommandStrBuilder.Append(XML_DECLARATION);
+            if (outputXmlDeclaration)
+            {
+                clientCommandStrBuilder.Append(XML_DECLARATION);
+            }
             clientCommandStrBuilder.Append("<ClientCommand>");
             // Ver falls back to RequestVer when it is null or whitespace, so a Ver element is
             // always present.

@@ -226,8 +226,10 @@ namespace DalmeRio.PrintSDK.Rendering
                 case "EAN8":
                     return BarcodeFormat.EAN_8;
                 case "UPCA":
+                case "UPC-A":
                     return BarcodeFormat.UPC_A;
                 case "UPCE":
+                case "UPC-E":
                     return BarcodeFormat.UPC_E;
                 case "Code39":
                     return BarcodeFormat.CODE_39;
@@ -235,6 +237,16 @@ namespace DalmeRio.PrintSDK.Rendering
                     return BarcodeFormat.CODE_93;
                 case "Code128":
                     return BarcodeFormat.CODE_128;
+                case "ITF":
+                    return BarcodeFormat.ITF;
+                case "Codabar":
+                    return BarcodeFormat.CODABAR;
+                case "DataMatrix":
+                    return BarcodeFormat.DATA_MATRIX;
+                case "Aztec":
+                    return BarcodeFormat.AZTEC;
+                case "PDF417":
+                    return BarcodeFormat.PDF_417;
                 // Unknown and null type names fall back to Code 128.
                 default:
                     return BarcodeFormat.CODE_128;

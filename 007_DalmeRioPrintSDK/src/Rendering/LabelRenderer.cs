@@ -609,6 +609,7 @@ namespace DalmeRio.PrintSDK.Rendering
             target.ForeColor = source.ForeColor;
             target.BackColor = source.BackColor;
             target.FontName = source.FontName;
+            target.BarcodeTextSize = source.BarcodeTextSize;
             target.FontSize = source.FontSize;
             target.IsBold = source.IsBold;
             target.IsItalic = source.IsItalic;
@@ -623,7 +624,6 @@ namespace DalmeRio.PrintSDK.Rendering
             target.BarcodeColor = source.BarcodeColor;
             target.ShowBarcodeText = source.ShowBarcodeText;
             target.IsBarcode = source.IsBarcode;
-            target.BarcodeTextSize = source.BarcodeTextSize;
             target.QRCodeErrorCorrection = source.QRCodeErrorCorrection;
             target.QRCodeForegroundColor = source.QRCodeForegroundColor;
             target.QRCodeBackgroundColor = source.QRCodeBackgroundColor;

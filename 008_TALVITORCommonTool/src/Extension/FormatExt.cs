@@ -20,7 +20,7 @@ namespace TALVITOR.CommonTool.Extension
             return FormatDecimal(val, 2);
         }
 
-        public static string CurrencyDesc(this decimal? val, string defaultVal)
+        public static string CurrencyDesc(this decimal? val, string defaultVal = "")
         {
             return FormatDecimal(val, 2, defaultVal);
         }

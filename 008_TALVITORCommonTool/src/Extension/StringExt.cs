@@ -246,7 +246,7 @@ namespace TALVITOR.CommonTool.Extension
 
         /// <param name="str"> 本身 </param>
         /// <param name="defaultVal"> 默认值 </param>
-        public static decimal ConvertToDecimal(this string str, decimal defaultVal)
+        public static decimal ConvertToDecimal(this string str, decimal defaultVal = 0)
         {
             if (str == null) return defaultVal;
             decimal num;

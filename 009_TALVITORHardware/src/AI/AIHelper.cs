@@ -80,24 +80,24 @@ namespace TALVITOR.Hardware.AI
             string[] formartsDataArr = areaData.Split('|')[1].Replace("[", "").Replace("]", "").Split('*');
             string[] aiScaleArr = formartsData.Split(',')[0].Split('x');
 
-            decimal scaleX = decimal.Parse((int.Parse(aiScaleArr[0]) / int.Parse(formartsDataArr[0].Trim())).ToString());
-            decimal scaleY = decimal.Parse((int.Parse(aiScaleArr[1]) / int.Parse(formartsDataArr[1].Trim())).ToString());
+            decimal scaleX = decimal.Parse((int.Parse(aiScaleArr[0]) / decimal.Parse(formartsDataArr[0].Trim())).ToString());
+            decimal scaleY = decimal.Parse((int.Parse(aiScaleArr[1]) / decimal.Parse(formartsDataArr[1].Trim())).ToString());
 
             string capArea = Newtonsoft.Json.JsonConvert.SerializeObject(
                 new
                 {
-                    X1 = int.Parse((int.Parse(areaDataArr[0]) * scaleX).ToString()),
-                    Y1 = int.Parse((int.Parse(areaDataArr[1]) * scaleY).ToString()),
-                    X2 = int.Parse((int.Parse(areaDataArr[2]) * scaleX).ToString()),
-                    Y2 = int.Parse((int.Parse(areaDataArr[3]) * scaleY).ToString()),
-                    X3 = int.Parse((int.Parse(areaDataArr[4]) * scaleX).ToString()),
-                    Y3 = int.Parse((int.Parse(areaDataArr[5]) * scaleY).ToString()),
-                    X4 = int.Parse((int.Parse(areaDataArr[6]) * scaleX).ToString()),
-                    Y4 = int.Parse((int.Parse(areaDataArr[7]) * scaleY).ToString()),
+                    X1 = int.Parse((int.Parse(areaDataArr[0]) * scaleX).ToString("0")),
+                    Y1 = int.Parse((int.Parse(areaDataArr[1]) * scaleY).ToString("0")),
+                    X2 = int.Parse((int.Parse(areaDataArr[2]) * scaleX).ToString("0")),
+                    Y2 = int.Parse((int.Parse(areaDataArr[3]) * scaleY).ToString("0")),
+                    X3 = int.Parse((int.Parse(areaDataArr[4]) * scaleX).ToString("0")),
+                    Y3 = int.Parse((int.Parse(areaDataArr[5]) * scaleY).ToString("0")),
+                    X4 = int.Parse((int.Parse(areaDataArr[6]) * scaleX).ToString("0")),
+                    Y4 = int.Parse((int.Parse(areaDataArr[7]) * scaleY).ToString("0")),
                 });
 
             string a = GetMD5Hash(imgPath) + imgName;
-            string colctnofy = a + int.Parse((int.Parse(areaDataArr[0]) * scaleX).ToString()) + posno;
+            string colctnofy = a + int.Parse((int.Parse(areaDataArr[0]) * scaleX).ToString("0")) + posno;
             string air037 = Encrypt.Md5(colctnofy);
             string _code = air037 + "YOUR_SIGN_SECRET";
             string _sign = Encrypt.Md5(_code);
@@ -138,22 +138,22 @@ namespace TALVITOR.Hardware.AI
             string[] formartsDataArr = areaData.Split('|')[1].Replace("[", "").Replace("]", "").Split('*');
             string[] aiScaleArr = formartsData.Split(',')[0].Split('x');
 
-            decimal scaleX = decimal.Parse((int.Parse(aiScaleArr[0]) / int.Parse(formartsDataArr[0].Trim())).ToString());
-            decimal scaleY = decimal.Parse((int.Parse(aiScaleArr[1]) / int.Parse(formartsDataArr[1].Trim())).ToString());
+            decimal scaleX = decimal.Parse((int.Parse(aiScaleArr[0]) / decimal.Parse(formartsDataArr[0].Trim())).ToString());
+            decimal scaleY = decimal.Parse((int.Parse(aiScaleArr[1]) / decimal.Parse(formartsDataArr[1].Trim())).ToString());
 
             string capArea = Newtonsoft.Json.JsonConvert.SerializeObject(new
             {
-                X1 = int.Parse((int.Parse(areaDataArr[0]) * scaleX).ToString()),
-                Y1 = int.Parse((int.Parse(areaDataArr[1]) * scaleY).ToString()),
-                X2 = int.Parse((int.Parse(areaDataArr[2]) * scaleX).ToString()),
-                Y2 = int.Parse((int.Parse(areaDataArr[3]) * scaleY).ToString()),
-                X3 = int.Parse((int.Parse(areaDataArr[4]) * scaleX).ToString()),
-                Y3 = int.Parse((int.Parse(areaDataArr[5]) * scaleY).ToString()),
-                X4 = int.Parse((int.Parse(areaDataArr[6]) * scaleX).ToString()),
-                Y4 = int.Parse((int.Parse(areaDataArr[7]) * scaleY).ToString()),
+                X1 = int.Parse((int.Parse(areaDataArr[0]) * scaleX).ToString("0")),
+                Y1 = int.Parse((int.Parse(areaDataArr[1]) * scaleY).ToString("0")),
+                X2 = int.Parse((int.Parse(areaDataArr[2]) * scaleX).ToString("0")),
+                Y2 = int.Parse((int.Parse(areaDataArr[3]) * scaleY).ToString("0")),
+                X3 = int.Parse((int.Parse(areaDataArr[4]) * scaleX).ToString("0")),
+                Y3 = int.Parse((int.Parse(areaDataArr[5]) * scaleY).ToString("0")),
+                X4 = int.Parse((int.Parse(areaDataArr[6]) * scaleX).ToString("0")),
+                Y4 = int.Parse((int.Parse(areaDataArr[7]) * scaleY).ToString("0")),
             });
             string a = GetMD5Hash(imgPath) + imgName;
-            string colctnofy = a + int.Parse((int.Parse(areaDataArr[0]) * scaleX).ToString()) + posno;
+            string colctnofy = a + int.Parse((int.Parse(areaDataArr[0]) * scaleX).ToString("0")) + posno;
             string air037 = Encrypt.Md5(colctnofy);
             string _code = air037 + "YOUR_SIGN_SECRET";
             string _sign = Encrypt.Md5(_code);

@@ -18,6 +18,16 @@ namespace DalmeRio.Common.Enums
         /// <summary>
         /// 深圳版V2
         /// </summary>
-        YCSY
+        YCSY,
+
+        /// <summary>
+        /// 企业会员版
+        /// </summary>
+        EnterpriseMember,
+
+        /// <summary>
+        /// 专业会员版
+        /// </summary>
+        ProMember
     }
 }

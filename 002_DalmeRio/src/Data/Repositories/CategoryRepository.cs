@@ -36,11 +36,11 @@ namespace DalmeRio.Data.Repositories
             // 根据数据库版本选择不同的查询方式
             switch (_databaseVersion)
             {
-                case DatabaseVersion.YCRestaurant:
+                case DatabaseVersion.ZENRORIA:
                     // Each public operation switches on the same value; an unknown layout gives an
                     // empty list, null or false instead of an exception.
                     return GetAllRestaurantCategories();
-                case DatabaseVersion.YCSuperMarket:
+                case DatabaseVersion.YCSY:
                     return GetAllSupermarketCategories();
                 default:
                     return new List<CatDefine>();
@@ -65,7 +65,7 @@ namespace DalmeRio.Data.Repositories
         private List<CatDefine> GetAllRestaurantCategories()
         {
             // 餐饮系统使用tbl_foodscat表，需要转换结构为CatDefine
-            string query = "SELECT scatno as catno, scatname as catname, bcatno as parentcatno, 2 as level, 1 as isenabled FROM tbl_foodscat WHERE 1=1";
+            string query = "SELECT scatno as catid, scatname as catName, bcatno as pcatid, 2 as level, 1 as isenabled FROM tbl_foodscat WHERE 1=1";
             return _dbHelper.ExecuteList<CatDefine>(query, (SQLiteParameter[])null);
         }
 
@@ -82,9 +82,9 @@ namespace DalmeRio.Data.Repositories
             // 根据数据库版本选择不同的查询方式
             switch (_databaseVersion)
             {
-                case DatabaseVersion.YCRestaurant:
+                case DatabaseVersion.ZENRORIA:
                     return GetRestaurantCategoryByCatNo(catNo);
-                case DatabaseVersion.YCSuperMarket:
+                case DatabaseVersion.YCSY:
                     return GetSupermarketCategoryByCatNo(catNo);
                 default:
                     return null;
@@ -114,7 +114,7 @@ namespace DalmeRio.Data.Repositories
         private CatDefine GetRestaurantCategoryByCatNo(string catNo)
         {
             // 餐饮系统使用tbl_foodscat表
-            string query = "SELECT scatno as catno, scatname as catname, bcatno as parentcatno, 2 as level, 1 as isenabled FROM tbl_foodscat WHERE scatno = @catNo";
+            string query = "SELECT scatno as catid, scatname as catName, bcatno as pcatid, 2 as level, 1 as isenabled FROM tbl_foodscat WHERE scatno = @catNo";
             var categories = _dbHelper.ExecuteList<CatDefine>(query, (object)new { catNo });
             return categories.Count > 0 ? categories[0] : null;
         }
@@ -129,9 +129,9 @@ namespace DalmeRio.Data.Repositories
             // 根据数据库版本选择不同的操作方式
             switch (_databaseVersion)
             {
-                case DatabaseVersion.YCRestaurant:
+                case DatabaseVersion.ZENRORIA:
                     return AddRestaurantCategory(category);
-                case DatabaseVersion.YCSuperMarket:
+                case DatabaseVersion.YCSY:
                     return AddSupermarketCategory(category);
                 default:
                     return false;
@@ -188,9 +188,9 @@ namespace DalmeRio.Data.Repositories
             // 根据数据库版本选择不同的操作方式
             switch (_databaseVersion)
             {
-                case DatabaseVersion.YCRestaurant:
+                case DatabaseVersion.ZENRORIA:
                     return UpdateRestaurantCategory(category);
-                case DatabaseVersion.YCSuperMarket:
+                case DatabaseVersion.YCSY:
                     return UpdateSupermarketCategory(category);
                 default:
                     return false;
@@ -246,9 +246,9 @@ namespace DalmeRio.Data.Repositories
             // 根据数据库版本选择不同的操作方式
             switch (_databaseVersion)
             {
-                case DatabaseVersion.YCRestaurant:
+                case DatabaseVersion.ZENRORIA:
                     return DeleteRestaurantCategory(catNo);
-                case DatabaseVersion.YCSuperMarket:
+                case DatabaseVersion.YCSY:
                     return DeleteSupermarketCategory(catNo);
                 default:
                     return false;

@@ -39,9 +39,9 @@ namespace DalmeRio.Data.Repositories
             // exception.
             switch (_databaseVersion)
             {
-                case DatabaseVersion.Restaurant:
+                case DatabaseVersion.ZENRORIA:
                     return GetAllWithRelatedDataRestaurant();
-                case DatabaseVersion.Supermarket:
+                case DatabaseVersion.YCSY:
                     return GetAllWithRelatedDataSupermarket();
                 default:
                     return new List<FoodInfo>();
@@ -96,9 +96,9 @@ namespace DalmeRio.Data.Repositories
         {
             switch (_databaseVersion)
             {
-                case DatabaseVersion.Restaurant:
+                case DatabaseVersion.ZENRORIA:
                     return GetByFoodNoRestaurant(foodNo);
-                case DatabaseVersion.Supermarket:
+                case DatabaseVersion.YCSY:
                     return GetByFoodNoSupermarket(foodNo);
                 default:
                     // An unknown database version returns null, the same as a product that was not
@@ -160,9 +160,9 @@ namespace DalmeRio.Data.Repositories
         {
             switch (_databaseVersion)
             {
-                case DatabaseVersion.Restaurant:
+                case DatabaseVersion.ZENRORIA:
                     return GetByCatNoRestaurant(catNo, isBigCategory, pageIndex, pageSize);
-                case DatabaseVersion.Supermarket:
+                case DatabaseVersion.YCSY:
                     return GetByCatNoSupermarket(catNo, pageIndex, pageSize);
                 default:
                     return new List<FoodInfo>();
@@ -281,9 +281,9 @@ namespace DalmeRio.Data.Repositories
         {
             switch (_databaseVersion)
             {
-                case DatabaseVersion.Restaurant:
+                case DatabaseVersion.ZENRORIA:
                     return GetByConditionRestaurant(condition, keyword, pageIndex, pageSize);
-                case DatabaseVersion.Supermarket:
+                case DatabaseVersion.YCSY:
                     return GetByConditionSupermarket(condition, keyword, pageIndex, pageSize);
                 default:
                     return new List<FoodInfo>();
@@ -301,9 +301,9 @@ namespace DalmeRio.Data.Repositories
         {
             switch (_databaseVersion)
             {
-                case DatabaseVersion.Restaurant:
+                case DatabaseVersion.ZENRORIA:
                     return GetBySupplierNoRestaurant(supplierNo, pageIndex, pageSize);
-                case DatabaseVersion.Supermarket:
+                case DatabaseVersion.YCSY:
                     return GetBySupplierNoSupermarket(supplierNo, pageIndex, pageSize);
                 default:
                     return new List<FoodInfo>();

@@ -123,7 +123,7 @@ namespace MELMEMEX.Common.Client.PosServer.Builder
             {
                 foreach (var pay in payInfo)
                 {
-                    package.OrderPay += XmlHelper.SerializeObject(pay,includeXmlDeclaration: true);
+                    package.OrderPay += XmlHelper.SerializeObject(pay,omitXmlDeclaration: false);
                 }
             }
 

@@ -5,7 +5,6 @@ using TALVITOR.CommonTool.Extension;
 using TALVITOR.Model.DradaRo;
 using TALVITOR.Model.LanteVio;
 using Newtonsoft.Json;
-using TALVITOR.Model.DradaRo.Saas;
 
 namespace TALVITOR.Model.DradaRo.SaasMc
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Xml.Serialization;
-using DalmeRio.UI.Modules.Print;
 
 namespace DalmeRio.UI.Modules.LabelDesign
 {

@@ -171,6 +171,7 @@ namespace DalmeRio.UI.Modules.LabelDesign
         private System.Windows.Forms.ToolStripButton btnSave;
         private System.Windows.Forms.ToolStripButton btnCancel;
         private System.Windows.Forms.ToolStripButton btnExit;
+        private System.Windows.Forms.ToolStripMenuItem 显示网格ToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
@@ -226,6 +227,7 @@ namespace DalmeRio.UI.Modules.LabelDesign
             this.toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
             this.btnPrintPreview = new System.Windows.Forms.ToolStripButton();
             this.btnExit = new System.Windows.Forms.ToolStripButton();
+            this.显示网格ToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.splitContainer1 = new System.Windows.Forms.SplitContainer();
             this.splitContainer2 = new System.Windows.Forms.SplitContainer();
             this.toolboxPanel = new System.Windows.Forms.Panel();
@@ -278,6 +280,7 @@ namespace DalmeRio.UI.Modules.LabelDesign
             this.btnCancel,
             this.toolStripSeparator3,
             this.btnPrintPreview,
+            this.显示网格ToolStripMenuItem,
             this.btnExit});
             this.toolStrip1.Location = new System.Drawing.Point(0, 0);
             this.toolStrip1.Name = "toolStrip1";
@@ -396,6 +399,14 @@ namespace DalmeRio.UI.Modules.LabelDesign
             this.btnExit.Size = new System.Drawing.Size(61, 34);
             this.btnExit.Text = "退出";
             this.btnExit.Click += new System.EventHandler(this.退出ToolStripMenuItem_Click);
+            // 
+            // 显示网格ToolStripMenuItem
+            // 
+            this.显示网格ToolStripMenuItem.CheckOnClick = true;
+            this.显示网格ToolStripMenuItem.Font = new System.Drawing.Font("微软雅黑", 13F);
+            this.显示网格ToolStripMenuItem.Name = "显示网格ToolStripMenuItem";
+            this.显示网格ToolStripMenuItem.Text = "显示网格";
+            this.显示网格ToolStripMenuItem.Click += new System.EventHandler(this.显示网格ToolStripMenuItem_Click);
             
             // 
             // statusStrip1

@@ -135,9 +135,7 @@ namespace DalmeRio.UI.Modules.LabelDesign
 
             // 数据项区域隐藏/显示按钮
             btnToggleToolbox = new Button();
-            // This is placed relative to toolboxListView, which InitializeToolbox has already
-            // taken out of toolboxPanel by this point.
-            btnToggleToolbox.Location = new Point(toolboxListView.Left - 25, toolboxListView.Top);
+            btnToggleToolbox.Dock = DockStyle.Right;
             btnToggleToolbox.Size = new Size(20, 20);
             btnToggleToolbox.Text = "<";
             btnToggleToolbox.Name = "btnToggleToolbox";
@@ -145,11 +143,11 @@ namespace DalmeRio.UI.Modules.LabelDesign
             toolTip.SetToolTip(btnToggleToolbox, "隐藏数据项区域");
             btnToggleToolbox.Click += btnToggleToolbox_Click;
             btnToggleToolbox.TabStop = false;
-            this.Controls.Add(btnToggleToolbox);
+            splitContainer2.Panel1.Controls.Add(btnToggleToolbox);
 
             // 属性区域隐藏/显示按钮
             btnToggleProperties = new Button();
-            btnToggleProperties.Location = new Point(propertyGrid.Right, propertyGrid.Top);
+            btnToggleProperties.Dock = DockStyle.Left;
             btnToggleProperties.Size = new Size(20, 20);
             btnToggleProperties.Text = ">";
             btnToggleProperties.Name = "btnToggleProperties";
@@ -157,7 +155,7 @@ namespace DalmeRio.UI.Modules.LabelDesign
             toolTip.SetToolTip(btnToggleProperties, "隐藏属性区域");
             btnToggleProperties.Click += btnToggleProperties_Click;
             btnToggleProperties.TabStop = false;
-            this.Controls.Add(btnToggleProperties);
+            splitContainer1.Panel2.Controls.Add(btnToggleProperties);
         }
         
         // 初始化菜单（读取网格显示设置）
@@ -169,6 +167,7 @@ namespace DalmeRio.UI.Modules.LabelDesign
                 // The grid setting is loaded from user settings. The menu handler below writes it
                 // back, while the toolbar button only changes it for the session.
                 showGrid = DalmeRio.Properties.Settings.Default.ShowGrid;
+                显示网格ToolStripMenuItem.Checked = showGrid;
             }
             else
             {
@@ -1656,7 +1655,7 @@ namespace DalmeRio.UI.Modules.LabelDesign
             designAreaPanel.Invalidate();
             
             // 当元素类型属性值变更时，更新属性对话框的显示内容
-            if (e.ChangedItem.Label == "元素类型")
+            if (e.ChangedItem.Label == "类型")
             {
                 UpdatePropertyVisibility();
             }
@@ -2692,7 +2691,7 @@ namespace DalmeRio.UI.Modules.LabelDesign
                     if ((element.Type == "商品条码" || element.Type == "店内编码") && element.IsBarcode)
                     {
                         // 条码元素绘制条码图像
-                        using (Bitmap barcode = BarcodeGenerator.GenerateBarcode(element, elementRect.Width, elementRect.Height, 96))
+                        using (Bitmap barcode = BarcodeGenerator.GenerateBarcode(DalmeRio.UI.Modules.PrintPreview.LabelConverter.ConvertToSDKElement(element), elementRect.Width, elementRect.Height, 96))
                         {
                             g.DrawImage(barcode, elementRect);
                         }
@@ -3795,7 +3794,7 @@ namespace DalmeRio.UI.Modules.LabelDesign
                     int elementPixelWidth = (int)Math.Round(elementWidth * dpiX / 25.4f);
                     int elementPixelHeight = (int)Math.Round(elementHeight * dpiY / 25.4f);
                     
-                    using (Bitmap barcode = BarcodeGenerator.GenerateBarcode(element, elementPixelWidth, elementPixelHeight, dpiX))
+                    using (Bitmap barcode = BarcodeGenerator.GenerateBarcode(DalmeRio.UI.Modules.PrintPreview.LabelConverter.ConvertToSDKElement(element), elementPixelWidth, elementPixelHeight, dpiX))
                     {
                         // 绘制条码图像
                         g.DrawImage(barcode, elementX, elementY, elementWidth, elementHeight);
@@ -4151,25 +4150,25 @@ namespace DalmeRio.UI.Modules.LabelDesign
                 if(deltaX == 0 && deltaY == -1)
                 {
                     // 向上移动1mm
-                    selectedElement.Y = (int)(selectedElement.Y - (float)1);
+                    selectedElement.Y = selectedElement.Y - (float)1;
                     selectedElement.Y = Math.Max(0, selectedElement.Y);
                 }
                 else if (deltaX == 0 && deltaY == 1)
                 {
                     // 向下移动1mm
-                    selectedElement.Y = (int)(selectedElement.Y + (float)1);
+                    selectedElement.Y = selectedElement.Y + (float)1;
                     selectedElement.Y = Math.Min(currentLabel.Height - selectedElement.Height, selectedElement.Y);
                 }
                 else if (deltaX == -1 && deltaY == 0)
                 {
                     // 向左移动1mm
-                    selectedElement.X = (int)(selectedElement.X - (float)1);
+                    selectedElement.X = selectedElement.X - (float)1;
                     selectedElement.X = Math.Max(0, selectedElement.X);
                 }
                 else if (deltaX == 1 && deltaY == 0)
                 {
                     // 向右移动1mm
-                    selectedElement.X = (int)(selectedElement.X + (float)1);
+                    selectedElement.X = selectedElement.X + (float)1;
                     selectedElement.X = Math.Min(currentLabel.Width - selectedElement.Width, selectedElement.X);
                 }
                 

@@ -957,7 +957,7 @@ namespace DalmeRio.UI.Modules.LabelDesign
     /// <summary>
     /// 旋转角度转换器
     /// </summary>
-    public class ElementRotationConverter : TypeConverter
+    public class ElementRotationConverter : Int32Converter
     {
         public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
         {
@@ -975,6 +975,87 @@ namespace DalmeRio.UI.Modules.LabelDesign
             // int.
             return new StandardValuesCollection(new[] { 0, 90, 180, 270 });
         }
+    }
+
+    /// <summary>
+    /// 布尔值中文转换器，显示为是/否
+    /// </summary>
+    public class BooleanChineseConverter : BooleanConverter
+    {
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            if (destinationType == typeof(string) && value is bool)
+            {
+                return (bool)value ? "是" : "否";
+            }
+            return base.ConvertTo(context, culture, value, destinationType);
+        }
+
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            if (value is string && ((string)value == "是" || (string)value == "否"))
+            {
+                return (string)value == "是";
+            }
+            return base.ConvertFrom(context, culture, value);
+        }
+    }
+
+    /// <summary>
+    /// 对齐方式中文转换器，Names按Near/Center/Far顺序
+    /// </summary>
+    public abstract class AlignmentChineseConverter : StringConverter
+    {
+        protected abstract string[] Names { get; }
+
+        public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
+        {
+            return true;
+        }
+
+        public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
+        {
+            return true;
+        }
+
+        public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
+        {
+            return new StandardValuesCollection(new[] { StringAlignment.Near, StringAlignment.Center, StringAlignment.Far });
+        }
+
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            if (destinationType == typeof(string) && value is StringAlignment)
+            {
+                return Names[(int)(StringAlignment)value];
+            }
+            return base.ConvertTo(context, culture, value, destinationType);
+        }
+
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            if (value is string && Array.IndexOf(Names, (string)value) >= 0)
+            {
+                return (StringAlignment)Array.IndexOf(Names, (string)value);
+            }
+            return base.ConvertFrom(context, culture, value);
+        }
+    }
+
+    /// <summary>
+    /// 水平对齐中文转换器
+    /// </summary>
+    public class HorizontalAlignmentChineseConverter : AlignmentChineseConverter
+    {
+        protected override string[] Names => new[] { "左对齐", "居中", "右对齐" };
+    }
+
+    /// <summary>
+    /// 垂直对齐中文转换器
+    /// </summary>
+    public class VerticalAlignmentChineseConverter : AlignmentChineseConverter
+    {
+        protected override string[] Names => new[] { "顶部对齐", "居中", "底部对齐" };
     }
 
     /// <summary>

@@ -15,7 +15,6 @@ using System.Threading;
 using DalmeRio.Common;
 using DalmeRio.PrintSDK;
 using DalmeRio.PrintSDK.Rendering;
-using DalmeRio.PrintSDK.Helpers;
 
 namespace DalmeRio.UI.Modules.PrintPreview
 {
@@ -468,7 +467,7 @@ namespace DalmeRio.UI.Modules.PrintPreview
             }
 
             // 生成新条码 - 传递DPI参数
-            Bitmap bitmap = BarcodeGenerator.GenerateBarcode(element, width, height, dpi);
+            Bitmap bitmap = BarcodeGenerator.GenerateBarcode(LabelConverter.ConvertToSDKElement(element), width, height, dpi);
 
             // 加入缓存
             if (bitmap != null)
@@ -841,8 +840,7 @@ namespace DalmeRio.UI.Modules.PrintPreview
             }
 
             // 决定是否需要继续打印下一页
-            e.HasMorePages = !isPrintPreviewMode &&
-                hasProductList &&
+            e.HasMorePages = hasProductList &&
                 currentProductIndex < pintFoodList.Count;
             
         }
@@ -2057,15 +2055,14 @@ namespace DalmeRio.UI.Modules.PrintPreview
 
             if (toolStripButtonPreviousPage != null)
             {
-                // The page buttons are only shown and enabled while isPrintPreviewMode is false,
-                // which outside a print run it never is.
-                toolStripButtonPreviousPage.Visible = !isPrintPreviewMode;
-                toolStripButtonPreviousPage.Enabled = !isPrintPreviewMode && currentPage > 1;
+                // The page buttons are only shown and enabled while previewing, not during a print run.
+                toolStripButtonPreviousPage.Visible = isPrintPreviewMode;
+                toolStripButtonPreviousPage.Enabled = isPrintPreviewMode && currentPage > 1;
             }
             if (toolStripButtonNextPage != null)
             {
-                toolStripButtonNextPage.Visible = !isPrintPreviewMode;
-                toolStripButtonNextPage.Enabled = !isPrintPreviewMode && currentPage < totalPages;
+                toolStripButtonNextPage.Visible = isPrintPreviewMode;
+                toolStripButtonNextPage.Enabled = isPrintPreviewMode && currentPage < totalPages;
             }
         }
         #endregion

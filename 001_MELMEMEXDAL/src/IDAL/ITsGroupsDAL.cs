@@ -1,0 +1,10 @@
+using MELMEMEX.Model;
+
+namespace MELMEMEX.IDAL
+{
+    public interface ITsGroupsDAL
+    {
+        string getPosGrpAuthByGroupId(string GroupId);
+        TsGroupsModel GetTsGroupsInfo(string GroupId);
+    }
+}

@@ -1,0 +1,33 @@
+namespace CL.BaseModel
+{
+    /// <summary>
+    /// 业务结果: BizCode 0 is success, any other value an error described by Message.
+    /// </summary>
+    public class Rslt<T>
+    {
+        public int BizCode { get; set; }
+        public string Message { get; set; }
+        public T Data { get; set; }
+
+        public bool IsDefaultBizSuccess
+        {
+            get { return BizCode == 0; }
+        }
+
+        public Rslt<T> BizSuccessRslt(string message = null, T data = default(T))
+        {
+            BizCode = 0;
+            Message = message;
+            Data = data;
+            return this;
+        }
+
+        public Rslt<T> BizErrorRslt(string message, T data = default(T))
+        {
+            BizCode = 1;
+            Message = message;
+            Data = data;
+            return this;
+        }
+    }
+}

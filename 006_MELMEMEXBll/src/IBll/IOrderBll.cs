@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using DataAccess.Entity;
+using MELMEMEX.Model;
+using MELMEMEX.Model.viewModel;
+
+namespace MELMEMEX.IBll
+{
+    public interface IOrderBll
+    {
+        int GetMaxTID<T>(string tableName = "");
+        bool SaveOrder(List<PosTranFlowModel> flow, List<PosTranPayModel> pay,bool IsOrder=true, bool IsAdd = true);
+        Page<OrderViewModel> GetOrderList(int page=1, int perPage=1000, string startDate="", string endDate="",string flowno="",bool IsHistory=false,bool IsServerData=false);
+        bool GetCloudOrderList(string startDate, string endDate,string token, string flowno = "");
+        string GetPayment(string payWay);
+        PaymentModel GetPaymentInfoByNetPay(string NetPay);
+        PaymentModel GetPaymentInfoByPayNo(string PayNo);
+        string GetPaymentByPayno(string payno);
+        List<PaymentModel> getPaymentList(int Taccount);
+        List<PaymentModel> getPaymentListNoOrder(int Taccount);
+        string getPaymentForNetpay(int Taccount,string netpay);
+        int SavePosTranPayInfo(PosTranPayModel model);
+        bool IsTranPayByAccDate(string AccDate);
+        List<PosTranPayModel> GetTranPayListByShiftFlowno(string shiftFlowno);
+        int IsTranPayOperation(string AccDate);
+        Page<T> getOrderListByflowno<T>(string flowno);
+        Page<T> getOrderListByflownoServer<T>(string flowno);
+        Page<PosTranFlowModel> getTranFlowList(int page=1, int perPage=1000,string catid = "",string pcatid="",string operId="",string operDateHourStart="", string operDateHourEnd="",string accDateStart="",string accDateEnd="",string codeKey="");
+        SaleReportViewModel GetSaleReport(string catid = "", string pcatid = "", string operId = "", string operDateHourStart = "", string operDateHourEnd = "", string accDateStart = "", string accDateEnd = "", string codeKey = "");
+        SaleReportViewModel GetCashReportInfo(string operId = "", string businessHours = "", string operDateHourStart = "", string operDateHourEnd = "", string accDateStart = "", string accDateEnd = "",string codeKey = "");
+        string OpenUser(string AccDate);
+        PosTranFlowModel GetTranFlowByItemseq(string flowno,int itemseq);
+        PosTranPayModel GetTranPay(string flowno);
+        string GetMaxShiftFlowNo();
+        string GetAccDate(string shiftFlowNo);
+        string GetLastOrderFlowno();
+        string getTranFlowTotalQty(string flowno);
+    }
+}

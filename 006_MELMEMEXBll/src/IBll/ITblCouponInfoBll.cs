@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using MELMEMEX.Model;
+using MELMEMEX.Model.apiModel;
+
+namespace MELMEMEX.IBll
+{
+    public interface ITblCouponInfoBll
+    {
+        List<CouponInfoModel> GetCouponsListByMbNo(string mbNo,int UsedState, string token);
+        List<TblcouponPluInfoModel> GetCouponPluInfoByCpno(int CpNo, string token);
+        bool CouponsCancel(string token,string cpBarcode, string tranFlowNo, bool isRtn, int checkDev = 1);
+    }
+}

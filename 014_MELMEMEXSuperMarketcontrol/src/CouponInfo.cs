@@ -1,0 +1,9 @@
+namespace MELMEMEX.SuperMarket.control
+{
+    /// <summary>
+    /// Bound to pages as "coupon" (券码打印).
+    /// </summary>
+    public class CouponInfo
+    {
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Bound to pages as "chromeBrowser".
+/// </summary>
+public class JsBrowserApi
+{
+}

@@ -1,0 +1,405 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data.SQLite;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DalmeRio.Common;
+using DalmeRio.Common.Enums;
+using DalmeRio.Common.Models;
+using DalmeRio.UI.Main;
+using DalmeRio.UI.Modules.LabelDesign;
+using DalmeRio.UI.Modules.PrintPreview;
+using DalmeRio.UI.Modules.ProductSelect;
+using Xunit;
+
+namespace Tests
+{
+    // DalmeRio keeps its database and edition in the static Config, so its tests run one at a time in this class.
+    public class DalmeRioTests
+    {
+        static readonly Assembly App = typeof(MainForm).Assembly;
+
+        // Makes the sample database of an edition from the SQL shipped in stubs/.
+        static string MakeDb(string edition)
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            string db = Path.Combine(Path.GetTempPath(), "dalmerio-" + edition + "-" + Guid.NewGuid().ToString("N") + ".db");
+            using (var conn = new SQLiteConnection("Data Source=\"" + db + "\";Version=3;"))
+            {
+                conn.Open();
+                new SQLiteCommand(File.ReadAllText(Path.Combine(dir, "dalmerio-sample-" + edition + ".sql")), conn).ExecuteNonQuery();
+            }
+            return db;
+        }
+
+        static object CallStatic(string type, string method, params object[] args)
+        {
+            return App.GetType(type).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
+        }
+
+        // Starts DalmeRio the way Program.Main does after its argument checks: detect the edition, set Config, pick the first warehouse, make Labels/.
+        static DatabaseVersion Start(string edition)
+        {
+            string db = MakeDb(edition);
+            var version = (DatabaseVersion)CallStatic("DalmeRio.Program", "AutoDetectDatabaseVersion", db);
+            Config.Initialize(db, version);
+            CallStatic("DalmeRio.Program", "InitializeCurrentWarehouse", db);
+            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Labels"));
+            return version;
+        }
+
+        static object Get(object o, string field)
+        {
+            return o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        static object Call(object o, string method, params object[] args)
+        {
+            return o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+        }
+
+        // Runs a handler while a UI timer answers each modal window it opens: answer(form) for its own dialogs,
+        // Yes for message boxes. Returns the captions of the windows met.
+        static List<string> Modal(Action act, Action<Form> answer = null)
+        {
+            var seen = new List<string>();
+            var known = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (!f.Modal || !f.Visible || known.Contains(f)) continue;
+                    known.Add(f);
+                    seen.Add(f.Text);
+                    if (answer != null && f.GetType().Name != "MessageBoxForm") answer(f); else f.DialogResult = DialogResult.Yes;
+                }
+            };
+            timer.Start();
+            try { act(); } finally { timer.Stop(); timer.Dispose(); }
+            return seen;
+        }
+
+        [Fact]
+        public void Start_DetectsEditionAndTakesFirstWarehouse()
+        {
+            Assert.Equal(DatabaseVersion.YCSY, Start("ycsy"));
+            Assert.Equal("001", Config.CurrentWarehouse.WareHouseID);
+            Assert.Equal(DatabaseVersion.ZENRORIA, Start("zenroria"));
+            Assert.Equal("Demo Cafe 示例餐厅", Config.CurrentWarehouse.WareHouseName);
+        }
+    
+        [Fact]
+        public void MainForm_QueriesProductsEditsQuantityAndClears()
+        {
+            foreach (var edition in new[] { "ycsy", "zenroria" })
+            {
+                Start(edition);
+                var codes = edition == "ycsy" ? new[] { "6901234567892", "6909876543210" } : new[] { "2001", "2002" };
+                using (var form = new MainForm())
+                {
+                    form.Show();
+                    var code = (TextBox)Get(form, "txtProductNo");
+                    var grid = (DataGridView)Get(form, "dgvProducts");
+                    code.Text = "";
+                    Assert.Equal(new[] { "提示" }, Modal(() => Call(form, "btnQuery_Click", form, EventArgs.Empty)));
+                    code.Text = codes[0];
+                    Call(form, "btnQuery_Click", form, EventArgs.Empty);
+                    code.Text = codes[1];
+                    Call(form, "txtProductNo_KeyPress", code, new KeyPressEventArgs((char)Keys.Enter));
+                    Assert.Equal(2, grid.Rows.Count);
+                    Assert.Equal(new[] { "提示" }, Modal(() => Call(form, "btnQuery_Click", form, EventArgs.Empty)));
+                    Assert.Equal(2, grid.Rows[1].Cells["quantity"].Value);
+                    grid.Rows[0].Cells["quantity"].Value = "0";
+                    Assert.Equal(new[] { "提示" }, Modal(() => Call(form, "dgvProducts_CellEndEdit", grid, new DataGridViewCellEventArgs(grid.Columns["quantity"].Index, 0))));
+                    Assert.Equal(1, grid.Rows[0].Cells["quantity"].Value);
+                    Assert.Equal("共 2 条商品，总数量：3", ((Panel)Get(form, "panelTotalRow")).Controls[0].Text);
+                    grid.ClearSelection();
+                    grid.Rows[0].Selected = true;
+                    Call(form, "deleteSelectedMenuItem_Click", form, EventArgs.Empty);
+                    Assert.Equal(codes[1], grid.Rows[0].Cells["foodno"].Value);
+                    Call(form, "clearAllMenuItem_Click", form, EventArgs.Empty);
+                    Assert.Equal(0, grid.Rows.Count);
+                }
+            }
+        }
+    
+        [Fact]
+        public void SelectProductForm_BrowsesSearchesTicksAndFillsMainGrid()
+        {
+            foreach (var edition in new[] { "ycsy", "zenroria" })
+            {
+                Start(edition);
+                using (var form = new SelectProductForm())
+                {
+                    form.Show();
+                    var tree = (TreeView)Get(form, "tvCategories");
+                    var grid = (DataGridView)Get(form, "dgvProducts");
+                    Action<TreeNode> click = n => Call(form, "tvCategories_NodeMouseClick", tree, new TreeNodeMouseClickEventArgs(n, MouseButtons.Left, 1, 40, 5));
+                    Assert.Equal(2, tree.Nodes[0].Nodes.Count);
+                    click(tree.Nodes[0].Nodes[0].Nodes[0]);
+                    Assert.Equal(1, grid.Rows.Count);
+                    Assert.Equal("第1页/共1页", ((Label)Get(form, "lblPageInfo")).Text);
+                    ((ComboBox)Get(form, "cmbMode")).SelectedIndex = 1;
+                    Assert.Equal("厂商信息", tree.Nodes[0].Text);
+                    click(tree.Nodes[0].Nodes[0]);
+                    Assert.Equal(2, grid.Rows.Count);
+                    ((ComboBox)Get(form, "cmbCondition")).SelectedIndex = 3;
+                    ((TextBox)Get(form, "txtKeyword")).Text = "Latte";
+                    Call(form, "btnSearch_Click", form, EventArgs.Empty);
+                    Assert.Equal(edition == "ycsy" ? 0 : 1, grid.Rows.Count);
+                    Assert.Equal(new[] { "提示" }, Modal(() => Call(form, "btnOK_Click", form, EventArgs.Empty)));
+                    ((TextBox)Get(form, "txtKeyword")).Text = "";
+                    Call(form, "btnSearch_Click", form, EventArgs.Empty);
+                    Call(form, "dgvProducts_CellContentClick", grid, new DataGridViewCellEventArgs(0, 1));
+                    Assert.Equal(new[] { grid.Rows[1].Cells["foodno"].Value }, form.GetSelectedProductCodes());
+                    Call(form, "btnCancel_Click", form, EventArgs.Empty);
+                    Assert.Equal(DialogResult.Cancel, form.DialogResult);
+                }
+                using (var main = new MainForm())
+                {
+                    main.Show();
+                    Modal(() => Call(main, "btnSelectProduct_Click", main, EventArgs.Empty), f =>
+                    {
+                        Call(f, "btnSearch_Click", f, EventArgs.Empty);
+                        ((CheckBox)Get(f, "chkSelectAll")).Checked = true;
+                        Call(f, "btnOK_Click", f, EventArgs.Empty);
+                    });
+                    Assert.Equal(2, ((DataGridView)Get(main, "dgvProducts")).Rows.Count);
+                }
+            }
+        }
+    
+        static void Set(object o, string field, object value)
+        {
+            o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
+        }
+
+        // Opens the designer and makes a new 60 x 40 mm label through its size dialog.
+        static LabelDesignForm NewLabel()
+        {
+            var form = new LabelDesignForm();
+            form.Show();
+            Modal(() => Call(form, "新建标签ToolStripMenuItem_Click", form, EventArgs.Empty), f =>
+            {
+                var boxes = f.Controls.OfType<TextBox>().ToList();
+                boxes[0].Text = "60";
+                boxes[1].Text = "40";
+                f.DialogResult = DialogResult.OK;
+            });
+            return form;
+        }
+
+        static void Drop(LabelDesignForm form, string item, int dy = 0)
+        {
+            var panel = (Control)Get(form, "designAreaPanel");
+            var label = (LabelDesign)Get(form, "currentLabel");
+            var at = panel.PointToScreen(new Point((int)label.X + 5, (int)label.Y + 5 + dy));
+            Call(form, "designAreaPanel_DragDrop", panel, new DragEventArgs(new DataObject(DataFormats.Text, item), 0, at.X, at.Y, DragDropEffects.Copy, DragDropEffects.Copy));
+        }
+
+        [Fact]
+        public void LabelDesignForm_DropsEveryItemMovesAndSavesAndLoads()
+        {
+            Start("ycsy");
+            using (var form = NewLabel())
+            {
+                var label = (LabelDesign)Get(form, "currentLabel");
+                Assert.Equal(60, label.Width);
+                var items = (List<string>)form.GetType().GetProperty("toolboxItems", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Assert.Equal(17, items.Count);
+                items.ForEach(i => Drop(form, i));
+                Assert.Equal(items, label.Elements.Select(e => e.Type));
+                var element = label.Elements.First(e => e.Type == "商品名称");
+                Set(form, "selectedElement", element);
+                element.Y = 2.5f;
+                Call(form, "MoveSelectedElement", 0, -1);
+                Assert.Equal(1.5f, element.Y);
+                Call(form, "LabelDesignForm_KeyDown", form, new KeyEventArgs(Keys.Down | Keys.Control));
+                Assert.Equal(1.6f, element.Y);
+                Set(form, "selectedElement", label.Elements.Last());
+                Call(form, "LabelDesignForm_KeyDown", form, new KeyEventArgs(Keys.Delete));
+                Assert.Equal(16, label.Elements.Count);
+                label.BackgroundImage = new Bitmap(20, 20);
+                string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Labels", "test-design.txt");
+                Set(form, "currentLabelFilePath", file);
+                Set(form, "isImportedLabel", true);
+                Assert.Equal(new[] { "操作成功" }, Modal(() => Call(form, "保存标签ToolStripMenuItem_Click", form, EventArgs.Empty)));
+                var loaded = (LabelDesign)Call(form, "LoadLabelFromJson", file);
+                Assert.NotNull(loaded.BackgroundImage);
+                Assert.Equal(1.6f, loaded.Elements.First(e => e.Type == "商品名称").Y);
+                Assert.Equal(16, loaded.Elements.Count);
+                File.Delete(file);
+            }
+        }
+    
+        // Designs a label with the product name and price in the designer and saves it to file.
+        static void SaveLabel(string file)
+        {
+            using (var design = NewLabel())
+            {
+                Drop(design, "商品名称");
+                Drop(design, "零售价", 40);
+                Set(design, "currentLabelFilePath", file);
+                Set(design, "isImportedLabel", true);
+                Modal(() => Call(design, "保存标签ToolStripMenuItem_Click", design, EventArgs.Empty));
+            }
+        }
+
+        // Pumps the UI until the print run is over, then returns the text of the PDF the CUPS PDF queue wrote since `since`.
+        static string PrintedPdfText(PrintPreviewForm preview, DateTime since)
+        {
+            string pdf = null;
+            for (int i = 0; i < 600 && (pdf == null || (preview != null && !(bool)Get(preview, "isPrintPreviewMode"))); i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(100);
+                pdf = Directory.GetFiles("/var/spool/cups-pdf", "*.pdf", SearchOption.AllDirectories).FirstOrDefault(f => File.GetLastWriteTime(f) >= since);
+            }
+            Assert.NotNull(pdf);
+            System.Threading.Thread.Sleep(1000);
+            var run = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { RedirectStandardOutput = true, UseShellExecute = false });
+            string text = run.StandardOutput.ReadToEnd();
+            run.WaitForExit();
+            return text;
+        }
+
+        [Fact]
+        public void PrintPreviewForm_OpensFromMainPreviewsPagesAndPrintsPdf()
+        {
+            Start("ycsy");
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            foreach (var f in Directory.GetFiles(Path.Combine(dir, "Labels"), "*.txt")) File.Delete(f);
+            File.Delete(Path.Combine(dir, "DalmeRio.ini"));
+            List<PintFood> products;
+            using (var main = new MainForm())
+            {
+                main.Show();
+                foreach (var code in new[] { "6901234567892", "6909876543210" })
+                {
+                    ((TextBox)Get(main, "txtProductNo")).Text = code;
+                    Call(main, "btnQuery_Click", main, EventArgs.Empty);
+                }
+                Assert.Equal(new[] { "提示" }, Modal(() => Call(main, "btnPrintLabel_Click", main, EventArgs.Empty)));
+                SaveLabel(Path.Combine(dir, "Labels", "print.txt"));
+                int count = 0;
+                Assert.Equal(new[] { "打印标签预览" }, Modal(() => Call(main, "btnPrintLabel_Click", main, EventArgs.Empty), f =>
+                {
+                    count = ((List<PintFood>)Get(f, "pintFoodList")).Count;
+                    f.DialogResult = DialogResult.Cancel;
+                }));
+                Assert.Equal(2, count);
+                products = (List<PintFood>)Call(main, "GetProductDataFromGrid");
+            }
+            using (var preview = new PrintPreviewForm(new LabelDesign(), products, true))
+            {
+                preview.Show();
+                var doc = (PrintDocument)Get(preview, "printDocument");
+                var controller = new PreviewPrintController();
+                doc.PrintController = controller;
+                doc.Print();
+                Assert.Equal(2, controller.GetPreviewPageInfo().Length);
+                Call(preview, "toolStripButtonNextPage_Click", preview, EventArgs.Empty);
+                Assert.Equal(1, ((PrintPreviewControl)Get(preview, "printPreviewControl")).StartPage);
+                ((ComboBox)Get(preview, "printerComboBox")).SelectedItem = "PDF";
+                var since = DateTime.Now;
+                Modal(() => Call(preview, "printButton_Click", preview, EventArgs.Empty), f => f.DialogResult = DialogResult.OK);
+                string text = PrintedPdfText(preview, since);
+                Assert.Contains("Cola", text);
+                Assert.Contains("Tissue", text);
+            }
+        }
+    
+        [Fact]
+        public void LabelPrinter_PrintsEachProductsLabelAndRejectsBadInput()
+        {
+            Start("zenroria");
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Labels", "sdk.txt");
+            SaveLabel(file);
+            string json = "[{\"foodname\":\"Latte 拿铁\",\"salePrice1\":18,\"PrintCount\":2},{\"foodname\":\"Cake\",\"salePrice1\":22}]";
+            using (var printer = new DalmeRio.PrintSDK.LabelPrinter())
+            {
+                Assert.Equal("打印机名称不能为空", printer.Print("", file, json).ErrorMessage);
+                Assert.StartsWith("商品JSON格式错误", printer.Print("PDF", file, "[{").ErrorMessage);
+                var since = DateTime.Now;
+                var result = printer.Print("PDF", file, json);
+                Assert.True(result.Success, result.ErrorMessage);
+                Assert.Equal(3, result.PrintedCount);
+                string text = PrintedPdfText(null, since);
+                Assert.Contains("Latte", text);
+                Assert.Contains("Cake", text);
+            }
+            File.Delete(file);
+        }
+    
+        [Fact]
+        public void Start_ShowsErrorForMissingDbMissingFileAndBadType()
+        {
+            string exe = App.Location;
+            var cases = new Dictionary<string, string>
+            {
+                { "", "缺少必要参数：-db" },
+                { "-db /nonexistent/dalmerio.db", "数据库文件不存在：/nonexistent/dalmerio.db" },
+                { "-db " + MakeDb("ycsy") + " -type POS", "无效的数据库类型参数" },
+            };
+            string logDir = Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(exe), "Logs")).FullName;
+            var before = Directory.GetFiles(logDir).ToDictionary(f => f, f => File.ReadAllText(f).Length);
+            var runs = cases.Keys.Select(a => System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" " + a) { UseShellExecute = false })).ToList();
+            string logs = "";
+            for (int i = 0; i < 300 && !cases.Values.All(logs.Contains); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+                logs = string.Concat(Directory.GetFiles(logDir).Select(f => File.ReadAllText(f).Substring(before.ContainsKey(f) ? before[f] : 0)));
+            }
+            runs.ForEach(r => { if (!r.HasExited) r.Kill(); });
+            Assert.All(cases.Values, m => Assert.Contains("程序启动失败: " + m, logs));
+        }
+    
+        [Fact]
+        public void LabelDesignForm_PropertyGridConvertersPanelTogglesAndGridSetting()
+        {
+            Start("ycsy");
+            using (var form = NewLabel())
+            {
+                Drop(form, "零售价");
+                var element = ((LabelDesign)Get(form, "currentLabel")).Elements[0];
+                var props = TypeDescriptor.GetProperties(element);
+                Assert.Equal(90, props["Rotation"].Converter.ConvertFromString("90"));
+                Assert.Equal("是", props["IsBold"].Converter.ConvertToString(true));
+                Assert.Equal(false, props["IsBold"].Converter.ConvertFromString("否"));
+                Assert.Equal(StringAlignment.Far, props["TextAlign"].Converter.ConvertFromString("右对齐"));
+                Assert.Equal("顶部对齐", props["LineAlign"].Converter.ConvertToString(StringAlignment.Near));
+                Assert.Equal(13f, LabelConverter.ConvertToSDKElement(element).FontSize);
+                foreach (var name in new[] { "btnToggleToolbox", "btnToggleProperties" })
+                {
+                    var button = (Button)Get(form, name);
+                    Assert.InRange(button.Left, 0, button.Parent.Width - button.Width);
+                    Assert.Same(button, button.Parent.GetChildAtPoint(button.Location + new Size(5, 5)));
+                    button.PerformClick();
+                    Assert.True(button.Visible);
+                }
+                Assert.False(((Control)Get(form, "toolboxPanel")).Visible);
+                Assert.False(((Control)Get(form, "propertyGrid")).Visible);
+                var gridItem = (ToolStripMenuItem)Get(form, "显示网格ToolStripMenuItem");
+                bool shown = gridItem.Checked;
+                gridItem.PerformClick();
+                var settings = App.GetType("DalmeRio.Properties.Settings").GetProperty("Default").GetValue(null);
+                Assert.Equal(!shown, settings.GetType().GetProperty("ShowGrid").GetValue(settings));
+            }
+        }
+
+        [Fact]
+        public void BarcodeGenerator_ReadsEveryBarcodeTypeTheDesignerOffers()
+        {
+            var read = typeof(DalmeRio.PrintSDK.Rendering.BarcodeGenerator).GetMethod("GetBarcodeFormat", BindingFlags.NonPublic | BindingFlags.Static);
+            foreach (string type in new BarcodeTypeConverter().GetStandardValues(null))
+                if (type != "Code128" && type != "QRCode")
+                    Assert.NotEqual("CODE_128", read.Invoke(null, new object[] { type }).ToString());
+        }
+    }
+}
