@@ -93,7 +93,7 @@ namespace Tests
             Assert.Equal(DatabaseVersion.ZENRORIA, Start("zenroria"));
             Assert.Equal("Demo Cafe 示例餐厅", Config.CurrentWarehouse.WareHouseName);
         }
-    
+
         [Fact]
         public void MainForm_QueriesProductsEditsQuantityAndClears()
         {
@@ -125,10 +125,14 @@ namespace Tests
                     Assert.Equal(codes[1], grid.Rows[0].Cells["foodno"].Value);
                     Call(form, "clearAllMenuItem_Click", form, EventArgs.Empty);
                     Assert.Equal(0, grid.Rows.Count);
+                    Assert.Equal(new[] { "标签设计器" }, Modal(() => Call(form, "btnLabelDesign_Click", form, EventArgs.Empty), f => f.Close()));
+                    Assert.Same(Get(form, "btnExit"), form.CancelButton);
+                    Call(form, "btnExit_Click", form, EventArgs.Empty);
+                    Assert.True(form.IsDisposed);
                 }
             }
         }
-    
+
         [Fact]
         public void SelectProductForm_BrowsesSearchesTicksAndFillsMainGrid()
         {
@@ -173,8 +177,28 @@ namespace Tests
                     Assert.Equal(2, ((DataGridView)Get(main, "dgvProducts")).Rows.Count);
                 }
             }
+            using (var conn = new SQLiteConnection("Data Source=\"" + Config.DatabasePath + "\";Version=3;"))
+            {
+                conn.Open();
+                for (int i = 0; i < 53; i++)
+                {
+                    var insert = new SQLiteCommand("INSERT INTO tbl_foodinfo (foodno, foodname, catno) VALUES (@no, @name, '2')", conn);
+                    insert.Parameters.AddWithValue("@no", "P" + i);
+                    insert.Parameters.AddWithValue("@name", "Extra " + i);
+                    insert.ExecuteNonQuery();
+                }
+            }
+            using (var form = new SelectProductForm())
+            {
+                form.Show();
+                Call(form, "btnSearch_Click", form, EventArgs.Empty);
+                Assert.Equal(50, ((DataGridView)Get(form, "dgvProducts")).Rows.Count);
+                Assert.Equal("第1页/共2页", ((Label)Get(form, "lblPageInfo")).Text);
+                Call(form, "btnNextPage_Click", form, EventArgs.Empty);
+                Assert.Equal(5, ((DataGridView)Get(form, "dgvProducts")).Rows.Count);
+            }
         }
-    
+
         static void Set(object o, string field, object value)
         {
             o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
@@ -237,7 +261,7 @@ namespace Tests
                 File.Delete(file);
             }
         }
-    
+
         // Designs a label with the product name and price in the designer and saves it to file.
         static void SaveLabel(string file)
         {
@@ -251,21 +275,22 @@ namespace Tests
             }
         }
 
-        // Pumps the UI until the print run is over, then returns the text of the PDF the CUPS PDF queue wrote since `since`.
-        static string PrintedPdfText(PrintPreviewForm preview, DateTime since)
+        // Pumps the UI until the print run is done and the PDFs the CUPS PDF queue wrote since `since` hold `expect`; returns their text.
+        static string PrintedPdfText(DateTime since, string expect, Func<bool> done)
         {
-            string pdf = null;
-            for (int i = 0; i < 600 && (pdf == null || (preview != null && !(bool)Get(preview, "isPrintPreviewMode"))); i++)
+            string text = "";
+            for (int i = 0; i < 120 && !(text.Contains(expect) && done()); i++)
             {
                 Application.DoEvents();
-                System.Threading.Thread.Sleep(100);
-                pdf = Directory.GetFiles("/var/spool/cups-pdf", "*.pdf", SearchOption.AllDirectories).FirstOrDefault(f => File.GetLastWriteTime(f) >= since);
+                System.Threading.Thread.Sleep(500);
+                text = string.Concat(Directory.GetFiles("/var/spool/cups-pdf", "*.pdf", SearchOption.AllDirectories).Where(f => File.GetLastWriteTime(f) >= since).Select(f =>
+                {
+                    var run = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + f + "\" -") { RedirectStandardOutput = true, UseShellExecute = false });
+                    string pdf = run.StandardOutput.ReadToEnd();
+                    run.WaitForExit();
+                    return pdf;
+                }));
             }
-            Assert.NotNull(pdf);
-            System.Threading.Thread.Sleep(1000);
-            var run = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { RedirectStandardOutput = true, UseShellExecute = false });
-            string text = run.StandardOutput.ReadToEnd();
-            run.WaitForExit();
             return text;
         }
 
@@ -309,12 +334,12 @@ namespace Tests
                 ((ComboBox)Get(preview, "printerComboBox")).SelectedItem = "PDF";
                 var since = DateTime.Now;
                 Modal(() => Call(preview, "printButton_Click", preview, EventArgs.Empty), f => f.DialogResult = DialogResult.OK);
-                string text = PrintedPdfText(preview, since);
+                string text = PrintedPdfText(since, "Tissue", () => !Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "PrintProgressForm"));
                 Assert.Contains("Cola", text);
                 Assert.Contains("Tissue", text);
             }
         }
-    
+
         [Fact]
         public void LabelPrinter_PrintsEachProductsLabelAndRejectsBadInput()
         {
@@ -330,13 +355,13 @@ namespace Tests
                 var result = printer.Print("PDF", file, json);
                 Assert.True(result.Success, result.ErrorMessage);
                 Assert.Equal(3, result.PrintedCount);
-                string text = PrintedPdfText(null, since);
+                string text = PrintedPdfText(since, "Cake", () => true);
                 Assert.Contains("Latte", text);
                 Assert.Contains("Cake", text);
             }
             File.Delete(file);
         }
-    
+
         [Fact]
         public void Start_ShowsErrorForMissingDbMissingFileAndBadType()
         {
@@ -349,17 +374,20 @@ namespace Tests
             };
             string logDir = Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(exe), "Logs")).FullName;
             var before = Directory.GetFiles(logDir).ToDictionary(f => f, f => File.ReadAllText(f).Length);
-            var runs = cases.Keys.Select(a => System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" " + a) { UseShellExecute = false })).ToList();
-            string logs = "";
-            for (int i = 0; i < 300 && !cases.Values.All(logs.Contains); i++)
+            foreach (var c in cases)
             {
-                System.Threading.Thread.Sleep(100);
-                logs = string.Concat(Directory.GetFiles(logDir).Select(f => File.ReadAllText(f).Substring(before.ContainsKey(f) ? before[f] : 0)));
+                var run = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" " + c.Key) { UseShellExecute = false });
+                string logs = "";
+                for (int i = 0; i < 600 && !logs.Contains("程序启动失败: " + c.Value); i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                    logs = string.Concat(Directory.GetFiles(logDir).Select(f => File.ReadAllText(f).Substring(before.ContainsKey(f) ? before[f] : 0)));
+                }
+                if (!run.HasExited) run.Kill();
+                Assert.Contains("程序启动失败: " + c.Value, logs);
             }
-            runs.ForEach(r => { if (!r.HasExited) r.Kill(); });
-            Assert.All(cases.Values, m => Assert.Contains("程序启动失败: " + m, logs));
         }
-    
+
         [Fact]
         public void LabelDesignForm_PropertyGridConvertersPanelTogglesAndGridSetting()
         {
@@ -400,6 +428,113 @@ namespace Tests
             foreach (string type in new BarcodeTypeConverter().GetStandardValues(null))
                 if (type != "Code128" && type != "QRCode")
                     Assert.NotEqual("CODE_128", read.Invoke(null, new object[] { type }).ToString());
+        }
+
+        [Fact]
+        public void PrintPreviewForm_SavesPrinterAndAppliesLayoutRotationOrientationAndZoom()
+        {
+            Start("zenroria");
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            SaveLabel(Path.Combine(dir, "Labels", "layout.txt"));
+            var service = new DalmeRio.BLL.Services.FoodInfoService();
+            var products = new[] { "2001", "2002" }.Select(c => PintFood.FromFoodInfo(service.GetByFoodNo(c))).ToList();
+            using (var preview = new PrintPreviewForm(new LabelDesign(), products, true))
+            {
+                preview.Show();
+                ((ComboBox)Get(preview, "printerComboBox")).SelectedItem = "PDF";
+                Assert.Equal("PDF", new DalmeRio.Common.Helpers.IniFileHelper(Path.Combine(dir, "DalmeRio.ini")).ReadString("Printer", "SelectedPrinter", ""));
+                var pages = (ToolStripLabel)Get(preview, "toolStripLabelPageInfo");
+                Assert.Equal("第 1 / 2 页", pages.Text);
+                Call(preview, "toolStripButtonLayout2x2_Click", preview, EventArgs.Empty);
+                Assert.Equal("第 1 / 1 页", pages.Text);
+                Call(preview, "toolStripButtonLayoutReset_Click", preview, EventArgs.Empty);
+                Assert.Equal("第 1 / 2 页", pages.Text);
+                ((ComboBox)Get(preview, "printRotationComboBox")).SelectedIndex = 1;
+                Assert.Equal("40", ((TextBox)Get(preview, "paperWidthTextBox")).Text);
+                ((RadioButton)Get(preview, "landscapeRadioButton")).Checked = true;
+                Assert.True(((PrintDocument)Get(preview, "printDocument")).DefaultPageSettings.Landscape);
+                var view = (PrintPreviewControl)Get(preview, "printPreviewControl");
+                view.Zoom = 1;
+                Call(preview, "toolStripButtonZoomIn_Click", preview, EventArgs.Empty);
+                Assert.Equal(1.25, view.Zoom);
+                Call(preview, "toolStripButtonFitToPage_Click", preview, EventArgs.Empty);
+                Assert.True(view.AutoZoom);
+                Call(preview, "closeButton_Click", preview, EventArgs.Empty);
+                Assert.True(preview.IsDisposed);
+            }
+            File.Delete(Path.Combine(dir, "Labels", "layout.txt"));
+        }
+
+        [Fact]
+        public void LabelDesignForm_RenamesPreviewsDiscardsImportsAndExits()
+        {
+            Start("ycsy");
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Labels");
+            File.Delete(Path.Combine(dir, "after.txt"));
+            using (var form = NewLabel())
+            {
+                Drop(form, "商品名称");
+                Set(form, "currentLabelFilePath", Path.Combine(dir, "before.txt"));
+                Set(form, "isImportedLabel", true);
+                Modal(() => Call(form, "保存标签ToolStripMenuItem_Click", form, EventArgs.Empty));
+                Assert.Equal(new[] { "修改标签名称", "操作成功" }, Modal(() => Call(form, "修改标签名称ToolStripMenuItem_Click", form, EventArgs.Empty), f =>
+                {
+                    f.Controls.OfType<TextBox>().First().Text = "after";
+                    f.DialogResult = DialogResult.OK;
+                }));
+                Assert.True(File.Exists(Path.Combine(dir, "after.txt")));
+                int pages = 0;
+                Assert.Equal(new[] { "打印标签预览" }, Modal(() => Call(form, "btnPrintPreview_Click", form, EventArgs.Empty), f =>
+                {
+                    pages = (int)Call(f, "GetTotalPages");
+                    f.Close();
+                }));
+                Assert.Equal(1, pages);
+                Assert.Equal(new[] { "确认取消" }, Modal(() => Call(form, "取消ToolStripMenuItem_Click", form, EventArgs.Empty)));
+                Assert.Null(Get(form, "currentLabel"));
+                ((FileDialog)Get(form, "openFileDialog1")).FileName = Path.Combine(dir, "after.txt");
+                Modal(() => Call(form, "导入ToolStripMenuItem_Click", form, EventArgs.Empty), f => f.AcceptButton.PerformClick());
+                Assert.Equal(1, ((LabelDesign)Get(form, "currentLabel")).Elements.Count);
+                Modal(() => Call(form, "取消ToolStripMenuItem_Click", form, EventArgs.Empty));
+                Call(form, "LabelDesignForm_KeyDown", form, new KeyEventArgs(Keys.Escape));
+                Assert.True(form.IsDisposed);
+            }
+            File.Delete(Path.Combine(dir, "after.txt"));
+        }
+
+        [Fact]
+        public void LabelDesignForm_SelectsMovesResizesWithMouseAndUsesQuickBar()
+        {
+            Start("ycsy");
+            using (var form = NewLabel())
+            {
+                Drop(form, "商品名称");
+                var label = (LabelDesign)Get(form, "currentLabel");
+                var element = label.Elements[0];
+                element.X = 10;
+                element.Y = 10;
+                Set(form, "selectedElement", null);
+                float ppx = (float)Get(form, "pixelsPerMmX"), ppy = (float)Get(form, "pixelsPerMmY");
+                Func<float, float, Point> at = (x, y) => new Point((int)Math.Round(label.X) + (int)(x * ppx), (int)Math.Round(label.Y) + (int)(y * ppy));
+                Action<string, Point> mouse = (handler, p) => Call(form, handler, form, new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
+                mouse("designAreaPanel_MouseDown", at(11, 11));
+                Assert.Same(element, Get(form, "selectedElement"));
+                mouse("designAreaPanel_MouseMove", at(16, 11));
+                mouse("designAreaPanel_MouseUp", at(16, 11));
+                Assert.InRange(element.X, 14.5f, 15.5f);
+                float width = element.Width;
+                mouse("designAreaPanel_MouseDown", at(element.X + element.Width, element.Y + element.Height));
+                mouse("designAreaPanel_MouseMove", at(element.X + element.Width + 5, element.Y + element.Height));
+                mouse("designAreaPanel_MouseUp", at(element.X + element.Width + 5, element.Y + element.Height));
+                Assert.InRange(element.Width, width + 4, width + 6);
+                float size = element.FontSize;
+                Call(form, "btnIncreaseFont_Click", form, EventArgs.Empty);
+                Call(form, "btnAlignRight_Click", form, EventArgs.Empty);
+                Call(form, "btnRotateRight_Click", form, EventArgs.Empty);
+                Assert.Equal(size + 1, element.FontSize);
+                Assert.Equal(StringAlignment.Far, element.TextAlign);
+                Assert.Equal(90, element.Rotation);
+            }
         }
     }
 }

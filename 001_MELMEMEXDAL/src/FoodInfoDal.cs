@@ -81,7 +81,7 @@ namespace MELMEMEX.DAL
                 fList = Db.Page<FoodInfoViewModel>(page, pageSize, "fIndex,catid asc", listFixedSearchFileds, sqlWhere).Items;
             }
 
-            sqlWhere = $"select pvalue from ts_baseInfo where TAccount={modelUser.tAccount}  and posno='{CacheUser.posNo}' and pname='DefaultSalePrice' ";
+            sqlWhere = $"select paraValue from ts_posinfo where TAccount={modelUser.tAccount}  and posno='{CacheUser.posNo}' and paraname='DefaultSalePrice' ";
             string pvalue = Db.ExecuteScalar(sqlWhere);
 
             return fList;
@@ -97,7 +97,7 @@ namespace MELMEMEX.DAL
             catid = EscapeSql(catid);
             var modelUser = CacheUser.GetCacheUser();
             List<ResultFoodInfo> mList = new List<ResultFoodInfo>();
-            string sql = $"select pvalue from ts_baseInfo where TAccount={modelUser.tAccount}  and posno='{CacheUser.posNo}' and pname='DefaultSalePrice' ";
+            string sql = $"select paraValue from ts_posinfo where TAccount={modelUser.tAccount}  and posno='{CacheUser.posNo}' and paraname='DefaultSalePrice' ";
             string pvalue = Db.ExecuteScalar(sql);
 
             // The prefix LIKE on catno also returns products in subcategories whose codes start
@@ -150,7 +150,7 @@ left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno
             foodNo = EscapeSql(foodNo);
             var modelUser = CacheUser.GetCacheUser();
             List<ResultFoodInfo> mList = new List<ResultFoodInfo>();
-            string sql = $"select pvalue from ts_baseInfo where TAccount={modelUser.tAccount}  and posno='{CacheUser.posNo}' and pname='DefaultSalePrice' ";
+            string sql = $"select paraValue from ts_posinfo where TAccount={modelUser.tAccount}  and posno='{CacheUser.posNo}' and paraname='DefaultSalePrice' ";
             string pvalue = Db.ExecuteScalar(sql);
 
             string sqlSalePrice = $@"   (select  ifnull(a.findex,999) as findex,a.foodno,a.foodname,a.catno,e.unitname,a.salePrice1,cast((IFNULL(b.stockQty,0)) as double)  as stockQty,
@@ -194,7 +194,7 @@ left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno
         {
             var modelUser = CacheUser.GetCacheUser();
             List<ResultFoodInfo> mList = new List<ResultFoodInfo>();
-            string sql = $"select pvalue from ts_baseInfo where TAccount={modelUser.tAccount}  and posno='{CacheUser.posNo}' and pname='DefaultSalePrice' ";
+            string sql = $"select paraValue from ts_posinfo where TAccount={modelUser.tAccount}  and posno='{CacheUser.posNo}' and paraname='DefaultSalePrice' ";
             string pvalue = Db.ExecuteScalar(sql);
             string saleP = "a.salePrice1";
             if (pvalue == "2")
@@ -234,7 +234,7 @@ left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno
             foodno = EscapeSql(foodno);
             var modelUser = CacheUser.GetCacheUser();
             List<FoodItemsizeModel> mList = new List<FoodItemsizeModel>();
-            string sql = $"select pvalue from ts_baseInfo where TAccount={modelUser.tAccount}  and posno='{CacheUser.posNo}' and pname='DefaultSalePrice' ";
+            string sql = $"select paraValue from ts_posinfo where TAccount={modelUser.tAccount}  and posno='{CacheUser.posNo}' and paraname='DefaultSalePrice' ";
             string pvalue = Db.ExecuteScalar(sql);
             string saleP = "salePrice1";
             if (pvalue == "2")
@@ -269,7 +269,7 @@ left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno
         {
             foodno = EscapeSql(foodno);
             YSWarehouseNo = EscapeSql(YSWarehouseNo);
-            string sql = $"select pvalue from ts_baseInfo where TAccount={int.Parse(TAccount)}  and posno='{CacheUser.posNo}' and pname='DefaultSalePrice' ";
+            string sql = $"select paraValue from ts_posinfo where TAccount={int.Parse(TAccount)}  and posno='{CacheUser.posNo}' and paraname='DefaultSalePrice' ";
             string pvalue = Db.ExecuteScalar(sql);
             string sqlFood = $@" select a.foodno,a.foodname,a.catno,e.unitname,a.salePrice1, cast((IFNULL(b.stockQty,0)) as double) as stockQty,a.discFlag,a.changepxFlag ,a.MemberPrice  ,c.PicPath  ,
  a.FlagGroup,a.foodType,a.itemsize,a.CanSellDay,a.DCFlag,a.DCAmt,a.FlagGroup,a.TXFlag,a.TXAmt        
@@ -410,7 +410,7 @@ left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno
             if (model.TId != null && model.TId != 0)
             {
           
-                string sqlDefa = $"select pvalue from ts_baseInfo where TAccount={modelUser.tAccount}  and posno='{CacheUser.posNo}' and pname='DefaultSalePrice' ";
+                string sqlDefa = $"select paraValue from ts_posinfo where TAccount={modelUser.tAccount}  and posno='{CacheUser.posNo}' and paraname='DefaultSalePrice' ";
                 string defPrice = Db.ExecuteScalar(sqlDefa);
                 // The edit screen shows the till's default tier in salePrice1. So an edited price
                 // is copied back into salePrice2 or salePrice3 when that tier is the default.
@@ -676,7 +676,7 @@ left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno
             foodno = EscapeSql(foodno);
             string sql = "";
             var modelUser = CacheUser.GetCacheUser();
-            string sqlPrice = $"select pvalue from ts_baseInfo where TAccount={int.Parse(modelUser.tAccount)}  and posno='{CacheUser.posNo}' and pname='DefaultSalePrice' ";
+            string sqlPrice = $"select paraValue from ts_posinfo where TAccount={int.Parse(modelUser.tAccount)}  and posno='{CacheUser.posNo}' and paraname='DefaultSalePrice' ";
             string pvalue = Db.ExecuteScalar(sqlPrice);
 
 
@@ -756,7 +756,7 @@ and  c.catid is not null and a.DisableFlag='N' ) t ";
         {
             string sql = "";
             var modelUser = CacheUser.GetCacheUser();
-            string sqlPrice = $"select pvalue from ts_baseInfo where TAccount={int.Parse(modelUser.tAccount)}  and posno='{CacheUser.posNo}' and pname='DefaultSalePrice' ";
+            string sqlPrice = $"select paraValue from ts_posinfo where TAccount={int.Parse(modelUser.tAccount)}  and posno='{CacheUser.posNo}' and paraname='DefaultSalePrice' ";
             string pvalue = Db.ExecuteScalar(sqlPrice);
             // A missing setting is treated as tier 1.
             pvalue = string.IsNullOrEmpty(pvalue) ? "1" : pvalue;
@@ -852,7 +852,7 @@ and  c.catid is not null and a.DisableFlag='N' ) t ";
             catid = EscapeSql(catid);
             string sql = "";
             var modelUser = CacheUser.GetCacheUser();
-            string sqlPrice = $"select pvalue from ts_baseInfo where TAccount={int.Parse(modelUser.tAccount)}  and posno='{CacheUser.posNo}' and pname='DefaultSalePrice' ";
+            string sqlPrice = $"select paraValue from ts_posinfo where TAccount={int.Parse(modelUser.tAccount)}  and posno='{CacheUser.posNo}' and paraname='DefaultSalePrice' ";
             string pvalue = Db.ExecuteScalar(sqlPrice);
 
             sql = $@" ( select a.[TId],a.[TId_local],a.[TCreateTime],a.[TAccount],a.[ModifyMan],a.[ModifyDate] ,a.[CreateMan]
@@ -1093,7 +1093,7 @@ where b.TAccount={taccount} and b.foodno='{EscapeSql(foodno)}' ";
         public string reDefaultPrice()
         {
             var modelUser = CacheUser.GetCacheUser();
-            string sql = $"select pvalue from ts_baseInfo where TAccount={int.Parse(modelUser.tAccount)}  and posno='{CacheUser.posNo}' and pname='DefaultSalePrice' ";
+            string sql = $"select paraValue from ts_posinfo where TAccount={int.Parse(modelUser.tAccount)}  and posno='{CacheUser.posNo}' and paraname='DefaultSalePrice' ";
             string pvalue = Db.ExecuteScalar(sql);
             // An unset default tier is reported as "1".
             pvalue = string.IsNullOrEmpty(pvalue) ? "1" : pvalue;

@@ -72,8 +72,8 @@ namespace MELMEMEX.DAL
         {
             if (IsAdd)
             {
-                int flowResult = Db.Insert(flow);
-                int payResult = Db.Insert(pay);
+                int flowResult = Db.Insert<PosTranFlowModel>(flow);
+                int payResult = Db.Insert<PosTranPayModel>(pay);
 				// Stock is changed per detail line after both inserts, whatever their results;
 				// lines whose pluno has no tbl_stock row are skipped.
 				foreach (var item in flow)
@@ -117,8 +117,8 @@ namespace MELMEMEX.DAL
             {
                 // An empty list is not sent to Db.Update and counts as 0, which matches its own
                 // Count so it does not fail the check below.
-                int flowResult = flow.Count() > 0 ? Db.Update(flow) : 0;
-                int payResult = pay.Count() > 0 ? Db.Update(pay) : 0;
+                int flowResult = flow.Count() > 0 ? Db.Update<PosTranFlowModel>(flow) : 0;
+                int payResult = pay.Count() > 0 ? Db.Update<PosTranPayModel>(pay) : 0;
                 // The update succeeds only when the rows updated equal the rows given for both
                 // lists.
                 if (flowResult == flow.Count() &&  payResult == pay.Count())
@@ -167,8 +167,8 @@ namespace MELMEMEX.DAL
                         // the last fetched set.
                         Db.Execute(deleteSql);
                         Db.Execute(deleteSql1);
-                        Db.Insert(list);
-                        Db.Insert(paylist);
+                        Db.Insert<PosTranFlowServerModel>(list);
+                        Db.Insert<PosTranPayServerModel>(paylist);
 
                     }
                     return true;

@@ -1,6 +1,7 @@
 using DataAccess;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using MELMEMEX.IDAL;
 using MELMEMEX.Model;
@@ -20,12 +21,11 @@ namespace MELMEMEX.DAL
         {
             // Date and time come from two separate reads of the clock, so a call that crosses
             // midnight can pair one day's date with the next day's time.
-            var cdate = DateTime.Now.Date;
-            string ctime = DateTime.Now.ToLongTimeString().ToString();
+            var cdate = DateTime.Now.Date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            string ctime = DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
              // Rows match only when today lies within startDate..endDate and the current time
-             // within startTime..endTime; both bounds are inclusive. The comparison is on the
-             // formatted text, so the stored columns must use the same date and long-time formats
-             // as this machine's culture.
+             // within startTime..endTime; both bounds are inclusive. The comparison is on text,
+             // in the ISO forms the stored columns use (yyyy-MM-dd HH:mm:ss and HH:mm:ss).
              string temp = string.Format(" select * from pm_spPrice where productno='{0}' and (startDate<='{1}' and endDate>='{1}')"+
        "and (startTime<='{2}' and endTime>='{2}') ",SqlText.Escape(productno),cdate,ctime);
             return Db.Query<PmSpPriceModel>(temp, null).ToList();
@@ -36,8 +36,8 @@ namespace MELMEMEX.DAL
         /// <returns></returns>
         public List<PmSpPriceModel> getPmSpPriceList()
         {
-            var cdate = DateTime.Now.Date;
-            string ctime = DateTime.Now.ToLongTimeString().ToString();
+            var cdate = DateTime.Now.Date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            string ctime = DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
             // Left joins keep every active special price even when its product or stock row is
             // absent; a missing stock row yields stockQty 0 rather than null.
             string temp = string.Format(" select a.*,b.foodname,b.catno,"+
@@ -58,8 +58,8 @@ namespace MELMEMEX.DAL
         /// <returns></returns>
         public List<PmSpPriceModel> getPmSpPriceListBySptype(string sptype="C")
         {
-            var cdate = DateTime.Now.Date;
-            string ctime = DateTime.Now.ToLongTimeString().ToString();
+            var cdate = DateTime.Now.Date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            string ctime = DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
             string temp = string.Format(" select * from pm_spPrice where sptype='{2}' and (startDate<='{0}' and endDate>='{0}')"+
 "and (startTime<='{1}' and endTime>='{1}')", cdate, ctime, SqlText.Escape(sptype));
             return Db.Query<PmSpPriceModel>(temp, null).ToList();
@@ -95,8 +95,8 @@ namespace MELMEMEX.DAL
         /// <returns></returns>
         public List<PmSpPriceModel> getPmSpPriceByProduct(string productno,string dtpluno)
         {
-            var cdate = DateTime.Now.Date;
-            string ctime = DateTime.Now.ToLongTimeString().ToString();
+            var cdate = DateTime.Now.Date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            string ctime = DateTime.Now.ToString("HH:mm:ss", CultureInfo.InvariantCulture);
             // Restricted to spType 'G' rows that pair one combination product with one detail
             // item; the same active-date and active-time window as the other queries applies.
             string temp = string.Format(" select a.*,b.foodname,b.catno,cast(("+

@@ -175,9 +175,8 @@ namespace MELMEMEX.DAL
         /// <returns></returns>
         public bool DownLoadTableData<T>(string tableNamae, int pageSize, int lastId, string token, int page, bool del)
         {
-            // Downloads one page of a table and calls itself for the next page. The result is true
-            // only on the last page; the results of the recursive calls are discarded, so a
-            // top-level call with more than one page returns false even when every page succeeded.
+            // Downloads one page of a table and calls itself for the next page; the result is that
+            // of the last page, and false when the server answers IsSucceed false.
             bool isOK = false;
             if(!HttpUtils.IsNetworkAvailable())
             {
@@ -251,16 +250,9 @@ namespace MELMEMEX.DAL
                         // The next page is requested with del set to false, so only the first page
                         // clears the table and later pages append.
                         if (totalPageQty > page)
-                            DownLoadTableData<FoodInfoDal>("tbl_foodinfo", pageSize, lastId, token, page, false);
+                            isOK = DownLoadTableData<FoodInfoDal>("tbl_foodinfo", pageSize, lastId, token, page, false);
                         else
                             isOK = true;
-                    }
-                    else
-                    {
-                        // A response whose IsSucceed is false makes this call request the same
-                        // table again with no limit on retries; it ends only when a request
-                        // succeeds or returns empty.
-                        DownLoadTableData<FoodInfoDal>("tbl_foodinfo", pageSize, lastId, token, page, del);
                     }
                     break;
                 #endregion
@@ -320,13 +312,9 @@ namespace MELMEMEX.DAL
                                 Db.Insert(modelList, true);
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<CatdefineModel>("tbl_catdefine", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<CatdefineModel>("tbl_catdefine", pageSize, lastId, token, page, false);
                         else
                             isOK = true;
-                    }
-                    else
-                    {
-                        DownLoadTableData<CatdefineModel>("tbl_catdefine", pageSize, lastId, token, page, del);
                     }
                     break;
                 #endregion
@@ -354,12 +342,10 @@ namespace MELMEMEX.DAL
                                 Db.Insert(modelList, true);
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<StockModel>("tbl_stock", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<StockModel>("tbl_stock", pageSize, lastId, token, page, false);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<StockModel>("tbl_stock", pageSize, lastId, token, page, del);
                     break;
                 #endregion
 
@@ -386,12 +372,10 @@ namespace MELMEMEX.DAL
                                 Db.Insert(modelList, true);
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<UnitModel>("tbl_unit", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<UnitModel>("tbl_unit", pageSize, lastId, token, page, false);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<UnitModel>("tbl_unit", pageSize, lastId, token, page, del);
                     break;
                 #endregion
 
@@ -420,12 +404,10 @@ namespace MELMEMEX.DAL
                                 Db.Insert(modelList, true);
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<UserModel>("tbl_users", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<UserModel>("tbl_users", pageSize, lastId, token, page, del);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<UserModel>("tbl_users", pageSize, lastId, token, page, del);
                     break;
                 #endregion
 
@@ -454,12 +436,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<PaymentModel>("tbl_payment", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<PaymentModel>("tbl_payment", pageSize, lastId, token, page, false);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<PaymentModel>("tbl_payment", pageSize, lastId, token, page, del);
 
                     break;
                 #endregion
@@ -489,12 +469,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<PosMbInfoModel>("pos_mbInfo", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<PosMbInfoModel>("pos_mbInfo", pageSize, lastId, token, page, del);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<PosMbInfoModel>("pos_mbInfo", pageSize, lastId, token, page, del);
 
                     break;
                 #endregion
@@ -524,12 +502,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<TsPosInfoModel>("ts_posinfo", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<TsPosInfoModel>("ts_posinfo", pageSize, lastId, token, page, del);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<TsPosInfoModel>("ts_posinfo", pageSize, lastId, token, page, del);
 
                     break;
                 #endregion
@@ -559,12 +535,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<TblPosBillModel>("tbl_posBill", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<TblPosBillModel>("tbl_posBill", pageSize, lastId, token, page, false);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<TblPosBillModel>("tbl_posBill", pageSize, lastId, token, page, del);
 
                     break;
                 #endregion
@@ -594,12 +568,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<PosMbTypeModel>("pos_mbtype", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<PosMbTypeModel>("pos_mbtype", pageSize, lastId, token, page, false);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<PosMbTypeModel>("pos_mbtype", pageSize, lastId, token, page, del);
 
                     break;
                 #endregion
@@ -629,12 +601,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<PosMbCardModel>("pos_mbCard", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<PosMbCardModel>("pos_mbCard", pageSize, lastId, token, page, del);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<PosMbCardModel>("pos_mbCard", pageSize, lastId, token, page, del);
 
                     break;
                 #endregion
@@ -664,12 +634,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<TsScInfoModel>("ts_scInfo", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<TsScInfoModel>("ts_scInfo", pageSize, lastId, token, page, del);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<TsScInfoModel>("ts_scInfo", pageSize, lastId, token, page, del);
 
                     break;
                 #endregion
@@ -783,12 +751,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<FoodPicDefModel>("tbl_foodPicDef", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<FoodPicDefModel>("tbl_foodPicDef", pageSize, lastId, token, page, del);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<FoodPicDefModel>("tbl_foodPicDef", pageSize, lastId, token, page, del);
 
                     break;
                 #endregion
@@ -809,13 +775,8 @@ namespace MELMEMEX.DAL
                             if (del)
                             {
                                 int tid = modelList.FirstOrDefault().TId;
-                                // The table is replaced only when the first TId differs from
-                                // lastId.
-                                if (tid != lastId)
-                                {
-                                    int i = Db.Delete<TsSysInfoModel>();
-                                    Db.Insert(modelList, true);
-                                }
+                                int i = Db.Delete<TsSysInfoModel>();
+                                Db.Insert(modelList, true);
                             }
                             else
                             {
@@ -823,12 +784,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<TsSysInfoModel>("ts_sysinfo", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<TsSysInfoModel>("ts_sysinfo", pageSize, lastId, token, page, false);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<TsSysInfoModel>("ts_sysinfo", pageSize, lastId, token, page, del);
 
                     break;
                 #endregion
@@ -872,12 +831,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<FoodInfoMultiModel>("tbl_foodInfo_multi", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<FoodInfoMultiModel>("tbl_foodInfo_multi", pageSize, lastId, token, page, del);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<FoodInfoMultiModel>("tbl_foodInfo_multi", pageSize, lastId, token, page, del);
 
                     break;
                 #endregion
@@ -907,12 +864,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<TblCodeInfoModel>("tbl_codeInfo", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<TblCodeInfoModel>("tbl_codeInfo", pageSize, lastId, token, page, del);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<TblCodeInfoModel>("tbl_codeInfo", pageSize, lastId, token, page, del);
                     break;
                 #endregion
 
@@ -941,12 +896,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<TblDiscountModel>("tbl_discount", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<TblDiscountModel>("tbl_discount", pageSize, lastId, token, page, del);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<TblDiscountModel>("tbl_discount", pageSize, lastId, token, page, del);
                     break;
                 #endregion
 
@@ -975,12 +928,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<TblSoluMasterModel>("tbl_soluMaster", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<TblSoluMasterModel>("tbl_soluMaster", pageSize, lastId, token, page, false);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<TblSoluMasterModel>("tbl_soluMaster", pageSize, lastId, token, page, del);
                     break;
                 #endregion
 
@@ -1009,12 +960,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<TblsoluDetailModel>("tbl_soluDetail", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<TblsoluDetailModel>("tbl_soluDetail", pageSize, lastId, token, page, false);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<TblsoluDetailModel>("tbl_soluDetail", pageSize, lastId, token, page, del);
                     break;
                 #endregion
 
@@ -1043,12 +992,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<PmSpplugrpModel>("pm_spplugrp", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<PmSpplugrpModel>("pm_spplugrp", pageSize, lastId, token, page, false);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<PmSpplugrpModel>("pm_spplugrp", pageSize, lastId, token, page, del);
                     break;
                 #endregion
 
@@ -1079,16 +1026,11 @@ namespace MELMEMEX.DAL
                         {
                             Db.Delete<PmSpPriceModel>();
                         }
-                        // Unlike the other tables, this compares with 1 rather than page, so once
-                        // the result has more than one page it keeps requesting pages until one
-                        // comes back empty.
-                        if (totalPageQty > 1)
-                            DownLoadTableData<PmSpPriceModel>("pm_spPrice", pageSize, lastId, token, page, false);
+                        if (totalPageQty > page)
+                            isOK = DownLoadTableData<PmSpPriceModel>("pm_spPrice", pageSize, lastId, token, page, false);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<PmSpPriceModel>("pm_spPrice", pageSize, lastId, token, page, del);
                     break;
                 #endregion
 
@@ -1117,12 +1059,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<TblSupplierModel>("tbl_supplier", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<TblSupplierModel>("tbl_supplier", pageSize, lastId, token, page, del);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<TblSupplierModel>("tbl_supplier", pageSize, lastId, token, page, del);
                     break;
                 #endregion           
 
@@ -1151,12 +1091,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<TsGroupsModel>("ts_groups", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<TsGroupsModel>("ts_groups", pageSize, lastId, token, page, del);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<TsGroupsModel>("ts_groups", pageSize, lastId, token, page, del);
                     break;
                 #endregion
 
@@ -1183,12 +1121,10 @@ namespace MELMEMEX.DAL
                             }
                         }
                         if (totalPageQty > page)
-                            DownLoadTableData<FoodItemsizeModel>("tbl_foodItemsize", pageSize, lastId, token, page, del);
+                            isOK = DownLoadTableData<FoodItemsizeModel>("tbl_foodItemsize", pageSize, lastId, token, page, false);
                         else
                             isOK = true;
                     }
-                    else
-                        DownLoadTableData<FoodItemsizeModel>("tbl_foodItemsize", pageSize, lastId, token, page, del);
                     break;
                     #endregion
             }

@@ -34,7 +34,7 @@ namespace MELMEMEX.DAL
             }
              
             tables += "  ) t ";
-            Page<TblSupplierModel> List = Db.Page<TblSupplierModel>(page, perPage, "order by CreateDate desc", null, tables);
+            Page<TblSupplierModel> List = Db.Page<TblSupplierModel>(page, perPage, "CreateDate desc", null, tables);
             return List;
         }
         #endregion

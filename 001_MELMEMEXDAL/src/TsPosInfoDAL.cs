@@ -1883,7 +1883,7 @@ namespace MELMEMEX.DAL
             int effect = 0;
             // Saving is delegated to Db.Update on the given rows, and its result is returned as
             // is. Nothing here sets EditFlag or pushes to the central API.
-            effect = Db.Update(models);
+            effect = Db.Update<TsPosInfoModel>(models);
             return effect;
         }
         #endregion

@@ -7,7 +7,7 @@ namespace MELMEMEX.Model
     /// 会员卡信息表
     /// </summary>
     [TableName("pos_mbCard")]
-    [PrimaryKey("TAccount", AutoIncrement = false)]
+    [PrimaryKey("TId", AutoIncrement = false)]
     public class PosMbCardModel
     {
         /// <summary>

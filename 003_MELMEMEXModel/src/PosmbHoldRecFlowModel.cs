@@ -7,7 +7,7 @@ namespace MELMEMEX.Model
 	/// 挂账交易流水
 	/// </summary>
     [TableName("pos_mbHoldRecFlow")]
-    [PrimaryKey("TAccount", AutoIncrement = false)]
+    [PrimaryKey("TId", AutoIncrement = false)]
     public class PosmbHoldRecFlowModel
     {
         /// <summary>

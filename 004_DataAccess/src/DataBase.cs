@@ -23,6 +23,7 @@ namespace DataAccess
         public bool IsSqLiteConnection = true;
         public string DbLocalName = "";
         private IDbTransaction SQLiteTrans = null;
+        private IDbConnection TransConnection = null;
         private bool IsRunTrans = false;
         /// <summary>
         /// Parameter names used in generated SQL are built with this prefix.
@@ -36,9 +37,14 @@ namespace DataAccess
         public IDbConnection Connection
         {
             // Every read of this property creates and opens a new connection. The caller owns it
-            // and must dispose it, and two reads never share a connection.
+            // and must dispose it, and two reads never share a connection, except while a
+            // transaction runs: then every read is the transaction's connection.
             get
             {
+                if (this.IsRunTrans)
+                {
+                    return new TransactionConnection(this.TransConnection);
+                }
                 IDbConnection connection;
                 if (this.IsSqLiteConnection)
                 {
@@ -63,10 +69,10 @@ namespace DataAccess
         /// </summary>
         public void BeginTransaction()
         {
-            // The transaction is started on a fresh connection that nothing else in this class
-            // uses. The other methods open their own connections, so they do not run inside this
-            // transaction.
-            this.SQLiteTrans = this.Connection.BeginTransaction();
+            // The transaction is started on a fresh connection, which the other methods then use
+            // until Commit or Rollback.
+            this.TransConnection = this.Connection;
+            this.SQLiteTrans = this.TransConnection.BeginTransaction();
             this.IsRunTrans = true;
         }
         /// <summary>
@@ -74,7 +80,8 @@ namespace DataAccess
         /// </summary>
         public void BeginTransaction(IsolationLevel isoLevel)
         {
-            this.SQLiteTrans = this.Connection.BeginTransaction(isoLevel);
+            this.TransConnection = this.Connection;
+            this.SQLiteTrans = this.TransConnection.BeginTransaction(isoLevel);
             this.IsRunTrans = true;
         }
         /// <summary>
@@ -88,6 +95,7 @@ namespace DataAccess
             {
                 this.SQLiteTrans.Commit();
                 this.SQLiteTrans.Dispose();
+                this.TransConnection.Dispose();
                 this.IsRunTrans = false;
             }
         }
@@ -101,10 +109,31 @@ namespace DataAccess
             {
                 this.SQLiteTrans.Rollback();
                 this.SQLiteTrans.Dispose();
+                this.TransConnection.Dispose();
                 this.IsRunTrans = false;
             }
         }
 
+        /// <summary>
+        /// The transaction's connection as the methods see it: their Close and Dispose leave it
+        /// open for the transaction.
+        /// </summary>
+        private class TransactionConnection : IDbConnection
+        {
+            private readonly IDbConnection conn;
+            public TransactionConnection(IDbConnection conn) { this.conn = conn; }
+            public string ConnectionString { get { return conn.ConnectionString; } set { conn.ConnectionString = value; } }
+            public int ConnectionTimeout { get { return conn.ConnectionTimeout; } }
+            public string Database { get { return conn.Database; } }
+            public ConnectionState State { get { return conn.State; } }
+            public IDbTransaction BeginTransaction() { return conn.BeginTransaction(); }
+            public IDbTransaction BeginTransaction(IsolationLevel il) { return conn.BeginTransaction(il); }
+            public void ChangeDatabase(string databaseName) { conn.ChangeDatabase(databaseName); }
+            public IDbCommand CreateCommand() { return conn.CreateCommand(); }
+            public void Open() { }
+            public void Close() { }
+            public void Dispose() { }
+        }
 
         #endregion
         #region 构造函数

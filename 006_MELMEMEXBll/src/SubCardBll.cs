@@ -27,8 +27,8 @@ namespace MELMEMEX.Bll
 
         public bool SaveActivity(SubCardActivityModel model, List<SubCardActivityItemsModel> items)
         {
-            // Returns false without calling the data layer.
-            return false;
+            // An Id above 0 updates the activity, otherwise it is added.
+            return (model.Id > 0 ? dal.UpdateActivity(model) : dal.InsertActivity(model)) > 0;
         }
 
         public bool DeleteActivity(int id)

@@ -203,15 +203,15 @@ namespace PosPrint
             // no bottom line is drawn.
             if (tagPrintModel.IsPrintProductDate && tagPrintModel.CanSellDay != "0")
             {
-                e.Graphics.DrawString("生产日期:" + tagPrintModel.ProductDate + " 保质期:" + tagPrintModel.CanSellDay, new System.Drawing.Font("宋体", 7), Brushes.Black, Convert.ToSingle(fx.ToString() + tagPrintModel.TagPrintSize == "37" ? 10 : 2), (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55) + (tagPrintModel.TagPrintSize == "37" ? 45 : 38)));
+                e.Graphics.DrawString("生产日期:" + tagPrintModel.ProductDate + " 保质期:" + tagPrintModel.CanSellDay, new System.Drawing.Font("宋体", 7), Brushes.Black, Convert.ToSingle(tagPrintModel.TagPrintSize == "37" ? 10 : 2), (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55) + (tagPrintModel.TagPrintSize == "37" ? 45 : 38)));
             }
             else if (tagPrintModel.IsPrintProductDate && tagPrintModel.CanSellDay == "0")
             {
-                e.Graphics.DrawString("生产日期:" + tagPrintModel.ProductDate, new System.Drawing.Font("宋体", 7), Brushes.Black, Convert.ToSingle(fx.ToString() + tagPrintModel.TagPrintSize == "37" ? 10 : 2), (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55) + (tagPrintModel.TagPrintSize == "37" ? 45 : 38)));
+                e.Graphics.DrawString("生产日期:" + tagPrintModel.ProductDate, new System.Drawing.Font("宋体", 7), Brushes.Black, Convert.ToSingle(tagPrintModel.TagPrintSize == "37" ? 10 : 2), (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55) + (tagPrintModel.TagPrintSize == "37" ? 45 : 38)));
             }
             else if (!tagPrintModel.IsPrintProductDate && tagPrintModel.CanSellDay != "0")
             {
-                e.Graphics.DrawString("保质期:" + tagPrintModel.CanSellDay, new System.Drawing.Font("宋体", 7), Brushes.Black, Convert.ToSingle(fx.ToString() +tagPrintModel.TagPrintSize == "37" ? 10 : 2), (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55) + (tagPrintModel.TagPrintSize == "37" ? 45 : 38)));
+                e.Graphics.DrawString("保质期:" + tagPrintModel.CanSellDay, new System.Drawing.Font("宋体", 7), Brushes.Black, Convert.ToSingle(tagPrintModel.TagPrintSize == "37" ? 10 : 2), (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55) + (tagPrintModel.TagPrintSize == "37" ? 45 : 38)));
             }
 
             ft_name.Dispose();
@@ -310,25 +310,25 @@ namespace PosPrint
                 {
                     new
                     {
-                        // Property names are serialized as the JSON keys, so renaming one changes
-                        // what the kit receives. The date is sent empty when IsPrintProductDate is
+                        // Property names are serialized as the JSON keys, which the kit reads as
+                        // PintFood's property names. The date is sent empty when IsPrintProductDate is
                         // off, and a null or empty CanSellDay goes out as "0", the value the page
                         // handler treats as no shelf life.
-                        a = tagPrintModel.IsPrintProductDate ? tagPrintModel.ProductDate : "",//生产日期
+                        productionDate = tagPrintModel.IsPrintProductDate ? tagPrintModel.ProductDate : "",//生产日期
                         b = "",
-                        qty = tagPrintModel.qty,//数量
-                       sumMoney = tagPrintModel.sumPrice,//总价
-                       companyName = tagPrintModel.TagPrintTitle,//公司抬头
-                       printedcount = tagPrintModel.printCount,
-                       tempfoodno = BarCodeStr,
+                        SaleQuantity = tagPrintModel.qty,//数量
+                       SaleAmount = tagPrintModel.sumPrice,//总价
+                       WareHouseName = tagPrintModel.TagPrintTitle,//公司抬头
+                       PrintCount = tagPrintModel.printCount,
+                       foodno = BarCodeStr,
                        tempfoodname = "",
                        foodName = tagPrintModel.foodName,
                        prtitemsize = "",
-                       price = tagPrintModel.salePrice,
+                       salePrice1 = tagPrintModel.salePrice,
                        flag = 0,
-                       weight = tagPrintModel.itemsize,
+                       itemsize = tagPrintModel.itemsize,
                        rq = "",
-                       baoZhiQi=!string.IsNullOrEmpty(tagPrintModel.CanSellDay)?tagPrintModel.CanSellDay:"0",
+                       CanSellDay=!string.IsNullOrEmpty(tagPrintModel.CanSellDay)?tagPrintModel.CanSellDay:"0",
                        regionName="",
                        invcodeStrTaiZhang=""
                     }

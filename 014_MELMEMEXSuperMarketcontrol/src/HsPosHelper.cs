@@ -235,6 +235,8 @@ namespace MELMEMEX.SuperMarket.control
         /// </summary>
         public bool TryGetResponse(out HsPayResult response)
         {
+            // Mono's SerialPort never raises DataReceived, so each poll also reads what has arrived.
+            if (IsOpen) OnDataReceived(_serialPort, null);
             lock (_lock)
             {
                 if (_response != null)

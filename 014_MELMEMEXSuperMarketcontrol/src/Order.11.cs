@@ -13,7 +13,7 @@ namespace MELMEMEX.SuperMarket.control
 
         /// <summary>
         /// Builds the customer receipt for one transaction and sends it to the POS printer. Returns
-        /// Success only when the printer layer answers "ok". Any exception, including an empty
+        /// Success only when the printer layer answers "ok" (LPT answers "OK"). Any exception, including an empty
         /// payList or a missing CompanyName/AccBrandName entry, is caught and returned as Error
         /// with the message.
         /// </summary>
@@ -296,7 +296,7 @@ namespace MELMEMEX.SuperMarket.control
                 if (billInfo.kitInter != "")
                 {
                     var result = PosPrint.PrintSetting.Print(json, kitbill, null, false);
-                    if (result == "ok")
+                    if (result.ToLower() == "ok")
                     {
                         MELMEMEX.Common.Utility.LogHelper.WriteLog("打印成功");
                         return MELMEMEX.Common.AjaxResult.Success("打印成功");

@@ -616,6 +616,7 @@ namespace MELMEMEX.SuperMarket.control
                             // The handler is attached after Open, so bytes that arrive during
                             // opening raise no event until the threshold is reached again.
                             serialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceviedHandler);
+                            serialPoll = new System.Threading.Timer(_ => { if (serialPort.IsOpen && serialPort.BytesToRead >= serialPort.ReceivedBytesThreshold) DataReceviedHandler(serialPort, null); }, null, 500, 500);
                         }
                     }
 

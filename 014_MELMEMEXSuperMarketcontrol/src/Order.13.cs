@@ -33,6 +33,8 @@ namespace MELMEMEX.SuperMarket.control
         private string WeightDevType = "";
         private  string WeightDevSPValue = "";
         public static SerialPort serialPort = null;
+        // Mono's SerialPort never raises DataReceived, so this timer hands the handler what has arrived.
+        private static System.Threading.Timer serialPoll;
         private void DataReceviedHandler(object sender, SerialDataReceivedEventArgs e)
         {
             string text = "";
@@ -384,7 +386,7 @@ namespace MELMEMEX.SuperMarket.control
             {
                 using (Ping pingSender = new Ping())
                 {
-                    string hostname = "180.76.76.76"; //hostname
+                    string hostname = System.Configuration.ConfigurationManager.AppSettings["NetCheckHost"]; //hostname
                     string data = "www.vendor.example";
                     byte[] buffer = Encoding.ASCII.GetBytes(data);
                     int timeout = 1000; //1 second

@@ -129,7 +129,7 @@ namespace MELMEMEX.SuperMarket.control
                         }
                     }
                 }
-                if ((payway != "WxBarcode" && payway != "AliBarcode") || payway != "YsfBarcode")
+                if ((payway != "WxBarcode" && payway != "AliBarcode") && payway != "YsfBarcode")
                 {
                     if (!string.IsNullOrEmpty(MELMEMEX.Common.Utility.CacheUser.BarCode) || !string.IsNullOrEmpty(ScanCode))
                     {

@@ -88,7 +88,7 @@ namespace MELMEMEX.SuperMarket.control
                     }
                     // A different or empty account date means a new day, so both the transaction
                     // and the shift sequences restart at 1.
-                    if (AccDate.Equals(now))
+                    if (now.Equals(AccDate))
                     {
                         tranNoInt = int.Parse(tranNo) + 1;
                         // The last five characters of the shift flow number are its running

@@ -849,6 +849,73 @@ namespace MELMEMEX.SuperMarket.control
             }
         }
 
+        #region 大华条码秤（秤、秤商品、传秤文件）
+        public string SaveBalanceinfo(string model)
+        {
+            return JsonConvert.SerializeObject(AjaxResult.Success(new UserBll().SaveBalanceinfo(JsonConvert.DeserializeObject<TblBalanceinfoModel>(model))));
+        }
+        public string UpBalanceinfo(string model)
+        {
+            return JsonConvert.SerializeObject(AjaxResult.Success(new UserBll().UpBalanceinfo(JsonConvert.DeserializeObject<TblBalanceinfoModel>(model))));
+        }
+        public string dzcDelOneByTId(int tId)
+        {
+            return JsonConvert.SerializeObject(AjaxResult.Success(new UserBll().dzcDelOneByTId(tId)));
+        }
+        public string addbalanceplu(string model)
+        {
+            return JsonConvert.SerializeObject(AjaxResult.Success(new UserBll().addbalanceplu(JsonConvert.DeserializeObject<TblBalancepluModel>(model))));
+        }
+        public string UpBalanceplu(string model)
+        {
+            return JsonConvert.SerializeObject(AjaxResult.Success(new UserBll().UpBalanceplu(JsonConvert.DeserializeObject<TblBalancepluModel>(model))));
+        }
+        public string BalancepluDelOneByTId(int tId)
+        {
+            return JsonConvert.SerializeObject(AjaxResult.Success(new UserBll().BalancepluDelOneByTId(tId)));
+        }
+        public string delBalancepluAll()
+        {
+            return JsonConvert.SerializeObject(AjaxResult.Success(new UserBll().delBalancepluAll()));
+        }
+        public string GetBalanceInfo()
+        {
+            CacheUser cu = CacheUser.GetCacheUser();
+            return JsonConvert.SerializeObject(AjaxResult.Success(new UserBll().GetBalanceInfo(int.Parse(cu.tAccount), cu.wareHouseID)));
+        }
+        public string GetBalancepluList()
+        {
+            CacheUser cu = CacheUser.GetCacheUser();
+            return JsonConvert.SerializeObject(AjaxResult.Success(new UserBll().GetBalancepluList(int.Parse(cu.tAccount), cu.wareHouseID)));
+        }
+        public string GetBalanceplu_productno(string productno)
+        {
+            CacheUser cu = CacheUser.GetCacheUser();
+            return JsonConvert.SerializeObject(AjaxResult.Success(new UserBll().GetBalanceplu_productno(int.Parse(cu.tAccount), cu.wareHouseID, productno)));
+        }
+        public string Getmax_flowno()
+        {
+            CacheUser cu = CacheUser.GetCacheUser();
+            return JsonConvert.SerializeObject(AjaxResult.Success(new UserBll().Getmax_flowno(int.Parse(cu.tAccount), cu.wareHouseID)));
+        }
+        public void updateDhip(string ipAddress, string Version)
+        {
+            Common.updateDhip(ipAddress, Version);
+        }
+        public void updateDhpluversion(string Version)
+        {
+            Common.updateDhpluversion(Version);
+        }
+        public void updateDhplupathname()
+        {
+            Common.updateDhplupathname();
+        }
+        public void pushDhpludata(string data, bool shouldWriteToOptionalFile)
+        {
+            Common.pushDhpludata(data, shouldWriteToOptionalFile);
+        }
+        #endregion
+
         /// <summary>
         /// 保存厨打设置
         /// </summary>

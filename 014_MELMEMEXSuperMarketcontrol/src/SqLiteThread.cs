@@ -57,6 +57,7 @@ namespace MELMEMEX.SuperMarket.control
                 bool isok17 = false;
                 bool isok18 = false;
                 bool isok20 = false;
+                bool isok23 = false;
                 bool isok36 = false;
                 bool isok37 = false;
                 bool isok39 = false;
@@ -181,7 +182,7 @@ namespace MELMEMEX.SuperMarket.control
                 isok41 = downloadbll.DownLoadApiData<TsSysInfoModel>(true, CacheUser.Token);
                 CacheUser.downIndex = 14;
                 //码表设定
-                isok20 = downloadbll.DownLoadApiData<TblCodeInfoModel>(true, CacheUser.Token);
+                isok23 = downloadbll.DownLoadApiData<TblCodeInfoModel>(true, CacheUser.Token);
                 CacheUser.downIndex = 15;
                 //折扣定义
                 isok42 = downloadbll.DownLoadApiData<TblDiscountModel>(true, CacheUser.Token);

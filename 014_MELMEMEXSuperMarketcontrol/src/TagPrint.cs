@@ -115,6 +115,13 @@ namespace MELMEMEX.SuperMarket.control
             return JsonConvert.SerializeObject(AjaxResult.Success(posinfo, "成功"));
         }
         /// <summary>
+        /// 打开标签设计器（DalmeRio，使用收银的数据库）
+        /// </summary>
+        public void startLabelDesigner()
+        {
+            HttpUtils.StartExeWithArgs();
+        }
+        /// <summary>
         /// 标签打印
         /// </summary>
         /// <param name="model1"></param>

@@ -268,6 +268,7 @@ namespace MELMEMEX.SuperMarket.control
         /// </summary>
         /// <param name="order"></param>
         /// <returns></returns>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]//各平台定时器同时触发，Tid取最大值+1须串行
         public static bool AddOrdInfo(TALVITOR.Model.ServerResult.ServerResultOrderDetail order, string from)
         {
             DataBase db = new DataBase(true);

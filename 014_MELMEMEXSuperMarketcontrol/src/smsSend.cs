@@ -17,14 +17,15 @@ namespace MELMEMEX.SuperMarket.control
     /// </summary>
     public class smsSend
     {
-        static string url = "http://service.winic.org/sys_port/gateway/?";
+        static string smsHost = System.Configuration.ConfigurationManager.AppSettings["SmsHost"]; //短信网关地址
+        static string url = smsHost + "/sys_port/gateway/?";
         static string strUid = "id="; //用户帐号 
         static string strKey = "&pwd="; //接口安全秘钥 
         static string strMob = "&to="; //手机号码 
         static string strContent = "&content="; //短信内容
         static string time = "&time="; //短信预约发送时间
 
-        private static string url1 = "http://master.pos-vendor.example/handler/SaasClientHandler.ashx?biz=sms-send"; //短信平台接口地址
+        private static string url1 = smsHost + "/handler/SaasClientHandler.ashx?biz=sms-send"; //短信平台接口地址
 
         /// <summary>
         /// 发送短信
@@ -50,7 +51,7 @@ namespace MELMEMEX.SuperMarket.control
             else
             {
                 Content = Content.Replace("x", "").Replace("X", "");
-                url = "http://service.winic.org/sys_port/gateway/?" + strUid + System.Web.HttpUtility.UrlEncode(username, Encoding.GetEncoding("GB2312")) + strKey + System.Web.HttpUtility.UrlEncode(password, Encoding.GetEncoding("GB2312")) + strMob + System.Web.HttpUtility.UrlEncode(mobile, Encoding.GetEncoding("GB2312")) + strContent + System.Web.HttpUtility.UrlEncode(Content, Encoding.GetEncoding("GB2312")) + time;
+                url = smsHost + "/sys_port/gateway/?" + strUid + System.Web.HttpUtility.UrlEncode(username, Encoding.GetEncoding("GB2312")) + strKey + System.Web.HttpUtility.UrlEncode(password, Encoding.GetEncoding("GB2312")) + strMob + System.Web.HttpUtility.UrlEncode(mobile, Encoding.GetEncoding("GB2312")) + strContent + System.Web.HttpUtility.UrlEncode(Content, Encoding.GetEncoding("GB2312")) + time;
 
                 string sTemp = null;
 
@@ -131,7 +132,7 @@ namespace MELMEMEX.SuperMarket.control
             string securityIdNew = MELMEMEX.Common.Encrypt.Base64Encode(t).Replace("=", "-").Replace("/", ")").Replace("+", "(");
 
 
-            string url = url1 + "&t=" + securityIdNew + "&content=" + Content + "&mobile=" + mobile + "&dsTime=" + DateTime.Now.ToString() + "&xml=n&orgJsdata=" + orgJsdata;
+            string url = url1 + "&t=" + securityIdNew + "&content=" + System.Web.HttpUtility.UrlEncode(Content) + "&mobile=" + System.Web.HttpUtility.UrlEncode(mobile) + "&dsTime=" + System.Web.HttpUtility.UrlEncode(DateTime.Now.ToString()) + "&xml=n&orgJsdata=" + System.Web.HttpUtility.UrlEncode(orgJsdata);
             HttpUtils httpUtils = new HttpUtils();
             string s = httpUtils.HttpGet(url);
             try

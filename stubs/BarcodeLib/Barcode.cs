@@ -1,5 +1,7 @@
 // Stands in for BarcodeLib's Barcode (not served by NuGet): only the members 012 PosPrint calls;
 // ZXing.Net encodes and draws the bars, and the label text below them when IncludeLabel.
+// UCC12 callers (012 TagPrintSetting) pass 12-digit UPC-A or 13-digit EAN-13 codes (store codes,
+// weighed-goods codes with an EAN-13 check digit), so 13 digits are drawn as EAN-13.
 using System;
 using System.Drawing;
 using ZXing;
@@ -30,7 +32,7 @@ namespace BarcodeLib
         {
             BarcodeWriter writer = new BarcodeWriter
             {
-                Format = type == TYPE.CODE128 ? BarcodeFormat.CODE_128 : type == TYPE.LOGMARS ? BarcodeFormat.CODE_39 : BarcodeFormat.UPC_A,
+                Format = type == TYPE.CODE128 ? BarcodeFormat.CODE_128 : type == TYPE.LOGMARS ? BarcodeFormat.CODE_39 : data.Length == 13 ? BarcodeFormat.EAN_13 : BarcodeFormat.UPC_A,
                 Options = new EncodingOptions { Width = Width, Height = Height, PureBarcode = !IncludeLabel },
                 Renderer = new BitmapRenderer { Background = BackColor, Foreground = ForeColor, TextFont = LabelFont }
             };

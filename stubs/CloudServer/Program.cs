@@ -1,6 +1,7 @@
 // Stands in for the vendor's cloud back-end: a local replacement for tests and tries.
 // Usage: mono CloudServer.exe --port 18080 --db store.sqlite [--seed seed.sql] [--token-hours 24]
-// Listens on 127.0.0.1 only and answers the sign-in and sync calls the till makes to ApiHost / ApiHost244.
+// Listens on 127.0.0.1 only and answers the sign-in and sync calls the till makes to ApiHost / ApiHost244,
+// members, sub-cards and coupons (Members.cs), products (Products.cs) and take-out / group-buy calls to WmApiHost (TakeOut.cs).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

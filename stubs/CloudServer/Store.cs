@@ -1,6 +1,7 @@
 // Stands in for the vendor's cloud back-end: a local replacement for tests and tries.
 // The store is one SQLite file. Its data tables carry the till's table names and columns (made by the seed SQL);
-// the srv_* tables are this server's own (accounts, tokens, POS bindings, take-out config marks).
+// the srv_* tables are this server's own (accounts, tokens, POS bindings, take-out config marks, take-out orders and certs,
+// group-buy coupons, the shared barcode library).
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
@@ -27,7 +28,14 @@ CREATE TABLE IF NOT EXISTS srv_posdef (TAccount INTEGER, WareHouseID TEXT, PosNo
 CREATE TABLE IF NOT EXISTS srv_wmconfig (TAccount INTEGER, WareHouseID TEXT, PosNo TEXT, WriteUtc TEXT, PRIMARY KEY (TAccount, WareHouseID, PosNo));
 CREATE TABLE IF NOT EXISTS pos_tranflow (SvrId INTEGER PRIMARY KEY AUTOINCREMENT, TAccount INTEGER, WarehouseID TEXT, flowno TEXT, operDate TEXT);
 CREATE TABLE IF NOT EXISTS pos_tranpay (SvrId INTEGER PRIMARY KEY AUTOINCREMENT, TAccount INTEGER, WarehouseID TEXT, flowno TEXT, operDate TEXT);
-CREATE TABLE IF NOT EXISTS pos_shift (SvrId INTEGER PRIMARY KEY AUTOINCREMENT, TAccount INTEGER, WarehouseID TEXT, flowno TEXT);");
+CREATE TABLE IF NOT EXISTS pos_shift (SvrId INTEGER PRIMARY KEY AUTOINCREMENT, TAccount INTEGER, WarehouseID TEXT, flowno TEXT);
+CREATE TABLE IF NOT EXISTS srv_wmcert (SecurityId TEXT PRIMARY KEY, TAccount INTEGER);
+CREATE TABLE IF NOT EXISTS srv_wmorder (Id INTEGER PRIMARY KEY AUTOINCREMENT, TAccount INTEGER, WareHouseID TEXT, WmFrom TEXT, FlowNo TEXT, State TEXT, Pending TEXT,
+  CustName TEXT, CustTel TEXT, CustAddr TEXT, CustRemark TEXT, ShippingFee TEXT, BoxPrice TEXT, BoxNum TEXT, Income TEXT, DeliveryTime TEXT,
+  OpenId TEXT, InvoiceType TEXT, InvoiceTitle TEXT, TaxpayerId TEXT, Items TEXT, Pays TEXT, CreateUtc TEXT, UNIQUE (TAccount, WmFrom, FlowNo));
+CREATE TABLE IF NOT EXISTS srv_groupon (Platform TEXT, Code TEXT, TAccount INTEGER, EncryptedCode TEXT, Title TEXT, SkuId TEXT, MarketPrice NUMERIC, PayPrice NUMERIC,
+  Qty INTEGER, UsedQty INTEGER, ExpireTime TEXT, VerifyToken TEXT, VerifyId TEXT, CertificateId TEXT, EOrderId TEXT, PRIMARY KEY (Platform, Code));
+CREATE TABLE IF NOT EXISTS srv_productlib (Barcode TEXT PRIMARY KEY, Name TEXT, SpellName TEXT, Price NUMERIC, Brand TEXT, ImageUrl TEXT);");
         }
 
         public static bool IsIdent(string s) => s != null && Ident.IsMatch(s);

@@ -157,10 +157,10 @@ namespace MELMEMEX.SuperMarket
             co.MultiThreadedMessageLoop = true;// 单线程模式会引起卡顿: 用cpu进行多线程消息循环
             co.Locale = "zh-CN";// 简体中文
             co.AcceptLanguageList = "zh-CN,zh";// 简体中文
-            co.CefCommandLineArgs.Add("–disable-web-security", "1");// 禁用web安全，解决浏览器跨域问题
+            co.CefCommandLineArgs.Add("disable-web-security", "1");// 禁用web安全，解决浏览器跨域问题
             co.CefCommandLineArgs.Add("disable-gpu", "1");// 启动时禁用GPU
             co.CefCommandLineArgs.Add("force-device-scale-factor", _scaleFactor);// 强制进行缩放
-            co.CefCommandLineArgs.Add("proxy-aut-detect", "0");// 代理自动检测
+            co.CefCommandLineArgs.Add("proxy-auto-detect", "0");// 代理自动检测
             co.CefCommandLineArgs.Add("no-proxy-server", "1");// 没有代理服务
             co.CefCommandLineArgs.Add("enable-media-stream", "1");// 支持方式访问摄像头&麦克风
             co.CefCommandLineArgs.Add("enable-speech-input", "1");// 语音输入
@@ -489,7 +489,7 @@ namespace MELMEMEX.SuperMarket
                     }
                     else
                     {
-                        SPvalue = 0;
+                        SPvalue = wt.ConvertToDecimal(1);
                     }
 
                     CacheUser.WtManualConfirmWeight = Decimal.Parse(wt);
@@ -511,7 +511,7 @@ namespace MELMEMEX.SuperMarket
                         }
                         else
                         {
-                            SPvalue = 0;
+                            SPvalue = wt.ConvertToDecimal(1);
                         }
                         CacheUser.WtManualConfirmWeight = Decimal.Parse(wt);
                         CacheUser.WeightStatus = weightStatus;
@@ -795,8 +795,8 @@ namespace MELMEMEX.SuperMarket
     {
         public readonly Form _form;
         /// <summary>
-        /// Static, so the most recently constructed FormEvent decides which browser loginInit and
-        /// mainChange use.
+        /// Static, set only by the till window's FormEvent, so Form2's customer screen never takes
+        /// over the browser that loginInit and mainChange use.
         /// </summary>
         public static ChromiumWebBrowser browser;
         /// <summary>
@@ -809,7 +809,7 @@ namespace MELMEMEX.SuperMarket
         {
             _form = form;
         
-            browser = browser1;
+            if (!(form is Form2)) browser = browser1;
         }
 
         public void minFormSize()

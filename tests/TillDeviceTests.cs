@@ -1,0 +1,419 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using DataAccess;
+using DalmeRio.PrintSDK.IO;
+using DalmeRio.PrintSDK.Models;
+using MELMEMEX.Common.Utility;
+using Xunit;
+
+namespace Tests
+{
+    // Issues 13 and 14: the till's devices through its page objects, each device a plain stand-in:
+    // a serial device is this test at the other end of a socat pseudo-terminal pair, a native one a stub library.
+    [Collection("Till")]
+    public class TillDeviceTests
+    {
+        private readonly TillFixture till;
+
+        public TillDeviceTests(TillFixture till)
+        {
+            this.till = till;
+        }
+
+        // One setting row in the till's local database: ts_posinfo of this POS, ts_baseInfo, ts_sysinfo or ts_scInfo.
+        private static void Setting(string table, string name, string value)
+        {
+            var db = new DataBase(true);
+            string key = table == "ts_posinfo" ? "paraName" : table == "ts_baseInfo" ? "pname" : "PName";
+            db.Execute($"delete from {table} where {key}=@name", new { name });
+            db.Execute(table == "ts_posinfo" ? "insert into ts_posinfo (TAccount, warehouseId, posno, paraName, paraValue) values (10001, '001', '001', @name, @value)"
+                : table == "ts_baseInfo" ? "insert into ts_baseInfo (pname, pvalue) values (@name, @value)"
+                : table == "ts_sysinfo" ? "insert into ts_sysinfo (TAccount, PName, PValue) values (10001, @name, @value)"
+                : "insert into ts_scInfo (TAccount, warehouseId, PName, PValue) values (10001, '001', @name, @value)", new { name, value });
+        }
+
+        // A serial device: socat joins `port`, which the till opens, to `port`.dev, which the test opens as the device.
+        private sealed class Device : IDisposable
+        {
+            private readonly Process socat;
+            public readonly SerialPort Port;
+
+            public Device(string port)
+            {
+                File.Delete(port);
+                socat = Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={port},ignoreeof pty,raw,echo=0,link={port}.dev,ignoreeof") { UseShellExecute = false });
+                for (int i = 0; i < 50 && !(File.Exists(port) && File.Exists(port + ".dev")); i++)
+                    Thread.Sleep(100);
+                Port = new SerialPort(port + ".dev", 9600) { ReadTimeout = 3000, Encoding = Encoding.GetEncoding(28591) };
+                Port.Open();
+            }
+
+            // What the till has sent within `ms`.
+            public string Received(int ms = 1000)
+            {
+                Thread.Sleep(ms);
+                return Port.ReadExisting();
+            }
+
+            public void Dispose()
+            {
+                Port.Close();
+                socat.Kill();
+                socat.WaitForExit();
+            }
+        }
+
+        // Scripts the till runs on its page (the stand-in browser writes them to the console) while `act` runs and until `until` shows.
+        private static string Scripts(Action act, string until)
+        {
+            TextWriter old = Console.Out;
+            var text = new StringWriter();
+            Console.SetOut(TextWriter.Synchronized(text));
+            try
+            {
+                act();
+                for (int i = 0; i < 100 && !text.ToString().Contains(until); i++)
+                    Thread.Sleep(100);
+                return text.ToString();
+            }
+            finally
+            {
+                Console.SetOut(old);
+            }
+        }
+
+        [Fact]
+        public void Scale_WeightReachesThePage_ByReadListenerAndDisplayCallback_ZeroAndTare()
+        {
+            Setting("ts_posinfo", "WeightDevType", "ACS-30");
+            Setting("ts_posinfo", "WeightDevRate", "9600");
+            Setting("ts_posinfo", "WtDevRoundOp", "0.00");
+            Setting("ts_posinfo", "WeightDevSPValue", "");
+            Setting("ts_posinfo", "WtManualConfirm", "");
+            Assert.Contains("未配置取重秤端口", till.Call("order.getWeight()"));
+            Setting("ts_posinfo", "WeightDevCom", "/tmp/till_scale");
+            using (var scale = new Device("/tmp/till_scale"))
+            {
+                bool on = true;
+                var sender = new Thread(() => { while (on) { scale.Port.Write("ST GS +  1.234kg\r\n"); Thread.Sleep(50); } });
+                sender.Start();
+                try
+                {
+                    Assert.Equal("{\"IsError\":false,\"Message\":\"取重成功\",\"Data\":\"1.23\"}", till.Call("order.getWeight()"));
+                    Assert.Contains("\"Data\":\"1.234\"", till.Call("order.getWeightTest(\"ACS-30\", \"/tmp/till_scale\", \"9600\", \"0.000\")"));
+                    Assert.Contains("端口或波特率设置错误", till.Call("order.getWeightTest(\"ACS-30\", \"/tmp/no_scale\", \"9600\", \"\")"));
+                    Assert.Contains("一体秤请退出系统", till.Call("order.getWeightTest(\"TOP-OS2X\", \"/tmp/till_scale\", \"9600\", \"\")"));
+
+                    // Listener mode: the scale's readings are pushed to the page as they change.
+                    Setting("ts_posinfo", "WtManualConfirm", "I");
+                    string pushed = Scripts(() => Assert.Contains("\"Data\":\"ok\"", till.Call("order.getWeight1()")), "getAutoWeight");
+                    Assert.Contains("script: window.getAutoWeight(1.23,'S')", pushed);
+                    Assert.Equal("{\"IsError\":false,\"Message\":\"取重成功\",\"Data\":1.234}", till.Call("order.getWeightOnly()"));
+                }
+                finally
+                {
+                    on = false;
+                    sender.Join();
+                    MELMEMEX.SuperMarket.control.Order.serialPort.Close();
+                }
+            }
+
+            // The weighing display (TOP-OS2X) calls back with each reading, registered as Form1_Load does for that type; zero and tare make it report 0.
+            Setting("ts_posinfo", "WeightDevType", "TOP-OS2X");
+            DllClass.__SetCallBackFunc("IS1INFO", till.Form.DisplayIS1Info);
+            Setting("ts_posinfo", "WeightDevSPValue", "1000");
+            string shown = Scripts(() => DllClass.Callback("S", "", "0.4567", "kg", 0), "getAutoWeight");
+            Assert.Contains("script: window.getAutoWeight(460.00,'S')", shown);
+            Assert.Contains("\"Data\":460.00", till.Call("order.getWeight()"));
+            Assert.Contains("script: window.getAutoWeight(0.00,'S')", Scripts(() => till.Call("order.reset()"), "getAutoWeight"));
+            Assert.Contains("script: window.getAutoWeight(0.00,'S')", Scripts(() => till.Call("order.peel()"), "getAutoWeight"));
+            Setting("ts_posinfo", "WeightDevType", "");
+        }
+
+        [Fact]
+        public void Scanner_CodeTypedFastAndEndedWithEnterReachesGetBarCode()
+        {
+            till.Call("order.clearBarCode()");
+            till.Form.Invoke(new Action(() => { till.Form.Activate(); SendKeys.SendWait("69 01234-567892{ENTER}"); }));
+            for (int i = 0; i < 30 && till.Call("order.getBarCode()") == ""; i++)
+                Thread.Sleep(100);
+            Assert.Equal("6901234567892", till.Call("order.getBarCode()"));
+            Assert.Equal("", till.Call("order.getKeyCode()"));
+            till.Call("order.clearBarCode()");
+            Assert.Equal("", till.Call("order.getBarCode()"));
+        }
+
+        [Fact]
+        public void CashDrawerAndPoleDisplay_GetTheirCommands()
+        {
+            Setting("ts_posinfo", "CashDrawerCode", "27,112,0,60,255");
+            Setting("ts_posinfo", "CashDrawerType", "NONE");
+            Assert.Contains("请设置正确的钱箱参数", till.Call("order.openMoneyBox(\"\")"));
+            Setting("ts_posinfo", "CashDrawerType", "/tmp/till_COM5");
+            using (var drawer = new Device("/tmp/till_COM5"))
+            {
+                Assert.Equal("{\"IsError\":false,\"Message\":null,\"Data\":\"开钱箱成功\"}", till.Call("order.openMoneyBox(\"\")"));
+                Assert.Equal(new byte[] { 27, 112, 0, 60, 255 }, Encoding.GetEncoding(28591).GetBytes(drawer.Received()));
+            }
+            Setting("ts_posinfo", "CashDrawerType", "0");
+
+            CacheUser.LineDisplayPort = "/tmp/till_pole";
+            using (var pole = new Device("/tmp/till_pole"))
+            {
+                till.Call("order.guestShowed(\"12.345\", \"2\")");
+                Assert.Equal("\x1bs2\x1bQA12.35\r", pole.Received());
+            }
+            CacheUser.LineDisplayPort = "";
+        }
+
+        [Fact]
+        public void Sound_EveryClipTheAnnouncementsNameShipsBesideTheTill()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory + "sound/";
+            string[] clips = { "wmNotify_Mt", "wmCancel_Mt", "wmNotify_Ele", "wmCancel_Ele", "wmNotify_YcWm", "wmCancel_YcWm", "wxPay", "aliPay", "PaySuccess",
+                "合计", "付款", "找零", "AiSound_Get", "AiSound_Add", "AiSound_GetNull", "PLU" };
+            foreach (string clip in clips.Concat("零壹贰叁肆伍陆柒捌玖拾佰仟万亿元角分整".Select(c => c.ToString())))
+                using (var player = new System.Media.SoundPlayer(dir + clip + ".wav"))
+                    player.Load();
+            till.Call("order.playSoundKX(\"12.5\", \"total\")");
+        }
+
+        [Fact]
+        public void IcCard_IssuedReadAndChargedWithTheShopKey_AnotherKeyRefused()
+        {
+            Setting("ts_sysinfo", "icCard_using", "2");
+            Setting("ts_sysinfo", "icCardPrivateKey", "A1B2C3");
+            Setting("ts_sysinfo", "icCardPOSNeedPass", "Y");
+            Assert.Equal("{\"IsError\":false,\"Message\":\"2\",\"Data\":\"2\"}", till.Call("member.getIcCardInit(\"Y\")"));
+            Assert.Contains("\"icCardPOSNeedPass\":\"Y\"", till.Call("member.getIcCardPOSNeedPass()"));
+
+            string written = till.Call("member.getICCardWrite(\"M0002\", \"01\", \"\", \"2030-12-31\", \"Y\")");
+            Assert.Contains("\"IsError\":false", written);
+            string read = till.Call("member.getReadIcCard()");
+            Assert.Contains("M0002", read);
+            Assert.Contains("\"IsError\":false", till.Call("member.mbRecharge(0, 50, \"\", \"A\", \"\")"));
+            Assert.Contains("50", till.Call("member.getReadIcCard()"));
+
+            Setting("ts_sysinfo", "icCardPrivateKey", "FFFFFF");
+            Assert.Contains("卡片密码与当前发卡密码不同", till.Call("member.getReadIcCard()"));
+            Setting("ts_sysinfo", "icCardPrivateKey", "A1B2C3");
+            Setting("ts_sysinfo", "icCard_using", "");
+        }
+
+        [Fact]
+        public void Camera_FrameReachesThePage()
+        {
+            string opened = Scripts(() => till.Call("aforgecameracapture.getCameraCapture()"), "IsOpencamera");
+            Assert.Contains("script: window.getdeviceName([", opened);
+            Assert.Contains("script: window.IsOpencamera([", opened);
+            Thread.Sleep(500);
+            Assert.Contains("script: window.updateCameraImage('data:image/png;base64,", Scripts(() => till.Call("aforgecameracapture.imgCameraCapture()"), "updateCameraImage"));
+            till.Call("aforgecameracapture.outCameraCapture()");
+        }
+
+        [Fact]
+        public void Tags_PrintTheirPricesAndBarcodesToThePdfQueue()
+        {
+            foreach (var s in new[] { ("POSBalanceFlag", "20"), ("POSBalanceQtyRdExt", "3"), ("POSBalanceAmtRound", "2"), ("POSBalanceQtyRound", "3"), ("POSBalanceCalcType13", "A") })
+                Setting("ts_scInfo", s.Item1, s.Item2);
+            Setting("ts_baseInfo", "TagWindowsPrintName", "");
+            Setting("ts_baseInfo", "TagPrintSize", "25");
+            Setting("ts_baseInfo", "TagPrintTitle", "Demo Shop");
+            const string cola = "{\"foodName\":\"Cola 330ml\",\"foodNo\":\"6901234567892\",\"salePrice\":3.5,\"qty\":2,\"sumPrice\":7,\"printCount\":1,\"IsWeight\":\"0\",\"CanSellDay\":\"180\"}";
+            const string apples = "{\"foodName\":\"Apples\",\"foodNo\":\"00012\",\"salePrice\":8,\"qty\":1.5,\"sumPrice\":12,\"printCount\":1,\"IsWeight\":\"1\",\"CanSellDay\":\"0\"}";
+            Assert.Contains("请设置标签驱动名称", till.Call("tagprint.tagPrint(" + Newtonsoft.Json.JsonConvert.SerializeObject(cola) + ")"));
+            Setting("ts_baseInfo", "TagWindowsPrintName", "PDF");
+
+            DateTime since = DateTime.Now;
+            Assert.Contains("打印成功", till.Call("tagprint.tagPrint(" + Newtonsoft.Json.JsonConvert.SerializeObject(cola) + ")"));
+            string text = PdfText(since, "7.00");
+            Assert.Contains("Cola 330ml", text);
+            Assert.Contains("3.50", text);
+            Assert.Contains("保质期:180", text);
+
+            // A label file from the designer: weighed goods get the scale code (flag 20, code 00012, total 12.00 as 001200, EAN-13 check digit).
+            string label = AppDomain.CurrentDomain.BaseDirectory + "till-tag.json";
+            var design = new LabelDesign { Width = 60, Height = 40 };
+            design.Elements.Add(new LabelElement { Type = "商品名称", X = 2, Y = 2, Width = 56, Height = 6 });
+            design.Elements.Add(new LabelElement { Type = "零售价", X = 2, Y = 9, Width = 25, Height = 6, DecimalPlaces = 2 });
+            design.Elements.Add(new LabelElement { Type = "销售金额", X = 30, Y = 9, Width = 25, Height = 6, DecimalPlaces = 2 });
+            design.Elements.Add(new LabelElement { Type = "商品条码", X = 2, Y = 17, Width = 56, Height = 6 });
+            design.Elements.Add(new LabelElement { Type = "门店名称", X = 2, Y = 25, Width = 56, Height = 6 });
+            LabelSaver.SaveToFile(design, label);
+            Setting("ts_baseInfo", "TagPrintURL", label);
+            since = DateTime.Now;
+            Assert.Contains("打印成功", till.Call("tagprint.tagPrintBymodel(" + Newtonsoft.Json.JsonConvert.SerializeObject(apples) + ")"));
+            text = PdfText(since, "12.00");
+            Assert.Contains("Apples", text);
+            Assert.Contains("8.00", text);
+            Assert.Contains("2000012001200".Substring(0, 12) + MELMEMEXCheck("200001200120"), text);
+            Assert.Contains("Demo Shop", text);
+        }
+
+        private static string MELMEMEXCheck(string twelve)
+        {
+            return PosPrint.TagPrintSetting.getCheckCode(twelve).ToString();
+        }
+
+        // Text of the PDFs the CUPS PDF queue has written since `since`, once one holds `expect`.
+        private static string PdfText(DateTime since, string expect)
+        {
+            string text = "";
+            for (int i = 0; i < 100 && !text.Contains(expect); i++)
+            {
+                Thread.Sleep(200);
+                text = string.Concat(Directory.GetFiles("/var/spool/cups-pdf", "*.pdf", SearchOption.AllDirectories).Where(f => File.GetLastWriteTime(f) >= since.AddSeconds(-1)).Select(f =>
+                {
+                    var p = Process.Start(new ProcessStartInfo("pdftotext", $"\"{f}\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+                    string t = p.StandardOutput.ReadToEnd();
+                    p.WaitForExit();
+                    return t;
+                }));
+            }
+            return text;
+        }
+
+        [Fact]
+        public void VideoOverlayAndChargeTerminal_AnswerTheirCalls()
+        {
+            Setting("ts_baseInfo", "WFOSDEnabled", "Y");
+            Setting("ts_baseInfo", "WFOSDIp", "127.0.0.1");
+            Assert.Contains("请至少输入一行要发送的文字", till.Call("posinfo.testWfOsd(\"{}\")"));
+            Assert.Equal("{\"IsError\":false,\"Message\":null,\"Data\":\"发送成功\"}", till.Call("posinfo.testWfOsd(\"{\\\"texts\\\":[\\\"Cola 3.50\\\",\\\"\\\",\\\"Total 7.00\\\"]}\")"));
+
+            Setting("ts_baseInfo", "HsPosPortName", "/tmp/till_hs");
+            using (var terminal = new Device("/tmp/till_hs"))
+            {
+                bool on = true;
+                var answer = new Thread(() =>
+                {
+                    while (on)
+                    {
+                        string frame = terminal.Received(100);
+                        if (frame.Contains("\"money\":"))
+                            terminal.Port.Write(Frame(frame.Contains("\"money\":0.00") ? "{\"Result\":2,\"Msg\":\"cancel\"}" : "{\"Result\":0,\"CardId\":\"H001\",\"UserName\":\"Tom\",\"Money\":12.5,\"Balance\":87.5}"));
+                    }
+                });
+                answer.Start();
+                try
+                {
+                    Assert.Contains("连接成功，设备已响应", till.Call("hsPos.testConnect(\"/tmp/till_hs\")"));
+                    till.Call("hsPos.startPay(\"12.5\")");
+                    for (int i = 0; i < 50 && till.Call("hsPos.getPayResult()") == ""; i++)
+                        Thread.Sleep(100);
+                    Assert.Contains("\"Result\":0,\"UserId\":null,\"UserName\":\"Tom\",\"CardId\":\"H001\"", till.Call("hsPos.getPayResult()"));
+                    Assert.Equal("H001", CacheUser.HsCardId);
+                    Assert.Equal("false", till.Call("hsPos.isPayRunning()"));
+                    till.Call("hsPos.cancelPay()");
+                    Thread.Sleep(1500);
+                    Assert.Contains("\"Result\":2", till.Call("hsPos.getPayResult()"));
+                    Assert.Equal("", CacheUser.HsCardId);
+                    till.Call("hsPos.resetPayState()");
+                    Assert.Equal("", till.Call("hsPos.getPayResult()"));
+                }
+                finally
+                {
+                    on = false;
+                    answer.Join();
+                    till.Call("hsPos.close()");
+                }
+            }
+            till.Call("hsPos.startPay(\"0\")");
+            Assert.Contains("金额格式错误", till.Call("hsPos.getPayResult()"));
+        }
+
+        // A frame of the charge terminal's protocol: 32-byte header (length, protocol key, net password) and JSON.
+        private static string Frame(string json)
+        {
+            byte[] body = Encoding.UTF8.GetBytes(json), head = new byte[32];
+            BitConverter.GetBytes(body.Length).CopyTo(head, 0);
+            BitConverter.GetBytes(291578464u).CopyTo(head, 4);
+            BitConverter.GetBytes(153108577u).CopyTo(head, 8);
+            return Encoding.GetEncoding(28591).GetString(head.Concat(body).ToArray());
+        }
+
+        [Fact]
+        public void Ai_NotActivatedFromTheStart_WorksBehindTheActivation()
+        {
+            Assert.Contains("AI功能未激活或已过期", till.Call("aiHelper.aiInit()"));
+            string status = CacheUser.AIStatus;
+            CacheUser.AIStatus = "Y";
+            try
+            {
+                Assert.Contains("0,no recognition engine", till.Call("aiHelper.aiInit()"));
+            }
+            finally
+            {
+                CacheUser.AIStatus = status;
+            }
+        }
+
+        [Fact]
+        public void BarcodeScale_ScalesAndPlusKeptAndToolFilesWritten()
+        {
+            Assert.Contains("\"Data\":1", till.Call("posinfo.saveBalanceinfo(\"{\\\"TAccount\\\":10001,\\\"WarehouseID\\\":\\\"001\\\",\\\"balNo\\\":\\\"01\\\",\\\"balName\\\":\\\"Deli\\\",\\\"balIpAddr\\\":\\\"127.0.0.1\\\",\\\"balPort\\\":4001}\")"));
+            Assert.Contains("\"balName\":\"Deli\"", till.Call("posinfo.getBalanceInfo()"));
+            till.Call("posinfo.delBalancepluAll()");
+            Assert.Contains("\"Data\":0", till.Call("posinfo.getmax_flowno()"));
+            Assert.Contains("\"Data\":1", till.Call("posinfo.addbalanceplu(\"{\\\"TAccount\\\":10001,\\\"WarehouseID\\\":\\\"001\\\",\\\"flowno\\\":1,\\\"productno\\\":\\\"00012\\\",\\\"productName\\\":\\\"Apples\\\",\\\"salePrice\\\":8.5,\\\"CanQaDay\\\":7,\\\"ProductProp\\\":\\\"0\\\",\\\"DepNo\\\":\\\"01\\\"}\")"));
+            Assert.Contains("\"Data\":true", till.Call("posinfo.getBalanceplu_productno(\"00012\")"));
+            Assert.Contains("\"Data\":1", till.Call("posinfo.getmax_flowno()"));
+            string plus = till.Call("posinfo.getBalancepluList()");
+            Assert.Contains("\"productName\":\"Apples\"", plus);
+
+            foreach (var s in new[] { ("POSBalanceFlag", "20"), ("POSBalanceDSpPrice", "N"), ("POSBalancePluName", "A"), ("POSBalanceExportDir", "") })
+                Setting("ts_scInfo", s.Item1, s.Item2);
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            till.Call("posinfo.updateDhip(\"192.168.1.20,,192.168.1.21\", \"5\")");
+            till.Call("posinfo.updateDhpluversion(\"5\")");
+            till.Call("posinfo.updateDhplupathname()");
+            till.Call("posinfo.pushDhpludata(" + Newtonsoft.Json.JsonConvert.SerializeObject(Newtonsoft.Json.Linq.JObject.Parse(plus)["Data"].ToString()) + ", false)");
+            Assert.Equal("192.168.1.20\t5\r\n192.168.1.21\t5\r\n", File.ReadAllText(dir + "dhip.ini"));
+            Assert.Equal("PLU_VERSION\t5\r\n", File.ReadAllText(dir + "dhpluversion.ini"));
+            Assert.Equal("_PLU_PATH_\t" + dir + "_DHBalExport_.txt\r\n", File.ReadAllText(dir + "dhplupathname.ini"));
+            Assert.StartsWith("1P0001A0000012000850200000000700201", File.ReadAllText(dir + "_DHBalExport_.txt"));
+            Assert.EndsWith("##Apples\r\n", File.ReadAllText(dir + "_DHBalExport_.txt"));
+        }
+
+        [Fact]
+        public void LabelDesigner_OpensOnTheTillsOwnDatabase()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            // The tests' till reads DB_BASE_NAME middle-tests.db; the shipped till's is dbbaseDradaRo, the name the designer is handed.
+            File.Delete(dir + "dbbaseDradaRo");
+            Process.Start("ln", $"-s \"{dir}middle-tests.db\" \"{dir}dbbaseDradaRo\"").WaitForExit();
+            till.Call("tagprint.startLabelDesigner()");
+            Process designer = null;
+            for (int i = 0; i < 100 && designer == null; i++)
+            {
+                Thread.Sleep(100);
+                designer = Process.GetProcessesByName("DalmeRio").FirstOrDefault();
+            }
+            Assert.NotNull(designer);
+            try
+            {
+                Assert.Contains($"DalmeRio.exe -db {dir}dbbaseDradaRo -type YCSY", File.ReadAllText($"/proc/{designer.Id}/cmdline").Replace('\0', ' '));
+                string window = "";
+                for (int i = 0; i < 150 && !window.Contains("标签设计与打印系统"); i++)
+                {
+                    Thread.Sleep(200);
+                    var x = Process.Start(new ProcessStartInfo("xwininfo", "-root -tree") { UseShellExecute = false, RedirectStandardOutput = true });
+                    window = x.StandardOutput.ReadToEnd();
+                    x.WaitForExit();
+                }
+                Assert.Contains("标签设计与打印系统", window);
+            }
+            finally
+            {
+                designer.Kill();
+                designer.WaitForExit();
+            }
+        }
+    }
+}

@@ -1,0 +1,112 @@
+using System.Data.SQLite;
+using DataAccess;
+using MELMEMEX.Bll;
+using MELMEMEX.Common;
+using MELMEMEX.Common.Utility;
+using Xunit;
+
+namespace Tests
+{
+    // Issue 7: binding the POS, login, staff users, hot-selling list, download and upload, through the page object "user".
+    [Collection("Till")]
+    public class TillLoginTests
+    {
+        private readonly TillFixture till;
+
+        public TillLoginTests(TillFixture till)
+        {
+            this.till = till;
+        }
+
+        private static string Local(string sql)
+        {
+            return new DataBase(true).ExecuteScalar(sql);
+        }
+
+        private static string Cloud(string sql)
+        {
+            using (var conn = new SQLiteConnection("Data Source=" + TillFixture.Store))
+            {
+                conn.Open();
+                return new SQLiteCommand(sql, conn).ExecuteScalar()?.ToString();
+            }
+        }
+
+        [Fact]
+        public void BindAndLogin_DownloadTheStoreAndFillCacheUser()
+        {
+            Assert.Contains("\"IsError\":false", till.BindReply);
+            Assert.Contains("\"IsError\":false", till.LoginReply);
+            Assert.Equal("50001", Local("select count(*) from tbl_stock"));   // two pages of 50000
+            Assert.Equal(Cloud("select count(*) from ts_sysinfo"), Local("select count(*) from ts_sysinfo"));
+            Assert.Equal("001", CacheUser.posNo);
+            Assert.Equal("Admin", CacheUser.GetCacheUser().userName);
+            Assert.Equal("Supermarket", CacheUser.productName);
+            Assert.Equal("10000", CacheUser.MenuNo);
+            Assert.Equal(Cloud("select count(*) from srv_token where Token='" + CacheUser.Token + "'"), "1");
+            Assert.NotEqual("Y", CacheUser.AIStatus);
+        }
+
+        [Fact]
+        public void ASaleAtTheTill_ReachesTheCloudThroughTheUpload()
+        {
+            till.Call("order.saveTranPay(" + Newtonsoft.Json.JsonConvert.SerializeObject("{\"sellWay\":\"O\",\"payWay\":\"0\",\"payAmt\":0}") + ", false)");
+            till.Call("order.saveOrderInfo(" + Newtonsoft.Json.JsonConvert.SerializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(new
+            {
+                tranflow = new[] { new { pluno = "6901234567892", pluname = "Cola 330ml", saleQty = 1, unitPrice = 3.5, saleAmt = 3.5, sellWay = "A", discFlag = "N" } },
+                tranpay = new[] { new { payWay = "1", sellWay = "A", payAmt = 3.5, SaleAmt = 3.5 } }
+            })) + ")");
+            string flowno = Local("select flowno from pos_tranpay where sellWay='A' order by TId desc limit 1");
+
+            Assert.True(new SQLiteDownLoadBll().UpLoadData(CacheUser.Token));
+            Assert.Equal("1", Cloud("select count(*) from pos_tranflow where flowno='" + flowno + "'"));
+        }
+
+        [Fact]
+        public void WrongPasswords_AreRefused()
+        {
+            Assert.Contains("wrong password", till.Call("user.registPos(\"10001\", \"001\", \"001\", \"1001\", \"bad\")"));
+            Assert.Contains("\"IsError\":true", till.Call("user.loginIn(\"1001\", \"bad\")"));
+            Assert.Equal("Admin", CacheUser.GetCacheUser().userName);
+        }
+
+        private string SavePassword(string password)
+        {
+            return till.Call("user.saveUserInfo(" + Newtonsoft.Json.JsonConvert.SerializeObject(Newtonsoft.Json.JsonConvert.SerializeObject(new
+            {
+                TId = 1, UserID = "1001", UserName = "Admin", WareHouseID = "001", ScGroupID = "01", PosGroupID = "01", UserPass = password, UserStatus = "1", UserDuty = "admin"
+            })) + ")");
+        }
+
+        [Fact]
+        public void StaffUsersAndHotSellingList_ThroughThePage()
+        {
+            Assert.Contains("\"UserID\":\"1002\"", till.Call("user.getUserList()"));
+            Assert.Contains("\"UserID\":\"1002\"", till.Call("user.getUserInfoAll()"));
+            // The cloud changes the signed-in user's own password, then the till its row.
+            Assert.Contains("\"IsError\":false", SavePassword("4321"));
+            string hash = Encrypt.Md5("10001" + "1001" + "4321").ToUpper();
+            Assert.Equal(hash, Local("select UserPass from tbl_users where UserID='1001'"));
+            Assert.Equal(hash, Cloud("select UserPass from tbl_users where UserID='1001'"));
+            Assert.Contains("\"IsError\":false", SavePassword(TillFixture.Password));
+
+            Assert.Contains("\"IsError\":false", till.Call("user.saveFoodinfohotselling(" + Newtonsoft.Json.JsonConvert.SerializeObject(
+                "{\"TId\":1,\"foodno\":\"6901234567892\",\"foodname\":\"Cola 330ml\",\"salePrice1\":\"3.5\",\"fIndex\":1}") + ")"));
+            Assert.Contains("Cola 330ml", till.Call("user.getFoodinfohotselling()"));
+            Assert.Contains("\"Data\":1", till.Call("user.delFoodinfohotselling()"));
+            Assert.Contains("\"Data\":[]", till.Call("user.getFoodinfohotselling()"));
+        }
+
+        [Fact]
+        public void DelAllTable_EmptiesTheStoreTablesInOneTransaction_AndDownAllDataRefillsThem()
+        {
+            Assert.True(new SQLiteDownLoadBll().DelAllTable(true));
+            Assert.Equal("0", Local("select count(*) from tbl_users"));
+            Assert.False(new SQLiteDownLoadBll().DelAllTable(true));
+
+            Assert.Contains("\"IsError\":false", till.Call("user.downAllData()"));
+            Assert.Equal("2", Local("select count(*) from tbl_users"));
+            Assert.Equal(Cloud("select count(*) from tbl_stock"), Local("select count(*) from tbl_stock"));
+        }
+    }
+}

@@ -1,0 +1,269 @@
+using System;
+using System.Data.SQLite;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using DataAccess;
+using MELMEMEX.Bll;
+using MELMEMEX.SuperMarket;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests
+{
+    // Issue 10: shifts, POS settings, print settings, customer screen, window, discounts and code table, through the page objects.
+    [Collection("Till")]
+    public class TillSettingsTests
+    {
+        private const string Pdfs = "/var/spool/cups-pdf/root/";
+
+        private readonly TillFixture till;
+
+        public TillSettingsTests(TillFixture till)
+        {
+            this.till = till;
+        }
+
+        private JObject Call(string line)
+        {
+            return JObject.Parse(till.Call(line));
+        }
+
+        private static string Arg(object value)
+        {
+            return JsonConvert.SerializeObject(value is string ? value : JsonConvert.SerializeObject(value));
+        }
+
+        /// <summary>
+        /// What a settings page does: read the settings, change some and save them all back.
+        /// </summary>
+        private JObject Save(string read, string save, params string[] nameValues)
+        {
+            var data = (JObject)Call(read)["Data"];
+            for (int i = 0; i < nameValues.Length; i += 2)
+                data[nameValues[i]] = nameValues[i + 1];
+            return Call(save + "(" + Arg(data) + ")");
+        }
+
+        private static string Local(string sql)
+        {
+            return new DataBase(true).ExecuteScalar(sql);
+        }
+
+        private static string Cloud(string sql)
+        {
+            using (var conn = new SQLiteConnection("Data Source=" + TillFixture.Store))
+            {
+                conn.Open();
+                return new SQLiteCommand(sql, conn).ExecuteScalar()?.ToString();
+            }
+        }
+
+        private string Sale(decimal amount)
+        {
+            return till.Call("order.saveOrderInfo(" + Arg(new
+            {
+                tranflow = new[] { new { pluno = "6901234567892", pluname = "Cola 330ml", saleQty = 1, unitPrice = amount, saleAmt = amount, sellWay = "A", discFlag = "N" } },
+                tranpay = new[] { new { payWay = "A", sellWay = "A", payAmt = amount, SaleAmt = amount, GrosalAmt = amount } }
+            }) + ")");
+        }
+
+        private static string PdfWith(string text, DateTime since)
+        {
+            for (int i = 0; i < 60; i++, Thread.Sleep(500))
+                foreach (var pdf in new DirectoryInfo(Pdfs).GetFiles("*.pdf").Where(f => f.LastWriteTime >= since))
+                {
+                    var p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf.FullName + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+                    string body = p.StandardOutput.ReadToEnd();
+                    p.WaitForExit();
+                    if (body.Contains(text))
+                        return body;
+                }
+            return null;
+        }
+
+        [Fact]
+        public void PrintSettings_SaveToTheDriverPrinter_ReadBackAndReachTheCloud()
+        {
+            Assert.Equal("PDF", (string)Call("posinfo.getWindowsName()")["Data"]["PDF"]);   // the CUPS queue Mono lists
+            Assert.False((bool)Save("posinfo.getPosSetting()", "print.savePrintSetting", "PrinterType", "Windows驱动打印机", "WindowsPrinterName", "PDF", "BillTitle", "Till 001")["IsError"]);
+
+            var read = Call("posinfo.getPosSetting()")["Data"];
+            Assert.Equal("PDF", (string)read["WindowsPrinterName"]);
+            Assert.Equal("Till 001", (string)read["BillTitle"]);
+            Assert.Equal("PDF", Cloud("select paraValue from ts_posinfo where posno='001' and paraName='WindowsPrinterName'"));
+            Assert.Equal("0", Local("select count(*) from ts_posinfo where EditFlag=1"));
+        }
+
+        [Fact]
+        public void Shift_OpenedWithAFloat_ShowsTwoSales_ThenIsHandedOverAndPrinted()
+        {
+            Save("posinfo.getPosSetting()", "print.savePrintSetting", "PrinterType", "Windows驱动打印机", "WindowsPrinterName", "PDF");
+            if (!(bool)Call("order.isTranPayOperation()")["IsError"])   // a shift another test left open
+                Call("order.saveTranPay(" + Arg("{\"sellWay\":\"F\",\"payWay\":\"A\",\"payAmt\":0}") + ", false)");
+            Assert.Contains("当前没有开班", till.Call("order.saveTranPay(" + Arg("{\"sellWay\":\"F\",\"payWay\":\"A\",\"payAmt\":0}") + ", false)"));
+
+            Assert.False((bool)Call("order.saveTranPay(" + Arg("{\"sellWay\":\"O\",\"payWay\":\"A\",\"payAmt\":200}") + ", false)")["IsError"]);
+            Assert.Contains("已经开班", till.Call("order.saveTranPay(" + Arg("{\"sellWay\":\"O\",\"payWay\":\"A\",\"payAmt\":200}") + ", false)"));
+            Assert.Equal("可交易", (string)Call("order.isTranPayOperation()")["Message"]);
+            Assert.Equal(200m, decimal.Parse(till.Call("shift.getReserveFunds()")));
+            Assert.True(DateTime.Now - DateTime.Parse(till.Call("shift.getOpenWorkTime(\"\")")) < TimeSpan.FromMinutes(5));
+            string flowno = new TsBaseInfoBll().getTsBaseInfoByPname("ShiftFlowno").pvalue;
+
+            Assert.False((bool)JObject.Parse(Sale(3.5m))["IsError"]);
+            Assert.False((bool)JObject.Parse(Sale(8.5m))["IsError"]);
+            var detail = Call("shift.getShiftDetail(\"\", false)")["Data"];
+            Assert.Equal(12m, (decimal)detail["shiftModel"]["SaleAmt"]);
+            var cash = detail["statisticalList"].First(t => (string)t["title"] == "收银现金");
+            Assert.Equal(12m, (decimal)cash["total"]);
+            Console.Error.WriteLine(detail.ToString());
+
+            DateTime since = DateTime.Now.AddSeconds(-1);
+            Assert.False((bool)Call("order.saveTranPay(" + Arg("{\"sellWay\":\"F\",\"payWay\":\"A\",\"payAmt\":210}") + ", true)")["IsError"]);
+            string report = PdfWith(flowno, since);
+            Assert.NotNull(report);
+            Assert.Contains("交班报表", report);
+            Assert.Contains("212.00", report);   // 应有现金: the float and the two cash sales
+            Assert.Contains("-2.00", report);    // 清点差额 of the 210 counted
+
+            Assert.Equal("未开班，不可交易", (string)Call("order.isTranPayOperation()")["Message"]);
+            var handedOver = Call("shift.getShiftDetail(" + Arg(flowno) + ", true)")["Data"]["shiftModel"];
+            Assert.Equal(2, (int)handedOver["tranInCount"]);
+            Assert.Contains(flowno, till.Call("shift.getShiftList(1, 20)"));
+            Assert.Equal("1", Cloud("select count(*) from pos_shift where flowno='" + flowno + "'"));
+
+            since = DateTime.Now.AddSeconds(-1);
+            Assert.False((bool)Call("shift.historyPrint(" + Arg(flowno) + ")")["IsError"]);
+            Assert.DoesNotContain("清点现金", PdfWith(flowno, since));   // a reprint has no counted cash
+        }
+
+        [Fact]
+        public void PosSettings_AreSavedReadBackAndPushed_AndAIIsRefusedUnactivated()
+        {
+            Assert.False((bool)Save("posinfo.getPosSetting()", "posinfo.savePosSetting", "ShowShiftReport", "Y")["IsError"]);
+            Assert.Equal("Y", (string)Call("shift.initShift()")["Data"]["showShiftBill"]);
+            Assert.Equal("Y", Cloud("select paraValue from ts_posinfo where posno='001' and paraName='ShowShiftReport'"));
+
+            Assert.Equal("尚未开通AI功能,不能修改.", (string)Save("posinfo.getPosSetting()", "posinfo.savePosSettingAI", "PosAiFuncEnable", "Y")["Message"]);
+            Assert.False((bool)Save("posinfo.getPosSetting()", "posinfo.savePosSettingAI", "AiThreshold", "80")["IsError"]);
+            Assert.False((bool)Save("posinfo.getPosSetting()", "posinfo.saveMoneyBoxSetting", "DisComRate", "2400")["IsError"]);
+            Assert.False((bool)Save("posinfo.getPosSetting()", "posinfo.saveTagSetting", "TagPrintTitle", "Shelf tags")["IsError"]);
+            Assert.False((bool)Save("posinfo.getPosSetting()", "posinfo.SavaFoodHotseSetting", "IsFoodinfohotselling", "Y")["IsError"]);
+            var read = Call("posinfo.getPosSetting()")["Data"];
+            Assert.Equal(80, (int)read["AiThreshold"]);
+            Assert.Equal("", (string)read["PosAiFuncEnable"]);
+            Assert.Equal("2400", (string)read["DisComRate"]);
+            Assert.Equal("Shelf tags", (string)read["TagPrintTitle"]);
+            Assert.Equal("Y", new TsBaseInfoBll().getTsBaseInfoByPname("IsFoodinfohotselling").pvalue);
+            Assert.Equal("2400", Cloud("select paraValue from ts_posinfo where posno='001' and paraName='DisComRate'"));
+            Assert.Equal("true", till.Call("posinfo.getPrintState()"));
+            Assert.Equal("true", till.Call("posinfo.getPosShowPluPic()"));
+        }
+
+        [Fact]
+        public void ScaleKeysBillsAndLoginPicture_SavedAndReadBack()
+        {
+            Assert.False((bool)Save("posinfo.getBarCodeScaleList()", "posinfo.saveBarCodeScale", "pOSBalanceFtpDir", "/srv/scale")["IsError"]);
+            Assert.Equal("/srv/scale", (string)Call("posinfo.getBarCodeScaleList()")["Data"]["pOSBalanceFtpDir"]);
+            Assert.Equal("/srv/scale", Cloud("select PValue from ts_scInfo where PName='POSBalanceFtpDir'"));
+
+            var keys = (JArray)Call("posinfo.getPosKeyCodeList()")["Data"];
+            Assert.Equal(new[] { "PosKeyCode_Pay" }, keys.Select(t => (string)t["paraName"]));   // the two payment-clearing keys stay hidden
+            keys[0]["paraValue"] = "F9";
+            keys[0]["EditFlag"] = 1;
+            Assert.False((bool)Call("posinfo.saveKeyCode(" + Arg(keys) + ")")["IsError"]);
+            Assert.Equal("F9", (string)Call("posinfo.getPosKeyCodeList()")["Data"][0]["paraValue"]);
+
+            Assert.Equal("PosBill", (string)Call("posinfo.getPosBillName()")["Data"][0]["key"]);
+
+            string png = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==";
+            Assert.Equal("图片名称不正确!", (string)Call("posinfo.saveLoginPic(\"logo\", " + Arg(png) + ")")["Message"]);
+            Assert.False((bool)Call("posinfo.saveLoginPic(\"logo.png\", " + Arg(png) + ")")["IsError"]);
+            string path = (string)Call("posinfo.getPosSetting()")["Data"]["loginPicPath"];
+            Assert.StartsWith("/uploadImg/", path);
+            Assert.True(File.Exists(path.Substring(1)));
+            Assert.False((bool)Call("posinfo.resertLoginPic()")["IsError"]);
+            Assert.Equal("", (string)Call("posinfo.getPosSetting()")["Data"]["loginPicPath"]);
+        }
+
+        [Fact]
+        public void CustomerScreen_SettingsSavedAndReadBack_AndForm2OpensOnTheSecondScreen()
+        {
+            Assert.Equal("3000", (string)Call("dmonitor.getDmonitorSetting()")["Data"]["DMonitorTime"]);
+            Assert.False((bool)Save("dmonitor.getDmonitorSetting()", "dmonitor.saveDmonitorSetting", "DMonitorMode", "1", "DMonitorText", "Hello")["IsError"]);
+            var read = Call("dmonitor.getDmonitorSetting()")["Data"];
+            Assert.Equal("1", (string)read["DMonitorMode"]);
+            Assert.Equal("Hello", (string)read["DMonitorText"]);
+            Assert.Equal("1", Cloud("select paraValue from ts_posinfo where posno='001' and paraName='DMonitorMode'"));
+
+            // The customer screen's FormEvent leaves the till's page the one "form" and the weight push script.
+            var before = FormEvent.browser;
+            var form2 = (Form2)till.Form.Invoke(new Func<Form2>(() => new Form2()));
+            Assert.Same(before, FormEvent.browser);
+            Assert.NotSame(form2.Browser, FormEvent.browser);
+            till.Form.Invoke(new Action(form2.Dispose));
+
+            // The till started on two screens (Xvfb with Xinerama) shows Form2's page first, then its own.
+            string dir = Path.Combine(Path.GetTempPath(), "till2screens");
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            Directory.CreateDirectory(dir);
+            string bin = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../014_MELMEMEXSuperMarketcontrol/bin/Debug/net48/"));
+            foreach (var f in Directory.GetFiles(bin))
+                File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
+            File.Copy(AppDomain.CurrentDomain.BaseDirectory + "middle-tests.db", Path.Combine(dir, "dbbaseDradaRo"));
+            var x = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 +xinerama -screen 0 1024x768x24 -screen 1 1024x768x24 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
+            string display = ":" + x.StandardOutput.ReadLine();
+            var start = new ProcessStartInfo("mono", "MELMEMEX.SuperMarket.exe") { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true };
+            start.EnvironmentVariables["DISPLAY"] = display;
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            var app = Process.Start(start);
+            try
+            {
+                Assert.Equal("load: yccollector://view/dmonitor/Index.html", app.StandardOutput.ReadLine());
+                var info = Process.Start(new ProcessStartInfo("xwininfo", "-root -tree -display " + display) { UseShellExecute = false, RedirectStandardOutput = true });
+                string windows = info.StandardOutput.ReadToEnd();
+                Assert.Contains("\"副屏\": ()  1024x768+0+0", windows);   // Xvfb puts both Xinerama heads at 0,0
+            }
+            finally
+            {
+                app.Kill();
+                app.WaitForExit();
+                x.Kill();
+                x.WaitForExit();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void Window_MinimisesAndRunsItsScriptsOnTheTillsPage()
+        {
+            var output = Console.Out;
+            var written = new StringWriter();
+            Console.SetOut(written);
+            try
+            {
+                till.Call("form.loginInit()");
+                till.Call("form.mainChange()");
+                Assert.Equal("null", till.Call("form.minFormSize()"));   // Xvfb has no window manager to iconify it
+            }
+            finally
+            {
+                Console.SetOut(output);
+            }
+            Assert.Contains("script: UserIdEnter()", written.ToString());
+            Assert.Contains("frame 3 script: MainChange11()", written.ToString());
+        }
+
+        [Fact]
+        public void DiscountsAndCodeTable_ListTheActiveDiscountsWithHotkeys_AndTheBusinessPeriods()
+        {
+            var discounts = (JArray)Call("discount.getDiscountList()")["Data"];
+            Assert.Equal(new[] { "R_90|10% off|Alt+A", "A_5|5 off|Alt+B" }, discounts.Select(t => t["key"] + "|" + t["value"] + "|" + t["remark"]));
+            var periods = (JArray)Call("codeinfo.getCodeInfoList()")["Data"];
+            Assert.Equal(new[] { "01|Morning", "02|Evening" }, periods.Select(t => t["key"] + "|" + t["value"]));
+        }
+    }
+}
