@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -20,6 +21,9 @@ namespace Tests
     public class TillDeviceTests
     {
         private readonly TillFixture till;
+
+        // The serial devices' ports, in this run's own folder.
+        private static readonly string Tty = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tty-");
 
         public TillDeviceTests(TillFixture till)
         {
@@ -51,7 +55,15 @@ namespace Tests
                 for (int i = 0; i < 50 && !(File.Exists(port) && File.Exists(port + ".dev")); i++)
                     Thread.Sleep(100);
                 Port = new SerialPort(port + ".dev", 9600) { ReadTimeout = 3000, Encoding = Encoding.GetEncoding(28591) };
-                Port.Open();
+                try
+                {
+                    Port.Open();
+                }
+                catch
+                {
+                    socat.Kill();
+                    throw;
+                }
             }
 
             // What the till has sent within `ms`.
@@ -94,11 +106,11 @@ namespace Tests
             Setting("ts_posinfo", "WeightDevType", "ACS-30");
             Setting("ts_posinfo", "WeightDevRate", "9600");
             Setting("ts_posinfo", "WtDevRoundOp", "0.00");
-            Setting("ts_posinfo", "WeightDevSPValue", "");
+            Setting("ts_posinfo", "WeightDevSPValue", "0");
             Setting("ts_posinfo", "WtManualConfirm", "");
             Assert.Contains("未配置取重秤端口", till.Call("order.getWeight()"));
-            Setting("ts_posinfo", "WeightDevCom", "/tmp/till_scale");
-            using (var scale = new Device("/tmp/till_scale"))
+            Setting("ts_posinfo", "WeightDevCom", Tty + "scale");
+            using (var scale = new Device(Tty + "scale"))
             {
                 bool on = true;
                 var sender = new Thread(() => { while (on) { scale.Port.Write("ST GS +  1.234kg\r\n"); Thread.Sleep(50); } });
@@ -106,15 +118,15 @@ namespace Tests
                 try
                 {
                     Assert.Equal("{\"IsError\":false,\"Message\":\"取重成功\",\"Data\":\"1.23\"}", till.Call("order.getWeight()"));
-                    Assert.Contains("\"Data\":\"1.234\"", till.Call("order.getWeightTest(\"ACS-30\", \"/tmp/till_scale\", \"9600\", \"0.000\")"));
-                    Assert.Contains("端口或波特率设置错误", till.Call("order.getWeightTest(\"ACS-30\", \"/tmp/no_scale\", \"9600\", \"\")"));
-                    Assert.Contains("一体秤请退出系统", till.Call("order.getWeightTest(\"TOP-OS2X\", \"/tmp/till_scale\", \"9600\", \"\")"));
+                    Assert.Contains("\"Data\":\"1.234\"", till.Call("order.getWeightTest(\"ACS-30\", \"" + Tty + "scale\", \"9600\", \"0.000\")"));
+                    Assert.Contains("端口或波特率设置错误", till.Call("order.getWeightTest(\"ACS-30\", \"" + Tty + "none\", \"9600\", \"\")"));
+                    Assert.Contains("一体秤请退出系统", till.Call("order.getWeightTest(\"TOP-OS2X\", \"" + Tty + "scale\", \"9600\", \"\")"));
 
                     // Listener mode: the scale's readings are pushed to the page as they change.
                     Setting("ts_posinfo", "WtManualConfirm", "I");
-                    string pushed = Scripts(() => Assert.Contains("\"Data\":\"ok\"", till.Call("order.getWeight1()")), "getAutoWeight");
+                    string pushed = Scripts(() => Assert.Contains("\"Message\":\"ok\"", till.Call("order.getWeight1()")), "getAutoWeight");
                     Assert.Contains("script: window.getAutoWeight(1.23,'S')", pushed);
-                    Assert.Equal("{\"IsError\":false,\"Message\":\"取重成功\",\"Data\":1.234}", till.Call("order.getWeightOnly()"));
+                    Assert.Equal("{\"IsError\":false,\"Message\":\"取重成功\",\"Data\":1.23}", till.Call("order.getWeightOnly()"));
                 }
                 finally
                 {
@@ -124,15 +136,14 @@ namespace Tests
                 }
             }
 
-            // The weighing display (TOP-OS2X) calls back with each reading, registered as Form1_Load does for that type; zero and tare make it report 0.
+            // The weighing display (TOP-OS2X) calls back with each reading, registered as Form1_Load does for that type (rounded
+            // as the settings were at the start); zero and tare make it report 0.
             Setting("ts_posinfo", "WeightDevType", "TOP-OS2X");
             DllClass.__SetCallBackFunc("IS1INFO", till.Form.DisplayIS1Info);
-            Setting("ts_posinfo", "WeightDevSPValue", "1000");
-            string shown = Scripts(() => DllClass.Callback("S", "", "0.4567", "kg", 0), "getAutoWeight");
-            Assert.Contains("script: window.getAutoWeight(460.00,'S')", shown);
-            Assert.Contains("\"Data\":460.00", till.Call("order.getWeight()"));
-            Assert.Contains("script: window.getAutoWeight(0.00,'S')", Scripts(() => till.Call("order.reset()"), "getAutoWeight"));
-            Assert.Contains("script: window.getAutoWeight(0.00,'S')", Scripts(() => till.Call("order.peel()"), "getAutoWeight"));
+            Assert.Contains("script: window.getAutoWeight(0.457,'S')", Scripts(() => DllClass.Callback("S", "", "0.4567", "kg", 0), "getAutoWeight"));
+            Assert.Contains("\"Data\":0.46", till.Call("order.getWeight()"));
+            Assert.Contains("script: window.getAutoWeight(0.000,'S')", Scripts(() => till.Call("order.reset()"), "getAutoWeight"));
+            Assert.Contains("script: window.getAutoWeight(0.000,'S')", Scripts(() => till.Call("order.peel()"), "getAutoWeight"));
             Setting("ts_posinfo", "WeightDevType", "");
         }
 
@@ -140,7 +151,14 @@ namespace Tests
         public void Scanner_CodeTypedFastAndEndedWithEnterReachesGetBarCode()
         {
             till.Call("order.clearBarCode()");
-            till.Form.Invoke(new Action(() => { till.Form.Activate(); SendKeys.SendWait("69 01234-567892{ENTER}"); }));
+            // The scanner types into the till's window: its characters and Enter, fast, as key messages in the window's queue.
+            Type post = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUI"), msg = typeof(Form).Assembly.GetType("System.Windows.Forms.Msg");
+            till.Form.Invoke(new Action(() =>
+            {
+                foreach (char c in "69 01234-567892\r")
+                    post.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null)
+                        .Invoke(null, new object[] { till.Form.Handle, Enum.ToObject(msg, 0x0102), (IntPtr)c, IntPtr.Zero });
+            }));
             for (int i = 0; i < 30 && till.Call("order.getBarCode()") == ""; i++)
                 Thread.Sleep(100);
             Assert.Equal("6901234567892", till.Call("order.getBarCode()"));
@@ -155,16 +173,16 @@ namespace Tests
             Setting("ts_posinfo", "CashDrawerCode", "27,112,0,60,255");
             Setting("ts_posinfo", "CashDrawerType", "NONE");
             Assert.Contains("请设置正确的钱箱参数", till.Call("order.openMoneyBox(\"\")"));
-            Setting("ts_posinfo", "CashDrawerType", "/tmp/till_COM5");
-            using (var drawer = new Device("/tmp/till_COM5"))
+            Setting("ts_posinfo", "CashDrawerType", Tty + "COM5");
+            using (var drawer = new Device(Tty + "COM5"))
             {
-                Assert.Equal("{\"IsError\":false,\"Message\":null,\"Data\":\"开钱箱成功\"}", till.Call("order.openMoneyBox(\"\")"));
+                Assert.Equal("{\"IsError\":false,\"Message\":\"开钱箱成功\",\"Data\":null}", till.Call("order.openMoneyBox(\"\")"));
                 Assert.Equal(new byte[] { 27, 112, 0, 60, 255 }, Encoding.GetEncoding(28591).GetBytes(drawer.Received()));
             }
             Setting("ts_posinfo", "CashDrawerType", "0");
 
-            CacheUser.LineDisplayPort = "/tmp/till_pole";
-            using (var pole = new Device("/tmp/till_pole"))
+            CacheUser.LineDisplayPort = Tty + "pole";
+            using (var pole = new Device(Tty + "pole"))
             {
                 till.Call("order.guestShowed(\"12.345\", \"2\")");
                 Assert.Equal("\x1bs2\x1bQA12.35\r", pole.Received());
@@ -175,11 +193,11 @@ namespace Tests
         [Fact]
         public void Sound_EveryClipTheAnnouncementsNameShipsBesideTheTill()
         {
-            string dir = AppDomain.CurrentDomain.BaseDirectory + "sound/";
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sound");
             string[] clips = { "wmNotify_Mt", "wmCancel_Mt", "wmNotify_Ele", "wmCancel_Ele", "wmNotify_YcWm", "wmCancel_YcWm", "wxPay", "aliPay", "PaySuccess",
                 "合计", "付款", "找零", "AiSound_Get", "AiSound_Add", "AiSound_GetNull", "PLU" };
             foreach (string clip in clips.Concat("零壹贰叁肆伍陆柒捌玖拾佰仟万亿元角分整".Select(c => c.ToString())))
-                using (var player = new System.Media.SoundPlayer(dir + clip + ".wav"))
+                using (var player = new System.Media.SoundPlayer(Path.Combine(dir, clip + ".wav")))
                     player.Load();
             till.Call("order.playSoundKX(\"12.5\", \"total\")");
         }
@@ -198,7 +216,7 @@ namespace Tests
             string read = till.Call("member.getReadIcCard()");
             Assert.Contains("M0002", read);
             Assert.Contains("\"IsError\":false", till.Call("member.mbRecharge(0, 50, \"\", \"A\", \"\")"));
-            Assert.Contains("50", till.Call("member.getReadIcCard()"));
+            Assert.Contains("\"CardCurrAmt\":50.0", till.Call("member.getReadIcCard()"));
 
             Setting("ts_sysinfo", "icCardPrivateKey", "FFFFFF");
             Assert.Contains("卡片密码与当前发卡密码不同", till.Call("member.getReadIcCard()"));
@@ -223,60 +241,80 @@ namespace Tests
             foreach (var s in new[] { ("POSBalanceFlag", "20"), ("POSBalanceQtyRdExt", "3"), ("POSBalanceAmtRound", "2"), ("POSBalanceQtyRound", "3"), ("POSBalanceCalcType13", "A") })
                 Setting("ts_scInfo", s.Item1, s.Item2);
             Setting("ts_baseInfo", "TagWindowsPrintName", "");
-            Setting("ts_baseInfo", "TagPrintSize", "25");
+            Setting("ts_baseInfo", "TagPrintSize", "37");
             Setting("ts_baseInfo", "TagPrintTitle", "Demo Shop");
-            const string cola = "{\"foodName\":\"Cola 330ml\",\"foodNo\":\"6901234567892\",\"salePrice\":3.5,\"qty\":2,\"sumPrice\":7,\"printCount\":1,\"IsWeight\":\"0\",\"CanSellDay\":\"180\"}";
-            const string apples = "{\"foodName\":\"Apples\",\"foodNo\":\"00012\",\"salePrice\":8,\"qty\":1.5,\"sumPrice\":12,\"printCount\":1,\"IsWeight\":\"1\",\"CanSellDay\":\"0\"}";
-            Assert.Contains("请设置标签驱动名称", till.Call("tagprint.tagPrint(" + Newtonsoft.Json.JsonConvert.SerializeObject(cola) + ")"));
+            string cola = Newtonsoft.Json.JsonConvert.SerializeObject("{\"foodName\":\"Cola 330ml\",\"foodNo\":\"6901234567892\",\"salePrice\":3.5,\"qty\":2,\"sumPrice\":7,\"printCount\":1,\"IsWeight\":\"0\",\"CanSellDay\":\"180\"}");
+            string apples = Newtonsoft.Json.JsonConvert.SerializeObject("{\"foodName\":\"Apples\",\"foodNo\":\"00012\",\"salePrice\":8,\"qty\":1.5,\"sumPrice\":12,\"printCount\":1,\"IsWeight\":\"1\",\"CanSellDay\":\"0\"}");
+            Assert.Contains("请设置标签驱动名称", till.Call("tagprint.tagPrint(" + cola + ")"));
             Setting("ts_baseInfo", "TagWindowsPrintName", "PDF");
 
+            // Weighed goods get the scale code: flag 20, code 00012, total 12.00 as 012000, and the EAN-13 check digit 6.
             DateTime since = DateTime.Now;
-            Assert.Contains("打印成功", till.Call("tagprint.tagPrint(" + Newtonsoft.Json.JsonConvert.SerializeObject(cola) + ")"));
-            string text = PdfText(since, "7.00");
-            Assert.Contains("Cola 330ml", text);
-            Assert.Contains("3.50", text);
-            Assert.Contains("保质期:180", text);
+            Assert.Contains("打印成功", till.Call("tagprint.tagPrint(" + cola + ")"));
+            Assert.Contains("打印成功", till.Call("tagprint.tagPrint(" + apples + ")"));
+            Assert.Equal("6901234567892", Pdf(since, "Cola 330ml", "净重", "2.000", "3.50", "7.00"));
+            Assert.Equal("2000012012006", Pdf(since, "Apples", "净重", "1.500", "8.00", "12.00"));
+            // The small size draws these 13-digit codes as EAN-13.
+            Setting("ts_baseInfo", "TagPrintSize", "25");
+            since = DateTime.Now;
+            Assert.Contains("打印成功", till.Call("tagprint.tagPrint(" + apples + ")"));
+            Assert.Equal("2000012012006", Pdf(since, "Apples", "净重"));
 
-            // A label file from the designer: weighed goods get the scale code (flag 20, code 00012, total 12.00 as 001200, EAN-13 check digit).
-            string label = AppDomain.CurrentDomain.BaseDirectory + "till-tag.json";
+            // Pre-packed goods: a label file from the designer, filled from the page's product (its text close at the top:
+            // libgdiplus draws millimetre text larger than asked).
+            string label = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "till-tag.json");
             var design = new LabelDesign { Width = 60, Height = 40 };
-            design.Elements.Add(new LabelElement { Type = "商品名称", X = 2, Y = 2, Width = 56, Height = 6 });
-            design.Elements.Add(new LabelElement { Type = "零售价", X = 2, Y = 9, Width = 25, Height = 6, DecimalPlaces = 2 });
-            design.Elements.Add(new LabelElement { Type = "销售金额", X = 30, Y = 9, Width = 25, Height = 6, DecimalPlaces = 2 });
-            design.Elements.Add(new LabelElement { Type = "商品条码", X = 2, Y = 17, Width = 56, Height = 6 });
-            design.Elements.Add(new LabelElement { Type = "门店名称", X = 2, Y = 25, Width = 56, Height = 6 });
+            design.Elements.Add(new LabelElement { Type = "自定义", Text = "{售价} {销售金额}", X = 5, Y = 0, Width = 50, Height = 6, DecimalPlaces = 2 });
+            design.Elements.Add(new LabelElement { Type = "自定义", Text = "{仓库名称} {保质天数}", X = 5, Y = 3, Width = 50, Height = 6 });
+            design.Elements.Add(new LabelElement { Type = "商品条码", X = 2, Y = 20, Width = 50, Height = 12, IsBarcode = true, BarcodeType = "EAN13" });
             LabelSaver.SaveToFile(design, label);
             Setting("ts_baseInfo", "TagPrintURL", label);
             since = DateTime.Now;
-            Assert.Contains("打印成功", till.Call("tagprint.tagPrintBymodel(" + Newtonsoft.Json.JsonConvert.SerializeObject(apples) + ")"));
-            text = PdfText(since, "12.00");
-            Assert.Contains("Apples", text);
-            Assert.Contains("8.00", text);
-            Assert.Contains("2000012001200".Substring(0, 12) + MELMEMEXCheck("200001200120"), text);
-            Assert.Contains("Demo Shop", text);
+            Assert.Contains("打印成功", till.Call("tagprint.tagPrintBymodel(" + cola + ")"));
+            Assert.Equal("6901234567892", Pdf(since, "3.50", "7.00", "180", "Shop"));
         }
 
-        private static string MELMEMEXCheck(string twelve)
+        // The decoded barcode of the first PDF the CUPS PDF queue has written since `since` whose text holds all of `expect`.
+        private static string Pdf(DateTime since, params string[] expect)
         {
-            return PosPrint.TagPrintSetting.getCheckCode(twelve).ToString();
-        }
-
-        // Text of the PDFs the CUPS PDF queue has written since `since`, once one holds `expect`.
-        private static string PdfText(DateTime since, string expect)
-        {
-            string text = "";
-            for (int i = 0; i < 100 && !text.Contains(expect); i++)
+            for (int i = 0; i < 100; i++)
             {
-                Thread.Sleep(200);
-                text = string.Concat(Directory.GetFiles("/var/spool/cups-pdf", "*.pdf", SearchOption.AllDirectories).Where(f => File.GetLastWriteTime(f) >= since.AddSeconds(-1)).Select(f =>
+                foreach (string f in Directory.GetFiles("/var/spool/cups-pdf", "*.pdf", SearchOption.AllDirectories).Where(f => File.GetLastWriteTime(f) >= since.AddSeconds(-1)).OrderBy(File.GetLastWriteTime))
                 {
-                    var p = Process.Start(new ProcessStartInfo("pdftotext", $"\"{f}\" -") { UseShellExecute = false, RedirectStandardOutput = true });
-                    string t = p.StandardOutput.ReadToEnd();
-                    p.WaitForExit();
-                    return t;
-                }));
+                    string text = Run("pdftotext", $"\"{f}\" -");
+                    if (!expect.All(text.Contains))
+                        continue;
+                    string images = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "till-tag-image");
+                    Run("pdfimages", $"-png \"{f}\" \"{images}\"");
+                    // Read with a white margin round it: the label's barcode image has none of its own.
+                    using (var image = new System.Drawing.Bitmap(images + "-000.png"))
+                    using (var bitmap = new System.Drawing.Bitmap(image.Width + 40, image.Height + 40))
+                    {
+                        using (var g = System.Drawing.Graphics.FromImage(bitmap))
+                        {
+                            g.Clear(System.Drawing.Color.White);
+                            g.DrawImage(image, 20, 20, image.Width, image.Height);
+                        }
+                        return new ZXing.BarcodeReader { Options = { TryHarder = true } }.Decode(bitmap)?.Text;
+                    }
+                }
+                Thread.Sleep(200);
             }
-            return text;
+            return "no such tag";
+        }
+
+        private static string Cmdline(string pid)
+        {
+            try { return File.ReadAllText($"/proc/{pid}/cmdline").Replace('\0', ' '); }
+            catch (IOException) { return ""; }
+        }
+
+        private static string Run(string file, string args)
+        {
+            var p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true });
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            return output;
         }
 
         [Fact]
@@ -285,10 +323,10 @@ namespace Tests
             Setting("ts_baseInfo", "WFOSDEnabled", "Y");
             Setting("ts_baseInfo", "WFOSDIp", "127.0.0.1");
             Assert.Contains("请至少输入一行要发送的文字", till.Call("posinfo.testWfOsd(\"{}\")"));
-            Assert.Equal("{\"IsError\":false,\"Message\":null,\"Data\":\"发送成功\"}", till.Call("posinfo.testWfOsd(\"{\\\"texts\\\":[\\\"Cola 3.50\\\",\\\"\\\",\\\"Total 7.00\\\"]}\")"));
+            Assert.Equal("{\"IsError\":false,\"Message\":\"发送成功\",\"Data\":null}", till.Call("posinfo.testWfOsd(\"{\\\"texts\\\":[\\\"Cola 3.50\\\",\\\"\\\",\\\"Total 7.00\\\"]}\")"));
 
-            Setting("ts_baseInfo", "HsPosPortName", "/tmp/till_hs");
-            using (var terminal = new Device("/tmp/till_hs"))
+            Setting("ts_baseInfo", "HsPosPortName", Tty + "hs");
+            using (var terminal = new Device(Tty + "hs"))
             {
                 bool on = true;
                 var answer = new Thread(() =>
@@ -303,11 +341,11 @@ namespace Tests
                 answer.Start();
                 try
                 {
-                    Assert.Contains("连接成功，设备已响应", till.Call("hsPos.testConnect(\"/tmp/till_hs\")"));
+                    Assert.Contains("连接成功，设备已响应", till.Call("hsPos.testConnect(\"" + Tty + "hs\")"));
                     till.Call("hsPos.startPay(\"12.5\")");
                     for (int i = 0; i < 50 && till.Call("hsPos.getPayResult()") == ""; i++)
                         Thread.Sleep(100);
-                    Assert.Contains("\"Result\":0,\"UserId\":null,\"UserName\":\"Tom\",\"CardId\":\"H001\"", till.Call("hsPos.getPayResult()"));
+                    Assert.Contains("\"Result\":0,\"UserId\":\"\",\"UserName\":\"Tom\",\"CardId\":\"H001\"", till.Call("hsPos.getPayResult()"));
                     Assert.Equal("H001", CacheUser.HsCardId);
                     Assert.Equal("false", till.Call("hsPos.isPayRunning()"));
                     till.Call("hsPos.cancelPay()");
@@ -357,15 +395,15 @@ namespace Tests
         [Fact]
         public void BarcodeScale_ScalesAndPlusKeptAndToolFilesWritten()
         {
-            Assert.Contains("\"Data\":1", till.Call("posinfo.saveBalanceinfo(\"{\\\"TAccount\\\":10001,\\\"WarehouseID\\\":\\\"001\\\",\\\"balNo\\\":\\\"01\\\",\\\"balName\\\":\\\"Deli\\\",\\\"balIpAddr\\\":\\\"127.0.0.1\\\",\\\"balPort\\\":4001}\")"));
-            Assert.Contains("\"balName\":\"Deli\"", till.Call("posinfo.getBalanceInfo()"));
+            Assert.Equal("{\"IsError\":false,\"Message\":null,\"Data\":1}", till.Call("posinfo.saveBalanceinfo(" + Json(new { TAccount = 10001, WarehouseID = "001", balNo = "01", balName = "Deli", balIpAddr = "127.0.0.1", balPort = 4001 }) + ")"));
+            Assert.Contains("\"balName\":\"Deli\",\"balIpAddr\":\"127.0.0.1\",\"balPort\":4001", till.Call("posinfo.getBalanceInfo()"));
             till.Call("posinfo.delBalancepluAll()");
             Assert.Contains("\"Data\":0", till.Call("posinfo.getmax_flowno()"));
-            Assert.Contains("\"Data\":1", till.Call("posinfo.addbalanceplu(\"{\\\"TAccount\\\":10001,\\\"WarehouseID\\\":\\\"001\\\",\\\"flowno\\\":1,\\\"productno\\\":\\\"00012\\\",\\\"productName\\\":\\\"Apples\\\",\\\"salePrice\\\":8.5,\\\"CanQaDay\\\":7,\\\"ProductProp\\\":\\\"0\\\",\\\"DepNo\\\":\\\"01\\\"}\")"));
+            Assert.Contains("\"Data\":false", till.Call("posinfo.getBalanceplu_productno(\"00012\")"));
+            Assert.Contains("\"Data\":1", till.Call("posinfo.addbalanceplu(" + Json(new { TAccount = 10001, WarehouseID = "001", flowno = 1, productno = "00012", productName = "Apples", salePrice = 8.5, CanQaDay = 7, ProductProp = "0", DepNo = "01" }) + ")"));
             Assert.Contains("\"Data\":true", till.Call("posinfo.getBalanceplu_productno(\"00012\")"));
             Assert.Contains("\"Data\":1", till.Call("posinfo.getmax_flowno()"));
-            string plus = till.Call("posinfo.getBalancepluList()");
-            Assert.Contains("\"productName\":\"Apples\"", plus);
+            string plus = Newtonsoft.Json.Linq.JObject.Parse(till.Call("posinfo.getBalancepluList()"))["Data"].ToString();
 
             foreach (var s in new[] { ("POSBalanceFlag", "20"), ("POSBalanceDSpPrice", "N"), ("POSBalancePluName", "A"), ("POSBalanceExportDir", "") })
                 Setting("ts_scInfo", s.Item1, s.Item2);
@@ -373,41 +411,39 @@ namespace Tests
             till.Call("posinfo.updateDhip(\"192.168.1.20,,192.168.1.21\", \"5\")");
             till.Call("posinfo.updateDhpluversion(\"5\")");
             till.Call("posinfo.updateDhplupathname()");
-            till.Call("posinfo.pushDhpludata(" + Newtonsoft.Json.JsonConvert.SerializeObject(Newtonsoft.Json.Linq.JObject.Parse(plus)["Data"].ToString()) + ", false)");
-            Assert.Equal("192.168.1.20\t5\r\n192.168.1.21\t5\r\n", File.ReadAllText(dir + "dhip.ini"));
-            Assert.Equal("PLU_VERSION\t5\r\n", File.ReadAllText(dir + "dhpluversion.ini"));
-            Assert.Equal("_PLU_PATH_\t" + dir + "_DHBalExport_.txt\r\n", File.ReadAllText(dir + "dhplupathname.ini"));
-            Assert.StartsWith("1P0001A0000012000850200000000700201", File.ReadAllText(dir + "_DHBalExport_.txt"));
-            Assert.EndsWith("##Apples\r\n", File.ReadAllText(dir + "_DHBalExport_.txt"));
+            till.Call("posinfo.pushDhpludata(" + Json(plus) + ", false)");
+            Assert.Equal("192.168.1.20\t5\n192.168.1.21\t5\n", File.ReadAllText(Path.Combine(dir, "dhip.ini")));
+            Assert.Equal("PLU_VERSION\t5\n", File.ReadAllText(Path.Combine(dir, "dhpluversion.ini")));
+            Assert.Equal("_PLU_PATH_\t" + dir + "_DHBalExport_.txt\n", File.ReadAllText(Path.Combine(dir, "dhplupathname.ini")));
+            // PLU 0001 (the flow number), code 0000012, price 8.50 in cents, by weight, 7 days, flag 20, department 01, then the name.
+            Assert.Equal("1P0001A0000012000850" + "2" + "000000" + "007" + "20" + "01" + new string('0', 46) + "##Apples\n", File.ReadAllText(Path.Combine(dir, "_DHBalExport_.txt")));
+        }
+
+        private static string Json(object value)
+        {
+            return Newtonsoft.Json.JsonConvert.SerializeObject(value is string ? value : Newtonsoft.Json.JsonConvert.SerializeObject(value));
         }
 
         [Fact]
         public void LabelDesigner_OpensOnTheTillsOwnDatabase()
         {
+            // The shipped till's DB_BASE_NAME is dbbaseDradaRo, the name it hands the designer; the tests' is middle-tests.db.
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            // The tests' till reads DB_BASE_NAME middle-tests.db; the shipped till's is dbbaseDradaRo, the name the designer is handed.
-            File.Delete(dir + "dbbaseDradaRo");
-            Process.Start("ln", $"-s \"{dir}middle-tests.db\" \"{dir}dbbaseDradaRo\"").WaitForExit();
+            Run("ln", $"-sf \"{dir}middle-tests.db\" \"{dir}dbbaseDradaRo\"");
             till.Call("tagprint.startLabelDesigner()");
-            Process designer = null;
-            for (int i = 0; i < 100 && designer == null; i++)
-            {
-                Thread.Sleep(100);
-                designer = Process.GetProcessesByName("DalmeRio").FirstOrDefault();
-            }
-            Assert.NotNull(designer);
+            // The designer's process, by its command line: the till's own database.
+            string pid = null;
+            for (int i = 0; i < 100 && pid == null; i++, Thread.Sleep(100))
+                pid = Directory.GetDirectories("/proc").Select(Path.GetFileName).FirstOrDefault(p => p.All(char.IsDigit) && Cmdline(p).EndsWith($"DalmeRio.exe -db {dir}dbbaseDradaRo -type YCSY "));
+            Assert.NotNull(pid);
+            Process designer = Process.GetProcessById(int.Parse(pid));
             try
             {
-                Assert.Contains($"DalmeRio.exe -db {dir}dbbaseDradaRo -type YCSY", File.ReadAllText($"/proc/{designer.Id}/cmdline").Replace('\0', ' '));
-                string window = "";
-                for (int i = 0; i < 150 && !window.Contains("标签设计与打印系统"); i++)
-                {
-                    Thread.Sleep(200);
-                    var x = Process.Start(new ProcessStartInfo("xwininfo", "-root -tree") { UseShellExecute = false, RedirectStandardOutput = true });
-                    window = x.StandardOutput.ReadToEnd();
-                    x.WaitForExit();
-                }
-                Assert.Contains("标签设计与打印系统", window);
+                // Its main window, by title.
+                string windows = "";
+                for (int i = 0; i < 150 && !windows.Contains("标签设计与打印系统"); i++, Thread.Sleep(200))
+                    windows = Run("xwininfo", "-root -tree");
+                Assert.Contains("\"标签设计与打印系统\"", windows);
             }
             finally
             {

@@ -39,6 +39,12 @@ namespace Tests
 
         public TillFixture()
         {
+            // The Mono test host has no entry assembly, so System.Web's first HttpUtility call (the till makes some)
+            // swaps in a web configuration system that cannot find Tests.dll.config: let it happen, then put the
+            // client configuration system back.
+            System.Web.HttpUtility.UrlEncode(" ");
+            typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null,
+                Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
             string dir = AppDomain.CurrentDomain.BaseDirectory, server = Path.GetFullPath(Path.Combine(dir, "../../../../stubs/CloudServer/bin/Debug/net48/"));
             File.Delete(Store);
             File.Delete(dir + "middle-tests.db");

@@ -1,9 +1,5 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using MELMEMEX.Common.Utility;
 using Newtonsoft.Json;
@@ -103,15 +99,14 @@ namespace Tests
         public void RechargePaidByWeChat_IsConfirmedByTheGateway_AndRefundedTheSameWay()
         {
             string mbNo = (string)AddMemberWithCard("Grace", "13900000003", "C1003")["mbNo"];
-            Process pay = StartPayGateway();
-            try
+            using (new TillSaleTests.PayGateway())
             {
                 Assert.DoesNotContain("\"payno\":\"D\"", till.Call("member.getPaymentList()"));
                 Assert.Equal("999waiting for the payer", (string)Call("member.payOne(50, \"\", \"134567890123456789\")")["Message"]);
                 string outTradeNo = CacheUser.OutTradeNo;
                 Assert.Contains("waiting for the payer", till.Call("member.checkPay(\"" + outTradeNo + "\")"));
 
-                new WebClient().UploadString("http://127.0.0.1:18462/test/pay/setpaid?outTradeNo=" + outTradeNo, "");
+                TillSaleTests.PayGateway.SetPaid(outTradeNo);
                 till.Call("member.startCheckPayAsync(\"" + outTradeNo + "\")");
                 string paid = "";
                 for (int i = 0; i < 100 && (paid = till.Call("member.getCheckPayAsyncResult()")) == ""; i++)
@@ -126,11 +121,6 @@ namespace Tests
                 Assert.Contains("退款金额与订单金额不一致", till.Call("member.mbRechargeRefund(\"" + flowNo + "\", 20, \"" + mbNo + "\")"));
                 Assert.Equal("退款成功", (string)Call("member.mbRechargeRefund(\"" + flowNo + "\", 50, \"" + mbNo + "\")")["Message"]);
                 Assert.Equal(0m, (decimal)Member("C1003")["CardCurrAmt"]);
-            }
-            finally
-            {
-                pay.Kill();
-                pay.WaitForExit();
             }
         }
 
@@ -228,22 +218,6 @@ namespace Tests
             Assert.Equal("5 off 50", (string)all[0]["couponInfo"]["cpName"]);
             Assert.Contains("CP0002", till.Call("coupon.getCouponsListByMbNo(\"M0001\", 1)"));
             Assert.Equal("6901234567892", (string)Call("coupon.getCouponPluInfoByCpno(1)")["Data"].Single()["pluNo"]);
-        }
-
-        /// <summary>The payment gateway replacement on port 18462 (tests/App.config PayDefaultHost), with a fresh store.</summary>
-        private static Process StartPayGateway()
-        {
-            string dir = AppDomain.CurrentDomain.BaseDirectory, store = Path.Combine(dir, "till-pay.sqlite");
-            File.Delete(store);
-            Process pay = Process.Start(new ProcessStartInfo("mono", "\"" + Path.GetFullPath(Path.Combine(dir, "../../../../stubs/PayGateway/bin/Debug/net48/PayGateway.exe")) + "\" --port 18462 --db \"" + store + "\"")
-            {
-                UseShellExecute = false
-            });
-            for (int i = 0; ; i++)
-            {
-                try { new TcpClient("127.0.0.1", 18462).Close(); return pay; }
-                catch (SocketException) when (i < 300) { Thread.Sleep(100); }
-            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Data.SQLite;
 using System.Linq;
 using DataAccess;
 using MELMEMEX.Common.Utility;
@@ -46,7 +47,7 @@ namespace Tests
             Assert.Equal("Tissue 10x100", (string)Call("foodinfo.getSearchFoodListAllFoodInfo(\"ZJ\")")["Data"][0]["foodname"]);
             Assert.Equal("Soap", (string)Call("foodinfo.getSearchFoodList(\"XZ\")")["Data"][0]["foodname"]);
             Assert.Equal("Cola 330ml", (string)Call("foodinfo.getFoodInfoByFoodno(\"6901234567892\")")["Data"]["foodname"]);
-            Assert.Equal(120m, (decimal)Call("foodinfo.get_pluinfo(\"6901234567892\")")["stockQty"]);   // the cloud's product, as is
+            Assert.Equal("Cola 330ml", (string)Call("foodinfo.get_pluinfo(\"6901234567892\")")["foodname"]);   // the cloud's product, as is
             Assert.Equal("6901234567908", (string)Call("foodinfo.getFoodListByServe(\"\", \"Orange\", 1, 10)")["Data"][0]["foodno"]);
             Assert.True((bool)Call("foodinfo.getFoodListByServe(\"\", \"\", 1, 10)")["IsError"]);
         }
@@ -127,13 +128,25 @@ namespace Tests
             string good = Sheet(template, "products.xlsx", "02"), bad = Sheet(template, "products-bad.xlsx", "99");
 
             Assert.Contains("category 99 not found", till.Call("foodinfo.excelFileUpload(" + JsonConvert.SerializeObject(bad) + ")"));
-            Assert.Equal("上传成功", (string)Call("foodinfo.excelFileUpload(" + JsonConvert.SerializeObject(good) + ")")["Message"]);
+            try
+            {
+                Assert.Equal("上传成功", (string)Call("foodinfo.excelFileUpload(" + JsonConvert.SerializeObject(good) + ")")["Message"]);
 
-            var found = Call("foodinfo.getFoodListByServe(\"\", \"69200000000\", 1, 10)")["Data"];
-            Assert.Equal(new[] { "Green tea 500ml", "Paper cups" }, found.Select(t => (string)t["foodname"]));
-            var scanned = Call("foodinfo.getOneFoodInfo(\"6920000000011\")");   // not yet downloaded: found at the cloud
-            Assert.Equal("2", (string)scanned["Message"]);
-            Assert.Equal(4.5m, (decimal)scanned["Data"]["salePrice1"]);
+                var found = Call("foodinfo.getFoodListByServe(\"\", \"69200000000\", 1, 10)")["Data"];
+                Assert.Equal(new[] { "Green tea 500ml", "Paper cups" }, found.Select(t => (string)t["foodname"]));
+                var scanned = Call("foodinfo.getOneFoodInfo(\"6920000000011\")");   // not yet downloaded: found at the cloud
+                Assert.Equal("2", (string)scanned["Message"]);
+                Assert.Equal(4.5m, (decimal)scanned["Data"]["salePrice1"]);
+            }
+            finally
+            {
+                // The other tests of the shared till count the store's products and stock.
+                using (var conn = new SQLiteConnection("Data Source=" + TillFixture.Store))
+                {
+                    conn.Open();
+                    new SQLiteCommand("delete from tbl_foodinfo where foodno like '69200000000%'; delete from tbl_stock where pluno like '69200000000%'", conn).ExecuteNonQuery();
+                }
+            }
         }
 
         // A copy of the import template with two products of the given category under its header row.

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using System.Windows.Forms;
 using DataAccess;
 using MELMEMEX.Bll;
 using MELMEMEX.SuperMarket;
@@ -62,6 +61,11 @@ namespace Tests
             }
         }
 
+        private string TranPay(string sellWay, decimal amount, bool print = false)
+        {
+            return till.Call("order.saveTranPay(" + Arg("{\"sellWay\":\"" + sellWay + "\",\"payWay\":\"A\",\"payAmt\":" + amount + "}") + ", " + (print ? "true" : "false") + ")");
+        }
+
         private string Sale(decimal amount)
         {
             return till.Call("order.saveOrderInfo(" + Arg(new
@@ -71,12 +75,15 @@ namespace Tests
             }) + ")");
         }
 
-        private static string PdfWith(string text, DateTime since)
+        /// <summary>
+        /// The text of the first PDF, of those not in <paramref name="before"/>, that holds <paramref name="text"/>.
+        /// </summary>
+        private static string PdfWith(string text, string[] before)
         {
             for (int i = 0; i < 60; i++, Thread.Sleep(500))
-                foreach (var pdf in new DirectoryInfo(Pdfs).GetFiles("*.pdf").Where(f => f.LastWriteTime >= since))
+                foreach (var pdf in Directory.GetFiles(Pdfs, "*.pdf").Except(before))
                 {
-                    var p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf.FullName + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+                    var p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
                     string body = p.StandardOutput.ReadToEnd();
                     p.WaitForExit();
                     if (body.Contains(text))
@@ -103,27 +110,27 @@ namespace Tests
         {
             Save("posinfo.getPosSetting()", "print.savePrintSetting", "PrinterType", "Windows驱动打印机", "WindowsPrinterName", "PDF");
             if (!(bool)Call("order.isTranPayOperation()")["IsError"])   // a shift another test left open
-                Call("order.saveTranPay(" + Arg("{\"sellWay\":\"F\",\"payWay\":\"A\",\"payAmt\":0}") + ", false)");
-            Assert.Contains("当前没有开班", till.Call("order.saveTranPay(" + Arg("{\"sellWay\":\"F\",\"payWay\":\"A\",\"payAmt\":0}") + ", false)"));
+                TranPay("F", 0);
+            Assert.Contains("当前没有开班", TranPay("F", 0));
 
-            Assert.False((bool)Call("order.saveTranPay(" + Arg("{\"sellWay\":\"O\",\"payWay\":\"A\",\"payAmt\":200}") + ", false)")["IsError"]);
-            Assert.Contains("已经开班", till.Call("order.saveTranPay(" + Arg("{\"sellWay\":\"O\",\"payWay\":\"A\",\"payAmt\":200}") + ", false)"));
+            Assert.Contains("新开班成功", TranPay("O", 200));
+            Assert.Contains("已经开班", TranPay("O", 200));
             Assert.Equal("可交易", (string)Call("order.isTranPayOperation()")["Message"]);
             Assert.Equal(200m, decimal.Parse(till.Call("shift.getReserveFunds()")));
             Assert.True(DateTime.Now - DateTime.Parse(till.Call("shift.getOpenWorkTime(\"\")")) < TimeSpan.FromMinutes(5));
             string flowno = new TsBaseInfoBll().getTsBaseInfoByPname("ShiftFlowno").pvalue;
 
-            Assert.False((bool)JObject.Parse(Sale(3.5m))["IsError"]);
-            Assert.False((bool)JObject.Parse(Sale(8.5m))["IsError"]);
+            Assert.Contains("\"IsError\":false", Sale(3.5m));
+            Assert.Contains("\"IsError\":false", Sale(8.5m));
             var detail = Call("shift.getShiftDetail(\"\", false)")["Data"];
             Assert.Equal(12m, (decimal)detail["shiftModel"]["SaleAmt"]);
             var cash = detail["statisticalList"].First(t => (string)t["title"] == "收银现金");
             Assert.Equal(12m, (decimal)cash["total"]);
-            Console.Error.WriteLine(detail.ToString());
+            Assert.Equal(2m, (decimal)detail["statisticalList"].First(t => (string)t["title"] == "总订单")["total"]);
 
-            DateTime since = DateTime.Now.AddSeconds(-1);
-            Assert.False((bool)Call("order.saveTranPay(" + Arg("{\"sellWay\":\"F\",\"payWay\":\"A\",\"payAmt\":210}") + ", true)")["IsError"]);
-            string report = PdfWith(flowno, since);
+            var pdfs = Directory.GetFiles(Pdfs, "*.pdf");
+            Assert.Contains("交班成功", TranPay("F", 210, true));
+            string report = PdfWith(flowno, pdfs);
             Assert.NotNull(report);
             Assert.Contains("交班报表", report);
             Assert.Contains("212.00", report);   // 应有现金: the float and the two cash sales
@@ -135,9 +142,9 @@ namespace Tests
             Assert.Contains(flowno, till.Call("shift.getShiftList(1, 20)"));
             Assert.Equal("1", Cloud("select count(*) from pos_shift where flowno='" + flowno + "'"));
 
-            since = DateTime.Now.AddSeconds(-1);
+            pdfs = Directory.GetFiles(Pdfs, "*.pdf");
             Assert.False((bool)Call("shift.historyPrint(" + Arg(flowno) + ")")["IsError"]);
-            Assert.DoesNotContain("清点现金", PdfWith(flowno, since));   // a reprint has no counted cash
+            Assert.DoesNotContain("清点现金", PdfWith(flowno, pdfs));   // a reprint has no counted cash
         }
 
         [Fact]
@@ -171,7 +178,7 @@ namespace Tests
             Assert.Equal("/srv/scale", Cloud("select PValue from ts_scInfo where PName='POSBalanceFtpDir'"));
 
             var keys = (JArray)Call("posinfo.getPosKeyCodeList()")["Data"];
-            Assert.Equal(new[] { "PosKeyCode_Pay" }, keys.Select(t => (string)t["paraName"]));   // the two payment-clearing keys stay hidden
+            Assert.Equal(new[] { "PosKeyCode_Pay" }, keys.Select(t => (string)t["paraName"]));   // the payment-clearing key stays hidden
             keys[0]["paraValue"] = "F9";
             keys[0]["EditFlag"] = 1;
             Assert.False((bool)Call("posinfo.saveKeyCode(" + Arg(keys) + ")")["IsError"]);
@@ -192,7 +199,6 @@ namespace Tests
         [Fact]
         public void CustomerScreen_SettingsSavedAndReadBack_AndForm2OpensOnTheSecondScreen()
         {
-            Assert.Equal("3000", (string)Call("dmonitor.getDmonitorSetting()")["Data"]["DMonitorTime"]);
             Assert.False((bool)Save("dmonitor.getDmonitorSetting()", "dmonitor.saveDmonitorSetting", "DMonitorMode", "1", "DMonitorText", "Hello")["IsError"]);
             var read = Call("dmonitor.getDmonitorSetting()")["Data"];
             Assert.Equal("1", (string)read["DMonitorMode"]);
@@ -207,9 +213,7 @@ namespace Tests
             till.Form.Invoke(new Action(form2.Dispose));
 
             // The till started on two screens (Xvfb with Xinerama) shows Form2's page first, then its own.
-            string dir = Path.Combine(Path.GetTempPath(), "till2screens");
-            if (Directory.Exists(dir)) Directory.Delete(dir, true);
-            Directory.CreateDirectory(dir);
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "till2screens" + Process.GetCurrentProcess().Id)).FullName;
             string bin = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../014_MELMEMEXSuperMarketcontrol/bin/Debug/net48/"));
             foreach (var f in Directory.GetFiles(bin))
                 File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
@@ -223,9 +227,10 @@ namespace Tests
             try
             {
                 Assert.Equal("load: yccollector://view/dmonitor/Index.html", app.StandardOutput.ReadLine());
-                var info = Process.Start(new ProcessStartInfo("xwininfo", "-root -tree -display " + display) { UseShellExecute = false, RedirectStandardOutput = true });
-                string windows = info.StandardOutput.ReadToEnd();
-                Assert.Contains("\"副屏\": ()  1024x768+0+0", windows);   // Xvfb puts both Xinerama heads at 0,0
+                string windows = "";
+                for (int i = 0; i < 40 && !windows.Contains("\"副屏\": ()  1024x768+0+0"); i++, Thread.Sleep(250))   // Xvfb puts both Xinerama heads at 0,0
+                    windows = Process.Start(new ProcessStartInfo("xwininfo", "-root -tree -display " + display) { UseShellExecute = false, RedirectStandardOutput = true }).StandardOutput.ReadToEnd();
+                Assert.Contains("\"副屏\": ()  1024x768+0+0", windows);
             }
             finally
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
@@ -20,7 +21,9 @@ namespace Tests
     [Collection("Till")]
     public class TillTakeOutTests
     {
-        private const string Hooks = "http://127.0.0.1:18461/test/wm/", Cert = "?cert=U0VDMTAwMDEJMDAx";   // Base64("SEC10001" TAB "001")
+        private const string Cert = "?cert=U0VDMTAwMDEJMDAx";   // Base64("SEC10001" TAB "001")
+
+        private static readonly string Hooks = ConfigurationManager.AppSettings["WmApiHost"] + "test/wm/", Sms = ConfigurationManager.AppSettings["SmsHost"];
 
         private const string PdfDir = "/var/spool/cups-pdf/root/";
 
@@ -57,12 +60,16 @@ namespace Tests
             Assert.True(done());
         }
 
-        private static string PdfText(string file)
+        /// <summary>Waits for a slip the CUPS PDF queue has written since `since` that holds all of `texts`.</summary>
+        private static void Slip(DateTime since, params string[] texts)
         {
-            var p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + file + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
-            string text = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return text;
+            Until(() => Directory.GetFiles(PdfDir).Where(f => File.GetLastWriteTime(f) >= since).Any(f =>
+            {
+                var p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + f + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+                string text = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return texts.All(text.Contains);
+            }));
         }
 
         /// <summary>The settings page: reads the POS settings, changes one and saves them all.</summary>
@@ -87,8 +94,11 @@ namespace Tests
             string tran = Local("select TranFlowNo from tc_ordMaster where FlowNo='E1001'");
             Assert.Equal("2|confirmed", Local("select StateFlag from tc_ordMaster where FlowNo='E1001'") + "|" + Cloud("select State from srv_wmorder where FlowNo='E1001'"));
             Assert.Equal("11.5", Local("select sum(saleAmt) from pos_tranflow where flowno='" + tran + "' and sellWay='A'"));
-            Until(() => Directory.GetFiles(PdfDir).Where(f => File.GetLastWriteTime(f) >= start).Select(PdfText)
-                .Any(t => t.Contains("饿了么外卖单") && t.Contains(tran) && t.Contains("Cola 330ml")));
+            Slip(start, "饿了么外卖单", tran, "Cola 330ml");
+            Assert.Contains("打印成功", till.Call("takeout.takeOutPatchwork(\"E1001\")"));   // reprint
+            Slip(start, "小程序外卖单", tran);
+            Assert.Contains("操作成功", till.Call("takeout.sendOut(\"E1001\")"));
+            Assert.Equal("7", Local("select StateFlag from tc_ordMaster where FlowNo='E1001'"));
 
             Assert.Contains("\"IsError\":false", till.Call("takeout.tcOrdOption(\"YcWm\", \"Y3001\", \"cancel\")"));
             Assert.Equal("3|cancelled", Local("select StateFlag from tc_ordMaster where FlowNo='Y3001'") + "|" + Cloud("select State from srv_wmorder where FlowNo='Y3001'"));
@@ -103,6 +113,7 @@ namespace Tests
             TakeOut.GetNewOrder(new TimerExampleState2());
             Until(() => Local("select StateFlag from tc_ordMaster where FlowNo='M2002'") == "2");
             Assert.Equal("confirmed", Cloud("select State from srv_wmorder where FlowNo='M2002'"));
+            Slip(start, "美团外卖单", Local("select TranFlowNo from tc_ordMaster where FlowNo='M2002'"), "Orange juice 1L");
             SavePosSetting("WmAutoAcceptBill", "N");
         }
 
@@ -125,9 +136,9 @@ namespace Tests
         [Fact]
         public void TopUpSms_ReachesTheGatewayWithItsTextIntact()
         {
-            string dir = AppDomain.CurrentDomain.BaseDirectory, store = dir + "till-sms.sqlite";
+            string dir = AppDomain.CurrentDomain.BaseDirectory, store = Path.Combine(dir, "till-sms.sqlite");
             File.Delete(store);
-            Process sms = Process.Start(new ProcessStartInfo("mono", "\"" + Path.GetFullPath(dir + "../../../../stubs/SmsGateway/bin/Debug/net48/SmsGateway.exe") + "\" --port 18091 --db \"" + store + "\"")
+            Process sms = Process.Start(new ProcessStartInfo("mono", "\"" + Path.GetFullPath(Path.Combine(dir, "../../../../stubs/SmsGateway/bin/Debug/net48/SmsGateway.exe")) + "\" --port " + new Uri(Sms).Port + " --db \"" + store + "\"")
             {
                 UseShellExecute = false
             });
@@ -135,18 +146,18 @@ namespace Tests
             {
                 for (int i = 0; ; i++)
                 {
-                    try { new TcpClient("127.0.0.1", 18091).Close(); break; }
+                    try { new TcpClient("127.0.0.1", new Uri(Sms).Port).Close(); break; }
                     catch (SocketException) when (i < 300) { Thread.Sleep(100); }
                 }
                 string content = "Alice 充值 100.00 & +10 赠送, 余额=210.00";
                 smsSend.sendSmsByYC("13800000001", content, "N", JsonConvert.SerializeObject(new { action = "MbAdd", mbname = "Alice", amt = "100.00" }));   // as member.mbRecharge sends it
 
                 using (var web = new WebClient { Encoding = Encoding.UTF8 })
-                    Assert.Equal(content, (string)JArray.Parse(web.DownloadString("http://127.0.0.1:18091/messages?mobile=13800000001")).Last["Content"]);
+                    Assert.Equal(content, (string)JArray.Parse(web.DownloadString(Sms + "/messages?mobile=13800000001")).Last["Content"]);
             }
             finally
             {
-                sms.Kill();
+                if (!sms.HasExited) sms.Kill();   // another run's gateway may hold the port
             }
         }
     }

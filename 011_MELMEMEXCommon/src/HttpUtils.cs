@@ -476,7 +476,8 @@ namespace MELMEMEX.Common
         {
             try
             {
-                string exePath = AppDomain.CurrentDomain.BaseDirectory + "DalmeRio\\DalmeRio.exe";
+                // Joined by Path.Combine: Mono takes a backslash path's folder for the till's, and the designer would run from there.
+                string exePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DalmeRio", "DalmeRio.exe");
                 string dbPath = AppDomain.CurrentDomain.BaseDirectory + "dbbaseDradaRo";
                 ProcessStartInfo psi = new ProcessStartInfo();
                 psi.FileName = exePath;

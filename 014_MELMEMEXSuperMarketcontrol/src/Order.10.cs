@@ -339,7 +339,7 @@ namespace MELMEMEX.SuperMarket.control
 
             // The order is saved only after the member refund has succeeded. If this save fails,
             // the card has already been credited and nothing here undoes that.
-            bool tx = orderbll.SaveOrder(flowList, payList, true, true);
+            bool tx = orderbll.SaveOrder(flowList, payList, false, true);
 
             if (tx == true)
             {

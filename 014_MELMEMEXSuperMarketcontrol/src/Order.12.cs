@@ -602,8 +602,6 @@ namespace MELMEMEX.SuperMarket.control
                         {
                             serialPort = new SerialPort(WeightDevCom,
                                 string.IsNullOrEmpty(WeightDevRate) ? 9600 : int.Parse(WeightDevRate), System.IO.Ports.Parity.None, 8);
-                            // DataReceived fires only once at least 10 bytes are buffered.
-                            serialPort.ReceivedBytesThreshold = 10;
                             serialPort.Handshake = System.IO.Ports.Handshake.RequestToSend;
                             serialPort.Parity = System.IO.Ports.Parity.None;
                             serialPort.StopBits = System.IO.Ports.StopBits.One;
@@ -616,7 +614,8 @@ namespace MELMEMEX.SuperMarket.control
                             // The handler is attached after Open, so bytes that arrive during
                             // opening raise no event until the threshold is reached again.
                             serialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceviedHandler);
-                            serialPoll = new System.Threading.Timer(_ => { if (serialPort.IsOpen && serialPort.BytesToRead >= serialPort.ReceivedBytesThreshold) DataReceviedHandler(serialPort, null); }, null, 500, 500);
+                            // The handler runs once at least 10 bytes are buffered.
+                            serialPoll = new System.Threading.Timer(_ => { if (serialPort.IsOpen && serialPort.BytesToRead >= 10) DataReceviedHandler(serialPort, null); }, null, 500, 500);
                         }
                     }
 

@@ -33,7 +33,7 @@ namespace MELMEMEX.SuperMarket.control
         private string WeightDevType = "";
         private  string WeightDevSPValue = "";
         public static SerialPort serialPort = null;
-        // Mono's SerialPort never raises DataReceived, so this timer hands the handler what has arrived.
+        // Mono's SerialPort neither takes ReceivedBytesThreshold nor raises DataReceived, so this timer hands the handler what has arrived.
         private static System.Threading.Timer serialPoll;
         private void DataReceviedHandler(object sender, SerialDataReceivedEventArgs e)
         {

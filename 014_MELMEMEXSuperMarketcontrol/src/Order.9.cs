@@ -573,7 +573,7 @@ namespace MELMEMEX.SuperMarket.control
             List<PosTranFlowModel> flowsearch = orderbll.getOrderListByflowno<PosTranFlowModel>(ExchangeGoodsTranFlowNo).Items;
             // The new sale and its payment rows must save first. Only on success are the original
             // rows marked as refunded and the flow counter advanced.
-            bool retFlow = orderbll.SaveOrder(Tranflow, paylist, false, true);//保存销售表，并自动作折
+            bool retFlow = orderbll.SaveOrder(Tranflow, paylist, true, true);//保存销售表，并自动作折
             if (retFlow)
             {
                 foreach (PartialRefundPayModel returnPay in returnlist)

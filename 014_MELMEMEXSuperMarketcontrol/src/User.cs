@@ -156,7 +156,7 @@ namespace MELMEMEX.SuperMarket.control
                 new Task(() => { SqLiteThread.UpLoadDataThread(); }).Start();
                 new Task(() => { TakeOut.OrdThread(); }).Start();
                 new Task(() => { TakeOut.OrdThreadYcWm(); }).Start();
-                return JsonConvert.SerializeObject(AjaxResult.Success(CacheUser.GetCacheUser(), "登录成功"));
+                return JsonConvert.SerializeObject(AjaxResult.Success("登录成功"));
             }
             catch (Exception e)
             {
@@ -166,7 +166,7 @@ namespace MELMEMEX.SuperMarket.control
         }
 
         /// <summary>
-        /// Gets the token for the cached user: "&false" in the reply means refused.
+        /// Gets the token and the take-out securityId for the cached user: "&false" in the reply means refused.
         /// </summary>
         private static string SignIn()
         {
@@ -180,6 +180,7 @@ namespace MELMEMEX.SuperMarket.control
             CacheUser.Token = jsonToken["token"].ToString();
             CacheUser.productName = jsonToken["productName"].ToString();
             CacheUser.MenuNo = jsonToken["menuNo"].ToString();
+            CacheUser.securityId = (string)jsonToken["securityId"] ?? CacheUser.securityId;
             return null;
         }
 

@@ -246,7 +246,8 @@ namespace CloudServer
         }
 
         // POST /api/Authorization/VerifyOem {Account, WareHouseID, UserID, UserPass, PosNo, IsSys}
-        // entity = {token, productName, menuNo}: the edition is what the store holds (srv_account.ProductName, tbl_warehouse.menuNo).
+        // entity = {token, productName, menuNo, securityId}: the edition is what the store holds (srv_account.ProductName, tbl_warehouse.menuNo);
+        // securityId is the account's take-out certificate id (srv_wmcert), empty when it has none.
         private static string VerifyOem(Req r)
         {
             var b = BodyObject(r);
@@ -257,7 +258,8 @@ namespace CloudServer
             string token = NewToken(account, wh, (string)user["UserID"], pos);
             var productName = (string)_db.Scalar("select ProductName from srv_account where TAccount=@a", "@a", account) ?? "";
             var menuNo = Convert.ToString(_db.Scalar("select menuNo from tbl_warehouse where TAccount=@a and WareHouseID=@w", "@a", account, "@w", wh)) ?? "";
-            return Ok(new JObject { ["token"] = token, ["productName"] = productName, ["menuNo"] = menuNo });
+            var securityId = Convert.ToString(_db.Scalar("select SecurityId from srv_wmcert where TAccount=@a", "@a", account));
+            return Ok(new JObject { ["token"] = token, ["productName"] = productName, ["menuNo"] = menuNo, ["securityId"] = securityId });
         }
 
         // POST /api/Authorization/RealLink {Account, WareHouseID, UserID, UserPass}: entity = a new token.

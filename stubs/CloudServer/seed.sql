@@ -22,10 +22,11 @@ INSERT OR REPLACE INTO tbl_users VALUES
   (2, 10001, '1002', 'Cashier', '001', '02', '02', 'AB267E9E5B4368BADE77181897387584', '1', 'cashier', '2026-01-01 00:00:00');
 
 CREATE TABLE IF NOT EXISTS ts_groups (TId INTEGER PRIMARY KEY, TAccount INTEGER, GroupID TEXT, GroupType TEXT, GroupName TEXT, CostAuth TEXT,
-  PosDiscAmt NUMERIC, PosSpDiscAmt NUMERIC, PromotFlag TEXT, ServiceFlag TEXT, GrpTcStyle TEXT, ScGrpAuth TEXT);
+  PosDiscAmt NUMERIC, PosSpDiscAmt NUMERIC, PromotFlag TEXT, ServiceFlag TEXT, GrpTcStyle TEXT, ScGrpAuth TEXT, PosGrpAuth TEXT);
+-- PosGrpAuth: one Y/N per till menu right (the page's index, from 1); cashiers lack right 1.
 INSERT OR REPLACE INTO ts_groups VALUES
-  (1, 10001, '01', 'POS', 'Administrators', 'Y', 100, 100, 'Y', 'Y', '', ''),
-  (2, 10001, '02', 'POS', 'Cashiers', 'N', 0, 0, 'N', 'N', '', '');
+  (1, 10001, '01', 'POS', 'Administrators', 'Y', 100, 100, 'Y', 'Y', '', '', 'YYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYY'),
+  (2, 10001, '02', 'POS', 'Cashiers', 'N', 0, 0, 'N', 'N', '', '', 'NYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYYY');
 
 CREATE TABLE IF NOT EXISTS tbl_catdefine (TId INTEGER PRIMARY KEY, TAccount INTEGER, catid TEXT, catName TEXT, pcatid TEXT, Remark TEXT, fIndex INTEGER, YSWarehouseNo TEXT);
 INSERT OR REPLACE INTO tbl_catdefine VALUES

@@ -134,7 +134,7 @@ namespace SmsGateway
             return "0/" + n;
         }
 
-        /// <summary>sendSmsByYC reads the reply as Rslt&lt;string&gt;: BizCode 0 is success, otherwise Message is shown.</summary>
+        /// <summary>sendSmsByYC reads the reply as Rslt&lt;string&gt;: BizCode 1 is success, otherwise Message is shown.</summary>
         private static string MasterSms(string query)
         {
             var f = HttpUtility.ParseQueryString(query, Encoding.UTF8);
@@ -145,9 +145,9 @@ namespace SmsGateway
                 : !Mobile.IsMatch(mobile) ? "bad mobile number: " + mobile
                 : null;
             if (err != null)
-                return new JObject { ["BizCode"] = 1, ["Message"] = err, ["Data"] = null }.ToString(Formatting.None);
+                return new JObject { ["BizCode"] = 0, ["Message"] = err, ["Data"] = null }.ToString(Formatting.None);
             long n = Keep("master", F(f, "t"), mobile, content, query);
-            return new JObject { ["BizCode"] = 0, ["Message"] = "sent", ["Data"] = n.ToString() }.ToString(Formatting.None);
+            return new JObject { ["BizCode"] = 1, ["Message"] = "sent", ["Data"] = n.ToString() }.ToString(Formatting.None);
         }
 
         /// <summary>For tests: kept messages, oldest first, optionally only those to one mobile.</summary>

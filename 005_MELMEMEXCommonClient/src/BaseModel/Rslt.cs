@@ -1,7 +1,8 @@
 namespace CL.BaseModel
 {
     /// <summary>
-    /// 业务结果: BizCode 0 is success, any other value an error described by Message.
+    /// 业务结果: BizCode 1 is success; 0, also a new result's, an error described by Message (the
+    /// callers read BizCode == 0 as failure).
     /// </summary>
     public class Rslt<T>
     {
@@ -11,12 +12,12 @@ namespace CL.BaseModel
 
         public bool IsDefaultBizSuccess
         {
-            get { return BizCode == 0; }
+            get { return BizCode == 1; }
         }
 
         public Rslt<T> BizSuccessRslt(string message = null, T data = default(T))
         {
-            BizCode = 0;
+            BizCode = 1;
             Message = message;
             Data = data;
             return this;
@@ -24,7 +25,7 @@ namespace CL.BaseModel
 
         public Rslt<T> BizErrorRslt(string message, T data = default(T))
         {
-            BizCode = 1;
+            BizCode = 0;
             Message = message;
             Data = data;
             return this;
