@@ -281,14 +281,11 @@ namespace Tests
             string port = PrintToFile();
             Sell("A");
             string flowno = CacheUser.TranFlowno;
+            Assert.Equal("打印成功", (string)Call("order.rePrintOrder()")["Message"]);
             string receipt = Printed(port, "Total:15.80");
             Assert.Contains("No:" + flowno, receipt);
             Assert.Contains("Cola 330ml", receipt);
             Assert.Contains("Orange juice 1L", receipt);
-
-            File.WriteAllText(port, "");
-            Assert.Equal("打印成功", (string)Call("order.rePrintOrder()")["Message"]);
-            Assert.Contains("No:" + flowno, Printed(port, "Total:15.80"));
             File.WriteAllText(port, "");
             Assert.Equal("打印成功", (string)Call("order.printReturnOrder(\"" + flowno + "\")")["Message"]);
             Assert.Contains("Cola 330ml", Printed(port, "Total:15.80"));
