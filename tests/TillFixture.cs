@@ -88,6 +88,26 @@ namespace Tests
             return Form.Browser.CallFromPage(line);
         }
 
+        /// <summary>
+        /// A value from the till's local database.
+        /// </summary>
+        public static string Local(string sql)
+        {
+            return new DataAccess.DataBase(true).ExecuteScalar(sql);
+        }
+
+        /// <summary>
+        /// A value from the cloud replacement's store.
+        /// </summary>
+        public static string Cloud(string sql)
+        {
+            using (var conn = new System.Data.SQLite.SQLiteConnection("Data Source=" + Store))
+            {
+                conn.Open();
+                return new System.Data.SQLite.SQLiteCommand(sql, conn).ExecuteScalar()?.ToString();
+            }
+        }
+
         public void Dispose()
         {
             Form.Invoke(new Action(Form.Close));

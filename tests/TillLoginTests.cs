@@ -4,6 +4,7 @@ using MELMEMEX.Bll;
 using MELMEMEX.Common;
 using MELMEMEX.Common.Utility;
 using Xunit;
+using static Tests.TillFixture;
 
 namespace Tests
 {
@@ -16,20 +17,6 @@ namespace Tests
         public TillLoginTests(TillFixture till)
         {
             this.till = till;
-        }
-
-        private static string Local(string sql)
-        {
-            return new DataBase(true).ExecuteScalar(sql);
-        }
-
-        private static string Cloud(string sql)
-        {
-            using (var conn = new SQLiteConnection("Data Source=" + TillFixture.Store))
-            {
-                conn.Open();
-                return new SQLiteCommand(sql, conn).ExecuteScalar()?.ToString();
-            }
         }
 
         [Fact]

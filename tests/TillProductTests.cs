@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NPOI.XSSF.UserModel;
 using Xunit;
+using static Tests.TillFixture;
 
 namespace Tests
 {
@@ -25,11 +26,6 @@ namespace Tests
         private JObject Call(string line)
         {
             return JObject.Parse(till.Call(line));
-        }
-
-        private static string Local(string sql)
-        {
-            return new DataBase(true).ExecuteScalar(sql);
         }
 
         [Fact]

@@ -10,6 +10,7 @@ using MELMEMEX.SuperMarket;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Tests.TillFixture;
 
 namespace Tests
 {
@@ -45,20 +46,6 @@ namespace Tests
             for (int i = 0; i < nameValues.Length; i += 2)
                 data[nameValues[i]] = nameValues[i + 1];
             return Call(save + "(" + Arg(data) + ")");
-        }
-
-        private static string Local(string sql)
-        {
-            return new DataBase(true).ExecuteScalar(sql);
-        }
-
-        private static string Cloud(string sql)
-        {
-            using (var conn = new SQLiteConnection("Data Source=" + TillFixture.Store))
-            {
-                conn.Open();
-                return new SQLiteCommand(sql, conn).ExecuteScalar()?.ToString();
-            }
         }
 
         private string TranPay(string sellWay, decimal amount, bool print = false)

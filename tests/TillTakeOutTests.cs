@@ -13,6 +13,7 @@ using MELMEMEX.SuperMarket.control;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Tests.TillFixture;
 
 namespace Tests
 {
@@ -32,20 +33,6 @@ namespace Tests
         public TillTakeOutTests(TillFixture till)
         {
             this.till = till;
-        }
-
-        private static string Local(string sql)
-        {
-            return new DataBase(true).ExecuteScalar(sql);
-        }
-
-        private static string Cloud(string sql)
-        {
-            using (var conn = new SQLiteConnection("Data Source=" + TillFixture.Store))
-            {
-                conn.Open();
-                return new SQLiteCommand(sql, conn).ExecuteScalar()?.ToString();
-            }
         }
 
         private static void Post(string hook, object body)
