@@ -100,7 +100,7 @@ namespace Tests
             }
         }
 
-        [Fact(Skip = "Hangs now and then in the full run (Mono SerialPort on a socat pty); passes alone")]
+        [Fact]
         public void Scale_WeightReachesThePage_ByReadListenerAndDisplayCallback_ZeroAndTare()
         {
             Setting("ts_posinfo", "WeightDevType", "ACS-30");
@@ -167,7 +167,7 @@ namespace Tests
             Assert.Equal("", till.Call("order.getBarCode()"));
         }
 
-        [Fact(Skip = "Hangs now and then in the full run (Mono SerialPort on a socat pty); passes alone")]
+        [Fact]
         public void CashDrawerAndPoleDisplay_GetTheirCommands()
         {
             Setting("ts_posinfo", "CashDrawerCode", "27,112,0,60,255");
@@ -317,7 +317,7 @@ namespace Tests
             return output;
         }
 
-        [Fact(Skip = "Hangs now and then in the full run (Mono SerialPort on a socat pty); passes alone")]
+        [Fact]
         public void VideoOverlayAndChargeTerminal_AnswerTheirCalls()
         {
             Setting("ts_baseInfo", "WFOSDEnabled", "Y");

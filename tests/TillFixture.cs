@@ -50,12 +50,8 @@ namespace Tests
             File.Delete(dir + "middle-tests.db");
             cloud = Process.Start(new ProcessStartInfo("mono", $"\"{server}CloudServer.exe\" --port {Port} --db \"{Store}\" --seed \"{server}seed.sql\"")
             {
-                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
+                UseShellExecute = false
             });
-            cloud.OutputDataReceived += (s, e) => { };
-            cloud.ErrorDataReceived += (s, e) => { };
-            cloud.BeginOutputReadLine();
-            cloud.BeginErrorReadLine();
             for (int i = 0; ; i++)
             {
                 try { new TcpClient("127.0.0.1", Port).Close(); break; }

@@ -34,9 +34,8 @@ namespace Tests
                 int port = new Uri(Url).Port;
                 process = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(dir, "../../../../stubs/PayGateway/bin/Debug/net48/PayGateway.exe")}\" --port {port} --db \"{db}\"")
                 {
-                    UseShellExecute = false, RedirectStandardOutput = true
+                    UseShellExecute = false
                 });
-                process.BeginOutputReadLine();
                 for (int i = 0; ; i++)
                 {
                     try { new TcpClient("127.0.0.1", port).Close(); break; }
@@ -275,12 +274,15 @@ namespace Tests
             Assert.Equal(colas, Stock("6901234567892"));
         }
 
-        [Fact(Skip = "Order-dependent in the full run: the receipt file stays empty after other classes change the print settings; passes alone")]
+        [Fact]
         public void Receipts_PrintTheProducts_AndTheSaleIsListedAndReported()
         {
             string port = PrintToFile();
             Sell("A");
             string flowno = CacheUser.TranFlowno;
+            // The sale prints its receipt on a task; the reprint waits for it, as the receipt printer serves one at a time.
+            Assert.Contains("No:" + flowno, Printed(port, "Total:15.80"));
+            File.WriteAllText(port, "");
             Assert.Equal("打印成功", (string)Call("order.rePrintOrder()")["Message"]);
             string receipt = Printed(port, "Total:15.80");
             Assert.Contains("No:" + flowno, receipt);

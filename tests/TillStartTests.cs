@@ -24,12 +24,17 @@ namespace Tests
             });
             CacheUser.GetCacheUser("1001", "Cashier", "001", "7", "", "");
 
-            using (var form = new Form1())
+            var form = new Form1();
+            form.Show();
+            try
             {
-                form.Show();
-
                 Assert.Equal("{\"IsError\":false,\"Message\":null,\"Data\":[{\"key\":\"01\",\"value\":\"Lunch\",\"remark\":\"\"}]}",
                     form.Browser.CallFromPage("codeinfo.getCodeInfoList()"));
+            }
+            finally
+            {
+                // Closed as the till closes, so its scanner hook stops (Mono's message filters serve every thread's loop).
+                form.Close();
             }
         }
     }
