@@ -333,9 +333,13 @@ namespace Tests
                 {
                     while (on)
                     {
+                        // A cancel is answered at once, the sale's charge by the customer's card; any other charge (the
+                        // connection test's probe) waits for a card that never comes.
                         string frame = terminal.Received(100);
-                        if (frame.Contains("\"money\":"))
-                            terminal.Port.Write(Frame(frame.Contains("\"money\":0.00") ? "{\"Result\":2,\"Msg\":\"cancel\"}" : "{\"Result\":0,\"CardId\":\"H001\",\"UserName\":\"Tom\",\"Money\":12.5,\"Balance\":87.5}"));
+                        if (frame.Contains("\"money\":0.00"))
+                            terminal.Port.Write(Frame("{\"Result\":2,\"Msg\":\"cancel\"}"));
+                        else if (frame.Contains("\"money\":12.50"))
+                            terminal.Port.Write(Frame("{\"Result\":0,\"CardId\":\"H001\",\"UserName\":\"Tom\",\"Money\":12.5,\"Balance\":87.5}"));
                     }
                 });
                 answer.Start();
