@@ -454,6 +454,39 @@ namespace Tests
                 designer.Kill();
                 designer.WaitForExit();
             }
+
+            // That main window finds the till's products by code: started as DalmeRio starts it, in a domain of its own
+            // (its settings are static, and the DalmeRio tests use theirs).
+            AppDomain domain = AppDomain.CreateDomain("designer", null, new AppDomainSetup { ApplicationBase = dir });
+            try
+            {
+                domain.SetData("db", dir + "dbbaseDradaRo");
+                domain.DoCallBack(QueryInDesigner);
+                Assert.Equal("6901234567892", domain.GetData("found"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void QueryInDesigner()
+        {
+            string db = (string)AppDomain.CurrentDomain.GetData("db");
+            DalmeRio.Common.Config.Initialize(db, DalmeRio.Common.Enums.DatabaseVersion.YCSY);
+            typeof(DalmeRio.UI.Main.MainForm).Assembly.GetType("DalmeRio.Program").GetMethod("InitializeCurrentWarehouse", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { db });
+            using (var form = new DalmeRio.UI.Main.MainForm())
+            {
+                form.Show();
+                // A product not found is told in a message box: closed, so the grid is checked.
+                var close = new System.Windows.Forms.Timer { Interval = 500, Enabled = true };
+                close.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f != form).ToList().ForEach(f => f.Close());
+                FieldInfo Field(string name) => typeof(DalmeRio.UI.Main.MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+                ((TextBox)Field("txtProductNo").GetValue(form)).Text = "6901234567892";
+                typeof(DalmeRio.UI.Main.MainForm).GetMethod("btnQuery_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
+                var grid = (DataGridView)Field("dgvProducts").GetValue(form);
+                AppDomain.CurrentDomain.SetData("found", grid.Rows.Count == 1 ? grid.Rows[0].Cells["foodno"].Value : null);
+            }
         }
     }
 }
