@@ -37,7 +37,7 @@ namespace Tests
             return db;
         }
 
-        static object CallStatic(string type, string method, params object[] args)
+        internal static object CallStatic(string type, string method, params object[] args)
         {
             return App.GetType(type).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
         }
@@ -53,19 +53,19 @@ namespace Tests
             return version;
         }
 
-        static object Get(object o, string field)
+        internal static object Get(object o, string field)
         {
             return o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
-        static object Call(object o, string method, params object[] args)
+        internal static object Call(object o, string method, params object[] args)
         {
             return o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
         }
 
         // Runs a handler while a UI timer answers each modal window it opens: answer(form) for its own dialogs,
         // Yes for message boxes. Returns the captions of the windows met.
-        static List<string> Modal(Action act, Action<Form> answer = null)
+        internal static List<string> Modal(Action act, Action<Form> answer = null)
         {
             var seen = new List<string>();
             var known = new HashSet<Form>(Application.OpenForms.Cast<Form>());

@@ -474,17 +474,14 @@ namespace Tests
         {
             string db = (string)AppDomain.CurrentDomain.GetData("db");
             DalmeRio.Common.Config.Initialize(db, DalmeRio.Common.Enums.DatabaseVersion.YCSY);
-            typeof(DalmeRio.UI.Main.MainForm).Assembly.GetType("DalmeRio.Program").GetMethod("InitializeCurrentWarehouse", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { db });
+            DalmeRioTests.CallStatic("DalmeRio.Program", "InitializeCurrentWarehouse", db);
             using (var form = new DalmeRio.UI.Main.MainForm())
             {
                 form.Show();
-                // A product not found is told in a message box: closed, so the grid is checked.
-                var close = new System.Windows.Forms.Timer { Interval = 500, Enabled = true };
-                close.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f != form).ToList().ForEach(f => f.Close());
-                FieldInfo Field(string name) => typeof(DalmeRio.UI.Main.MainForm).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
-                ((TextBox)Field("txtProductNo").GetValue(form)).Text = "6901234567892";
-                typeof(DalmeRio.UI.Main.MainForm).GetMethod("btnQuery_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
-                var grid = (DataGridView)Field("dgvProducts").GetValue(form);
+                ((TextBox)DalmeRioTests.Get(form, "txtProductNo")).Text = "6901234567892";
+                // A product not found is told in a message box, which Modal answers, so the grid is checked.
+                DalmeRioTests.Modal(() => DalmeRioTests.Call(form, "btnQuery_Click", form, EventArgs.Empty));
+                var grid = (DataGridView)DalmeRioTests.Get(form, "dgvProducts");
                 AppDomain.CurrentDomain.SetData("found", grid.Rows.Count == 1 ? grid.Rows[0].Cells["foodno"].Value : null);
             }
         }
