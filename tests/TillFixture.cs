@@ -85,22 +85,24 @@ namespace Tests
         }
 
         /// <summary>
-        /// A value from the till's local database.
+        /// A value from the till's local database; args holds the SQL's parameters (@name).
         /// </summary>
-        public static string Local(string sql)
+        public static string Local(string sql, object args = null)
         {
-            return new DataAccess.DataBase(true).ExecuteScalar(sql);
+            using (var conn = new DataAccess.DataBase(true).Connection)
+            {
+                return Dapper.SqlMapper.ExecuteScalar(conn, sql, args)?.ToString() ?? "";
+            }
         }
 
         /// <summary>
-        /// A value from the cloud replacement's store.
+        /// A value from the cloud replacement's store; args holds the SQL's parameters (@name).
         /// </summary>
-        public static string Cloud(string sql)
+        public static string Cloud(string sql, object args = null)
         {
             using (var conn = new System.Data.SQLite.SQLiteConnection("Data Source=" + Store))
             {
-                conn.Open();
-                return new System.Data.SQLite.SQLiteCommand(sql, conn).ExecuteScalar()?.ToString();
+                return Dapper.SqlMapper.ExecuteScalar(conn, sql, args)?.ToString();
             }
         }
 

@@ -30,7 +30,7 @@ namespace Tests
             Assert.Equal("Admin", CacheUser.GetCacheUser().userName);
             Assert.Equal("Supermarket", CacheUser.productName);
             Assert.Equal("10000", CacheUser.MenuNo);
-            Assert.Equal(Cloud("select count(*) from srv_token where Token='" + CacheUser.Token + "'"), "1");
+            Assert.Equal(Cloud("select count(*) from srv_token where Token=@token", new { token = CacheUser.Token }), "1");
             Assert.NotEqual("Y", CacheUser.AIStatus);
         }
 
@@ -46,7 +46,7 @@ namespace Tests
             string flowno = Local("select flowno from pos_tranpay where sellWay='A' order by TId desc limit 1");
 
             Assert.True(new SQLiteDownLoadBll().UpLoadData(CacheUser.Token));
-            Assert.Equal("1", Cloud("select count(*) from pos_tranflow where flowno='" + flowno + "'"));
+            Assert.Equal("1", Cloud("select count(*) from pos_tranflow where flowno=@flowno", new { flowno }));
         }
 
         [Fact]

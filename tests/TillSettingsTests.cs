@@ -127,7 +127,7 @@ namespace Tests
             var handedOver = Call("shift.getShiftDetail(" + Arg(flowno) + ", true)")["Data"]["shiftModel"];
             Assert.Equal(2, (int)handedOver["tranInCount"]);
             Assert.Contains(flowno, till.Call("shift.getShiftList(1, 20)"));
-            Assert.Equal("1", Cloud("select count(*) from pos_shift where flowno='" + flowno + "'"));
+            Assert.Equal("1", Cloud("select count(*) from pos_shift where flowno=@flowno", new { flowno }));
 
             pdfs = Directory.GetFiles(Pdfs, "*.pdf");
             Assert.False((bool)Call("shift.historyPrint(" + Arg(flowno) + ")")["IsError"]);

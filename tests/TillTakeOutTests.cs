@@ -80,7 +80,7 @@ namespace Tests
             Assert.Contains("\"IsError\":false", till.Call("takeout.tcOrdOption(\"ele\", \"E1001\", \"confirm\")"));
             string tran = Local("select TranFlowNo from tc_ordMaster where FlowNo='E1001'");
             Assert.Equal("2|confirmed", Local("select StateFlag from tc_ordMaster where FlowNo='E1001'") + "|" + Cloud("select State from srv_wmorder where FlowNo='E1001'"));
-            Assert.Equal("11.5", Local("select sum(saleAmt) from pos_tranflow where flowno='" + tran + "' and sellWay='A'"));
+            Assert.Equal("11.5", Local("select sum(saleAmt) from pos_tranflow where flowno=@tran and sellWay='A'", new { tran }));
             Slip(start, "饿了么外卖单", tran, "Cola 330ml");
             Assert.Contains("打印成功", till.Call("takeout.takeOutPatchwork(\"E1001\")"));   // reprint
             Slip(start, "小程序外卖单", tran);

@@ -775,8 +775,13 @@ namespace MELMEMEX.DAL
                             if (del)
                             {
                                 int tid = modelList.FirstOrDefault().TId;
-                                int i = Db.Delete<TsSysInfoModel>();
-                                Db.Insert(modelList, true);
+                                // The table is replaced only when the first TId differs from
+                                // lastId.
+                                if (tid != lastId)
+                                {
+                                    int i = Db.Delete<TsSysInfoModel>();
+                                    Db.Insert(modelList, true);
+                                }
                             }
                             else
                             {

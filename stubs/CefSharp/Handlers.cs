@@ -53,16 +53,13 @@ namespace CefSharp
     }
 
     /// <summary>
-    /// Answers a request with a file; the stand-in only records which file and type it would send.
+    /// Answers a request with a file; the stand-in has no page to send it to.
     /// </summary>
     public class ResourceHandler : IResourceHandler
     {
-        public string FilePath { get; private set; }
-        public string MimeType { get; private set; }
-
         public static ResourceHandler FromFilePath(string fileName, string mimeType)
         {
-            return new ResourceHandler { FilePath = fileName, MimeType = mimeType };
+            return new ResourceHandler();
         }
 
         public static string GetMimeType(string extension)

@@ -1,5 +1,5 @@
 // Stands in for the vendor's cloud back-end: a local replacement for tests and tries.
-// Usage: mono CloudServer.exe --port 18080 --db store.sqlite [--seed seed.sql] [--token-hours 24]
+// Usage: mono CloudServer.exe --port 18080 --db store.sqlite [--seed seed.sql]
 // Listens on 127.0.0.1 only and answers the sign-in and sync calls the till makes to ApiHost / ApiHost244,
 // members, sub-cards and coupons (Members.cs), products (Products.cs) and take-out / group-buy calls to WmApiHost (TakeOut.cs).
 using System;
@@ -20,7 +20,7 @@ namespace CloudServer
     internal static partial class Program
     {
         private static Store _db;
-        private static double _tokenHours = 24;
+        private const double _tokenHours = 24;
 
         private static int Main(string[] args)
         {
@@ -33,12 +33,11 @@ namespace CloudServer
                     case "--port": port = int.Parse(args[i + 1]); break;
                     case "--db": dbPath = args[i + 1]; break;
                     case "--seed": seed = args[i + 1]; break;
-                    case "--token-hours": _tokenHours = double.Parse(args[i + 1], System.Globalization.CultureInfo.InvariantCulture); break;
                 }
             }
             if (dbPath == null)
             {
-                Console.Error.WriteLine("usage: CloudServer.exe --port 18080 --db <store.sqlite> [--seed <file.sql>] [--token-hours 24]");
+                Console.Error.WriteLine("usage: CloudServer.exe --port 18080 --db <store.sqlite> [--seed <file.sql>]");
                 return 2;
             }
             _db = new Store(dbPath);

@@ -155,7 +155,6 @@ CREATE TABLE IF NOT EXISTS refund (Id INTEGER PRIMARY KEY AUTOINCREMENT, Payment
         {
             if (path == "/handler/routehandler.ashx") return RouteLookup(f, ref http);
             if (path == "/test/pay/setpaid") return SetPaid(method, f, ref http);
-            if (path == "/test/pay/payment") return Show(f, ref http);
             if (path.StartsWith("/pay/") && path.EndsWith(".ashx") && method == "POST")
             {
                 string channel = path.Substring(5, path.Length - 10);
@@ -272,19 +271,6 @@ CREATE TABLE IF NOT EXISTS refund (Id INTEGER PRIMARY KEY AUTOINCREMENT, Payment
             if (p == null) { http = 404; return "unknown outTradeNo: " + outNo; }
             Exec("update payment set Status='PAID', PaidUtc=@now where Id=@id and Status='UNPAID'", "@now", Now(), "@id", (long)p["Id"]);
             return Row("select * from payment where Id=@id", "@id", (long)p["Id"]).ToString(Formatting.None);
-        }
-
-        private static string Show(NameValueCollection f, ref int http)
-        {
-            var p = Row("select * from payment where OutTradeNo=@o", "@o", F(f, "outTradeNo"));
-            if (p == null) { http = 404; return "unknown outTradeNo: " + F(f, "outTradeNo"); }
-            var refunds = new JArray();
-            using (var c = Cmd("select ClientTradeNo, Amount, Reason, CreatedUtc from refund where PaymentId=@p order by Id", "@p", (long)p["Id"]))
-            using (var r = c.ExecuteReader())
-                while (r.Read())
-                    refunds.Add(new JObject { ["ClientTradeNo"] = r.GetString(0), ["Amount"] = r.GetString(1), ["Reason"] = r.GetString(2), ["CreatedUtc"] = r.GetString(3) });
-            p["Refunds"] = refunds;
-            return p.ToString(Formatting.None);
         }
     }
 }
