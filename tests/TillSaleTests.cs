@@ -255,9 +255,13 @@ namespace Tests
             Sell("A");
             flowno = CacheUser.TranFlowno;
             new SQLiteDownLoadBll().UpLoadData(CacheUser.Token);
+            // A cola refunded at the till after the upload: the cloud copy refunds only what is left (12.30 of 15.80).
+            Assert.Equal("部分退款成功", (string)Call("order.partialRefund(" + Arg(new { tranflow = new[] { new { flowno, itemseq = 1, num = 1, foodname = "Cola 330ml" } }, tranpay = new[] { new { payway = "A", sellway = "A", rtnprice = 3.5 } } }) + ")")["Message"]);
+            new SQLiteDownLoadBll().UpLoadData(CacheUser.Token);
             Assert.True((bool)Call("order.getCloudOrderList(\"" + Today + "\", \"" + Today + "\", \"" + flowno + "\")")["Data"]);
             Assert.Equal("反结账成功", (string)Call("order.returnOrderByServer(\"" + flowno + "\")")["Message"]);
             Assert.Equal(new[] { 2m, 1m }, Lines(flowno).Select(l => l.pluRtnQty));
+            Assert.Equal(15.8m, decimal.Parse(TillFixture.Local("select sum(payAmt) from pos_tranpay where sellWay='B' and RtnFlowNo=@flowno", new { flowno })));
 
             Sell("A");
             flowno = CacheUser.TranFlowno;
@@ -329,7 +333,10 @@ namespace Tests
             till.Call("order.writeLog(\"点击结账\")");
             Assert.Equal("", CacheUser.BarCode);
             Assert.Equal("true", till.Call("order.isPingTrue(\"127.0.0.1\")"));
-            Assert.Equal("null", till.Call("order.uploadConfig(1, \"" + Today + "\")"));
+            new SQLiteDownLoadBll().UpLoadData(CacheUser.Token);   // the upload cursor past this shift's rows; uploadConfig moves it back to them
+            till.Call("order.uploadConfig(1, \"" + Today + "\")");
+            Assert.Equal(TillFixture.Local("select min(TId)-1 from pos_tranpay where ShiftFlowNo=(select pvalue from ts_baseInfo where pname='ShiftFlowno')"),
+                TillFixture.Local("select LastTId from tbl_uploadConfig where TableName='pos_tranpay'"));
         }
     }
 }

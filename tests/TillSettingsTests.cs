@@ -3,6 +3,7 @@ using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading;
 using DataAccess;
 using MELMEMEX.Bll;
@@ -18,7 +19,7 @@ namespace Tests
     [Collection("Till")]
     public class TillSettingsTests
     {
-        private const string Pdfs = "/var/spool/cups-pdf/root/";
+        private const string Pdfs = "/var/spool/cups-pdf";
 
         private readonly TillFixture till;
 
@@ -53,12 +54,13 @@ namespace Tests
             return till.Call("order.saveTranPay(" + Arg("{\"sellWay\":\"" + sellWay + "\",\"payWay\":\"A\",\"payAmt\":" + amount + "}") + ", " + (print ? "true" : "false") + ")");
         }
 
-        private string Sale(decimal amount)
+        private string Sale(decimal amount, string payWay = "A")
         {
-            return till.Call("order.saveOrderInfo(" + Arg(new
+            // A wallet is paid at the gateway before the checkout, which the combined checkout then saves.
+            return till.Call("order.saveOrderInfo" + (payWay == "A" ? "" : "Combine") + "(" + Arg(new
             {
                 tranflow = new[] { new { pluno = "6901234567892", pluname = "Cola 330ml", saleQty = 1, unitPrice = amount, saleAmt = amount, sellWay = "A", discFlag = "N" } },
-                tranpay = new[] { new { payWay = "A", sellWay = "A", payAmt = amount, SaleAmt = amount, GrosalAmt = amount } }
+                tranpay = new[] { new { payWay, sellWay = "A", payAmt = amount, SaleAmt = amount, GrosalAmt = amount } }
             }) + ")");
         }
 
@@ -68,7 +70,7 @@ namespace Tests
         private static string PdfWith(string text, string[] before)
         {
             for (int i = 0; i < 60; i++, Thread.Sleep(500))
-                foreach (var pdf in Directory.GetFiles(Pdfs, "*.pdf").Except(before))
+                foreach (var pdf in Directory.GetFiles(Pdfs, "*.pdf", SearchOption.AllDirectories).Except(before))
                 {
                     var p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
                     string body = p.StandardOutput.ReadToEnd();
@@ -115,7 +117,7 @@ namespace Tests
             Assert.Equal(12m, (decimal)cash["total"]);
             Assert.Equal(2m, (decimal)detail["statisticalList"].First(t => (string)t["title"] == "总订单")["total"]);
 
-            var pdfs = Directory.GetFiles(Pdfs, "*.pdf");
+            var pdfs = Directory.GetFiles(Pdfs, "*.pdf", SearchOption.AllDirectories);
             Assert.Contains("交班成功", TranPay("F", 210, true));
             string report = PdfWith(flowno, pdfs);
             Assert.NotNull(report);
@@ -127,11 +129,19 @@ namespace Tests
             var handedOver = Call("shift.getShiftDetail(" + Arg(flowno) + ", true)")["Data"]["shiftModel"];
             Assert.Equal(2, (int)handedOver["tranInCount"]);
             Assert.Contains(flowno, till.Call("shift.getShiftList(1, 20)"));
-            Assert.Equal("1", Cloud("select count(*) from pos_shift where flowno=@flowno", new { flowno }));
 
-            pdfs = Directory.GetFiles(Pdfs, "*.pdf");
+            pdfs = Directory.GetFiles(Pdfs, "*.pdf", SearchOption.AllDirectories);
             Assert.False((bool)Call("shift.historyPrint(" + Arg(flowno) + ")")["IsError"]);
             Assert.DoesNotContain("清点现金", PdfWith(flowno, pdfs));   // a reprint has no counted cash
+
+            // A shift paid in cash and by two wallets is handed over as a row per pay way, and each row reaches the cloud.
+            Assert.Contains("新开班成功", TranPay("O", 0));
+            flowno = new TsBaseInfoBll().getTsBaseInfoByPname("ShiftFlowno").pvalue;
+            Assert.All(new[] { Sale(1m), Sale(1m, "B"), Sale(1m, "C") }, r => Assert.Contains("\"IsError\":false", r));
+            Assert.Contains("交班成功", TranPay("F", 0));
+            for (int i = 0; i < 20 && Local("select max(TId) from pos_shift") != Local("select LastTId from tbl_uploadConfig where TableName='pos_shift'"); i++)
+                new SQLiteDownLoadBll().UpLoadData<MELMEMEX.Model.PosShiftModel>(MELMEMEX.Common.Utility.CacheUser.Token);   // one row a call, as the till's upload timer sends them
+            Assert.Equal("3", Cloud("select count(*) from pos_shift where flowno=@flowno", new { flowno }));
         }
 
         [Fact]
@@ -229,6 +239,15 @@ namespace Tests
             }
         }
 
+        [DllImport("libX11")] private static extern IntPtr XOpenDisplay(string name);
+        [DllImport("libX11")] private static extern IntPtr XDefaultRootWindow(IntPtr display);
+        [DllImport("libX11")] private static extern int XSelectInput(IntPtr display, IntPtr window, IntPtr mask);
+        [DllImport("libX11")] private static extern int XSync(IntPtr display, bool discard);
+        [DllImport("libX11")] private static extern int XPending(IntPtr display);
+        [DllImport("libX11")] private static extern int XNextEvent(IntPtr display, long[] ev);
+        [DllImport("libX11")] private static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+        [DllImport("libX11")] private static extern int XCloseDisplay(IntPtr display);
+
         [Fact]
         public void Window_MinimisesAndRunsItsScriptsOnTheTillsPage()
         {
@@ -239,7 +258,22 @@ namespace Tests
             {
                 till.Call("form.loginInit()");
                 till.Call("form.mainChange()");
-                Assert.Equal("null", till.Call("form.minFormSize()"));   // Xvfb has no window manager to iconify it
+                // Xvfb runs no window manager, so the window's state changes only as far as its request to one: the ICCCM
+                // WM_CHANGE_STATE message asking to iconify it, sent to the root window, where a window manager listens.
+                IntPtr x = XOpenDisplay(null);
+                XSelectInput(x, XDefaultRootWindow(x), (IntPtr)(1 << 19));   // SubstructureNotifyMask
+                XSync(x, false);
+                till.Call("form.minFormSize()");
+                long[] ev = new long[24];
+                bool iconify = false;
+                for (int i = 0; i < 50 && !iconify; i++, Thread.Sleep(100))
+                    while (!iconify && XPending(x) > 0)
+                    {
+                        XNextEvent(x, ev);
+                        iconify = (int)ev[0] == 33 && ev[5] == (long)XInternAtom(x, "WM_CHANGE_STATE", false) && ev[7] == 3;   // ClientMessage, IconicState
+                    }
+                XCloseDisplay(x);
+                Assert.True(iconify);
             }
             finally
             {

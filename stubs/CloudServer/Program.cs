@@ -418,6 +418,15 @@ namespace CloudServer
             var flows = new List<JObject>();
             foreach (var f in flownos)
                 flows.AddRange(_db.Rows("select * from pos_tranflow where TAccount=@a and flowno=@f order by itemseq", "@a", s.TAccount, "@f", f));
+            // A sale shows what its uploaded refunds (sellWay B orders whose pay rows name it in RtnFlowNo) already returned,
+            // per line (itemseq) and pay way, as the till keeps pluRtnQty/rtnPayAmt on its own copy.
+            const string refunds = " and flowno in (select flowno from pos_tranpay where TAccount=@a and sellWay='B' and RtnFlowNo=@f)";
+            foreach (var x in flows)
+                x["pluRtnQty"] = JToken.FromObject(_db.Scalar("select max(@q, ifnull(sum(saleQty),0)) from pos_tranflow where TAccount=@a and sellWay='B' and itemseq=@i" + refunds,
+                    "@q", Store.Val(x["pluRtnQty"]) ?? 0L, "@a", s.TAccount, "@i", Store.Val(x["itemseq"]), "@f", (string)x["flowno"]));
+            foreach (var x in pays)
+                x["rtnPayAmt"] = JToken.FromObject(_db.Scalar("select max(@q, ifnull(sum(payAmt),0)) from pos_tranpay where TAccount=@a and sellWay='B' and payWay=@w" + refunds,
+                    "@q", Store.Val(x["rtnPayAmt"]) ?? 0L, "@a", s.TAccount, "@w", (string)x["payWay"], "@f", (string)x["flowno"]));
             foreach (var x in pays.Concat(flows)) x.Remove("SvrId");
             return Ok(new JObject { ["tranflow"] = new JArray(flows), ["tranpay"] = new JArray(pays) });
         }
@@ -441,14 +450,14 @@ namespace CloudServer
             return Ok(rows.Count.ToString(), rows.Count + " setting(s) saved");
         }
 
-        // POST /api/Shift/upShift {pos_shift row}: stored by account/warehouse/flowno.
+        // POST /api/Shift/upShift {pos_shift row}: stored by account/warehouse/flowno/payWay (the till keeps one row per pay way of a shift).
         private static string UpShift(Req r, Sess s)
         {
             var row = BodyObject(r);
             if (!SameAccount(row, s)) return Api(false, 403, "shift of another account", null);
             if (S(row, "flowno") == "") return Api(false, 400, "flowno is empty", null);
             Fill(row, s);
-            _db.Upsert("pos_shift", row, new[] { "TAccount", "WarehouseID", "flowno" }, false, "SvrId");
+            _db.Upsert("pos_shift", row, new[] { "TAccount", "WarehouseID", "flowno", "payWay" }, false, "SvrId");
             return Ok(S(row, "flowno"), "shift saved");
         }
 
