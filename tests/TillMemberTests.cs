@@ -82,8 +82,7 @@ namespace Tests
         [Fact]
         public void CashRecharge_AddsTheTypesBonus_AndIsNotRefundedOnline()
         {
-            string mbNo = (string)AddMemberWithCard("Frank", "13900000002", "C1002")["mbNo"];
-            CacheUser.mbTypeModel.AddGiveRate = 10;   // the member's type gives 10% on top-ups
+            string mbNo = (string)AddMemberWithCard("Frank", "13900000002", "C1002")["mbNo"];   // type 01 gives 10% on top-ups
             Assert.Equal("110", till.Call("member.getMbRealAddAmt(\"100\")"));
             Assert.Contains("实充金额不能为0", till.Call("member.mbRecharge(100, 0, \"\", \"A\", \"\")"));
             Assert.Equal("充值成功", (string)Call("member.mbRecharge(100, 110, \"\", \"A\", \"\")")["Message"]);
@@ -143,6 +142,7 @@ namespace Tests
             string mbNo = (string)AddMemberWithCard("Jack", "13900000006", "C1006")["mbNo"];
             Assert.Equal("true", till.Call("member.saveDeductionScore(\"" + mbNo + "\", 20, \"\")"));
             Assert.Contains("积分冲减成功", till.Call("order.saveScore(\"" + mbNo + "\", 5, \"减\")"));
+            Assert.Contains("积分冲减失败", till.Call("order.saveScore(\"NOBODY9\", 12, \"减\")"));
             Assert.Equal(15m, (decimal)Member("C1006")["cardCurrScore"]);
 
             // The type scores the gross amount (ScoreFlag G), one point a yuan.
@@ -172,9 +172,14 @@ namespace Tests
         {
             Func<JToken[]> list = () => Call("member.getActivityList()")["Data"].ToArray();
             Assert.Contains("保存失败", till.Call("member.saveActivity(" + Arg(new { TotalAmount = 100 }) + ")"));
-            Assert.Equal("保存成功", (string)Call("member.saveActivity(" + Arg(new { ActivityName = "Hair cut 5x", TotalAmount = 100, CommissionType = "Fixed", CommissionValue = 3 }) + ")")["Message"]);
+            var items = new[] { new { ProductId = "3000001", ProductName = "Car wash (service)", ProductPrice = 30, TotalCount = 5 }, new { ProductId = "6901234567892", ProductName = "Cola 330ml", ProductPrice = 3, TotalCount = 2 } };
+            Assert.Equal("保存成功", (string)Call("member.saveActivity(" + Arg(new { ActivityName = "Hair cut 5x", TotalAmount = 100, CommissionType = "Fixed", CommissionValue = 3, Items = items }) + ")")["Message"]);
             int id = (int)list().Single(a => (string)a["ActivityName"] == "Hair cut 5x")["Id"];
-            Assert.Equal("Fixed", (string)Call("member.getActivityDetail(" + id + ")")["Data"]["model"]["CommissionType"]);
+            JToken detail = Call("member.getActivityDetail(" + id + ")")["Data"];
+            Assert.Equal("Fixed", (string)detail["model"]["CommissionType"]);
+            Assert.Equal(new[] { "3000001", "6901234567892" }, detail["itemList"].Select(i => (string)i["ProductId"]));
+            Member("C0001");   // Alice (TId 1) buys it
+            Assert.Equal("购买成功", (string)Call("member.buySubCard(" + Arg(new { PayType = "A", ActivityId = id, MbTid = 1 }) + ")")["Message"]);
 
             Assert.Equal("保存成功", (string)Call("member.saveActivity(" + Arg(new { Id = id, ActivityName = "Hair cut 6x", TotalAmount = 120 }) + ")")["Message"]);
             Assert.Equal(120m, (decimal)list().Single(a => (int)a["Id"] == id)["TotalAmount"]);
@@ -186,6 +191,8 @@ namespace Tests
         public void SubCard_IsBoughtUsedGivenBackAndRefunded()
         {
             int tid = (int)AddMemberWithCard("Leo", "13900000008", "C1008")["TId"];
+            Assert.Contains("会员卡余额不足", till.Call("member.buySubCard(" + Arg(new { PayType = "D", ActivityId = 1, MbTid = tid }) + ")"));
+            Assert.Equal("0", TillFixture.Cloud("select count(*) from pos_mb_subcard_purchase_items where MbTid=@tid", new { tid }));
             // Seeded activity 1: ten car washes for 200, 5% commission paid on each use.
             string orderNo = (string)Call("member.buySubCard(" + Arg(new { PayType = "A", ActivityId = 1, MbTid = tid, SellerId = "1001", SellerName = "Admin" }) + ")")["Data"]["OrderNo"];
             JToken line = Call("member.getMbSubCardList(" + tid + ")")["Data"].Single()["products"].Single();
@@ -206,6 +213,8 @@ namespace Tests
             Func<decimal, string> refund = amount => till.Call("member.refundSubCard(" + Arg(new { OrderNo = orderNo, RefundAmount = amount, RefundType = "Full", RefundItems = new[] { new { ItemId = itemId, RefundCount = 8 } } }) + ")");
             Assert.Contains("退款金额无效", refund(201));
             Assert.Contains("退款成功", refund(160));
+            Assert.Contains("退款失败", refund(120));
+            Assert.Equal("1", TillFixture.Local("select count(*) from pos_tranpay where RtnFlowNo=@orderNo", new { orderNo }));
             JToken card = Call("member.getMbSubCardList(" + tid + ")")["Data"].Single();
             Assert.Equal(new[] { 2, 0, 8 }, new[] { (int)card["Status"], (int)card["products"][0]["RemainingCount"], (int)card["products"][0]["RefundedCount"] });
         }

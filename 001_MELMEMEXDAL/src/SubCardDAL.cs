@@ -65,10 +65,11 @@ namespace MELMEMEX.DAL
             var json = JsonConvert.SerializeObject(model);
             string strResult = hutil.HttpPost(urlbase, json,Token);
             ApiResultModel<SubCardActivityModel> jsonresult = JsonConvert.DeserializeObject<ApiResultModel<SubCardActivityModel>>(strResult);
-            // Only success is checked. The returned entity is ignored, so callers get 1 or 0 and
-            // never the saved record or its id.
+            // Callers get 1 or 0; on success the saved record's id is put into the model, so that
+            // its items can be saved under it.
             if (jsonresult.IsSucceed && jsonresult.StatusCode == 200)
             {
+                model.Id = jsonresult.entity.Id;
                 return 1;
             }
             return 0;
@@ -115,21 +116,40 @@ namespace MELMEMEX.DAL
         }
 
         /// <summary>
-        /// Returns 1 without any request, so callers see success whether or not anything was
-        /// stored.
+        /// Adds one item to the activity given by the model's ActivityId. Returns 1 when the
+        /// server stored it, otherwise 0.
         /// </summary>
         public int InsertActivityItem(SubCardActivityItemsModel model)
         {
-            return 1;
+            string Token = CacheUser.Token;
+            var urlbase = apiHost + "InsertActivityItem";
+            var hutil = new HttpUtils();
+            string strResult = hutil.HttpPost(urlbase, JsonConvert.SerializeObject(model),Token);
+            ApiResultModel<SubCardActivityItemsModel> jsonresult = JsonConvert.DeserializeObject<ApiResultModel<SubCardActivityItemsModel>>(strResult);
+            if (jsonresult.IsSucceed && jsonresult.StatusCode == 200)
+            {
+                return 1;
+            }
+            return 0;
         }
 
         /// <summary>
-        /// Returns 1 without any request, so callers see success whether or not anything was
-        /// deleted.
+        /// Removes every item of the activity. Returns 1 when the server did so (also when there
+        /// were none), otherwise 0.
         /// </summary>
         public int DeleteActivityItems(int activityId)
         {
-            return 1;
+            string Token = CacheUser.Token;
+            string urlbase = apiHost + "DeleteActivityItems";
+            var param = new { activityId = activityId };
+            var hutil = new HttpUtils();
+            string strResult = hutil.HttpPost(urlbase, JsonConvert.SerializeObject(param),Token);
+            ApiResultModel<PayRecord> jsonresult = JsonConvert.DeserializeObject<ApiResultModel<PayRecord>>(strResult);
+            if (jsonresult.IsSucceed && jsonresult.StatusCode == 200)
+            {
+                return 1;
+            }
+            return 0;
         }
         #endregion
 

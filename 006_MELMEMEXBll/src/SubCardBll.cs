@@ -27,8 +27,21 @@ namespace MELMEMEX.Bll
 
         public bool SaveActivity(SubCardActivityModel model, List<SubCardActivityItemsModel> items)
         {
-            // An Id above 0 updates the activity, otherwise it is added.
-            return (model.Id > 0 ? dal.UpdateActivity(model) : dal.InsertActivity(model)) > 0;
+            // An Id above 0 updates the activity, otherwise it is added. Its items are then
+            // replaced by the given ones.
+            if ((model.Id > 0 ? dal.UpdateActivity(model) : dal.InsertActivity(model)) <= 0 || dal.DeleteActivityItems(model.Id) <= 0)
+            {
+                return false;
+            }
+            foreach (var item in items)
+            {
+                item.ActivityId = model.Id;
+                if (dal.InsertActivityItem(item) <= 0)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         public bool DeleteActivity(int id)

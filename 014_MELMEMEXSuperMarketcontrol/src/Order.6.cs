@@ -263,7 +263,10 @@ namespace MELMEMEX.SuperMarket.control
             // Going through the string keeps the decimal at the printed value, so 0.1 stays 0.1
             // rather than taking on binary rounding digits.
             decimal vipScore = decimal.Parse(ReduceScore.ToString());
-            b.saveDeductionScore(vipNo, vipScore, "");
+            if (!b.saveDeductionScore(vipNo, vipScore, ""))
+            {
+                return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error("积分冲减失败"));
+            }
             return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Success("积分冲减成功"));
         }
     }

@@ -182,6 +182,19 @@ namespace MELMEMEX.SuperMarket.control
                     };
                 }
 
+                // Check member card balance before the purchase is stored
+                if (payType == "D" || payType == "E")
+                {
+                    decimal? mbRemAmt = CacheUser.mbTypeModel.CardCostAmt;
+                    decimal? currAmt = CacheUser.mbCardModel.CardCurrAmt;
+                    decimal? remainingAmount = currAmt - mbRemAmt;
+
+                    if (!(remainingAmount >= totalAmount))
+                    {
+                        return JsonConvert.SerializeObject(AjaxResult.Error("会员卡余额不足"));
+                    }
+                }
+
                 // Save to database
                 bool success = subCardBll.BuySubCard(purchaseItems, commissionReport);
                 if (success)
@@ -190,25 +203,13 @@ namespace MELMEMEX.SuperMarket.control
                     PosMbCardModel mbCardModel = CacheUser.mbCardModel;
                     PosMbInfoModel mbInfoModel = CacheUser.mbInfoModel;
 
-                    // Check member card balance
                     if (payType == "D" || payType == "E")
                     {
-                        decimal? mbRemAmt = CacheUser.mbTypeModel.CardCostAmt;
-                        decimal? currAmt = CacheUser.mbCardModel.CardCurrAmt;
-                        decimal? remainingAmount = currAmt - mbRemAmt;
-
-                        if (remainingAmount >= totalAmount)
+                        // Save member account flow
+                        bool flag = saveMbTranFlow(CacheUser.mbTypeModel.AmtFlag == "H", totalAmount, 0, orderNo, null, null);
+                        if (!flag)
                         {
-                            // Save member account flow
-                            bool flag = saveMbTranFlow(CacheUser.mbTypeModel.AmtFlag == "H", totalAmount, 0, orderNo, null, null);
-                            if (!flag)
-                            {
-                                return JsonConvert.SerializeObject(AjaxResult.Error("会员卡付款失败"));
-                            }
-                        }
-                        else
-                        {
-                            return JsonConvert.SerializeObject(AjaxResult.Error("会员卡余额不足"));
+                            return JsonConvert.SerializeObject(AjaxResult.Error("会员卡付款失败"));
                         }
                     }
 

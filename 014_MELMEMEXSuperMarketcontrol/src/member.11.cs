@@ -20,10 +20,10 @@ namespace MELMEMEX.SuperMarket.control
     public partial class member
     {
         /// <summary>
-        /// Refunds a prepaid service-card order. The payment rows of the original transaction are
-        /// cloned into new refund rows, wallet and member payments are returned first, and only
-        /// then are the refunded card items recorded. Any failure before the rows are saved returns
-        /// an error result; exceptions are caught and returned as an error result too.
+        /// Refunds a prepaid service-card order. The refunded card items are recorded in the cloud
+        /// first; only then are the payment rows of the original transaction cloned into new
+        /// refund rows and wallet and member payments returned. Any failure before the rows are
+        /// saved returns an error result; exceptions are caught and returned as an error result too.
         /// </summary>
         public string refundSubCard(string jsonData)
         {
@@ -74,10 +74,87 @@ namespace MELMEMEX.SuperMarket.control
                 // 339). FirstOrDefault().pvalue throws if any of these base-info keys is absent.
                 serialNo = Common.GetSerialNo(posNo, accdate, Convert.ToInt32(tranFlownoStart) + 1);
 
-                bool saved = false;
                 // The time is rounded through a millisecond-precision string. Every row and refund
                 // record then carries the same timestamp at that precision.
                 DateTime saleDate = DateTime.Parse(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"));
+                List<RefundItemModel> items = new List<RefundItemModel>();
+                List<SubCardCommissionReportModel> reportItems = null;
+                List<SubCardRecordsModel> records = new List<SubCardRecordsModel>();
+                //取出退货明细
+                if ((json.RefundItems != null))
+                {
+                    // Each refund item needs a parsable ItemId and RefundCount, or the parse
+                    // throws into the catch block. A missing RefundItems list yields no
+                    // records.
+                    foreach (var item in json.RefundItems)
+                    {
+                        var itemId = int.Parse(item.ItemId.ToString());
+                        var refundCount = int.Parse(item.RefundCount.ToString());
+                        items.Add(
+                        new RefundItemModel()
+                        {
+                            ItemId = itemId,
+                            RefundCount = refundCount,
+                        });
+
+                    }
+                }
+
+                subCardBll = new MELMEMEX.Bll.SubCardBll();
+                //获取套票明细
+                var packageCardItems = subCardBll.GetPurchaseByOrderNo(tAccount, orderNo);
+                foreach (var refundItem in items)
+                {
+                    SubCardPurchaseItemsModel refundModel = null;
+                    foreach (var packageItem in packageCardItems)
+                    {
+                        if (packageItem.Id == refundItem.ItemId)
+                        {
+                            refundModel = packageItem;
+                            break;
+                        }
+                    }
+                    if (refundModel != null)
+                    {
+                        var model = new SubCardRecordsModel()
+                        {
+                            TAccount = tAccount,
+                            WarehouseID = cacheUser.wareHouseID,
+                            OrderNo = orderNo,
+                            ProductId = refundModel.ProductId,
+                            ProductName = refundModel.ProductName,
+                            ProductPrice = refundModel.ProductPrice,
+                            PackagePrice = refundModel.PackagePrice,
+                            RecordType = recordType,
+                            Count = refundItem.RefundCount,
+                            Amount = refundModel.PackagePrice * refundItem.RefundCount,
+                            CreateDate = saleDate,
+                            OperatorId = cacheUser.userId,
+                            OperatorName = cacheUser.userName
+                        };
+                        records.Add(model);
+                    }
+                }
+
+                bool isHandled = false;
+                // "Full" and any other value are routed to different BLL calls. A missing
+                // RefundType defaults to "Partial", which sets RecordType 4 instead of 2.
+                if (refundType == "Full")
+                {
+                    isHandled = subCardBll.RefundSubCard(orderNo, records, reportItems);
+                }
+                else
+                {
+                    isHandled = subCardBll.PartialRefundSubCard(orderNo, records, reportItems);
+                }
+                // The card is refunded in the cloud before any money is returned or a payment row is
+                // written, so a refusal (a card already refunded, say) leaves nothing behind.
+                if (!isHandled)
+                {
+                    return JsonConvert.SerializeObject(AjaxResult.Error("退款失败"));
+                }
+
+                bool saved = false;
                 foreach (var item in payList)
                 {
                     if (item.sellWay != "D")
@@ -400,92 +477,12 @@ namespace MELMEMEX.SuperMarket.control
                         }
                     }
                 }
-                // The card-item records are written only after the payment rows are saved. If
-                // saving failed, the money has already been returned, but nothing is recorded
-                // against the card items.
                 if (saved)
                 {
                     CacheUser.TranFlowno = serialNo;
                     CacheUser.Shiftflowno = shiftFlowno;
                     bool flag = baseInfoBll.UpdateBaseInfo("TranFlowno", serialNo.Substring(serialNo.Length - 4));
-                    List<RefundItemModel> items = new List<RefundItemModel>();
-                    List<SubCardCommissionReportModel> reportItems = null;
-                    List<SubCardRecordsModel> records = new List<SubCardRecordsModel>();
-                    //取出退货明细
-                    if ((json.RefundItems != null))
-                    {
-                        // Each refund item needs a parsable ItemId and RefundCount, or the parse
-                        // throws into the catch block. A missing RefundItems list yields no
-                        // records.
-                        foreach (var item in json.RefundItems)
-                        {
-                            var itemId = int.Parse(item.ItemId.ToString());
-                            var refundCount = int.Parse(item.RefundCount.ToString());
-                            items.Add(
-                            new RefundItemModel()
-                            {
-                                ItemId = itemId,
-                                RefundCount = refundCount,
-                            });
-
-                        }
-                    }
-
-                    subCardBll = new MELMEMEX.Bll.SubCardBll();
-                    //获取套票明细
-                    var packageCardItems = subCardBll.GetPurchaseByOrderNo(tAccount, orderNo);
-                    foreach (var refundItem in items)
-                    {
-                        SubCardPurchaseItemsModel refundModel = null;
-                        foreach (var packageItem in packageCardItems)
-                        {
-                            if (packageItem.Id == refundItem.ItemId)
-                            {
-                                refundModel = packageItem;
-                                break;
-                            }
-                        }
-                        if (refundModel != null)
-                        {
-                            var model = new SubCardRecordsModel()
-                            {
-                                TAccount = tAccount,
-                                WarehouseID = cacheUser.wareHouseID,
-                                OrderNo = orderNo,
-                                ProductId = refundModel.ProductId,
-                                ProductName = refundModel.ProductName,
-                                ProductPrice = refundModel.ProductPrice,
-                                PackagePrice = refundModel.PackagePrice,
-                                RecordType = recordType,
-                                Count = refundItem.RefundCount,
-                                Amount = refundModel.PackagePrice * refundItem.RefundCount,
-                                CreateDate = saleDate,
-                                OperatorId = cacheUser.userId,
-                                OperatorName = cacheUser.userName
-                            };
-                            records.Add(model);
-                        }
-                    }
-
-                    bool isHandled = false;
-                    // "Full" and any other value are routed to different BLL calls. A missing
-                    // RefundType defaults to "Partial", which sets RecordType 4 instead of 2.
-                    if (refundType == "Full")
-                    {
-                        isHandled = subCardBll.RefundSubCard(orderNo, records, reportItems);
-                    }
-                    else
-                    {
-                        isHandled = subCardBll.PartialRefundSubCard(orderNo, records, reportItems);
-                    }
-                    if (isHandled)
-                    {
-                        return JsonConvert.SerializeObject(AjaxResult.Success(new { Amount = refundAmount }, "退款成功"));
-                    }
-                    else
-                    {
-                        return JsonConvert.SerializeObject(AjaxResult.Error("退款失败"));
-                    }
+                    return JsonConvert.SerializeObject(AjaxResult.Success(new { Amount = refundAmount }, "退款成功"));
                 }
                 else
                 {

@@ -388,6 +388,12 @@ namespace CloudServer
                     return Ok(new JArray(_db.Rows("select i.* from pos_mb_subcard_activity_items i join pos_mb_subcard_activity a on a.Id=i.ActivityId where a.TAccount=@a and i.ActivityId=@i order by i.Id",
                         "@a", s.TAccount, "@i", r.Query["activityId"] ?? "")));
                 case "saveactivity": return InTx(() => SaveActivity(b, s));
+                case "insertactivityitem": return InTx(() => InsertActivityItem(b, s));
+                case "deleteactivityitems":   // {activityId}: every item of the activity, before it is given its new ones
+                    if (Convert.ToInt64(_db.Scalar("select count(*) from pos_mb_subcard_activity where TAccount=@a and Id=@i", "@a", s.TAccount, "@i", S(b, "activityId"))) == 0)
+                        return Api(false, 404, "activity not found", null);
+                    _db.Exec("delete from pos_mb_subcard_activity_items where ActivityId=@i", "@i", S(b, "activityId"));
+                    return Ok(null, "items deleted");
                 case "deleteactivity":   // kept (Status 0) so bought cards still find their activity
                     return _db.Exec("update pos_mb_subcard_activity set Status=0 where TAccount=@a and Id=@i", "@a", s.TAccount, "@i", S(b, "id")) > 0
                         ? Ok(null, "activity deleted") : Api(false, 404, "activity not found", null);
@@ -441,6 +447,17 @@ namespace CloudServer
                 _db.Upsert("pos_mb_subcard_activity", a, new[] { "TAccount", "Id" }, false);
             }
             return Ok(_db.Rows("select * from pos_mb_subcard_activity where Id=@i", "@i", id).First(), "activity saved");
+        }
+
+        // POST /api/SubCard/InsertActivityItem {SubCardActivityItemsModel}: adds the item to its activity (ActivityId) under a new Id. entity = the saved item.
+        private static string InsertActivityItem(JObject it, Sess s)
+        {
+            if (Convert.ToInt64(_db.Scalar("select count(*) from pos_mb_subcard_activity where TAccount=@a and Id=@i", "@a", s.TAccount, "@i", D(it, "ActivityId"))) == 0)
+                throw new Refusal(404, "activity " + D(it, "ActivityId") + " not found");
+            long id = NextId("pos_mb_subcard_activity_items", "Id");
+            Set(it, "Id", id);
+            _db.Insert("pos_mb_subcard_activity_items", it);
+            return Ok(_db.Rows("select * from pos_mb_subcard_activity_items where Id=@i", "@i", id).First(), "item saved");
         }
 
         // POST /api/SubCard/BuySubCard {items[], commissions[]}: stores the order's purchase lines (unused), a purchase record each, and the commissions.

@@ -146,13 +146,13 @@ INSERT OR REPLACE INTO ts_scInfo VALUES (140, 10001, '001', 'POSBalanceQtyRdExt'
   (145, 10001, '001', 'POSBalancePluName', 'N', ''), (146, 10001, '001', 'POSBalanceType', '0', ''), (147, 10001, '001', 'POSBalanceAutoSpPrice', 'N', '');
 
 -- ---------- members (api/MbInfo, MbCardFlow/Get_CardFlow) ----------
--- One member type (stored value, 95%), two members: M0001 Alice (card C0001: 100.00, 50 points), M0002 Bob (card C0002: 0, on-account limit 500).
+-- One member type (stored value, 95%, 10% more on top-ups), two members: M0001 Alice (card C0001: 100.00, 50 points), M0002 Bob (card C0002: 0, on-account limit 500).
 CREATE TABLE IF NOT EXISTS pos_mbtype (TId INTEGER PRIMARY KEY, TAccount INTEGER, WarehouseID TEXT, TypeID TEXT, TypeName TEXT, MbCardProp TEXT, SellWay TEXT,
   Discount NUMERIC, ScoreFlag TEXT, ScoreUnit NUMERIC, AmtFlag TEXT, SpPriceFlag TEXT, MbExt TEXT, RoundScore TEXT, CardCostAmt NUMERIC, RtnType TEXT,
-  WeekStr TEXT, WeekNum INTEGER, LcMbFlag INTEGER, LcMbView INTEGER);
+  WeekStr TEXT, WeekNum INTEGER, LcMbFlag INTEGER, LcMbView INTEGER, AddGiveRate NUMERIC);
 INSERT OR REPLACE INTO pos_mbtype (TId, TAccount, WarehouseID, TypeID, TypeName, MbCardProp, SellWay, Discount, ScoreFlag, ScoreUnit, AmtFlag, SpPriceFlag, MbExt,
-  RoundScore, CardCostAmt, RtnType, WeekStr, WeekNum, LcMbFlag, LcMbView)
-  VALUES (1, 10001, '001', '01', 'Regular member', '1', '1', 0.95, 'G', 1, 'Y', 'Y', 'HQ', 'T', 0, '1', '1111111', 1, 0, 0);
+  RoundScore, CardCostAmt, RtnType, WeekStr, WeekNum, LcMbFlag, LcMbView, AddGiveRate)
+  VALUES (1, 10001, '001', '01', 'Regular member', '1', '1', 0.95, 'G', 1, 'Y', 'Y', 'HQ', 'T', 0, '1', '1111111', 1, 0, 0, 10);
 
 CREATE TABLE IF NOT EXISTS pos_mbInfo (TId INTEGER PRIMARY KEY, TAccount INTEGER, WarehouseID TEXT, mbNo TEXT, mbName TEXT, mbtype TEXT, mbSex TEXT, mbMobile TEXT,
   mbBirthday TEXT, mbDateLimit TEXT, mbCardNo TEXT, mbPassword TEXT, cardState TEXT, DeliveryCardFlag TEXT, DeliveryDate TEXT, CanHoldAmt NUMERIC, HaveHoldAmt NUMERIC,
