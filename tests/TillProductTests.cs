@@ -2,8 +2,10 @@ using System;
 using System.IO;
 using System.Data.SQLite;
 using System.Linq;
+using System.Reflection;
 using DataAccess;
 using MELMEMEX.Common.Utility;
+using MELMEMEX.SuperMarket.control;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NPOI.XSSF.UserModel;
@@ -26,6 +28,20 @@ namespace Tests
         private JObject Call(string line)
         {
             return JObject.Parse(till.Call(line));
+        }
+
+        /// <summary>The till's price tier (ts_posinfo DefaultSalePrice, 1 in the seed).</summary>
+        private static void Tier(string tier)
+        {
+            Local("update ts_posinfo set paraValue=@tier where paraName='DefaultSalePrice'", new { tier });
+        }
+
+        /// <summary>The store's edition at the cloud (tbl_warehouse.menuNo, 10000 in the seed), taken up as the login's sign-in takes it.</summary>
+        private static void Edition(string menuNo)
+        {
+            Cloud("update tbl_warehouse set menuNo=@menuNo where TAccount=@Account and WareHouseID=@WareHouse", new { menuNo, Account, WareHouse });
+            Assert.Null(typeof(User).GetMethod("SignIn", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
+            Assert.Equal(menuNo, CacheUser.MenuNo);
         }
 
         [Fact]
@@ -82,6 +98,7 @@ namespace Tests
             Assert.Contains("不允许门店修改商品价格", till.Call("foodinfo.updateFoodPrice(\"6901234567892\", \"9.9\")"));
             Assert.Contains("不允许门店操作类别", till.Call("foodinfo.catdefineAdd(" + JsonConvert.SerializeObject("{\"catid\":\"03\",\"catName\":\"Snacks\",\"pcatid\":\"01\"}") + ")"));
             Assert.Equal("false", till.Call("foodinfo.checkCatdefineOnly(\"1\", \"\", \"Food\")"));
+            Assert.Equal("true", till.Call("foodinfo.checkCatdefineOnly(\"1\", \"\", \"Snacks\")"));
             Assert.Equal(3.5m, (decimal)Call("foodinfo.getFoodInfoByFoodno(\"6901234567892\")")["Data"]["salePrice1"]);
             Assert.Equal("0", Local("select count(*) from tbl_catdefine where catid='0103'"));
         }
@@ -102,8 +119,7 @@ namespace Tests
         [Fact]
         public void PriceTier_TheTillsDefaultSalePriceChoosesThePriceShown()
         {
-            Local("insert into ts_posinfo (TId, TAccount, posno, paraName, paraValue) values (99, 10001, '001', 'DefaultSalePrice', '2')");
-            Local("update tbl_foodinfo set salePrice2=11.5 where foodno='6909876543210'");
+            Tier("2");
             try
             {
                 Assert.Equal(11.5m, (decimal)Call("foodinfo.getFoodInfoByFoodno(\"6909876543210\")")["Data"]["salePrice1"]);
@@ -112,9 +128,30 @@ namespace Tests
             }
             finally
             {
-                Local("delete from ts_posinfo where TId=99");
+                Tier("1");
             }
             Assert.Equal(12.8m, (decimal)Call("foodinfo.getFoodInfoByFoodno(\"6909876543210\")")["Data"]["salePrice1"]);
+        }
+
+        [Fact]
+        public void PriceChange_SetsTheDefaultTier_AndKeepsTheOtherTiersAndTheStock()
+        {
+            const string soap = "6909876543227", sql = "select salePrice1 || '|' || salePrice2 || '|' || salePrice3 || '|' || (select stockQty from tbl_stock where pluno=@soap) from tbl_foodinfo where foodno=@soap";
+            string local = Local(sql, new { soap }), cloud = Cloud(sql, new { soap });
+            Assert.StartsWith("4.5|4.3|4.1|", local);
+            Tier("2");
+            Edition("99999");   // an edition whose stores set their own prices
+            try
+            {
+                Assert.Contains("操作成功", till.Call("foodinfo.updateFoodPrice(\"" + soap + "\", \"4.2\")"));
+            }
+            finally
+            {
+                Edition("10000");
+                Tier("1");
+            }
+            Assert.Equal(local.Replace("|4.3|", "|4.2|"), Local(sql, new { soap }));
+            Assert.Equal(cloud.Replace("|4.3|", "|4.2|"), Cloud(sql, new { soap }));
         }
 
         [Fact]

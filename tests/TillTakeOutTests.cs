@@ -26,7 +26,7 @@ namespace Tests
 
         private static readonly string Hooks = ConfigurationManager.AppSettings["WmApiHost"] + "test/wm/", Sms = ConfigurationManager.AppSettings["SmsHost"];
 
-        private const string PdfDir = "/var/spool/cups-pdf/root/";
+        private const string PdfDir = "/var/spool/cups-pdf";
 
         private readonly TillFixture till;
 
@@ -50,7 +50,7 @@ namespace Tests
         /// <summary>Waits for a slip the CUPS PDF queue has written since `since` that holds all of `texts`.</summary>
         private static void Slip(DateTime since, params string[] texts)
         {
-            Until(() => Directory.GetFiles(PdfDir).Where(f => File.GetLastWriteTime(f) >= since).Any(f =>
+            Until(() => Directory.GetFiles(PdfDir, "*.pdf", SearchOption.AllDirectories).Where(f => File.GetLastWriteTime(f) >= since).Any(f =>
             {
                 var p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + f + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
                 string text = p.StandardOutput.ReadToEnd();
@@ -95,6 +95,11 @@ namespace Tests
             Until(() => Local("select StateFlag || billState from tc_ordMaster where FlowNo='E1001'") == "-1refunding");
 
             SavePosSetting("WmAutoAcceptBill", "Y");
+            Post("order", new { WmFrom = "ele", FlowNo = "E1002", CustName = "Fay", CustAddr = "Demo Road 11",
+                Items = new[] { new { foodNo = "6901234567892", foodName = "Cola 330ml", SaleQty = "1", SalePrice = "3.5" } }, Pays = new[] { new { PayNo = "EL", PayAmt = "3.5" } } });
+            TakeOut.GetNewOrder(new TimerExampleState2());
+            Until(() => Local("select sum(saleAmt) from pos_tranflow where sellWay='A' and flowno=(select TranFlowNo from tc_ordMaster where FlowNo='E1002')") == "3.5");
+            Assert.Equal("2|confirmed", Local("select StateFlag from tc_ordMaster where FlowNo='E1002'") + "|" + Cloud("select State from srv_wmorder where FlowNo='E1002'"));   // on its own platform
             Post("order", new { WmFrom = "meituan", FlowNo = "M2002", CustName = "Gus", CustAddr = "Demo Road 10",
                 Items = new[] { new { foodNo = "6901234567908", foodName = "Orange juice 1L", SaleQty = "1", SalePrice = "8.8" } }, Pays = new[] { new { PayNo = "MT", PayAmt = "8.8" } } });
             TakeOut.GetNewOrder(new TimerExampleState2());

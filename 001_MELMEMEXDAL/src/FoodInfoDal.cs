@@ -400,7 +400,7 @@ left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public bool FoodAdd(FoodInfoModel model, string token)
+        public bool FoodAdd(FoodInfoModel model, string token, bool fromEditScreen = true)
         {
             int packNum = 1;
             var modelUser = CacheUser.GetCacheUser();
@@ -411,9 +411,10 @@ left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno
             {
           
                 string sqlDefa = $"select paraValue from ts_posinfo where TAccount={modelUser.tAccount}  and posno='{CacheUser.posNo}' and paraname='DefaultSalePrice' ";
-                string defPrice = Db.ExecuteScalar(sqlDefa);
+                string defPrice = fromEditScreen ? Db.ExecuteScalar(sqlDefa) : "1";
                 // The edit screen shows the till's default tier in salePrice1. So an edited price
-                // is copied back into salePrice2 or salePrice3 when that tier is the default.
+                // is copied back into salePrice2 or salePrice3 when that tier is the default; a
+                // price change (not from the edit screen) has set its tier already.
                 if (defPrice == "2")
                 {
                     model.salePrice2 = model.salePrice1;

@@ -130,10 +130,10 @@ namespace MELMEMEX.Bll
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        public bool FoodAdd(FoodInfoModel model, string token)
+        public bool FoodAdd(FoodInfoModel model, string token, bool fromEditScreen = true)
         {
             // The token is passed on because the add goes through the server API.
-            return foodInfoDAL.FoodAdd(model, token);
+            return foodInfoDAL.FoodAdd(model, token, fromEditScreen);
         }
 
 

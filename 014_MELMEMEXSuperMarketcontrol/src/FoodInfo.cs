@@ -557,6 +557,7 @@ namespace MELMEMEX.SuperMarket.control
                 return JsonConvert.SerializeObject(AjaxResult.Error("餐牌模式，不允许门店修改商品价格，请联系管理员"));
             }
             FoodInfoModel model = foodbll.getFoodInfoByFoodno(foodno);
+            model.stockQty = foodbll.getStockInFoodNos(foodno).FirstOrDefault()?.stockQty;   // tbl_foodinfo holds no stock: the save keeps it as it is
             // The default-price setting chooses which of the three price columns is changed. Any
             // other value leaves every price as it was but still saves the record.
             string MType = foodbll.reDefaultPrice();
@@ -575,7 +576,7 @@ namespace MELMEMEX.SuperMarket.control
             }
 
             AjaxResult result = new AjaxResult();
-            bool flag = foodbll.FoodAdd(model, Utility.CacheUser.Token);
+            bool flag = foodbll.FoodAdd(model, Utility.CacheUser.Token, false);
             if (flag)
             {
                 List<ResultFoodInfo> search = foodbll.getSearchFoodListAllFoodInfo();
@@ -685,7 +686,7 @@ namespace MELMEMEX.SuperMarket.control
         /// <returns></returns>
         public bool checkCatdefineOnly(string type, string pcatid, string value)
         {
-            return false;
+            return foodbll.checkCatdefineOnly(int.Parse(type), pcatid, value);
         }
         #endregion
 

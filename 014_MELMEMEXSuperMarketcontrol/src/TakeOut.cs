@@ -161,7 +161,7 @@ namespace MELMEMEX.SuperMarket.control
                         var splJson = baseInfoBll.getTsBaseInfoByPname("WmAutoAcceptBill").pvalue;
                         if (splJson == "Y")
                         {
-                            var splJsonTask = new Task(() => TaskOrderAutoAccept(wmFrom, serverResultJson.ReturnValue, "confirm"));
+                            var splJsonTask = new Task(() => TaskOrderAutoAccept("ele", serverResultJson.ReturnValue, "confirm"));
                             splJsonTask.Start();
                         }
                     }
@@ -190,7 +190,7 @@ namespace MELMEMEX.SuperMarket.control
                         var splJson = baseInfoBll.getTsBaseInfoByPname("WmAutoAcceptBill").pvalue;
                         if (splJson == "Y")
                         {
-                            var splJsonTask = new Task(() => TaskOrderAutoAccept(wmFrom, serverResultJson.ReturnValue, "confirm"));
+                            var splJsonTask = new Task(() => TaskOrderAutoAccept("meituan", serverResultJson.ReturnValue, "confirm"));
                             splJsonTask.Start();
                         }
                     }
@@ -248,7 +248,7 @@ namespace MELMEMEX.SuperMarket.control
                                 var splJson = baseInfoBll.getTsBaseInfoByPname("WmAutoAcceptBill").pvalue;
                                 if (splJson == "Y")
                                 {
-                                    var splJsonTask = new Task(() => TaskOrderAutoAccept(wmFrom, serverResultJson.ReturnValue, "confirm"));
+                                    var splJsonTask = new Task(() => TaskOrderAutoAccept("YcWm", serverResultJson.ReturnValue, "confirm"));
                                     splJsonTask.Start();
                                 }
                             }

@@ -40,16 +40,16 @@ INSERT OR REPLACE INTO tbl_unit VALUES (1, 10001, '01', 'bottle', ''), (2, 10001
 CREATE TABLE IF NOT EXISTS tbl_supplier (TId INTEGER PRIMARY KEY, TAccount INTEGER, supcustno TEXT, supcustFlag TEXT, supcustname TEXT);
 INSERT OR REPLACE INTO tbl_supplier VALUES (1, 10001, 'S01', 'S', 'Demo Supplier');
 
--- Five products: with pageSize=2 GetDowTable answers three pages.
+-- Five products: with pageSize=2 GetDowTable answers three pages. Tissue has a second price tier, Soap a second and a third (ts_posinfo DefaultSalePrice).
 CREATE TABLE IF NOT EXISTS tbl_foodinfo (TId INTEGER PRIMARY KEY, TAccount INTEGER, WarehouseID TEXT, YSWarehouseNo TEXT, foodno TEXT, itemno TEXT,
   foodname TEXT, spellName TEXT, catno TEXT, unitno TEXT, supno TEXT, costPrice NUMERIC, salePrice1 NUMERIC, MemberPrice NUMERIC,
-  DisableFlag TEXT, discFlag TEXT, currpriceFlag TEXT, foodType TEXT, itemsize TEXT, ModifyDate TEXT);
+  DisableFlag TEXT, discFlag TEXT, currpriceFlag TEXT, foodType TEXT, itemsize TEXT, ModifyDate TEXT, salePrice2 NUMERIC, salePrice3 NUMERIC);
 INSERT OR REPLACE INTO tbl_foodinfo VALUES
-  (1, 10001, '001', '', '6901234567892', '1001', 'Cola 330ml', 'KL', '0101', '01', 'S01', 2.0, 3.5, 3.2, 'N', 'Y', 'N', '0', '330ml', '2026-01-01 00:00:00'),
-  (2, 10001, '001', '', '6901234567908', '1002', 'Orange juice 1L', 'GZ', '0101', '01', 'S01', 5.0, 8.8, 8.5, 'N', 'Y', 'N', '0', '1L', '2026-01-01 00:00:00'),
-  (3, 10001, '001', '', '6909876543210', '1003', 'Tissue 10x100', 'ZJ', '02', '02', 'S01', 8.0, 12.8, 11.8, 'N', 'Y', 'N', '0', '10x100', '2026-01-01 00:00:00'),
-  (4, 10001, '001', '', '6909876543227', '1004', 'Soap', 'XZ', '02', '02', 'S01', 2.5, 4.5, 4.0, 'N', 'N', 'N', '0', '100g', '2026-01-01 00:00:00'),
-  (5, 10001, '001', '', '2000001', '1005', 'Apples (by weight)', 'PG', '01', '03', 'S01', 6.0, 9.9, 9.5, 'N', 'Y', 'Y', '0', 'kg', '2026-01-01 00:00:00');
+  (1, 10001, '001', '', '6901234567892', '1001', 'Cola 330ml', 'KL', '0101', '01', 'S01', 2.0, 3.5, 3.2, 'N', 'Y', 'N', '0', '330ml', '2026-01-01 00:00:00', NULL, NULL),
+  (2, 10001, '001', '', '6901234567908', '1002', 'Orange juice 1L', 'GZ', '0101', '01', 'S01', 5.0, 8.8, 8.5, 'N', 'Y', 'N', '0', '1L', '2026-01-01 00:00:00', NULL, NULL),
+  (3, 10001, '001', '', '6909876543210', '1003', 'Tissue 10x100', 'ZJ', '02', '02', 'S01', 8.0, 12.8, 11.8, 'N', 'Y', 'N', '0', '10x100', '2026-01-01 00:00:00', 11.5, NULL),
+  (4, 10001, '001', '', '6909876543227', '1004', 'Soap', 'XZ', '02', '02', 'S01', 2.5, 4.5, 4.0, 'N', 'N', 'N', '0', '100g', '2026-01-01 00:00:00', 4.3, 4.1),
+  (5, 10001, '001', '', '2000001', '1005', 'Apples (by weight)', 'PG', '01', '03', 'S01', 6.0, 9.9, 9.5, 'N', 'Y', 'Y', '0', 'kg', '2026-01-01 00:00:00', NULL, NULL);
 
 CREATE TABLE IF NOT EXISTS tbl_stock (TId INTEGER PRIMARY KEY, TAccount INTEGER, WarehouseID TEXT, pluno TEXT, stockQty NUMERIC, stockPrice NUMERIC);
 INSERT OR REPLACE INTO tbl_stock VALUES
@@ -93,7 +93,7 @@ INSERT OR REPLACE INTO ts_posinfo VALUES
   (9, 10001, '001', '001', 'POS', 'Print', 0, 9, 'PrintBillAfterEndTran', 'Print bill after sale', 'Y', 'S', '', '', 0, ''),
   (10, 10001, '001', '001', 'POS', 'Print', 0, 10, 'PosBillName', 'Receipt template', 'PosBill', 'S', '', '', 0, '');
 
--- Shift, device, print, customer-screen, shortcut-key and sale settings the settings pages save (ShowShiftReport .. UniqueSameItem).
+-- Shift, device, print, customer-screen, shortcut-key and sale settings the settings pages save (ShowShiftReport .. DefaultSalePrice).
 INSERT OR REPLACE INTO ts_posinfo VALUES
   (140, 10001, '001', '001', 'POS', 'Shift', 0, 140, 'ShowShiftReport', 'Show shift report', 'N', 'S', '', '', 0, ''),
   (141, 10001, '001', '001', 'POS', 'Device', 0, 141, 'DisComRate', 'Pole display baud rate', '9600', 'S', '', '', 0, ''),
@@ -104,7 +104,8 @@ INSERT OR REPLACE INTO ts_posinfo VALUES
   (146, 10001, '001', '001', 'POS', 'Screen', 0, 146, 'DMonitorText', 'Customer screen text', 'Welcome', 'S', '', '', 0, ''),
   (147, 10001, '001', '001', 'POS', 'Key', 0, 147, 'PosKeyCode_Pay', 'Pay', 'F10', 'S', '', '', 0, ''),
   (148, 10001, '001', '001', 'POS', 'Key', 0, 148, 'PosKeyCode_Pay_ClPay', 'Clear payment', 'F11', 'S', '', '', 0, ''),
-  (149, 10001, '001', '001', 'POS', 'Sale', 0, 149, 'UniqueSameItem', 'Merge same items', 'N', 'S', '', '', 0, '');
+  (149, 10001, '001', '001', 'POS', 'Sale', 0, 149, 'UniqueSameItem', 'Merge same items', 'N', 'S', '', '', 0, ''),
+  (150, 10001, '001', '001', 'POS', 'Sale', 0, 150, 'DefaultSalePrice', 'Default price tier', '1', 'S', '', '', 0, '');
 
 -- Preset discounts (the third is off) and business periods (code type T).
 CREATE TABLE IF NOT EXISTS tbl_discount (TId INTEGER PRIMARY KEY, TAccount INTEGER, DiscNo TEXT, DiscName TEXT, DiscType TEXT, DiscUse TEXT, DiscStatus TEXT,

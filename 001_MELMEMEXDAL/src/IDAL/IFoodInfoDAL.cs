@@ -18,7 +18,7 @@ namespace MELMEMEX.IDAL
         CatdefineModel getCatdefineByCatid(string TAccount, string catid);
         List<CatdefineModel> getFoodCatdefineList(string TAccount, string pcatid);
         List<UnitModel> getUnitList(string TAccount);
-        bool FoodAdd(FoodInfoModel model, string token);
+        bool FoodAdd(FoodInfoModel model, string token, bool fromEditScreen = true);
         bool catdefineAdd(CatdefineModel model, string token);
         bool checkCatdefineOnly(int type, string pcatid, string value);
         List<ResultFoodInfo> getSearchFoodList(string foodno);

@@ -16,7 +16,7 @@ namespace MELMEMEX.IBll
         List<CatdefineModel> getCatdefineList(string TAccount);
         CatdefineModel getCatdefineByCatid(string TAccount, string catid);
         List<UnitModel> getUnitList(string TAccount);
-        bool FoodAdd(FoodInfoModel model, string token);
+        bool FoodAdd(FoodInfoModel model, string token, bool fromEditScreen = true);
         bool catdefineAdd(CatdefineModel model, string token);
         bool checkCatdefineOnly(int type, string pcatid, string value);
         List<ResultFoodInfo> getSearchFoodList(string foodno);
