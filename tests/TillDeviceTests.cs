@@ -5,6 +5,7 @@ using System.IO.Ports;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using DataAccess;
@@ -30,14 +31,18 @@ namespace Tests
             this.till = till;
         }
 
-        // One setting row in the till's local database: ts_posinfo of this POS, ts_baseInfo, ts_sysinfo or ts_scInfo.
+        // One setting in the till's local database: the seeded ts_posinfo row of this POS, or a row of ts_baseInfo, ts_sysinfo or ts_scInfo.
         private static void Setting(string table, string name, string value)
         {
             var db = new DataBase(true);
-            string key = table == "ts_posinfo" ? "paraName" : table == "ts_baseInfo" ? "pname" : "PName";
+            if (table == "ts_posinfo")
+            {
+                Assert.Equal(1, db.Execute("update ts_posinfo set paraValue=@value where posno='001' and paraName=@name", new { name, value }));
+                return;
+            }
+            string key = table == "ts_baseInfo" ? "pname" : "PName";
             db.Execute($"delete from {table} where {key}=@name", new { name });
-            db.Execute(table == "ts_posinfo" ? "insert into ts_posinfo (TAccount, warehouseId, posno, paraName, paraValue) values (10001, '001', '001', @name, @value)"
-                : table == "ts_baseInfo" ? "insert into ts_baseInfo (pname, pvalue) values (@name, @value)"
+            db.Execute(table == "ts_baseInfo" ? "insert into ts_baseInfo (pname, pvalue) values (@name, @value)"
                 : table == "ts_sysinfo" ? "insert into ts_sysinfo (TAccount, PName, PValue) values (10001, @name, @value)"
                 : "insert into ts_scInfo (TAccount, warehouseId, PName, PValue) values (10001, '001', @name, @value)", new { name, value });
         }
@@ -191,15 +196,34 @@ namespace Tests
         }
 
         [Fact]
-        public void Sound_EveryClipTheAnnouncementsNameShipsBesideTheTill()
+        public void Sound_TheTotalIsAnnouncedClipByClip_FromTheClipsBesideTheTill()
         {
-            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sound");
-            string[] clips = { "wmNotify_Mt", "wmCancel_Mt", "wmNotify_Ele", "wmCancel_Ele", "wmNotify_YcWm", "wmCancel_YcWm", "wxPay", "aliPay", "PaySuccess",
-                "合计", "付款", "找零", "AiSound_Get", "AiSound_Add", "AiSound_GetNull", "PLU" };
-            foreach (string clip in clips.Concat("零壹贰叁肆伍陆柒捌玖拾佰仟万亿元角分整".Select(c => c.ToString())))
+            // With the clips moved away each clip the announcement plays fails, and the till logs its path: the log tells which, in order.
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sound"), log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", "log.txt");
+            long start = File.Exists(log) ? new FileInfo(log).Length : 0;
+            string[] played = { };
+            Directory.Move(dir, dir + "-away");
+            try
+            {
+                till.Call("order.playSoundKX(\"12.5\", \"total\")");
+                for (int i = 0; i < 100 && !played.Contains("角"); i++, Thread.Sleep(100))
+                    using (var reader = new StreamReader(new FileStream(log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    {
+                        reader.BaseStream.Seek(start, SeekOrigin.Begin);
+                        var clips = Regex.Matches(reader.ReadToEnd(), @"\[(\w+)\] ERROR 播放声音【" + Regex.Escape(dir) + @"/(.+?)\.wav】").Cast<Match>();
+                        // The announcement queue's worker thread, from its first clip on.
+                        string worker = clips.FirstOrDefault(m => m.Groups[2].Value == "合计")?.Groups[1].Value;
+                        played = clips.Where(m => m.Groups[1].Value == worker).Select(m => m.Groups[2].Value).ToArray();
+                    }
+            }
+            finally
+            {
+                Directory.Move(dir + "-away", dir);
+            }
+            Assert.Equal(new[] { "合计", "壹", "拾", "贰", "元", "伍", "角" }, played);
+            foreach (string clip in played)
                 using (var player = new System.Media.SoundPlayer(Path.Combine(dir, clip + ".wav")))
                     player.Load();
-            till.Call("order.playSoundKX(\"12.5\", \"total\")");
         }
 
         [Fact]

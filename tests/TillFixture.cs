@@ -77,6 +77,16 @@ namespace Tests
         }
 
         /// <summary>
+        /// Logs in again as on a till just started, where no print setting is cached yet.
+        /// </summary>
+        public string LoginAfresh()
+        {
+            CacheUser.PosBillName = null;
+            ZalnoNia.GlobalVar.YCConfig.IsPrintCashier = 0;
+            return Call($"user.loginIn(\"{UserId}\", \"{Password}\")");
+        }
+
+        /// <summary>
         /// A page call, name.method(JSON arguments), through the till's browser.
         /// </summary>
         public string Call(string line)

@@ -112,15 +112,15 @@ namespace Tests
         private static List<PosTranPayModel> Pays(string flowno) => new OrderBll().getOrderListByflowno<PosTranPayModel>(flowno).Items;
 
         /// <summary>Sends the receipts to an LPT port that is a file here, through the print settings page.</summary>
-        private string PrintToFile()
+        private string PrintToFile(string printBill = "Y")
         {
-            string port = Path.Combine(Path.GetTempPath(), "till-LPT1.prn");
+            string port = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "till-LPT1.prn");
             File.WriteAllText(port, "");
             JObject setting = (JObject)Call("posinfo.getPosSetting()")["Data"];
             setting["PrinterType"] = "0";
             setting["PrinterPort"] = port;
             setting["PosBillName"] = "PosBill";
-            setting["PrintBillAfterEndTran"] = "Y";
+            setting["PrintBillAfterEndTran"] = printBill;
             Assert.Equal("设置成功", (string)Call("print.savePrintSetting(" + Arg(setting.ToString()) + ")")["Message"]);
             return port;
         }
@@ -278,6 +278,7 @@ namespace Tests
         public void Receipts_PrintTheProducts_AndTheSaleIsListedAndReported()
         {
             string port = PrintToFile();
+            Assert.Contains("登录成功", till.LoginAfresh());
             Sell("A");
             string flowno = CacheUser.TranFlowno;
             // The sale prints its receipt on a task; the reprint waits for it, as the receipt printer serves one at a time.
@@ -295,10 +296,14 @@ namespace Tests
             File.WriteAllText(port, "");
             Assert.False((bool)Call("order.orderPrint(" + lines + ", " + pays + ", \"结账单\")")["IsError"]);
             Assert.Contains("Orange juice 1L", Printed(port, "Total:15.80"));
-            ZalnoNia.GlobalVar.YCConfig.IsPrintCashier = 1;
             File.WriteAllText(port, "");
             till.Call("order.printtranflow(" + lines + ", " + pays + ")");
             Assert.Contains("Cola 330ml", Printed(port, "Total:15.80"));
+            PrintToFile("N");
+            till.Call("order.printtranflow(" + lines + ", " + pays + ")");
+            Thread.Sleep(2000);
+            Assert.Equal("", File.ReadAllText(port));
+            PrintToFile();
 
             Assert.Equal(15.8m, (decimal)Call("order.getOrderList(1, 20, \"" + Today + "\", \"" + Today + "\", \"" + flowno + "\", false)")["Data"]["Items"].Single()["totalAmt"]);
             Assert.Equal("3", till.Call("order.getTranFlowTotalQty(\"" + flowno + "\")"));

@@ -83,11 +83,12 @@ namespace Tests
         public void PrintSettings_SaveToTheDriverPrinter_ReadBackAndReachTheCloud()
         {
             Assert.Equal("PDF", (string)Call("posinfo.getWindowsName()")["Data"]["PDF"]);   // the CUPS queue Mono lists
-            Assert.False((bool)Save("posinfo.getPosSetting()", "print.savePrintSetting", "PrinterType", "Windows驱动打印机", "WindowsPrinterName", "PDF", "BillTitle", "Till 001")["IsError"]);
+            Assert.False((bool)Save("posinfo.getPosSetting()", "print.savePrintSetting", "PrinterType", "Windows驱动打印机", "WindowsPrinterName", "PDF", "BillTitle", "Till 001", "BillFooter1", "Thanks")["IsError"]);
 
             var read = Call("posinfo.getPosSetting()")["Data"];
             Assert.Equal("PDF", (string)read["WindowsPrinterName"]);
             Assert.Equal("Till 001", (string)read["BillTitle"]);
+            Assert.Equal("Thanks", (string)read["BillFooter1"]);
             Assert.Equal("PDF", Cloud("select paraValue from ts_posinfo where posno='001' and paraName='WindowsPrinterName'"));
             Assert.Equal("0", Local("select count(*) from ts_posinfo where EditFlag=1"));
         }
@@ -137,8 +138,9 @@ namespace Tests
         [Fact]
         public void PosSettings_AreSavedReadBackAndPushed_AndAIIsRefusedUnactivated()
         {
-            Assert.False((bool)Save("posinfo.getPosSetting()", "posinfo.savePosSetting", "ShowShiftReport", "Y")["IsError"]);
+            Assert.False((bool)Save("posinfo.getPosSetting()", "posinfo.savePosSetting", "ShowShiftReport", "Y", "ShiftGetRealRmb", "Y")["IsError"]);
             Assert.Equal("Y", (string)Call("shift.initShift()")["Data"]["showShiftBill"]);
+            Assert.Equal("Y", (string)Call("shift.initShift()")["Data"]["getRealRmb"]);
             Assert.Equal("Y", Cloud("select paraValue from ts_posinfo where posno='001' and paraName='ShowShiftReport'"));
 
             Assert.Equal("尚未开通AI功能,不能修改.", (string)Save("posinfo.getPosSetting()", "posinfo.savePosSettingAI", "PosAiFuncEnable", "Y")["Message"]);
@@ -148,13 +150,25 @@ namespace Tests
             Assert.False((bool)Save("posinfo.getPosSetting()", "posinfo.SavaFoodHotseSetting", "IsFoodinfohotselling", "Y")["IsError"]);
             var read = Call("posinfo.getPosSetting()")["Data"];
             Assert.Equal(80, (int)read["AiThreshold"]);
-            Assert.Equal("", (string)read["PosAiFuncEnable"]);
+            Assert.Equal("N", (string)read["PosAiFuncEnable"]);
             Assert.Equal("2400", (string)read["DisComRate"]);
             Assert.Equal("Shelf tags", (string)read["TagPrintTitle"]);
-            Assert.Equal("Y", new TsBaseInfoBll().getTsBaseInfoByPname("IsFoodinfohotselling").pvalue);
+            Assert.Equal("Y", (string)read["IsFoodinfohotselling"]);
             Assert.Equal("2400", Cloud("select paraValue from ts_posinfo where posno='001' and paraName='DisComRate'"));
             Assert.Equal("true", till.Call("posinfo.getPrintState()"));
             Assert.Equal("true", till.Call("posinfo.getPosShowPluPic()"));
+
+            // Each device setting saves on the shipped seed (the save only updates rows) and reads back; then all are put back.
+            string[] devices = { "LineDisplayType", "LinePlaySound", "LineDisplayPort", "DisplayPluPrice", "CashDrawerType", "CashDrawerCode", "CashDrawerCardFile", "fICCardReader",
+                "fICCardType", "ICCardPort", "WeightDevCom", "WeightDevRate", "WeightDevSPValue", "WeightDevType", "WtManualConfirm", "WtDevRoundOp", "HsPosEnabled", "HsPosPortName", "WFOSDEnabled", "WFOSDIp" };
+            var before = (JObject)Call("posinfo.getPosSetting()")["Data"];
+            Assert.False((bool)Save("posinfo.getPosSetting()", "posinfo.saveMoneyBoxSetting", devices.SelectMany(n => new[] { n, "9" }).ToArray())["IsError"]);
+            read = Call("posinfo.getPosSetting()")["Data"];
+            Assert.All(devices, n => Assert.Equal("9", (string)read[n]));
+            Assert.False((bool)Call("posinfo.saveMoneyBoxSetting(" + Arg(before) + ")")["IsError"]);
+            Assert.False((bool)Call("user.upIsOpencameradata(\"false\", \"Cam 2\")")["IsError"]);
+            Assert.Equal("Cam 2", (string)Call("posinfo.getPosSetting()")["Data"]["AiCamDevName"]);
+            Assert.False((bool)Save("posinfo.getPosSetting()", "posinfo.savePosSettingAI", "AiCamDevName", "")["IsError"]);
         }
 
         [Fact]
@@ -186,10 +200,11 @@ namespace Tests
         [Fact]
         public void CustomerScreen_SettingsSavedAndReadBack_AndForm2OpensOnTheSecondScreen()
         {
-            Assert.False((bool)Save("dmonitor.getDmonitorSetting()", "dmonitor.saveDmonitorSetting", "DMonitorMode", "1", "DMonitorText", "Hello")["IsError"]);
+            Assert.False((bool)Save("dmonitor.getDmonitorSetting()", "dmonitor.saveDmonitorSetting", "DMonitorMode", "1", "DMonitorText", "Hello", "DMonitorSPEfect", "1")["IsError"]);
             var read = Call("dmonitor.getDmonitorSetting()")["Data"];
             Assert.Equal("1", (string)read["DMonitorMode"]);
             Assert.Equal("Hello", (string)read["DMonitorText"]);
+            Assert.Equal("1", (string)read["DMonitorSPEfect"]);
             Assert.Equal("1", Cloud("select paraValue from ts_posinfo where posno='001' and paraName='DMonitorMode'"));
 
             // The customer screen's FormEvent leaves the till's page the one "form" and the weight push script.

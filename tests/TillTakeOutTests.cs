@@ -71,6 +71,7 @@ namespace Tests
         public void Orders_ArePolled_AcceptedIntoASaleWithItsSlip_Refused_CancelledByTheBackEnd_AndAutoAccepted()
         {
             SavePosSetting("YcWmUsed", "Y");   // own-shop orders are taken on this POS
+            Assert.Contains("登录成功", till.LoginAfresh());
             TakeOut.GetNewOrder(new TimerExampleState2());
             TakeOut.GetNewOrderByYcWm(new TimerExampleState6());
             Until(() => Local("select group_concat(FlowNo || StateFlag) from (select * from tc_ordMaster where FlowNo in ('E1001','Y3001') order by FlowNo)") == "E10011,Y30011");

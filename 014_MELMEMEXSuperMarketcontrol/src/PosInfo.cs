@@ -51,6 +51,8 @@ namespace MELMEMEX.SuperMarket.control
                 data.IsStartup = baseinfobll.getTsBaseInfoByPname("IsStartup").pvalue;
                 //AI识别置顶
                 data.AiTop = baseinfobll.getTsBaseInfoByPname("AiTop").pvalue;
+                //热销商品排序
+                data.IsFoodinfohotselling = baseinfobll.getTsBaseInfoByPname("IsFoodinfohotselling")?.pvalue;
                 // 皇氏电子秤
                 data.HsPosEnabled = baseinfobll.getTsBaseInfoByPname("HsPosEnabled")?.pvalue;
                 data.HsPosPortName = baseinfobll.getTsBaseInfoByPname("HsPosPortName")?.pvalue;

@@ -39,6 +39,7 @@ namespace MELMEMEX.SuperMarket.control
                 if (result)
                 {
                     CacheUser.PosBillName = data.PosBillName;
+                    ZalnoNia.GlobalVar.YCConfig.IsPrintCashier = data.PrintBillAfterEndTran == "Y" ? 1 : 0;
                     return JsonConvert.SerializeObject(AjaxResult.Success("设置成功"));
                 }
                 else

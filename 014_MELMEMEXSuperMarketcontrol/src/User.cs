@@ -147,6 +147,8 @@ namespace MELMEMEX.SuperMarket.control
                 CacheUser.LineDisplayType = posinfobll.GetPosInfoByParaName("LineDisplayType");
                 CacheUser.LineDisplayPort = posinfobll.GetPosInfoByParaName("LineDisplayPort");
                 CacheUser.LinePlaySound = posinfobll.GetPosInfoByParaName("LinePlaySound");
+                CacheUser.PosBillName = posinfobll.GetPosInfoByParaName("PosBillName");
+                ZalnoNia.GlobalVar.YCConfig.IsPrintCashier = posinfobll.GetPosInfoByParaName("PrintBillAfterEndTran") == "Y" ? 1 : 0;
                 string error = SignIn();
                 if (error != null)
                 {
