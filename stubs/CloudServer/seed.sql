@@ -67,9 +67,9 @@ INSERT OR REPLACE INTO pm_spPrice VALUES
 CREATE TABLE IF NOT EXISTS tbl_payment (TId INTEGER PRIMARY KEY, TAccount INTEGER, payno TEXT, payname TEXT, payStatus TEXT, FlagGroup TEXT, NetPay TEXT,
   fLQAmt NUMERIC, ScoreRate NUMERIC, PDiscRate NUMERIC, Remark TEXT);
 INSERT OR REPLACE INTO tbl_payment VALUES
-  (1, 10001, '0', 'Cash', 'Y', '', '0', 0, 1, 1, ''),
-  (2, 10001, '1', 'Bank card', 'Y', '', '0', 0, 1, 1, ''),
-  (3, 10001, '2', 'Member card', 'Y', '', '0', 0, 1, 1, '');
+  (1, 10001, '0', 'Cash', 'Y', 'NNNNNNNNNNNN', '0', 0, 1, 1, ''),
+  (2, 10001, '1', 'Bank card', 'Y', 'NNNNNNNNNNNN', '0', 0, 1, 1, ''),
+  (3, 10001, '2', 'Member card', 'Y', 'NNNNNNNNNNNN', '0', 0, 1, 1, '');
 -- The sale pages' payments: A cash, B/C the WeChat/Alipay barcode wallets, D the member stored-value card (FlagGroup's 9th and 11th flags: points, drawer).
 INSERT OR REPLACE INTO tbl_payment VALUES
   (4, 10001, 'A', 'Cash', 'Y', 'NNNNNNNNNNNN', '', 0, 1, 1, ''),
@@ -93,7 +93,7 @@ INSERT OR REPLACE INTO ts_posinfo VALUES
   (9, 10001, '001', '001', 'POS', 'Print', 0, 9, 'PrintBillAfterEndTran', 'Print bill after sale', 'Y', 'S', '', '', 0, ''),
   (10, 10001, '001', '001', 'POS', 'Print', 0, 10, 'PosBillName', 'Receipt template', 'PosBill', 'S', '', '', 0, '');
 
--- Shift, device, print, customer-screen, shortcut-key and sale settings the settings pages save (ShowShiftReport .. DefaultSalePrice).
+-- Shift, device, print, customer-screen, shortcut-key and sale settings the settings pages save (ShowShiftReport .. UniqueSameItem).
 INSERT OR REPLACE INTO ts_posinfo VALUES
   (140, 10001, '001', '001', 'POS', 'Shift', 0, 140, 'ShowShiftReport', 'Show shift report', 'N', 'S', '', '', 0, ''),
   (141, 10001, '001', '001', 'POS', 'Device', 0, 141, 'DisComRate', 'Pole display baud rate', '9600', 'S', '', '', 0, ''),
@@ -104,14 +104,13 @@ INSERT OR REPLACE INTO ts_posinfo VALUES
   (146, 10001, '001', '001', 'POS', 'Screen', 0, 146, 'DMonitorText', 'Customer screen text', 'Welcome', 'S', '', '', 0, ''),
   (147, 10001, '001', '001', 'POS', 'Key', 0, 147, 'PosKeyCode_Pay', 'Pay', 'F10', 'S', '', '', 0, ''),
   (148, 10001, '001', '001', 'POS', 'Key', 0, 148, 'PosKeyCode_Pay_ClPay', 'Clear payment', 'F11', 'S', '', '', 0, ''),
-  (149, 10001, '001', '001', 'POS', 'Sale', 0, 149, 'UniqueSameItem', 'Merge same items', 'N', 'S', '', '', 0, ''),
-  (150, 10001, '001', '001', 'POS', 'Sale', 0, 150, 'DefaultSalePrice', 'Default price tier', '1', 'S', '', '', 0, '');
+  (149, 10001, '001', '001', 'POS', 'Sale', 0, 149, 'UniqueSameItem', 'Merge same items', 'N', 'S', '', '', 0, '');
 
 -- Every other parameter the till's settings read and save, with the defaults its view model (003 vo.cs) gives: a save only updates existing rows.
 INSERT OR REPLACE INTO ts_posinfo VALUES
   (150, 10001, '001', '001', 'POS', 'Sale', 0, 150, 'RoundOptionExt', 'Rounding extension', '', 'S', '', '', 0, ''),
   (151, 10001, '001', '001', 'POS', 'Sale', 0, 151, 'NegStockCanNotSale', 'No sale below zero stock', '', 'S', '', '', 0, ''),
-  (152, 10001, '001', '001', 'POS', 'Sale', 0, 152, 'DefaultSalePrice', 'Default sale price', '', 'S', '', '', 0, ''),
+  (152, 10001, '001', '001', 'POS', 'Sale', 0, 152, 'DefaultSalePrice', 'Default sale price', '1', 'S', '', '', 0, ''),
   (153, 10001, '001', '001', 'POS', 'Sale', 0, 153, 'CalcSmallMoney', 'Small change', '', 'S', '', '', 0, ''),
   (154, 10001, '001', '001', 'POS', 'Sale', 0, 154, 'PosShowPluPic', 'Show product pictures', '', 'S', '', '', 0, ''),
   (155, 10001, '001', '001', 'POS', 'Sale', 0, 155, 'DiscAfterDisc', 'Discount after discount', '', 'S', '', '', 0, ''),
