@@ -229,7 +229,7 @@ namespace Tests
             string bin = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../014_MELMEMEXSuperMarketcontrol/bin/Debug/net48/"));
             foreach (var f in Directory.GetFiles(bin))
                 File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
-            File.Copy(AppDomain.CurrentDomain.BaseDirectory + "middle-tests.db", Path.Combine(dir, "dbbaseDradaRo"));
+            File.Copy(AppDomain.CurrentDomain.BaseDirectory + "middle-tests.db", Path.Combine(dir, "dbbaseDradaRo"), true);   // the till may have been started from its folder before
             var x = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 +xinerama -screen 0 1024x768x24 -screen 1 1024x768x24 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
             string display = ":" + x.StandardOutput.ReadLine();
             var start = new ProcessStartInfo("mono", "MELMEMEX.SuperMarket.exe") { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardInput = true };
