@@ -7,6 +7,7 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DalmeRio.Common;
 using DalmeRio.Common.Enums;
@@ -262,20 +263,35 @@ namespace Tests
             }
         }
 
-        // Designs a label with the product name and price in the designer and saves it to file.
-        static void SaveLabel(string file)
+        // Designs a label in the designer with the product name, price, member price, supplier, spec and shop name one under
+        // another, each as wide as the label, and saves it to file.
+        static LabelDesign SaveLabel(string file)
         {
             using (var design = NewLabel())
             {
-                Drop(design, "商品名称");
-                Drop(design, "零售价", 40);
+                var items = new[] { "商品名称", "零售价", "会员价", "厂商", "规格", "门店名称" };
+                for (int i = 0; i < items.Length; i++) Drop(design, items[i], i * 45);
+                var label = (LabelDesign)Get(design, "currentLabel");
+                label.Elements.ForEach(e => e.Width = 56);
                 Set(design, "currentLabelFilePath", file);
                 Set(design, "isImportedLabel", true);
                 Modal(() => Call(design, "保存标签ToolStripMenuItem_Click", design, EventArgs.Empty));
+                return label;
             }
         }
 
-        // Pumps the UI until the print run is done and the PDFs the CUPS PDF queue wrote since `since` hold `expect`; returns their text.
+        // Asserts that the printed words (pdftotext -bbox) hold each word of `text` inside the element's box on a page.
+        static void AssertPrintedAt(string pdf, string text, LabelElement e)
+        {
+            const float mm = 25.4f / 72;
+            foreach (var word in text.Split(' '))
+                Assert.True(Regex.Matches(pdf, "xMin=\"(.+?)\" yMin=\"(.+?)\" xMax=\"(.+?)\" yMax=\"(.+?)\">" + Regex.Escape(word) + "<").Cast<Match>()
+                    .Select(m => m.Groups.Cast<Group>().Skip(1).Select(g => float.Parse(g.Value, System.Globalization.CultureInfo.InvariantCulture) * mm).ToArray())
+                    .Any(b => b[0] > e.X - 1 && b[2] < e.X + e.Width + 1 && b[1] > e.Y - 1 && b[3] < e.Y + e.Height + 1), word + " in " + e.Type);
+        }
+
+        // Pumps the UI until the print run is done and the PDFs the CUPS PDF queue wrote since `since` hold `expect`; returns
+        // their words with their boxes (pdftotext -bbox).
         static string PrintedPdfText(DateTime since, string expect, Func<bool> done)
         {
             string text = "";
@@ -285,7 +301,7 @@ namespace Tests
                 System.Threading.Thread.Sleep(500);
                 text = string.Concat(Directory.GetFiles("/var/spool/cups-pdf", "*.pdf", SearchOption.AllDirectories).Where(f => File.GetLastWriteTime(f) >= since).Select(f =>
                 {
-                    var run = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + f + "\" -") { RedirectStandardOutput = true, UseShellExecute = false });
+                    var run = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "-bbox \"" + f + "\" -") { RedirectStandardOutput = true, UseShellExecute = false });
                     string pdf = run.StandardOutput.ReadToEnd();
                     run.WaitForExit();
                     return pdf;
@@ -294,24 +310,31 @@ namespace Tests
             return text;
         }
 
-        [Fact]
-        public void PrintPreviewForm_OpensFromMainPreviewsPagesAndPrintsPdf()
+        // Each product: its code, then the texts of SaveLabel's elements.
+        [Theory]
+        [InlineData("ycsy", "6901234567892|Cola 可乐|3.50|3.20|Demo Supplier 示例厂商|330ml|Demo Shop 示例门店",
+            "6909876543210|Tissue 纸巾|12.80|11.80|Demo Supplier 示例厂商|10x100|Demo Shop 示例门店")]
+        [InlineData("zenroria", "2001|Latte 拿铁|18.00|15.00|Demo Bakery 示例供应商|350ml|Demo Cafe 示例餐厅",
+            "2002|Cheesecake 芝士蛋糕|22.00|19.00|Demo Bakery 示例供应商|1 slice|Demo Cafe 示例餐厅")]
+        public void PrintPreviewForm_OpensFromMainPreviewsPagesAndPrintsPdf(string edition, string first, string second)
         {
-            Start("ycsy");
+            Start(edition);
+            var printed = new[] { first.Split('|'), second.Split('|') };
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             foreach (var f in Directory.GetFiles(Path.Combine(dir, "Labels"), "*.txt")) File.Delete(f);
             File.Delete(Path.Combine(dir, "DalmeRio.ini"));
             List<PintFood> products;
+            LabelDesign label;
             using (var main = new MainForm())
             {
                 main.Show();
-                foreach (var code in new[] { "6901234567892", "6909876543210" })
+                foreach (var product in printed)
                 {
-                    ((TextBox)Get(main, "txtProductNo")).Text = code;
+                    ((TextBox)Get(main, "txtProductNo")).Text = product[0];
                     Call(main, "btnQuery_Click", main, EventArgs.Empty);
                 }
                 Assert.Equal(new[] { "提示" }, Modal(() => Call(main, "btnPrintLabel_Click", main, EventArgs.Empty)));
-                SaveLabel(Path.Combine(dir, "Labels", "print.txt"));
+                label = SaveLabel(Path.Combine(dir, "Labels", "print.txt"));
                 int count = 0;
                 Assert.Equal(new[] { "打印标签预览" }, Modal(() => Call(main, "btnPrintLabel_Click", main, EventArgs.Empty), f =>
                 {
@@ -334,9 +357,10 @@ namespace Tests
                 ((ComboBox)Get(preview, "printerComboBox")).SelectedItem = "PDF";
                 var since = DateTime.Now;
                 Modal(() => Call(preview, "printButton_Click", preview, EventArgs.Empty), f => f.DialogResult = DialogResult.OK);
-                string text = PrintedPdfText(since, "Tissue", () => !Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "PrintProgressForm"));
-                Assert.Contains("Cola", text);
-                Assert.Contains("Tissue", text);
+                string pdf = PrintedPdfText(since, printed[1][1].Split(' ')[0], () => !Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "PrintProgressForm"));
+                foreach (var product in printed)
+                    for (int i = 0; i < label.Elements.Count; i++)
+                        AssertPrintedAt(pdf, product[i + 1], label.Elements[i]);
             }
         }
 
@@ -345,7 +369,7 @@ namespace Tests
         {
             Start("zenroria");
             string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Labels", "sdk.txt");
-            SaveLabel(file);
+            var label = SaveLabel(file);
             string json = "[{\"foodname\":\"Latte 拿铁\",\"salePrice1\":18,\"PrintCount\":2},{\"foodname\":\"Cake\",\"salePrice1\":22}]";
             using (var printer = new DalmeRio.PrintSDK.LabelPrinter())
             {
@@ -355,9 +379,9 @@ namespace Tests
                 var result = printer.Print("PDF", file, json);
                 Assert.True(result.Success, result.ErrorMessage);
                 Assert.Equal(3, result.PrintedCount);
-                string text = PrintedPdfText(since, "Cake", () => true);
-                Assert.Contains("Latte", text);
-                Assert.Contains("Cake", text);
+                string pdf = PrintedPdfText(since, "Cake", () => true);
+                AssertPrintedAt(pdf, "Latte 拿铁", label.Elements[0]);
+                AssertPrintedAt(pdf, "22.00", label.Elements[1]);
             }
             File.Delete(file);
         }
@@ -425,9 +449,9 @@ namespace Tests
         public void BarcodeGenerator_ReadsEveryBarcodeTypeTheDesignerOffers()
         {
             var read = typeof(DalmeRio.PrintSDK.Rendering.BarcodeGenerator).GetMethod("GetBarcodeFormat", BindingFlags.NonPublic | BindingFlags.Static);
-            foreach (string type in new BarcodeTypeConverter().GetStandardValues(null))
-                if (type != "Code128" && type != "QRCode")
-                    Assert.NotEqual("CODE_128", read.Invoke(null, new object[] { type }).ToString());
+            // QRCode is drawn by its own path before a format is read.
+            Assert.Equal(new[] { "CODE_128", "CODE_39", "EAN_13", "EAN_8", "UPC_A", "UPC_E", "ITF", "CODABAR", "DATA_MATRIX", "AZTEC", "PDF_417" },
+                new BarcodeTypeConverter().GetStandardValues(null).Cast<string>().Where(t => t != "QRCode").Select(t => read.Invoke(null, new object[] { t }).ToString()));
         }
 
         [Fact]
@@ -454,9 +478,11 @@ namespace Tests
                 ((RadioButton)Get(preview, "landscapeRadioButton")).Checked = true;
                 Assert.True(((PrintDocument)Get(preview, "printDocument")).DefaultPageSettings.Landscape);
                 var view = (PrintPreviewControl)Get(preview, "printPreviewControl");
-                view.Zoom = 1;
                 Call(preview, "toolStripButtonZoomIn_Click", preview, EventArgs.Empty);
                 Assert.Equal(1.25, view.Zoom);
+                Call(preview, "toolStripButtonZoomOut_Click", preview, EventArgs.Empty);
+                Assert.Equal(1, view.Zoom);
+                Assert.True(preview.Visible);
                 Call(preview, "toolStripButtonFitToPage_Click", preview, EventArgs.Empty);
                 Assert.True(view.AutoZoom);
                 Call(preview, "closeButton_Click", preview, EventArgs.Empty);

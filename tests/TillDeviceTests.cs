@@ -254,14 +254,15 @@ namespace Tests
             Assert.Contains("打印成功", till.Call("tagprint.tagPrint(" + apples + ")"));
             Assert.Equal("6901234567892", Pdf(since, "Cola 330ml", "净重", "2.000", "3.50", "7.00"));
             Assert.Equal("2000012012006", Pdf(since, "Apples", "净重", "1.500", "8.00", "12.00"));
-            // The small size draws these 13-digit codes as EAN-13.
+            // The small size draws these 13-digit codes as EAN-13, and its price row stays on the 40 x 30 mm tag. The wait puts
+            // the large tag's PDF of the same text out of Pdf's reach.
             Setting("ts_baseInfo", "TagPrintSize", "25");
+            Thread.Sleep(1500);
             since = DateTime.Now;
             Assert.Contains("打印成功", till.Call("tagprint.tagPrint(" + apples + ")"));
-            Assert.Equal("2000012012006", Pdf(since, "Apples", "净重"));
+            Assert.Equal("2000012012006", Pdf(since, "Apples", "净重", "1.500", "8.00", "12.00"));
 
-            // Pre-packed goods: a label file from the designer, filled from the page's product (its text close at the top:
-            // libgdiplus draws millimetre text larger than asked).
+            // Pre-packed goods: a label file from the designer, filled from the page's product.
             string label = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "till-tag.json");
             var design = new LabelDesign { Width = 60, Height = 40 };
             design.Elements.Add(new LabelElement { Type = "自定义", Text = "{售价} {销售金额}", X = 5, Y = 0, Width = 50, Height = 6, DecimalPlaces = 2 });

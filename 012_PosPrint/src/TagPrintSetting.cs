@@ -185,7 +185,7 @@ namespace PosPrint
                 b.LabelPosition = LabelPositions.BOTTOMCENTER;
             }
             b.LabelFont = tagPrintModel.TagPrintSize == "37" ? new Font("宋体", 10) : new Font("宋体", 9);
-            g.DrawString(tagPrintModel.foodName, ft_name, Brushes.Black, pageWight / 2 - 8, fy, sf);
+            DrawTagString(g, tagPrintModel.foodName, ft_name, Brushes.Black, pageWight / 2 - 8, fy, sf);
             // "37" labels use LOGMARS and all others use UCC12, so the code string has to suit the
             // symbology chosen for the size.
             g.DrawImage(b.Encode(tagPrintModel.TagPrintSize == "37" ? BarcodeLib.TYPE.LOGMARS : BarcodeLib.TYPE.UCC12, BarCodeStr), fx, fy + (tagPrintModel.TagPrintSize == "37" ? 25 : 15));
@@ -193,25 +193,25 @@ namespace PosPrint
             float fy1 = (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55));
             // Splits the width into three equal columns for weight, unit price and total.
             float fy2 = pageWight / 3;
-            g.DrawString("净重", ft_foodNo, Brushes.Black, fx, fy1);
-            g.DrawString("单价", ft_foodNo, Brushes.Black, fx + fy2, fy1);
-            g.DrawString("总价", ft_foodNo, Brushes.Black, fx + fy2 * 2, fy1);
-            g.DrawString(tagPrintModel.qty.ToString("F3"), ft_foodWg, Brushes.Black, fx, fy1 + 18);
-            g.DrawString(tagPrintModel.salePrice.ToString("F2"), ft_foodPrice, Brushes.Black, fx + fy2, fy1 + 18);
-            g.DrawString(tagPrintModel.sumPrice.ToString("F2"), ft_foodPrice, Brushes.Black, fx + fy2 * 2 - 10, fy1 + 18);
+            DrawTagString(g, "净重", ft_foodNo, Brushes.Black, fx, fy1);
+            DrawTagString(g, "单价", ft_foodNo, Brushes.Black, fx + fy2, fy1);
+            DrawTagString(g, "总价", ft_foodNo, Brushes.Black, fx + fy2 * 2, fy1);
+            DrawTagString(g, tagPrintModel.qty.ToString("F3"), ft_foodWg, Brushes.Black, fx, fy1 + 18);
+            DrawTagString(g, tagPrintModel.salePrice.ToString("F2"), ft_foodPrice, Brushes.Black, fx + fy2, fy1 + 18);
+            DrawTagString(g, tagPrintModel.sumPrice.ToString("F2"), ft_foodPrice, Brushes.Black, fx + fy2 * 2 - 10, fy1 + 18);
             // CanSellDay "0" means no shelf life. When the date is off and the shelf life is "0",
             // no bottom line is drawn.
             if (tagPrintModel.IsPrintProductDate && tagPrintModel.CanSellDay != "0")
             {
-                e.Graphics.DrawString("生产日期:" + tagPrintModel.ProductDate + " 保质期:" + tagPrintModel.CanSellDay, new System.Drawing.Font("宋体", 7), Brushes.Black, Convert.ToSingle(tagPrintModel.TagPrintSize == "37" ? 10 : 2), (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55) + (tagPrintModel.TagPrintSize == "37" ? 45 : 38)));
+                DrawTagString(e.Graphics, "生产日期:" + tagPrintModel.ProductDate + " 保质期:" + tagPrintModel.CanSellDay, new System.Drawing.Font("宋体", 7), Brushes.Black, Convert.ToSingle(tagPrintModel.TagPrintSize == "37" ? 10 : 2), (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55) + (tagPrintModel.TagPrintSize == "37" ? 45 : 38)));
             }
             else if (tagPrintModel.IsPrintProductDate && tagPrintModel.CanSellDay == "0")
             {
-                e.Graphics.DrawString("生产日期:" + tagPrintModel.ProductDate, new System.Drawing.Font("宋体", 7), Brushes.Black, Convert.ToSingle(tagPrintModel.TagPrintSize == "37" ? 10 : 2), (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55) + (tagPrintModel.TagPrintSize == "37" ? 45 : 38)));
+                DrawTagString(e.Graphics, "生产日期:" + tagPrintModel.ProductDate, new System.Drawing.Font("宋体", 7), Brushes.Black, Convert.ToSingle(tagPrintModel.TagPrintSize == "37" ? 10 : 2), (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55) + (tagPrintModel.TagPrintSize == "37" ? 45 : 38)));
             }
             else if (!tagPrintModel.IsPrintProductDate && tagPrintModel.CanSellDay != "0")
             {
-                e.Graphics.DrawString("保质期:" + tagPrintModel.CanSellDay, new System.Drawing.Font("宋体", 7), Brushes.Black, Convert.ToSingle(tagPrintModel.TagPrintSize == "37" ? 10 : 2), (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55) + (tagPrintModel.TagPrintSize == "37" ? 45 : 38)));
+                DrawTagString(e.Graphics, "保质期:" + tagPrintModel.CanSellDay, new System.Drawing.Font("宋体", 7), Brushes.Black, Convert.ToSingle(tagPrintModel.TagPrintSize == "37" ? 10 : 2), (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55) + (tagPrintModel.TagPrintSize == "37" ? 45 : 38)));
             }
 
             ft_name.Dispose();
@@ -219,6 +219,23 @@ namespace PosPrint
             ft_foodWg.Dispose();
             sf.Dispose();
             ft_foodPrice.Dispose();
+        }
+
+        /// <summary>
+        /// Draws one text of the tag. libgdiplus (Mono) places and sizes text on a printed page in
+        /// points whatever the page unit, so the text is drawn in points, scaled to the hundredths of
+        /// an inch the tag is laid out in, with its font as a World font of the same size.
+        /// </summary>
+        private static void DrawTagString(Graphics g, string s, Font font, Brush brush, float x, float y, StringFormat format = null)
+        {
+            System.Drawing.Drawing2D.GraphicsState state = g.Save();
+            g.PageUnit = GraphicsUnit.Point;
+            g.ScaleTransform(0.72f, 0.72f);
+            using (Font worldFont = new Font(font.FontFamily, font.SizeInPoints / 0.72f, font.Style, GraphicsUnit.World))
+            {
+                g.DrawString(s, worldFont, brush, x, y, format);
+            }
+            g.Restore(state);
         }
 
         /// <summary>

@@ -149,9 +149,13 @@ namespace DalmeRio.PrintSDK.Rendering
             // returned unchanged at the end.
             GraphicsState originalState = g.Save();
             
-            // Set before the transforms so that the translation offsets and all element
-            // coordinates are read as millimetres.
-            g.PageUnit = GraphicsUnit.Millimeter;
+            // Mono's libgdiplus places text in the device's own units whatever the page unit, so
+            // the label is drawn in the page's own units (pixels of the preview image, points of a
+            // printed page) under a millimetre scale. Set before the transforms so that the
+            // translation offsets and all element coordinates are read as millimetres.
+            g.PageUnit = isPreviewMode ? GraphicsUnit.Pixel : GraphicsUnit.Point;
+            float scale = PageUnitsPerMillimetre(g, dpiX);
+            g.ScaleTransform(scale, scale);
             
             float x = bounds.Left;
             float y = bounds.Top;
@@ -295,7 +299,7 @@ namespace DalmeRio.PrintSDK.Rendering
                                 using (Font font = GetSafeFont(element))
                                 using (Brush textBrush = new SolidBrush(element.ForeColor))
                                 {
-                                    g.DrawString(element.Text, font, textBrush, contentRect, format);
+                                    DrawText(g, element.Text, font, textBrush, contentRect, format, dpiX);
                                 }
                             }
                             break;
@@ -306,7 +310,7 @@ namespace DalmeRio.PrintSDK.Rendering
                             using (Font font = GetSafeFont(element))
                             using (Brush textBrush = new SolidBrush(element.ForeColor))
                             {
-                                g.DrawString(element.Text, font, textBrush, contentRect, format);
+                                DrawText(g, element.Text, font, textBrush, contentRect, format, dpiX);
                             }
                             break;
                     }
@@ -341,6 +345,28 @@ namespace DalmeRio.PrintSDK.Rendering
             }
         }
         
+        private static float PageUnitsPerMillimetre(Graphics g, float dpiX)
+        {
+            return (g.PageUnit == GraphicsUnit.Point ? 72 : dpiX) / 25.4f;
+        }
+        
+        /// <summary>
+        /// Draws text in the page's own units, not under the millimetre scale: libgdiplus rounds
+        /// glyph positions to whole units, which there would be whole millimetres. The
+        /// millimetre font becomes a World font of the same size in page units.
+        /// </summary>
+        private static void DrawText(Graphics g, string text, Font font, Brush brush, RectangleF rect, StringFormat format, float dpiX)
+        {
+            float scale = PageUnitsPerMillimetre(g, dpiX);
+            GraphicsState state = g.Save();
+            g.ScaleTransform(1 / scale, 1 / scale);
+            using (Font pageFont = new Font(font.FontFamily, font.Size * scale, font.Style, GraphicsUnit.World))
+            {
+                g.DrawString(text, pageFont, brush, new RectangleF(rect.X * scale, rect.Y * scale, rect.Width * scale, rect.Height * scale), format);
+            }
+            g.Restore(state);
+        }
+        
         private static HashSet<string> validFonts = new HashSet<string>();
         private static HashSet<string> invalidFonts = new HashSet<string>();
         
@@ -363,7 +389,7 @@ namespace DalmeRio.PrintSDK.Rendering
             FontStyle style = element.Font.Style;
             
             // Converts points to millimetres, since one point is 25.4/72 ≈ 0.3528 mm. A 12 pt font
-            // becomes about 4.23 mm, which matches the millimetre page unit set in DrawLabel.
+            // becomes about 4.23 mm, which matches the millimetre scale set in DrawLabel.
             float fontSizeInMM = fontSize * 0.3528f;
             
             if (invalidFonts.Contains(fontFamily))

@@ -1951,15 +1951,16 @@ namespace DalmeRio.UI.Modules.PrintPreview
         private void toolStripButtonZoomIn_Click(object sender, EventArgs e)
         {
             // Each click multiplies the zoom by 1.25, for example 1.0 → 1.25 → 1.5625. Zoom Out
-            // divides by the same factor, so the two reverse each other.
-            printPreviewControl.Zoom *= 1.25;
+            // divides by the same factor, so the two reverse each other. Mono's control reports a
+            // zoom of 0 while AutoZoom is on, so a click then starts from 1.
+            printPreviewControl.Zoom = (printPreviewControl.Zoom > 0 ? printPreviewControl.Zoom : 1) * 1.25;
             // 聚焦到打印预览控件，支持PageUp/PageDown等键盘导航
             printPreviewControl.Focus();
         }
 
         private void toolStripButtonZoomOut_Click(object sender, EventArgs e)
         {
-            printPreviewControl.Zoom /= 1.25;
+            printPreviewControl.Zoom = (printPreviewControl.Zoom > 0 ? printPreviewControl.Zoom : 1) / 1.25;
             // 聚焦到打印预览控件，支持PageUp/PageDown等键盘导航
             printPreviewControl.Focus();
         }
