@@ -149,8 +149,9 @@ namespace Tests
         public void PosSettings_AreSavedReadBackAndPushed_AndAIIsRefusedUnactivated()
         {
             Assert.False((bool)Save("posinfo.getPosSetting()", "posinfo.savePosSetting", "ShowShiftReport", "Y", "ShiftGetRealRmb", "Y")["IsError"]);
-            Assert.Equal("Y", (string)Call("shift.initShift()")["Data"]["showShiftBill"]);
-            Assert.Equal("Y", (string)Call("shift.initShift()")["Data"]["getRealRmb"]);
+            var shift = Call("shift.initShift()")["Data"];
+            Assert.Equal("Y", (string)shift["showShiftBill"]);
+            Assert.Equal("Y", (string)shift["getRealRmb"]);
             Assert.Equal("Y", Cloud("select paraValue from ts_posinfo where posno='001' and paraName='ShowShiftReport'"));
 
             Assert.Equal("尚未开通AI功能,不能修改.", (string)Save("posinfo.getPosSetting()", "posinfo.savePosSettingAI", "PosAiFuncEnable", "Y")["Message"]);

@@ -390,7 +390,7 @@ namespace CloudServer
                 case "saveactivity": return InTx(() => SaveActivity(b, s));
                 case "insertactivityitem": return InTx(() => InsertActivityItem(b, s));
                 case "deleteactivityitems":   // {activityId}: every item of the activity, before it is given its new ones
-                    if (Convert.ToInt64(_db.Scalar("select count(*) from pos_mb_subcard_activity where TAccount=@a and Id=@i", "@a", s.TAccount, "@i", S(b, "activityId"))) == 0)
+                    if (!IsAccountsActivity(s, S(b, "activityId")))
                         return Api(false, 404, "activity not found", null);
                     _db.Exec("delete from pos_mb_subcard_activity_items where ActivityId=@i", "@i", S(b, "activityId"));
                     return Ok(null, "items deleted");
@@ -428,6 +428,12 @@ namespace CloudServer
             return Api(false, 404, "not served by this stand-in: /api/SubCard/" + op, null);
         }
 
+        // Whether the activity (any status) is this account's.
+        private static bool IsAccountsActivity(Sess s, object id)
+        {
+            return Convert.ToInt64(_db.Scalar("select count(*) from pos_mb_subcard_activity where TAccount=@a and Id=@i", "@a", s.TAccount, "@i", id)) > 0;
+        }
+
         // POST /api/SubCard/SaveActivity {SubCardActivityModel}: Id 0 adds, else updates. entity = the saved activity.
         private static string SaveActivity(JObject a, Sess s)
         {
@@ -442,7 +448,7 @@ namespace CloudServer
             }
             else
             {
-                if (Convert.ToInt64(_db.Scalar("select count(*) from pos_mb_subcard_activity where TAccount=@a and Id=@i", "@a", s.TAccount, "@i", id)) == 0)
+                if (!IsAccountsActivity(s, id))
                     throw new Refusal(404, "activity not found");
                 _db.Upsert("pos_mb_subcard_activity", a, new[] { "TAccount", "Id" }, false);
             }
@@ -452,7 +458,7 @@ namespace CloudServer
         // POST /api/SubCard/InsertActivityItem {SubCardActivityItemsModel}: adds the item to its activity (ActivityId) under a new Id. entity = the saved item.
         private static string InsertActivityItem(JObject it, Sess s)
         {
-            if (Convert.ToInt64(_db.Scalar("select count(*) from pos_mb_subcard_activity where TAccount=@a and Id=@i", "@a", s.TAccount, "@i", D(it, "ActivityId"))) == 0)
+            if (!IsAccountsActivity(s, D(it, "ActivityId")))
                 throw new Refusal(404, "activity " + D(it, "ActivityId") + " not found");
             long id = NextId("pos_mb_subcard_activity_items", "Id");
             Set(it, "Id", id);
