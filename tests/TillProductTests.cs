@@ -55,6 +55,15 @@ namespace Tests
             Assert.Equal(3.5m, (decimal)cola["Data"]["salePrice1"]);
             Assert.Equal("Orange juice 1L", (string)Call("foodinfo.getOneFoodInfo(\"GZ\")")["Data"]["foodname"]);
             Assert.Equal("4", (string)Call("foodinfo.getOneFoodInfo(\"6999999999999\")")["Message"]);   // neither here nor at the cloud
+            Local("insert into tbl_foodInfo_multi (TId, TAccount, mainpluno, extpluno) values (901, 10001, '6901234567892', '6901234567001'), (902, 10001, '6901234567892', '6901234567002')");
+            try
+            {
+                Assert.Equal("Cola 330ml", new MELMEMEX.Bll.FoodInfoBll().getOneFoodInfo("6901234567892", Account, WareHouse)?.foodname);   // a product with two extra barcodes
+            }
+            finally
+            {
+                Local("delete from tbl_foodInfo_multi where TId in (901, 902)");
+            }
 
             Assert.Equal("Tissue 10x100", (string)Call("foodinfo.getSearchFoodListAllFoodInfo(\"ZJ\")")["Data"][0]["foodname"]);
             Assert.Equal("Soap", (string)Call("foodinfo.getSearchFoodList(\"XZ\")")["Data"][0]["foodname"]);

@@ -276,7 +276,7 @@ left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno
   from tbl_foodinfo a 
     left join tbl_stock b on a.TAccount=b.TAccount and b.WarehouseID='{YSWarehouseNo}' and a.foodno=b.pluno 
     left join tbl_foodPicDef c on a.TAccount=c.TAccount and a.foodno=c.foodno 
-    left join tbl_foodinfo_multi d on a.foodno=d.mainpluno   
+    left join tbl_foodinfo_multi d on a.foodno=d.mainpluno and d.extpluno='{foodno}'   
     left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno 
   where a.TAccount={int.Parse(TAccount)}  and (a.foodno='{foodno}' or a.itemno='{foodno}' or d.extpluno  = '{foodno}' or a.foodname='{foodno}' or a.spellName=UPPER('{foodno}') ) and a.DisableFlag='N'  ";
             if (pvalue == "2")
@@ -285,7 +285,7 @@ left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno
  a.FlagGroup,a.foodType,a.itemsize,a.CanSellDay,a.DCFlag,a.DCAmt,a.FlagGroup ,a.TXFlag,a.TXAmt       
   from tbl_foodinfo a left join tbl_stock b on a.TAccount=b.TAccount and b.WarehouseID='{YSWarehouseNo}' and a.foodno=b.pluno 
   left join tbl_foodPicDef c on a.TAccount=c.TAccount and a.foodno=c.foodno 
-  left join tbl_foodinfo_multi d on a.foodno=d.mainpluno   
+  left join tbl_foodinfo_multi d on a.foodno=d.mainpluno and d.extpluno='{foodno}'   
 left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno
   where a.TAccount={int.Parse(TAccount)}  and (a.foodno='{foodno}' or a.itemno='{foodno}' or d.extpluno  = '{foodno}' or a.foodname='{foodno}' or a.spellName=UPPER('{foodno}')) and a.DisableFlag='N' ";
             }
@@ -295,7 +295,7 @@ left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno
  a.FlagGroup,a.foodType,a.itemsize,a.CanSellDay,a.DCFlag,a.DCAmt,a.FlagGroup ,a.TXFlag,a.TXAmt      
   from tbl_foodinfo a left join tbl_stock b on a.TAccount=b.TAccount and b.WarehouseID='{YSWarehouseNo}' and a.foodno=b.pluno 
   left join tbl_foodPicDef c on a.TAccount=c.TAccount and a.foodno=c.foodno 
-  left join tbl_foodinfo_multi d on a.foodno=d.mainpluno   
+  left join tbl_foodinfo_multi d on a.foodno=d.mainpluno and d.extpluno='{foodno}'   
 left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno 
   where a.TAccount={int.Parse(TAccount)}  and (a.foodno='{foodno}' or a.itemno='{foodno}' or d.extpluno  = '{foodno}' or a.foodname='{foodno}' or a.spellName=UPPER('{foodno}')) and a.DisableFlag='N'  ";
             }
@@ -480,8 +480,8 @@ left join tbl_unit e on a.TAccount=e.TAccount and a.unitno=e.unitno
                         catno = model.catno,
                         unitno = model.unitno,
                         salePrice1 = model.salePrice1,
-                        salePrice2 = model.salePrice1,
-                        salePrice3 = model.salePrice1,
+                        salePrice2 = model.salePrice2,
+                        salePrice3 = model.salePrice3,
                         costPrice = model.costPrice,
                         MemberPrice = model.MemberPrice,
                         CanSellDay = model.CanSellDay,
