@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using MELMEMEX.IDAL;
 using MELMEMEX.Model;
 using DataAccess;
@@ -291,8 +292,9 @@ namespace MELMEMEX.DAL
                             {
                                 // The member name is taken from Remark as the text after the first
                                 // '|' within the part before the first 'L'; a non-empty Remark
-                                // without a '|' in that part throws IndexOutOfRangeException.
-                                item.vipName = vipNoNull.Remark.Split('L')[0].Split('|')[1];
+                                // without a '|' in that part gives an empty name.
+                                var vipParts = vipNoNull.Remark.Split('L')[0].Split('|');
+                                item.vipName = vipParts.Length > 1 ? vipParts[1] : "";
                             }
                             else
                             {
@@ -699,9 +701,9 @@ namespace MELMEMEX.DAL
                     date = date.AddHours(Double.Parse(operDateHourStart.Split(':')[0]));
                     DateTime dtime = date.AddMinutes(Double.Parse(operDateHourStart.Split(':')[1]));
 
-                    // The bound uses DateTime.ToString() with the current culture, so the compared
-                    // text follows the machine's date format.
-                    sql = sql + " and a.operDate >= '" + dtime.ToString() + "'";
+                    // The bound is written in a fixed invariant format, so the compared
+                    // text does not follow the machine's date format.
+                    sql = sql + " and a.operDate >= '" + dtime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 }
                 if (string.IsNullOrEmpty(accDateStart) && !string.IsNullOrEmpty(operDateHourStart ))
                 {
@@ -710,7 +712,7 @@ namespace MELMEMEX.DAL
                     date = date.AddHours(Double.Parse(operDateHourStart.Split(':')[0]));
                     DateTime dtime = date.AddMinutes(Double.Parse(operDateHourStart.Split(':')[1]));
 
-                    sql = sql + " and a.operDate >= '" + dtime.ToString() + "'";
+                    sql = sql + " and a.operDate >= '" + dtime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 }
                 if (!string.IsNullOrEmpty(accDateStart) && string.IsNullOrEmpty(operDateHourStart))
                 {
@@ -728,7 +730,7 @@ namespace MELMEMEX.DAL
 					date = date.AddHours(Double.Parse(operDateHourEnd.Split(':')[0]));
 					DateTime dtime = date.AddMinutes(Double.Parse(operDateHourEnd.Split(':')[1]));
 
-					sql = sql + " and a.operDate <= '" + dtime.ToString() + "'";
+					sql = sql + " and a.operDate <= '" + dtime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
 				}
                 if (!string.IsNullOrEmpty( operDateHourEnd )  && string.IsNullOrEmpty( accDateEnd))
                 {
@@ -736,7 +738,7 @@ namespace MELMEMEX.DAL
                     date = date.AddHours(Double.Parse(operDateHourEnd.Split(':')[0]));
                     DateTime dtime = date.AddMinutes(Double.Parse(operDateHourEnd.Split(':')[1]));
 
-                    sql = sql + " and a.operDate <= '" + dtime.ToString() + "'";
+                    sql = sql + " and a.operDate <= '" + dtime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 }
                 if (string.IsNullOrEmpty( operDateHourEnd ) && !string.IsNullOrEmpty(accDateEnd))
                 {
@@ -793,7 +795,7 @@ namespace MELMEMEX.DAL
                     date = date.AddHours(Double.Parse(operDateHourStart.Split(':')[0]));
                     DateTime dtime = date.AddMinutes(Double.Parse(operDateHourStart.Split(':')[1]));
 
-                    whereSql = whereSql + " and a.operDate >= '" + dtime.ToString() + "'";
+                    whereSql = whereSql + " and a.operDate >= '" + dtime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 }
                 if (string.IsNullOrEmpty(accDateStart) && !string.IsNullOrEmpty(operDateHourStart))
                 {
@@ -802,7 +804,7 @@ namespace MELMEMEX.DAL
                     date = date.AddHours(Double.Parse(operDateHourStart.Split(':')[0]));
                     DateTime dtime = date.AddMinutes(Double.Parse(operDateHourStart.Split(':')[1]));
 
-                    whereSql = whereSql + " and a.operDate >= '" + dtime.ToString() + "'";
+                    whereSql = whereSql + " and a.operDate >= '" + dtime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 }
                 if (!string.IsNullOrEmpty(accDateStart) && string.IsNullOrEmpty(operDateHourStart))
                 {
@@ -820,7 +822,7 @@ namespace MELMEMEX.DAL
                     date = date.AddHours(Double.Parse(operDateHourEnd.Split(':')[0]));
                     DateTime dtime = date.AddMinutes(Double.Parse(operDateHourEnd.Split(':')[1]));
 
-                    whereSql = whereSql + " and a.operDate <= '" + dtime.ToString() + "'";
+                    whereSql = whereSql + " and a.operDate <= '" + dtime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 }
                 if (!string.IsNullOrEmpty(operDateHourEnd) && string.IsNullOrEmpty(accDateEnd))
                 {
@@ -828,7 +830,7 @@ namespace MELMEMEX.DAL
                     date = date.AddHours(Double.Parse(operDateHourEnd.Split(':')[0]));
                     DateTime dtime = date.AddMinutes(Double.Parse(operDateHourEnd.Split(':')[1]));
 
-                    whereSql = whereSql + " and a.operDate <= '" + dtime.ToString() + "'";
+                    whereSql = whereSql + " and a.operDate <= '" + dtime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 }
                 if (string.IsNullOrEmpty(operDateHourEnd) && !string.IsNullOrEmpty(accDateEnd))
                 {
@@ -900,7 +902,7 @@ namespace MELMEMEX.DAL
                     date = date.AddHours(Double.Parse(operDateHourStart.Split(':')[0]));
                     DateTime dtime = date.AddMinutes(Double.Parse(operDateHourStart.Split(':')[1]));
 
-                    sql = sql + " and a.operDate >= '" + dtime.ToString() + "'";
+                    sql = sql + " and a.operDate >= '" + dtime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 }
                 if (string.IsNullOrEmpty(accDateStart) && !string.IsNullOrEmpty(operDateHourStart))
                 {
@@ -909,7 +911,7 @@ namespace MELMEMEX.DAL
                     date = date.AddHours(Double.Parse(operDateHourStart.Split(':')[0]));
                     DateTime dtime = date.AddMinutes(Double.Parse(operDateHourStart.Split(':')[1]));
 
-                    sql = sql + " and a.operDate >= '" + dtime.ToString() + "'";
+                    sql = sql + " and a.operDate >= '" + dtime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 }
                 if (!string.IsNullOrEmpty(accDateStart) && string.IsNullOrEmpty(operDateHourStart))
                 {
@@ -926,7 +928,7 @@ namespace MELMEMEX.DAL
                     date = date.AddHours(Double.Parse(operDateHourEnd.Split(':')[0]));
                     DateTime dtime = date.AddMinutes(Double.Parse(operDateHourEnd.Split(':')[1]));
 
-                    sql = sql + " and a.operDate <= '" + dtime.ToString() + "'";
+                    sql = sql + " and a.operDate <= '" + dtime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 }
                 if (!string.IsNullOrEmpty(operDateHourEnd) && string.IsNullOrEmpty(accDateEnd))
                 {
@@ -934,7 +936,7 @@ namespace MELMEMEX.DAL
                     date = date.AddHours(Double.Parse(operDateHourEnd.Split(':')[0]));
                     DateTime dtime = date.AddMinutes(Double.Parse(operDateHourEnd.Split(':')[1]));
 
-                    sql = sql + " and a.operDate <= '" + dtime.ToString() + "'";
+                    sql = sql + " and a.operDate <= '" + dtime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 }
                 if (string.IsNullOrEmpty(operDateHourEnd) && !string.IsNullOrEmpty(accDateEnd))
                 {

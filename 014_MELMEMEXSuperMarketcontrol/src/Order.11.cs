@@ -116,11 +116,12 @@ namespace MELMEMEX.SuperMarket.control
                         // For HsPos payments the member name and balance are carried in Remark,
                         // not looked up. The text before 'L' holds the name as its second '|'
                         // field. The text after 'L' starts with the balance. A Remark without 'L'
-                        // or '|' throws and fails the whole print.
+                        // throws and fails the whole print; one without '|' before it gives an
+                        // empty name.
                         if (!string.IsNullOrEmpty(pl.Remark))
                         {
                             var remarktemp = pl.Remark.Split('L');
-                            pl.mbName = remarktemp[0].Split('|')[1];
+                            pl.mbName = remarktemp[0].Split('|').ElementAtOrDefault(1) ?? "";
                             pl.cardCurrAmt = decimal.Parse(remarktemp[1].Split('|')[0]);
                         }
                     }
@@ -142,7 +143,7 @@ namespace MELMEMEX.SuperMarket.control
                             if (!string.IsNullOrEmpty(pl.Remark))
                             {
                                 var remarktemp = pl.Remark.Split('L');
-                                pl.mbName = remarktemp[0].Split('|')[1];
+                                pl.mbName = remarktemp[0].Split('|').ElementAtOrDefault(1) ?? "";
                                 pl.cardCurrAmt = decimal.Parse(remarktemp[1].Split('|')[0]);
                                 pl.cardCurrScore = decimal.Parse(remarktemp[1].Split('|')[1]);
                             }
