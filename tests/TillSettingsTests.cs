@@ -130,6 +130,7 @@ namespace Tests
             var handedOver = Call("shift.getShiftDetail(" + Arg(flowno) + ", true)")["Data"]["shiftModel"];
             Assert.Equal(2, (int)handedOver["tranInCount"]);
             Assert.Contains(flowno, till.Call("shift.getShiftList(1, 20)"));
+            Assert.Equal(0m, (decimal)Call("shift.getShiftDetail(\"NOSUCHSHIFT\", true)")["Data"]["shiftModel"]["SaleAmt"]);   // a shift with no saved rows
 
             pdfs = Directory.GetFiles(Pdfs, "*.pdf", SearchOption.AllDirectories);
             Assert.False((bool)Call("shift.historyPrint(" + Arg(flowno) + ")")["IsError"]);

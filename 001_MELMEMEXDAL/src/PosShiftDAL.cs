@@ -83,9 +83,9 @@ group by payway
             if (IsHistory)
             {
                 // Grouping by flowno merges the per-payment-method pos_shift rows into one total.
-                // If no row exists, shiftModel is null and the later uses of SaleAmt would throw.
+                // If no row exists, an empty shift model is used so the totals start from zero.
                 sql = string.Format(" select flowno,sum(SaleAmt)*1.000000 as SaleAmt,sum(tranInCount) as tranInCount,sum(CardRealAmt)*1.000000 as CardRealAmt,CashierId,operDate from pos_shift where flowno='{0}' group by flowno ", SqlText.Escape(flowno));
-                var shiftModel = Db.Query<PosShiftModel>(sql, null).FirstOrDefault();
+                var shiftModel = Db.Query<PosShiftModel>(sql, null).FirstOrDefault() ?? new PosShiftModel();
                 owvModel.shiftModel = shiftModel;
             }
             else
@@ -170,10 +170,11 @@ group by payway
             Page<PosShiftModel> list = Db.Page<PosShiftModel>(page, perpage, "operDate desc", null, sql);
             foreach (var p in list.Items)
             {
-                // This issues one extra query per listed shift. decimal.Parse throws when a shift
-                // has no cash row, because no value comes back.
+                // This issues one extra query per listed shift. A shift with no cash row gets a
+                // difference of 0, because no value comes back.
                 sql = string.Format(" select (RealRmbAmt-payAmt) as RmbDiff  from pos_shift where flowno='{0}' and payway='A' ", SqlText.Escape(p.flowno));
-                p.RmbDiff = decimal.Parse(Db.ExecuteScalar(sql));
+                var rmbDiff = Db.ExecuteScalar(sql);
+                p.RmbDiff = string.IsNullOrEmpty(rmbDiff) ? 0 : decimal.Parse(rmbDiff);
             }
             return list;
         }
