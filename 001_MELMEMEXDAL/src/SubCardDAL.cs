@@ -264,8 +264,8 @@ namespace MELMEMEX.DAL
         {
             string Token = CacheUser.Token;
             var urlbase = apiHost + "GetCommissionList";
-            // The fixed paging values are sent exactly as written: page 1000 and perPage 0.
-            var param = new { page = 1000, perPage = 0, startDate = startDate.ToString("yyyy-MM-dd"), endDate = endDate.ToString("yyyy-MM-dd") };
+            // The fixed paging values are sent exactly as written: page 0 and perPage 1000.
+            var param = new { page = 0, perPage = 1000, startDate = startDate.ToString("yyyy-MM-dd"), endDate = endDate.ToString("yyyy-MM-dd") };
             var hutil = new HttpUtils();
             string strResult = hutil.HttpPost(urlbase, JsonConvert.SerializeObject(param),Token);
             ApiResultModel<List<SubCardCommissionReportModel>> jsonresult = JsonConvert.DeserializeObject<ApiResultModel<List<SubCardCommissionReportModel>>>(strResult);
