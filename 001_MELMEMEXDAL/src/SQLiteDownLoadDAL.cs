@@ -107,9 +107,8 @@ namespace MELMEMEX.DAL
         {
             string url = apiHost + "/api/Authorization/VerifyOem";
             HttpUtils hp = new HttpUtils();
-            // Builds the body with single quotes and reformats it through JObject so that valid
-            // JSON is posted. A value that contains a quote breaks the parse.
-            string data = "{'Account':" + TAccount + ",'WareHouseID':'" + WareHouseId + "','UserID':'" + UserId + "','UserPass':'" + UserPass + "','PosNo':'" + PosNo + "','IsSys':3}";
+            // Builds the body as a JObject, so a value that contains a quote is escaped.
+            string data = new JObject { ["Account"] = TAccount, ["WareHouseID"] = WareHouseId ?? "", ["UserID"] = UserId ?? "", ["UserPass"] = UserPass ?? "", ["PosNo"] = PosNo ?? "", ["IsSys"] = 3 }.ToString();
             data = JObject.Parse(data).ToString();
             string jsonStr = hp.HttpPost(url, data);
             if (!string.IsNullOrEmpty(jsonStr))

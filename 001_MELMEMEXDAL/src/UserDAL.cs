@@ -34,8 +34,15 @@ namespace MELMEMEX.DAL
             //N:网络不通重试测试
             int rn =0;
             HttpUtils http = new HttpUtils();
-            string postData = "{'Account':" + TAccount + ",'WareHouseID':'" + WareHouseId + "','bindPcName':'" + PcName + "','posNo':'" + PosNo +"','hkSvrFlag':'"+hkSvrFlag
-                + "','UserID':'" + UserId + "','UserPass':'" + UserPass + "'}";
+            JObject body = new JObject();
+            body["Account"] = TAccount;
+            body["WareHouseID"] = WareHouseId ?? "";
+            body["bindPcName"] = PcName ?? "";
+            body["posNo"] = PosNo ?? "";
+            body["hkSvrFlag"] = hkSvrFlag ?? "";
+            body["UserID"] = UserId ?? "";
+            body["UserPass"] = UserPass ?? "";
+            string postData = body.ToString();
             postData = JObject.Parse(postData).ToString();
 
             string str = http.HttpPost(url, postData);
@@ -43,6 +50,10 @@ namespace MELMEMEX.DAL
             {
                 rn++;
                 str = http.HttpPost(url, postData); 
+            }
+            if (str == null)
+            {
+                return "网络不通&false";
             }
             ApiResultModel<object> rs =   JsonConvert.DeserializeObject<ApiResultModel<object>>(str);
             if (rs.IsSucceed && rs.StatusCode == 200)
@@ -83,7 +94,7 @@ namespace MELMEMEX.DAL
 
             string url = apiHost+ "/api/User/UpdateUserPass?";
             HttpUtils http = new HttpUtils();
-            url+= string.Format("Pass={0}",model.UserPass);
+            url+= string.Format("Pass={0}",Uri.EscapeDataString(model.UserPass ?? ""));
 
             string str = http.HttpGet(url,token);
             ApiResultModel<object> rs = JsonConvert.DeserializeObject<ApiResultModel<object>>(str);

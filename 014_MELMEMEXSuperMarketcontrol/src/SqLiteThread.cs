@@ -1265,7 +1265,7 @@ namespace MELMEMEX.SuperMarket.control
             if (result == "0")
             {
                 //tonken过期了，获取新的tonken
-                string jsons = "{'Account':" + cacheUser.tAccount + ",'WareHouseID':'" + cacheUser.wareHouseID + "','UserID':'" + cacheUser.userId + "','UserPass':'" + cacheUser.userPass + "'}";
+                string jsons = new JObject { ["Account"] = long.Parse(cacheUser.tAccount), ["WareHouseID"] = cacheUser.wareHouseID ?? "", ["UserID"] = cacheUser.userId ?? "", ["UserPass"] = cacheUser.userPass ?? "" }.ToString();
                 jsons = JObject.Parse(jsons).ToString();
                 var json = httpUtils.HttpPost(url, jsons);
                 for (int i = 0; i < 2; i++)
