@@ -35,7 +35,9 @@ namespace DalmeRio.Data.Helpers
 
         private void CloseConnection()
         {
-            if (_connection.State != ConnectionState.Closed)
+            // A transaction from BeginTransaction keeps the connection open until it is committed
+            // or rolled back.
+            if (_connection.State != ConnectionState.Closed && _connection.AutoCommit)
             {
                 _connection.Close();
             }
@@ -87,7 +89,7 @@ namespace DalmeRio.Data.Helpers
             finally
             {
                 // Closing here also runs on failure, so the connection never stays open between
-                // calls.
+                // calls outside a transaction.
                 CloseConnection();
             }
 
@@ -246,9 +248,8 @@ namespace DalmeRio.Data.Helpers
         }
 
         /// <summary>
-        /// The connection is left open for the transaction, but the next Execute call closes it in
-        /// its finally block, so commands must be run through the returned transaction's own
-        /// connection usage with that in mind.
+        /// The connection is left open for the transaction; Execute calls keep it open until the
+        /// returned transaction is committed or rolled back.
         /// </summary>
         public SQLiteTransaction BeginTransaction()
         {
