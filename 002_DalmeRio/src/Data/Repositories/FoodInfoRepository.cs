@@ -293,6 +293,8 @@ namespace DalmeRio.Data.Repositories
         public List<Supplier> GetAllSuppliers()
         {
             // Only rows flagged 'S' count as suppliers; they are sorted by name.
+            if (!_dbHelper.TableExists("tbl_supplier"))
+                return new List<Supplier>();
             string sql = "SELECT * FROM tbl_supplier WHERE supcustFlag = 'S' ORDER BY supcustname";
             return _dbHelper.ExecuteList<Supplier>(sql);
         }
