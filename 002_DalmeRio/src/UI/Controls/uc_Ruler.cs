@@ -181,10 +181,10 @@ namespace DalmeRio.UI.Controls
             }
 
             // 更新比例尺
-            mmPerPixelX = (25.4f / dpiX) / scaleFactor;
+            mmPerPixelX = scaleFactor > 0 ? (25.4f / dpiX) / scaleFactor : 0;
             // Example: at 96 DPI with ScaleFactor 2, each pixel covers about 0.1323 mm, so one
             // millimetre spans about 7.56 pixels.
-            mmPerPixelY = (25.4f / dpiY) / scaleFactor;
+            mmPerPixelY = scaleFactor > 0 ? (25.4f / dpiY) / scaleFactor : 0;
 
             // 根据方向调用相应的绘制方法
             if (orientation == RulerOrientation.Horizontal)
