@@ -234,9 +234,10 @@ namespace DalmeRio.UI.Modules.LabelDesign
                     }
                     else if (prop.Category == "二维码设置")
                     {
-                        // The 二维码设置 category is shown only for the same two element kinds. With a
-                        // null element it is hidden.
-                        if (_element != null && (_element.Type == "商品条码" || _element.Type == "店内编码"))
+                        // The 二维码设置 category is shown for QR code elements and for the two
+                        // barcode kinds, whose barcode type may be QRCode. With a null element it
+                        // is hidden.
+                        if (_element != null && (_element.Type == "商品条码" || _element.Type == "店内编码" || _element.Type == "二维码"))
                         {
                             filteredProps.Add(prop);
                         }
