@@ -243,6 +243,7 @@ namespace Tests
                 var element = label.Elements.First(e => e.Type == "商品名称");
                 Set(form, "selectedElement", element);
                 element.Y = 2.5f;
+                element.BorderStyle = LabelElement.ElementBorderStyle.Top;
                 Call(form, "MoveSelectedElement", 0, -1);
                 Assert.Equal(1.5f, element.Y);
                 Call(form, "LabelDesignForm_KeyDown", form, new KeyEventArgs(Keys.Down | Keys.Control));
@@ -258,6 +259,7 @@ namespace Tests
                 var loaded = (LabelDesign)Call(form, "LoadLabelFromJson", file);
                 Assert.NotNull(loaded.BackgroundImage);
                 Assert.Equal(1.6f, loaded.Elements.First(e => e.Type == "商品名称").Y);
+                Assert.Equal(LabelElement.ElementBorderStyle.Top, loaded.Elements.First(e => e.Type == "商品名称").BorderStyle);
                 Assert.Equal(16, loaded.Elements.Count);
                 File.Delete(file);
             }

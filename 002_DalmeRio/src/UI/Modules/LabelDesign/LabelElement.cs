@@ -435,10 +435,10 @@ namespace DalmeRio.UI.Modules.LabelDesign
         [Browsable(false)]
         public bool ShowBorder 
         { 
-            // Any border other than None reads as true. Writing true always selects All, so a
-            // single-side border is lost if this is set.
+            // Any border other than None reads as true. Writing true keeps an existing border and
+            // selects All only when there is none.
             get { return BorderStyle != ElementBorderStyle.None; } 
-            set { BorderStyle = value ? ElementBorderStyle.All : ElementBorderStyle.None; } 
+            set { if (!value) BorderStyle = ElementBorderStyle.None; else if (BorderStyle == ElementBorderStyle.None) BorderStyle = ElementBorderStyle.All; } 
         }
         #endregion
 
