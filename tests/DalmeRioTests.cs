@@ -354,6 +354,16 @@ namespace Tests
                 doc.PrintController = controller;
                 doc.Print();
                 Assert.Equal(2, controller.GetPreviewPageInfo().Length);
+                // A print of page 2 only prints the second product's page.
+                Set(preview, "isPrintPreviewMode", false);
+                doc.PrinterSettings.PrintRange = PrintRange.SomePages;
+                doc.PrinterSettings.FromPage = doc.PrinterSettings.ToPage = 2;
+                doc.PrintController = controller = new PreviewPrintController();
+                doc.Print();
+                Assert.Equal(1, controller.GetPreviewPageInfo().Length);
+                Assert.Equal(2, Get(preview, "currentProductIndex"));
+                Set(preview, "isPrintPreviewMode", true);
+                doc.PrinterSettings.PrintRange = PrintRange.AllPages;
                 Call(preview, "toolStripButtonNextPage_Click", preview, EventArgs.Empty);
                 Assert.Equal(1, ((PrintPreviewControl)Get(preview, "printPreviewControl")).StartPage);
                 ((ComboBox)Get(preview, "printerComboBox")).SelectedItem = "PDF";

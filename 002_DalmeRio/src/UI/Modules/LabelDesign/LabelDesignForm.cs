@@ -4002,10 +4002,7 @@ namespace DalmeRio.UI.Modules.LabelDesign
                     {
                         // The background image travels inside the JSON as Base64 image bytes. If
                         // decoding fails, the label still loads without a background.
-                        using (MemoryStream ms = new MemoryStream(Convert.FromBase64String(label.BackgroundImageData)))
-                        {
-                            label.BackgroundImage = Image.FromStream(ms);
-                        }
+                        label.BackgroundImage = Image.FromStream(new MemoryStream(Convert.FromBase64String(label.BackgroundImageData)));
                     }
                     catch (Exception ex)
                     {

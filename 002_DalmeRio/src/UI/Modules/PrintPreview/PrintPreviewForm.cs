@@ -218,7 +218,7 @@ namespace DalmeRio.UI.Modules.PrintPreview
             // 初始化打印对话框
             printDialog = new PrintDialog();
             printDialog.Document = printDocument;
-            printDialog.AllowSelection = true;
+            printDialog.AllowSelection = false;
             printDialog.AllowSomePages = true;
             printDialog.AllowPrintToFile = false;
             printDialog.AllowCurrentPage = false;
@@ -517,6 +517,12 @@ namespace DalmeRio.UI.Modules.PrintPreview
             // one stopped.
             currentProductIndex = 0; // 重置当前打印的产品索引
             currentPrintPage = 0; // 重置当前打印页
+            // A print of some pages starts at the first product of its first page.
+            if (!isPrintPreviewMode && printDocument.PrinterSettings.PrintRange == PrintRange.SomePages)
+            {
+                currentPrintPage = Math.Max(0, printDocument.PrinterSettings.FromPage - 1);
+                currentProductIndex = currentPrintPage * layoutRows * layoutColumns;
+            }
 
             // 如果是连续纸模式，重置偏移量
             if (isContinuousPaperMode)
@@ -841,7 +847,9 @@ namespace DalmeRio.UI.Modules.PrintPreview
 
             // 决定是否需要继续打印下一页
             e.HasMorePages = hasProductList &&
-                currentProductIndex < pintFoodList.Count;
+                currentProductIndex < pintFoodList.Count &&
+                (isPrintPreviewMode || printDocument.PrinterSettings.PrintRange != PrintRange.SomePages ||
+                 currentPrintPage < printDocument.PrinterSettings.ToPage);
             
         }
 
@@ -1836,6 +1844,11 @@ namespace DalmeRio.UI.Modules.PrintPreview
                         {
                             // 恢复预览模式
                             isPrintPreviewMode = true;
+                            cts = null;
+                            if (!IsDisposed && IsHandleCreated)
+                            {
+                                BeginInvoke(new Action(() => { Enabled = true; }));
+                            }
                             // Close is marshalled to the UI thread because the progress form was
                             // created there.
                             if (progressForm != null && !progressForm.IsDisposed)
@@ -1847,6 +1860,7 @@ namespace DalmeRio.UI.Modules.PrintPreview
                             }
                         }
                     }));
+                    this.Enabled = false;
                     ph.Start();
                 }
                 catch (Exception ex)
@@ -2259,10 +2273,7 @@ namespace DalmeRio.UI.Modules.PrintPreview
                 {
                     try
                     {
-                        using (var ms = new System.IO.MemoryStream(Convert.FromBase64String(currentLabel.BackgroundImageData)))
-                        {
-                            currentLabel.BackgroundImage = Image.FromStream(ms);
-                        }
+                        currentLabel.BackgroundImage = Image.FromStream(new System.IO.MemoryStream(Convert.FromBase64String(currentLabel.BackgroundImageData)));
                     }
                     catch (Exception imgEx)
                     {
@@ -2305,10 +2316,7 @@ namespace DalmeRio.UI.Modules.PrintPreview
                     {
                         try
                         {
-                            using (var ms = new System.IO.MemoryStream(Convert.FromBase64String(currentLabel.BackgroundImageData)))
-                            {
-                                currentLabel.BackgroundImage = Image.FromStream(ms);
-                            }
+                            currentLabel.BackgroundImage = Image.FromStream(new System.IO.MemoryStream(Convert.FromBase64String(currentLabel.BackgroundImageData)));
                         }
                         catch (Exception imgEx)
                         {
