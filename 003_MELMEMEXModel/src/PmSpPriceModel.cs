@@ -339,14 +339,14 @@ namespace MELMEMEX.Model
 
                 DayStr = DayStr.Length > 7 ? DayStr.Substring(7) : string.Empty;
 
-                char[] ds = DayStr.ToCharArray();
+                char[] ds = DayStr.PadRight(31, '0').ToCharArray();
                 bool okday = false;
                 // A month part with no '1', or no month part at all, places no limit on the day of
                 // the month.
                 if (DayStr.Contains("1") == true)
                 {
-                    // Day n reads ds[n - 1], and the 31st falls to the default case. When the
-                    // month part contains a '1', it must be long enough to reach today's date.
+                    // Day n reads ds[n - 1], and the 31st falls to the default case. Days past
+                    // the end of the month part count as unmarked.
                     switch (DateTime.Now.Day)
                     {
 
