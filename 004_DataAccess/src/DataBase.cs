@@ -658,7 +658,7 @@ namespace DataAccess
 
                         foreach (var item in pageList)
                         {
-                            var objId = keyColInfo.Property.GetValue(item, null).ToString();
+                            var objId = keyColInfo.Property.GetValue(item, null)?.ToString();
                             // Items with an empty key are left out of the lookup query.
                             if (string.IsNullOrEmpty(objId))
                             {
@@ -685,7 +685,7 @@ namespace DataAccess
                             object id = keyColInfo.Property.GetValue(p, null);
                             // An item counts as existing when its key matches a returned row,
                             // ignoring case. Otherwise it is queued for the bulk insert.
-                            bool isExistList = ExistIds.Any(o => o.Equals(id.ToString(), StringComparison.CurrentCultureIgnoreCase));
+                            bool isExistList = ExistIds.Any(o => o.Equals(Convert.ToString(id), StringComparison.CurrentCultureIgnoreCase));
                             if (isExistList)
                             {
                                 T findEntity;
@@ -801,6 +801,11 @@ namespace DataAccess
                     }
 
                     //批量新增
+                    if (this.IsSqLiteConnection)
+                    {
+                        addsuc = conn.Execute(DbCommon.InsertSql<T>(default(T), columns: "", tableName: tableName), addList);
+                    }
+                    else
                     using (SqlBulkCopy sqlBulkCopy = new SqlBulkCopy((SqlConnection)conn))
                     {
                         // TOP 0 returns no rows but gives the DataTable the target table's column
@@ -875,9 +880,9 @@ namespace DataAccess
             }
             stopwatch.Stop();
             result.Data = resultDetail;
-            // The final message is a summary of the counts and the elapsed time, e.g.
-            // "总数据:450,新增:10,更新:5,...".
-            result.Message = $"总数据:{dataList.Count},新增:{addsuc},更新:{upsuc},无变化:{upIgnoreata},错误:{upFail},耗时:{stopwatch.ElapsedMilliseconds}毫秒";
+            // The final message is any error message followed by a summary of the counts and the
+            // elapsed time, e.g. "总数据:450,新增:10,更新:5,...".
+            result.Message = (string.IsNullOrEmpty(result.Message) ? "" : result.Message + ";") + $"总数据:{dataList.Count},新增:{addsuc},更新:{upsuc},无变化:{upIgnoreata},错误:{upFail},耗时:{stopwatch.ElapsedMilliseconds}毫秒";
             return result;
 
         }
@@ -965,9 +970,9 @@ namespace DataAccess
         /// <returns></returns>
         public int Execute(string sql, object param = null)
         {
-            // This always runs through the SQLite provider, whatever IsSqLiteConnection says.
-            var connstr = this.Connection.ConnectionString;
-            using (var conn = new SQLiteConnection(connstr))
+            // The provider follows IsSqLiteConnection.
+            var connstr = this.ConnectionString;
+            using (var conn = this.IsSqLiteConnection ? (IDbConnection)new SQLiteConnection(connstr) : new SqlConnection(connstr))
             {
                 return conn.Execute(sql, param: param);
             }
@@ -1086,7 +1091,8 @@ namespace DataAccess
         /// <returns></returns>
         public object QueryMultiple(string sql, object param = null)
         {
-            using (IDbConnection conn = this.Connection)
+            // The connection is passed unopened, so it closes when the returned reader is disposed.
+            IDbConnection conn = this.IsSqLiteConnection ? (IDbConnection)new SQLiteConnection(this.ConnectionString) : new SqlConnection(this.ConnectionString);
             {
                 return conn.QueryMultiple(sql, param);
             }
