@@ -89,13 +89,13 @@ namespace DataAccess
                 if (ca == null) continue;
 
                 // The exact type name is compared, so subclasses such as ResultColumnAttribute go
-                // to ResultColumns. ColName takes ca.Column as given, with no fallback to the
-                // property name as below.
+                // to ResultColumns. ColName takes ca.Column, falling back to the property name
+                // as below.
                 if (ca.GetType().Name.Equals("ColumnAttribute")) //将没有名字为Column的自动认定为ResultColumns
                 {
-                    var column = new ColumnInfo { ColName = ca.Column, Property = p };
-                    column.PrimaryKey = (p.Name == tb.PrimaryKey && tb.AutoIncrement) ? 1 : 0;
-                    column.IsIdentity = (p.Name == tb.PrimaryKey && tb.AutoIncrement) ? 1 : 0;
+                    var column = new ColumnInfo { ColName = string.IsNullOrEmpty(ca.Column) ? p.Name : ca.Column, Property = p };
+                    column.PrimaryKey = ((p.Name == tb.PrimaryKey || column.ColName == tb.PrimaryKey) && tb.AutoIncrement) ? 1 : 0;
+                    column.IsIdentity = ((p.Name == tb.PrimaryKey || column.ColName == tb.PrimaryKey) && tb.AutoIncrement) ? 1 : 0;
                     cs.Add(column);
                 }
                 else
