@@ -128,13 +128,13 @@ null, false, DEFAULT_TIMEOUT, false, null, null, null, null, null,
             {
                 string _error = string.Empty;
                 var rss = XmlHelper.DeserializeObject<PayClientResponse>(rsp, ex => _error = ex.Message);
-                if (_error.IsNullOrTrimEmpty() && rss != null)
+                if (_error.IsNullOrTrimEmpty() && rss != null && rss.ResultCode != 0)
                 {
                     return new Rslt<PayClientResponse>().BizSuccessRslt(rss.ResultMsg, rss);
                 }
                 else
                 {
-                    return new Rslt<PayClientResponse>().BizErrorRslt(_error);
+                    return new Rslt<PayClientResponse>().BizErrorRslt(_error.IsNullOrTrimEmpty() && rss != null ? rss.ResultMsg : _error);
                 }
             }
         }
@@ -602,13 +602,13 @@ null, false, DEFAULT_TIMEOUT, false, null, null, null, null, null,
             {
                 string _error = string.Empty;
                 var rss = XmlHelper.DeserializeObject<PayClientResponse>(rsp, ex => _error = ex.Message);
-                if (_error.IsNullOrTrimEmpty() && rss != null)
+                if (_error.IsNullOrTrimEmpty() && rss != null && rss.ResultCode != 0)
                 {
                     return new Rslt<PayClientResponse>().BizSuccessRslt(rss.ResultMsg, rss);
                 }
                 else
                 {
-                    return new Rslt<PayClientResponse>().BizErrorRslt(_error);
+                    return new Rslt<PayClientResponse>().BizErrorRslt(_error.IsNullOrTrimEmpty() && rss != null ? rss.ResultMsg : _error);
                 }
             }
         }
@@ -715,13 +715,13 @@ null, false, DEFAULT_TIMEOUT, false, null, null, null, null, null,
             {
                 string _error = string.Empty;
                 var rss = XmlHelper.DeserializeObject<PayClientResponse>(rsp, ex => _error = ex.Message);
-                if (_error.IsNullOrTrimEmpty() && rss != null)
+                if (_error.IsNullOrTrimEmpty() && rss != null && rss.ResultCode != 0)
                 {
                     return new Rslt<PayClientResponse>().BizSuccessRslt(rss.ResultMsg, rss);
                 }
                 else
                 {
-                    return new Rslt<PayClientResponse>().BizErrorRslt(_error);
+                    return new Rslt<PayClientResponse>().BizErrorRslt(_error.IsNullOrTrimEmpty() && rss != null ? rss.ResultMsg : _error);
                 }
             }
 
@@ -824,13 +824,13 @@ null, false, DEFAULT_TIMEOUT, false, null, null, null, null, null,
             {
                 string _error = string.Empty;
                 var rss = XmlHelper.DeserializeObject<PayClientResponse>(rsp, ex => _error = ex.Message);
-                if (_error.IsNullOrTrimEmpty() && rss != null)
+                if (_error.IsNullOrTrimEmpty() && rss != null && rss.ResultCode != 0)
                 {
                     return new Rslt<PayClientResponse>().BizSuccessRslt(rss.ResultMsg, rss);
                 }
                 else
                 {
-                    return new Rslt<PayClientResponse>().BizErrorRslt(_error);
+                    return new Rslt<PayClientResponse>().BizErrorRslt(_error.IsNullOrTrimEmpty() && rss != null ? rss.ResultMsg : _error);
                 }
             }
         }
