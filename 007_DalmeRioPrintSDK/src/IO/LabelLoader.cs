@@ -51,12 +51,9 @@ namespace DalmeRio.PrintSDK.IO
             try
             {
                 byte[] imageBytes = Convert.FromBase64String(label.BackgroundImageData);
-                using (MemoryStream ms = new MemoryStream(imageBytes))
-                {
-                    // GDI+ requires a stream to stay open for the life of an image created from
-                    // it. This stream is disposed right after, so later use of the image may fail.
-                    label.BackgroundImage = System.Drawing.Image.FromStream(ms);
-                }
+                // GDI+ requires a stream to stay open for the life of an image created from
+                // it, so this stream is left open for as long as the image is in use.
+                label.BackgroundImage = System.Drawing.Image.FromStream(new MemoryStream(imageBytes));
             }
             catch
             {
