@@ -11,7 +11,7 @@ namespace DalmeRio.PrintSDK
     public class LabelPrinter : IDisposable
     {
         /// <summary>
-        /// One hundredth of an inch equals 0.254 mm. Dividing hundredths by this value gives
+        /// One hundredth of an inch equals 0.254 mm. Multiplying hundredths by this value gives
         /// millimetres.
         /// </summary>
         private const double MM_TO_HUNDREDTH_INCH = 0.254;
@@ -317,8 +317,8 @@ namespace DalmeRio.PrintSDK
                         g.PageUnit = System.Drawing.GraphicsUnit.Millimeter;
 
                         // PageBounds is in hundredths of an inch whatever PageUnit is. Example:
-                        // 1000 becomes 393.7 mm.
-                        float paperHeightMm = (float)(e.PageBounds.Height / MM_TO_HUNDREDTH_INCH);
+                        // 1000 becomes 254 mm.
+                        float paperHeightMm = (float)(e.PageBounds.Height * MM_TO_HUNDREDTH_INCH);
                         
                         float labelWidthOnPaper = _label.Width;
                         float labelHeightOnPaper = _label.Height;
