@@ -391,6 +391,8 @@ namespace Tests
                 var result = printer.Print("PDF", file, json);
                 Assert.True(result.Success, result.ErrorMessage);
                 Assert.Equal(3, result.PrintedCount);
+                var design = new DalmeRio.PrintSDK.Models.LabelDesign { BackgroundImage = new Bitmap(2, 2) };
+                Assert.NotNull(DalmeRio.PrintSDK.Models.LabelDesign.FromJson(design.ToJson()));
                 string pdf = PrintedPdfText(since, "Cake", () => true);
                 AssertPrintedAt(pdf, "Latte 拿铁", label.Elements[0]);
                 AssertPrintedAt(pdf, "22.00", label.Elements[1]);

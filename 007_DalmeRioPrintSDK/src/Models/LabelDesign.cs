@@ -56,6 +56,7 @@ namespace DalmeRio.PrintSDK.Models
         /// 标签背景图片（仅用于设计和渲染，不序列化）
         /// </summary>
         [XmlIgnore]
+        [JsonIgnore]
         public Image BackgroundImage { get; set; }
 
         /// <summary>
