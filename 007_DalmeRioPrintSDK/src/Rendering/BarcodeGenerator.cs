@@ -68,7 +68,7 @@ namespace DalmeRio.PrintSDK.Rendering
         /// </summary>
         private static Bitmap CreateErrorBitmap(int width, int height, float dpi, string errorMessage)
         {
-            Bitmap bitmap = new Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            Bitmap bitmap = new Bitmap(Math.Max(1, width), Math.Max(1, height), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             bitmap.SetResolution(dpi, dpi);
             using (Graphics g = Graphics.FromImage(bitmap))
             {
