@@ -453,6 +453,10 @@ namespace DalmeRio.PrintSDK.Rendering
                 {
                     barcodeCache[cacheKey] = barcodeImage;
                 }
+                else
+                {
+                    barcodeImage.Dispose();
+                }
             }
         }
         
