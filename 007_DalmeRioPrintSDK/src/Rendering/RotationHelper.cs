@@ -53,8 +53,8 @@ namespace DalmeRio.PrintSDK.Rendering
                 // The sign pattern matches the inverse formula below, so a point mapped here and
                 // then sent through InverseRotatePoint comes back to where it started.
                 corners[i] = new PointF(
-                    cx + dx[i] * cos + dy[i] * sin,
-                    cy - dx[i] * sin + dy[i] * cos);
+                    cx + dx[i] * cos - dy[i] * sin,
+                    cy + dx[i] * sin + dy[i] * cos);
             }
             return corners;
         }
