@@ -118,9 +118,8 @@ namespace TALVITOR.CommonTool.Extension
         /// </summary>
         public static long CurrentTimeSecondsFrom1970()
         {
-            // Float division loses precision at current epoch magnitudes, so the result can be off
-            // by many seconds from an integer division.
-            return (long)(CurrentTimeMillisFrom1970() / 1000f);
+            // Integer division truncates the milliseconds.
+            return CurrentTimeMillisFrom1970() / 1000;
         }
 
         /// <summary>
@@ -170,11 +169,10 @@ namespace TALVITOR.CommonTool.Extension
                 return true;
             }
 
-            // When start and end share the hour, only the start minute is checked and the end
-            // minute is ignored.
+            // When start and end share the hour, both the start and end minutes are checked.
             if (startHourInt == hourNow)
             {
-                if (minuteNow < startMinuteInt)
+                if (minuteNow < startMinuteInt || (endHourInt == hourNow && minuteNow > endMinuteInt))
                 {
                     return false;
                 }
@@ -209,11 +207,11 @@ namespace TALVITOR.CommonTool.Extension
             if (useTimeZone)
             {
                 var timeZoneInfo = TimeZoneInfo.Local;
-                // BaseUtcOffset excludes daylight saving, so in summer the result is off by the
-                // DST shift.
-                offsetHours = timeZoneInfo.BaseUtcOffset.Hours;
-                offsetMinutes = timeZoneInfo.BaseUtcOffset.Minutes;
-                offsetSeconds = timeZoneInfo.BaseUtcOffset.Seconds;
+                // The offset at the given instant includes daylight saving where it applies.
+                var offset = timeZoneInfo.GetUtcOffset(Jan1st1970.AddSeconds(seconds));
+                offsetHours = offset.Hours;
+                offsetMinutes = offset.Minutes;
+                offsetSeconds = offset.Seconds;
             }
 
             DateTime baseTime = Jan1st1970.Add(new TimeSpan(offsetHours, offsetMinutes, offsetSeconds));
