@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Threading;
 using System.Web;
 
 namespace TALVITOR.CommonTool.Http
@@ -630,13 +631,14 @@ namespace TALVITOR.CommonTool.Http
                     reqProperties.Proxy = proxy;
                 // Everything the callback needs travels in this state object, and the method keeps
                 // no other reference to the request.
-                reqProperties.BeginGetResponse(BeginGetResponseStringCallback, new AsyncContext()
+                var asyncResult = reqProperties.BeginGetResponse(BeginGetResponseStringCallback, new AsyncContext()
                 {
                     Request = reqProperties,
                     ResponseEncoding = responseEncoding,
                     CallbackWhenDone = whenDone,
                     WhenError = whenError
                 });
+                ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, AsyncTimeoutCallback, reqProperties, reqProperties.Timeout, true);
 
 
             }
@@ -767,13 +769,14 @@ namespace TALVITOR.CommonTool.Http
                 {
                     reqProperties.ContentLength = 0;
                 }
-                reqProperties.BeginGetResponse(BeginGetResponseStringCallback, new AsyncContext()
+                var asyncResult = reqProperties.BeginGetResponse(BeginGetResponseStringCallback, new AsyncContext()
                 {
                     Request = reqProperties,
                     ResponseEncoding = responseEncoding,
                     CallbackWhenDone = whenDone,
                     WhenError = whenError
                 });
+                ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, AsyncTimeoutCallback, reqProperties, reqProperties.Timeout, true);
             }
             catch (WebException webException)
             {
@@ -891,13 +894,14 @@ namespace TALVITOR.CommonTool.Http
                 {
                     stream.Write(postData, 0, postData.Length);
                 }
-                reqProperties.BeginGetResponse(BeginGetResponseStringCallback, new AsyncContext()
+                var asyncResult = reqProperties.BeginGetResponse(BeginGetResponseStringCallback, new AsyncContext()
                 {
                     Request = reqProperties,
                     ResponseEncoding = responseEncoding,
                     CallbackWhenDone = whenDone,
                     WhenError = whenError
                 });
+                ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, AsyncTimeoutCallback, reqProperties, reqProperties.Timeout, true);
             }
             catch (WebException webException)
             {
@@ -926,7 +930,7 @@ namespace TALVITOR.CommonTool.Http
             var asyncContext = (AsyncContext) asyncResult.AsyncState;
             try
             {
-                using (var response = (HttpWebResponse) asyncContext.Request.GetResponse())
+                using (var response = (HttpWebResponse) asyncContext.Request.EndGetResponse(asyncResult))
                 {
                     using (var reader = new StreamReader(response.GetResponseStream(), asyncContext.ResponseEncoding))
                     {
@@ -960,6 +964,13 @@ namespace TALVITOR.CommonTool.Http
         #endregion 异步的请求
 
         #region 本辅助类的辅助方法
+        private static void AsyncTimeoutCallback(object state, bool timedOut)
+        {
+            var request = state as HttpWebRequest;
+            if (timedOut && request != null)
+                request.Abort();
+        }
+
         /// <summary>
         /// Returns true only when no SslPolicyErrors flag is set, meaning the chain, name and
         /// availability checks all passed.
