@@ -114,9 +114,9 @@ namespace TALVITOR.CommonTool.Tool
             {
                 int ss = item;
                 if (ss == 0 || ss == 1 || ss == 2 || ss == 3 || ss == 4 || ss == 5 || ss == 6 || ss == 7 || ss == 8 ||
-                    ss == 11 || ss == 12 || ss >= 14 && ss <= 32)
+                    ss == 11 || ss == 12 || ss >= 14 && ss <= 31)
                 {
-                    sb.AppendFormat("{0:X};", ss);
+                    sb.AppendFormat("&#x{0:X};", ss);
                 }
                 else
                 {
