@@ -45,13 +45,26 @@ namespace TALVITOR.Hardware.AI
             byte[] bytes = null;
             bytes = Encoding.UTF8.GetBytes(postStr);
             // One extra byte for the terminating zero, since the native side reads a C string. The
-            // block is never freed here, so each call leaves it allocated. Example: "{}" is 2
+            // block is never freed here; callAPI frees it after the native call. Example: "{}" is 2
             // UTF-8 bytes, so 3 are allocated.
             IntPtr intPtr = Marshal.AllocHGlobal(bytes.Length + 1);
             Marshal.Copy(bytes, 0, intPtr, bytes.Length);
             // Writes the zero terminator at offset bytes.Length, just past the copied text.
             Marshal.WriteByte(intPtr, bytes.Length, 0);
             return intPtr;
+        }
+
+        private string callAPI(string para)
+        {
+            IntPtr buf = bufPost(para);
+            try
+            {
+                return Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(buf));
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buf);
+            }
         }
 
         /// <summary>
@@ -73,7 +86,7 @@ namespace TALVITOR.Hardware.AI
             {
                 // The reply pointer is read as ANSI text although the request went out as UTF-8,
                 // so non-ASCII text in the reply may be read wrongly.
-                string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+                string error = callAPI(para);
                 AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
                 // msg always starts with the code and a comma ("0,", "1," or "2,") so the caller
                 // can tell the outcome apart; any code other than "1" or "2" keeps the "0,"
@@ -113,7 +126,7 @@ namespace TALVITOR.Hardware.AI
             string para = JsonConvert.SerializeObject(new { type = "gallery", storeno = strstoreno, imgPath = imgPath, label = label, labelcount = labelcount, pxy = pxys, token = token });
             try
             {
-                string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+                string error = callAPI(para);
                 AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
                 msg = aiResult.msg;
                 if (aiResult.code == "1")
@@ -139,7 +152,7 @@ namespace TALVITOR.Hardware.AI
             // topk is passed through unchanged as the number of candidates asked for.
             string para = JsonConvert.SerializeObject(new { type = "predict", storeno = strstoreno, imgPath = imgPath, topk = topk, pxy = pxys, token = token }); ;
 
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             // data is the whole reply re-serialized, including null fields, so the caller gets
@@ -158,7 +171,7 @@ namespace TALVITOR.Hardware.AI
         public bool query(string strstoreno, string label, out string data, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "query", storeno = strstoreno, label = label });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             // Null fields are left out here, so properties the reply did not carry, such as Data
@@ -177,7 +190,7 @@ namespace TALVITOR.Hardware.AI
         public bool delete_img(string strstoreno, string imgId, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "delete_img", storeno = strstoreno, imgId = imgId });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             if (aiResult.code == "1")
@@ -193,7 +206,7 @@ namespace TALVITOR.Hardware.AI
         public bool delete_label(string strstoreno, string label, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "delete_label", storeno = strstoreno, label = label });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             if (aiResult.code == "1")
@@ -209,7 +222,7 @@ namespace TALVITOR.Hardware.AI
         public bool delete_all(string strstoreno, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "delete_all", storeno = strstoreno });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             if (aiResult.code == "1")
@@ -229,7 +242,7 @@ namespace TALVITOR.Hardware.AI
         public bool update(out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "update" });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             if (aiResult.code == "1")
@@ -245,7 +258,7 @@ namespace TALVITOR.Hardware.AI
         public bool uploadimg(string imgPath, string pluNo, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "uploadimg", imgPath = imgPath, pluNo = pluNo });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             if (aiResult.code == "1")
@@ -258,7 +271,7 @@ namespace TALVITOR.Hardware.AI
         public bool update_time_cost(out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "update_time_cost" });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             if (aiResult.code == "1")
@@ -275,7 +288,7 @@ namespace TALVITOR.Hardware.AI
         public bool update_progress(out double progress, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "update_progress" });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             progress = aiResult.progress;
@@ -296,7 +309,7 @@ namespace TALVITOR.Hardware.AI
         public bool upload_data(string username, string pwd, string labels, string groupNo, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "upload_data", labels = labels, groupNo = groupNo, userName = username, pwd = pwd });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             if (aiResult.code == "1")
@@ -312,7 +325,7 @@ namespace TALVITOR.Hardware.AI
         public bool query_data(string strstoreno, string scaleNo, string groupNo, out List<SelectItem> data, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "query_data", storeno = strstoreno, scaleNo = scaleNo, groupNo = groupNo });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             // The Data list is only used on success; if a successful reply has no Data array, the
@@ -345,7 +358,7 @@ namespace TALVITOR.Hardware.AI
         public bool download_data(string strstoreno, string scaleNo, string groupNo, string version, string labels, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "download_data", storeno = strstoreno, scaleNo = scaleNo, groupNo = groupNo, version = version, labels = labels });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             if (aiResult.code == "1")
@@ -361,7 +374,7 @@ namespace TALVITOR.Hardware.AI
         public bool delete_data(string groupNo, string version, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "delete_data", groupNo = groupNo, version = version });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             if (aiResult.code == "1")
@@ -377,7 +390,7 @@ namespace TALVITOR.Hardware.AI
         public bool download_standard(string labels, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "download_standard", labels = labels });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             if (aiResult.code == "1")
@@ -395,7 +408,7 @@ namespace TALVITOR.Hardware.AI
         public bool SDK_version(out string data, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "SDK_version" });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             data = JsonConvert.SerializeObject(aiResult);
@@ -409,7 +422,7 @@ namespace TALVITOR.Hardware.AI
         public bool data_cleansing(string username, string pwd, string labels, string groupNo, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "data_cleansing", labels = labels, groupNo = groupNo, userName = username, pwd = pwd });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             if (aiResult.code == "1")
@@ -423,7 +436,7 @@ namespace TALVITOR.Hardware.AI
         public bool data_cleaned_download(string groupNo, out string msg)
         {
             string para = JsonConvert.SerializeObject(new { type = "data_cleaned_download", groupNo = groupNo });
-            string error = Marshal.PtrToStringAnsi(AIScale.AIScaleAPI(bufPost(para)));
+            string error = callAPI(para);
             AIResult aiResult = JsonConvert.DeserializeObject<AIResult>(error);
             msg = aiResult.msg;
             if (aiResult.code == "1")
