@@ -519,13 +519,18 @@ namespace TALVITOR.Hardware.ICCard
                     whenError(msg);
                 return;
             }
-            if (action != null)
+            try
             {
-                // An exception from the action escapes this method, so Close below is skipped and
-                // the device stays open.
-                action();
+                if (action != null)
+                {
+                    // An exception from the action escapes this method once Close below has run.
+                    action();
+                }
             }
-            Close(icDevice);
+            finally
+            {
+                Close(icDevice);
+            }
 
         }
 
