@@ -601,6 +601,7 @@ namespace TALVITOR.Model.LanteVio
                     }
 
                     innerResult = 0;
+                    innerPrice = 0;
                     if (f.SalePrice1.HasValue)
                     {
                         innerPrice = f.SalePrice1.Value;
