@@ -43,7 +43,7 @@ namespace MELMEMEX.Common
                         // ChangeType parses string cells with the machine's current culture, so
                         // the same decimal text can parse differently under other regional
                         // settings.
-                        p.SetValue(ob, Convert.ChangeType(row[p.Name], p.PropertyType, System.Globalization.CultureInfo.CurrentCulture), null);
+                        p.SetValue(ob, Convert.ChangeType(row[p.Name], Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType, System.Globalization.CultureInfo.CurrentCulture), null);
                     }
                 });
                 // 增加集合元素
