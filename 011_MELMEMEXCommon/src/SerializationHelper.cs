@@ -22,9 +22,12 @@ namespace MELMEMEX.Common
         public static XmlSerializer GetSerializer(Type t)
         {
             int hc = t.GetHashCode();
-            if (!serializer_dict.ContainsKey(hc))
-                serializer_dict.Add(hc, new XmlSerializer(t));
-            return serializer_dict[hc];
+            lock (serializer_dict)
+            {
+                if (!serializer_dict.ContainsKey(hc))
+                    serializer_dict.Add(hc, new XmlSerializer(t));
+                return serializer_dict[hc];
+            }
         }
 
         public static object Load(Type type, string filename)
