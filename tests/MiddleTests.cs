@@ -57,6 +57,23 @@ namespace Tests
         }
 
         [Fact]
+        public void Receipt_PrintsTextAsItIsInADecimalFormattedField()
+        {
+            string port = Path.GetTempFileName();
+            var bill = new TblPosBillModel();
+            bill.BillList.Add(new TblPosBill { itemno = "PosBill", itemIndex = 1, itemWidth = 32, LineHeight = 10, LFCount = 1 });
+            var name = Row("PosBillFoodName", "02", "", "N", "v", 32);
+            name.disFormat = "F|0.00";
+            bill.BillList.Add(name);
+            bill.Model.CenterList.Add(new PosBillCenter { PosBillFoodName = "Cola" });
+            bill.tranPayList.Add(new PosBillPayInfo { flowno = "20261213001", sellWay = "A", payWay = "A", SaleAmt = 3, AfterDiscAmt = 0 });
+            var printer = new tblkitPrtInfo { kitInter = "LPT", prtPort = port, billCount = 1, KitBillName = "PosBill" };
+
+            Assert.Equal("OK", PrintSetting.Print(JsonConvert.SerializeObject(bill), new List<tblkitPrtInfo> { printer }));
+            Assert.Contains("Cola" + new string(' ', 28) + "\n", Encoding.Default.GetString(File.ReadAllBytes(port)));
+        }
+
+        [Fact]
         public void PosServerCommand_StartsAtTheRootElement()
         {
             string xml = MELMEMEX.Common.Client.PosServer.Builder.PosServerCommandBuilder.BuildWxOrderNotifyCommand("POS", 7, "001", "A1", "Ann", 2);

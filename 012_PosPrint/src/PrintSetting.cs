@@ -84,8 +84,14 @@ namespace PosPrint
                     // Serial settings take the baud rate from portRate after its first two
                     // characters.
                     comPrint comPrint = new comPrint(kpi.prtPort, Convert.ToInt32(kpi.portRate.Substring(2)));
-                    comPrint.Write(commands);
-                    comPrint.ClosePort();
+                    try
+                    {
+                        comPrint.Write(commands);
+                    }
+                    finally
+                    {
+                        comPrint.ClosePort();
+                    }
                     return "ok";
                 }
                 else if (kpi.kitInter == "LPT")  //并口打印
@@ -280,12 +286,13 @@ namespace PosPrint
                     else if (kpi.kitInter == "NET")  //网络打印
                     {
                         // With isString, the text rendering is returned instead of being sent to
-                        // the printer. The byte buffer is still filled and not cleared here.
+                        // the printer. The byte buffer filled along the way is cleared afterwards.
                         if(isString)
                         {
                             printString = new StringBuilder();
                             KitPrintNet();
                             str = printString.ToString();
+                            ipPrint = new List<byte[]>();
                         }
                         else
                         {
@@ -931,9 +938,8 @@ namespace PosPrint
             }
             catch (Exception ex)
             {
-                // This compares the localized FormatException text. It only matches when the
-                // runtime culture is Chinese.
-                if (ex.Message == "输入字符串的格式不正确。")
+                // A FormatException means the value is not numeric, so formatting is turned off.
+                if (ex is FormatException)
                 {
                     dotSite = false;
                 }
@@ -1505,8 +1511,7 @@ namespace PosPrint
             try
             {
                 kpi = KitPrintInfoList[0];
-                // isPos false makes KitPrintNet use the kitchen model. The bill-only sections
-                // still read the static model left from the last Print call.
+                // isPos false makes KitPrintNet use the kitchen model.
                 isPos = false;
                 KitPosBillModel list = Newtonsoft.Json.JsonConvert.DeserializeObject<KitPosBillModel>(json);
                 List<pScInfo> scInfoList1 = Newtonsoft.Json.JsonConvert.DeserializeObject<List<pScInfo>>(scInfoList);
@@ -1626,9 +1631,10 @@ namespace PosPrint
         private static string KitSerail()
         {
             //处理串口打印
+            comPrint comPrint = null;
             try
             {
-                comPrint comPrint = new comPrint(kpi.prtPort, Convert.ToInt32(kpi.portRate.Substring(2)));
+                comPrint = new comPrint(kpi.prtPort, Convert.ToInt32(kpi.portRate.Substring(2)));
                 // beepFlag "B" sounds before the content and "A" after the cut.
                 if(kpi.beepFlag == "B")
                 {
@@ -1662,6 +1668,10 @@ namespace PosPrint
             }
             catch (Exception ex)
             {
+                if (comPrint != null)
+                {
+                    comPrint.ClosePort();
+                }
                 throw ex;
             }
         }
@@ -1728,12 +1738,14 @@ namespace PosPrint
             try
             {
                 // The connection attempt is given 2 seconds. A timeout returns a message instead
-                // of throwing, and the buffered bytes are kept.
+                // of throwing, and the buffered bytes are dropped.
                 IAsyncResult result = socket.BeginConnect(remoteEP, null, null);
                 result.AsyncWaitHandle.WaitOne(2000, true);
                 //2秒，未握手成功返回
                 if (!result.IsCompleted)
                 {
+                    ipPrint = new List<byte[]>();
+                    printString = new StringBuilder();
                     socket.Close();
                     return "连接打印机超时";
                 }
@@ -1924,7 +1936,7 @@ namespace PosPrint
             #region 打印logo 头部
             // The logo is converted to 1-bit black and white at paper width before being turned
             // into printer bytes.
-            if (model.PrintLogo == "Y" && !string.IsNullOrEmpty(model.PrintLogoPath))
+            if (isPos && model.PrintLogo == "Y" && !string.IsNullOrEmpty(model.PrintLogoPath))
             {
                 Bitmap logoBitmap = new Bitmap(model.PrintLogoPath);
                 logoBitmap = PrepareImageForPrinting(logoBitmap);
@@ -2400,7 +2412,7 @@ namespace PosPrint
             #endregion
 
             #region 打印logo 尾部
-            if (model.PrintBtmLogo == "Y" && !string.IsNullOrEmpty(model.PrintBtmLogoPath))
+            if (isPos && model.PrintBtmLogo == "Y" && !string.IsNullOrEmpty(model.PrintBtmLogoPath))
             {
                 Bitmap logoBitmap = new Bitmap(model.PrintBtmLogoPath);
                 logoBitmap = PrepareImageForPrinting(logoBitmap);
@@ -2775,10 +2787,8 @@ namespace PosPrint
                 }
                 catch (Exception ex)
                 {
-                    // The check matches the exception message of a Chinese-locale runtime. On
-                    // other locales or other exception types, dotSite stays true and the
-                    // formatting below may throw.
-                    if (ex.Message == "输入字符串的格式不正确。")
+                    // A FormatException means the value is not numeric, so formatting is turned off.
+                    if (ex is FormatException)
                     {
                         dotSite = false;
                     }
@@ -3409,7 +3419,11 @@ namespace PosPrint
             if (kpi.kitInter == "NET")  //网络打印
             {
                 KitPrintNet();
-                KitNet();
+                string netResult = KitNet();
+                if (netResult != "ok")
+                {
+                    throw new Exception(netResult);
+                }
             }
             else if (kpi.kitInter == "LPT")  //并口打印
             {
