@@ -186,9 +186,9 @@ namespace PosPrint
             }
             b.LabelFont = tagPrintModel.TagPrintSize == "37" ? new Font("宋体", 10) : new Font("宋体", 9);
             DrawTagString(g, tagPrintModel.foodName, ft_name, Brushes.Black, pageWight / 2 - 8, fy, sf);
-            // "37" labels use LOGMARS and all others use UCC12, so the code string has to suit the
-            // symbology chosen for the size.
-            g.DrawImage(b.Encode(tagPrintModel.TagPrintSize == "37" ? BarcodeLib.TYPE.LOGMARS : BarcodeLib.TYPE.UCC12, BarCodeStr), fx, fy + (tagPrintModel.TagPrintSize == "37" ? 25 : 15));
+            // "37" labels use LOGMARS; other sizes use EAN13 for 13-digit codes (weighed goods
+            // always) and UCC12 otherwise, so the code string has to suit the symbology chosen.
+            g.DrawImage(b.Encode(tagPrintModel.TagPrintSize == "37" ? BarcodeLib.TYPE.LOGMARS : (BarCodeStr.Length == 13 ? BarcodeLib.TYPE.EAN13 : BarcodeLib.TYPE.UCC12), BarCodeStr), fx, fy + (tagPrintModel.TagPrintSize == "37" ? 25 : 15));
 
             float fy1 = (float)(fy + (tagPrintModel.TagPrintSize == "37" ? 75 : 55));
             // Splits the width into three equal columns for weight, unit price and total.

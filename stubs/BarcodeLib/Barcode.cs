@@ -1,7 +1,7 @@
 // Stands in for BarcodeLib's Barcode (not served by NuGet): only the members 012 PosPrint calls;
 // ZXing.Net encodes and draws the bars, and the label text below them when IncludeLabel.
-// UCC12 callers (012 TagPrintSetting) pass 12-digit UPC-A or 13-digit EAN-13 codes (store codes,
-// weighed-goods codes with an EAN-13 check digit), so 13 digits are drawn as EAN-13.
+// 012 TagPrintSetting sends 13-digit codes (weighed goods, store codes) as EAN13 and 12-digit UPC-A
+// codes as UCC12; 13 digits are drawn as EAN-13 under either.
 using System;
 using System.Drawing;
 using ZXing;
@@ -10,7 +10,7 @@ using ZXing.Rendering;
 
 namespace BarcodeLib
 {
-    public enum TYPE { CODE128, LOGMARS, UCC12 }
+    public enum TYPE { CODE128, LOGMARS, UCC12, EAN13 }
 
     public enum AlignmentPositions { CENTER }
 
@@ -32,7 +32,7 @@ namespace BarcodeLib
         {
             BarcodeWriter writer = new BarcodeWriter
             {
-                Format = type == TYPE.CODE128 ? BarcodeFormat.CODE_128 : type == TYPE.LOGMARS ? BarcodeFormat.CODE_39 : data.Length == 13 ? BarcodeFormat.EAN_13 : BarcodeFormat.UPC_A,
+                Format = type == TYPE.CODE128 ? BarcodeFormat.CODE_128 : type == TYPE.LOGMARS ? BarcodeFormat.CODE_39 : type == TYPE.EAN13 || data.Length == 13 ? BarcodeFormat.EAN_13 : BarcodeFormat.UPC_A,
                 Options = new EncodingOptions { Width = Width, Height = Height, PureBarcode = !IncludeLabel },
                 Renderer = new BitmapRenderer { Background = BackColor, Foreground = ForeColor, TextFont = LabelFont }
             };
