@@ -33,6 +33,7 @@ namespace MELMEMEX.SuperMarket.control
         public static ChromiumWebBrowser browserAA;
 
         private bool isCameraRunning = false;
+        private bool stopAfterFrame = false;
         public static Form1 form1AA;
 
         public AForgeCameraCapture(ChromiumWebBrowser browser, Form1 form1)
@@ -116,7 +117,7 @@ namespace MELMEMEX.SuperMarket.control
 
 
             }
-            else
+            else if (videoDevices.Count > 0)
             {
                 // With no configured name, the first device is used; this index needs at least one
                 // video input device to be present.
@@ -303,6 +304,7 @@ namespace MELMEMEX.SuperMarket.control
             if (img != null)
             {
                 string imageBase64 = BitmapToBase64String(img);
+                img.Dispose();
 
 
                 // Single quotes are escaped because the data URI is placed inside a single-quoted
@@ -581,6 +583,7 @@ namespace MELMEMEX.SuperMarket.control
             if (!isCameraRunning)
             {
                 videoSource.NewFrame += new NewFrameEventHandler(video_NewFrame);
+                stopAfterFrame = !videoSource.IsRunning;
                 videoSource.Start();
                 isCameraRunning = true;
             }
@@ -608,7 +611,10 @@ namespace MELMEMEX.SuperMarket.control
 
                     // The stop is only signalled and not waited for, because this code runs inside
                     // the source's own frame event.
-                    videoSource.SignalToStop();
+                    if (stopAfterFrame)
+                    {
+                        videoSource.SignalToStop();
+                    }
                     // 停止视频源防止拿N次图
                     videoSource.NewFrame -= video_NewFrame;
                     isCameraRunning = false;
