@@ -906,13 +906,13 @@ namespace MELMEMEX.SuperMarket.control
                             // every line lands in both files.
                             using (StreamWriter outputFile2 = new StreamWriter(savePath, true, Encoding.Default))
                             {
-                                outputFile.WriteLine(newms, Encoding.Default);
-                                outputFile2.WriteLine(newms, Encoding.Default);
+                                outputFile.WriteLine(newms);
+                                outputFile2.WriteLine(newms);
                             } 
                         }
                         else
                         {
-                            outputFile.WriteLine(newms, Encoding.Default);
+                            outputFile.WriteLine(newms);
                         }
                     }
 
@@ -920,7 +920,8 @@ namespace MELMEMEX.SuperMarket.control
             }
             catch (Exception ex)
             {
-
+                LogHelper.WriteLog("秤PLU数据导出失败", ex);
+                throw;
             }
 
         }
