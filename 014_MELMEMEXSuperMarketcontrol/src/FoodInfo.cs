@@ -71,6 +71,7 @@ namespace MELMEMEX.SuperMarket.control
             try
             {
                 Utility.CacheUser user = Utility.CacheUser.GetCacheUser();
+                foodbll = new FoodInfoBll();
                 List<CatdefineModel> list = foodbll.getAllFoodTypeByCatId(user.tAccount, catid);
                 return JsonConvert.SerializeObject(AjaxResult.Success(list, "成功"));
             }
@@ -88,6 +89,7 @@ namespace MELMEMEX.SuperMarket.control
             {
                 // The full catalogue is loaded into SearchFoodList before paging, because
                 // promotion lookups read from it.
+                foodbll = new FoodInfoBll();
                 if (SearchFoodList == null || SearchFoodList.Count < 1)
                 {
                     List<ResultFoodInfo> search = foodbll.getSearchFoodListAllFoodInfo();
@@ -556,7 +558,12 @@ namespace MELMEMEX.SuperMarket.control
             {
                 return JsonConvert.SerializeObject(AjaxResult.Error("餐牌模式，不允许门店修改商品价格，请联系管理员"));
             }
+            foodbll = new FoodInfoBll();
             FoodInfoModel model = foodbll.getFoodInfoByFoodno(foodno);
+            if (model == null)
+            {
+                return JsonConvert.SerializeObject(AjaxResult.Error("商品不存在"));
+            }
             model.stockQty = foodbll.getStockInFoodNos(foodno).FirstOrDefault()?.stockQty;   // tbl_foodinfo holds no stock: the save keeps it as it is
             // The default-price setting chooses which of the three price columns is changed. Any
             // other value leaves every price as it was but still saves the record.
@@ -872,6 +879,10 @@ namespace MELMEMEX.SuperMarket.control
                      this.SpPriceModelList = spPricebll.getPmSpPriceList();
                 }
                 List<PmSpPriceModel> list = this.SpPriceModelList;
+                if (SearchFoodList == null)
+                {
+                    SearchFoodList = new FoodInfoBll().getSearchFoodListAllFoodInfo();
+                }
                 if (list.Count > 0)
                 {
 
@@ -1000,6 +1011,7 @@ namespace MELMEMEX.SuperMarket.control
 
                 spPricebll = new PmSpPriceBll();
                 sysbll = new TsSysInfoBll();
+                foodbll = new FoodInfoBll();
                 // Unlike the overload above, this one reloads the order string and the price list
                 // on every call.
                 string SPOrderStr = sysbll.GetSysinfoByPName("SPPriceOrder");
@@ -1575,6 +1587,7 @@ namespace MELMEMEX.SuperMarket.control
         //获取商品促销计划
         public string get_pluinfo(string PluNo)
         {
+            foodbll = new FoodInfoBll();
             string strresult = foodbll.get_pluinfo(PluNo);
             return strresult;
         }
