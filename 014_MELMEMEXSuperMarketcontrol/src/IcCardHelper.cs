@@ -270,6 +270,10 @@ namespace MELMEMEX.SuperMarket.control
             {
                 return new Rslt<decimal>().BizErrorRslt("扣款金额不可为0", 0);
             }
+            if (addAmt > ye)
+            {
+                return new Rslt<decimal>().BizErrorRslt("卡内余额不足，会员余额：" + ((decimal)ye / 100) + ",扣款金额:" + ((decimal)addAmt / 100), 0);
+            }
 
             #region 写卡
             // 装载密钥 0块 二扇区密钥A
@@ -285,8 +289,8 @@ namespace MELMEMEX.SuperMarket.control
                 msg = string.IsNullOrEmpty(msg) ? "验证卡片失败" : msg;
                 return new Rslt<decimal>().BizErrorRslt(msg, 0);
             }
-            // The subtraction is done in uint before widening to decimal; if addAmt exceeds ye it
-            // wraps instead of going negative, and the later comparison then fails.
+            // The subtraction is done in uint before widening to decimal; addAmt has already been
+            // checked not to exceed ye, so it cannot wrap.
             decimal newAmt = ye - addAmt;
             //此处可以确保一致
             uint dwValue = 0;
