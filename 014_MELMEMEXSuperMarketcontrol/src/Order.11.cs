@@ -99,6 +99,12 @@ namespace MELMEMEX.SuperMarket.control
                             MELMEMEX.Common.Utility.CacheUser.mbCardModel = mbinfo.mbCard;
                             MELMEMEX.Common.Utility.CacheUser.mbTypeModel = mbinfo.mbType;
                         }
+                        else
+                        {
+                            MELMEMEX.Common.Utility.CacheUser.mbInfoModel = null;
+                            MELMEMEX.Common.Utility.CacheUser.mbCardModel = null;
+                            MELMEMEX.Common.Utility.CacheUser.mbTypeModel = null;
+                        }
                     }
 
                     // A flow number containing "wm" marks a takeout/group order. The delivery
@@ -128,10 +134,10 @@ namespace MELMEMEX.SuperMarket.control
                     else
                     {
                         pl.mbNo = pl.vipNo;
-                        pl.mbName = !string.IsNullOrEmpty(pl.vipNo) ? MELMEMEX.Common.Utility.CacheUser.mbInfoModel.mbName : "";
-                        pl.cardCurrScore = !string.IsNullOrEmpty(pl.vipNo) ? MELMEMEX.Common.Utility.CacheUser.mbCardModel.CardCurrScore : 0;
-                        pl.cardCostAmt = !string.IsNullOrEmpty(pl.vipNo) ? MELMEMEX.Common.Utility.CacheUser.mbTypeModel.CardCostAmt : 0;
-                        pl.mbMobile = !string.IsNullOrEmpty(pl.vipNo) ? MELMEMEX.Common.Utility.CacheUser.mbInfoModel.mbMobile : "";
+                        pl.mbName = !string.IsNullOrEmpty(pl.vipNo) && MELMEMEX.Common.Utility.CacheUser.mbInfoModel != null ? MELMEMEX.Common.Utility.CacheUser.mbInfoModel.mbName : "";
+                        pl.cardCurrScore = !string.IsNullOrEmpty(pl.vipNo) && MELMEMEX.Common.Utility.CacheUser.mbCardModel != null ? MELMEMEX.Common.Utility.CacheUser.mbCardModel.CardCurrScore : 0;
+                        pl.cardCostAmt = !string.IsNullOrEmpty(pl.vipNo) && MELMEMEX.Common.Utility.CacheUser.mbTypeModel != null ? MELMEMEX.Common.Utility.CacheUser.mbTypeModel.CardCostAmt : 0;
+                        pl.mbMobile = !string.IsNullOrEmpty(pl.vipNo) && MELMEMEX.Common.Utility.CacheUser.mbInfoModel != null ? MELMEMEX.Common.Utility.CacheUser.mbInfoModel.mbMobile : "";
                     }
                     // A reprint shows the balance recorded with the transaction, not the current
                     // one. It comes from Remark (which here also carries the score) or from the
@@ -170,7 +176,7 @@ namespace MELMEMEX.SuperMarket.control
                         // amount is shown. HsPos rows keep the value parsed from Remark.
                         if (pay.NetPay != "HsPos")
                         {
-                            pl.cardCurrAmt = !string.IsNullOrEmpty(pl.vipNo) ? MELMEMEX.Common.Utility.CacheUser.mbCardModel.CardCurrAmt.Value : 0;
+                            pl.cardCurrAmt = !string.IsNullOrEmpty(pl.vipNo) && MELMEMEX.Common.Utility.CacheUser.mbCardModel != null ? MELMEMEX.Common.Utility.CacheUser.mbCardModel.CardCurrAmt.Value : 0;
                         }
                     }
                 }
