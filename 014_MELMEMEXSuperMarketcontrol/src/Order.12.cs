@@ -596,9 +596,9 @@ namespace MELMEMEX.SuperMarket.control
                             MELMEMEX.Common.Utility.CacheUser.IsOpenTOPOS2X = s;
                         }
 
-                        // The listener port is created only once. If serialPort already exists, it
-                        // is left as it is and is not opened again.
-                        if (WeightDevType != "TOP-OS2X" && serialPort == null)
+                        // The listener port is created only once. If serialPort already exists and
+                        // is open, it is left as it is and is not opened again.
+                        if (WeightDevType != "TOP-OS2X" && (serialPort == null || !serialPort.IsOpen))
                         {
                             serialPort = new SerialPort(WeightDevCom,
                                 string.IsNullOrEmpty(WeightDevRate) ? 9600 : int.Parse(WeightDevRate), System.IO.Ports.Parity.None, 8);
@@ -615,6 +615,7 @@ namespace MELMEMEX.SuperMarket.control
                             // opening raise no event until the threshold is reached again.
                             serialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceviedHandler);
                             // The handler runs once at least 10 bytes are buffered.
+                            serialPoll?.Dispose();
                             serialPoll = new System.Threading.Timer(_ => { if (serialPort.IsOpen && serialPort.BytesToRead >= 10) DataReceviedHandler(serialPort, null); }, null, 500, 500);
                         }
                     }
