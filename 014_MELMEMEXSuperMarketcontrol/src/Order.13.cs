@@ -302,10 +302,6 @@ namespace MELMEMEX.SuperMarket.control
                 string posGroupID = cacheUser.PosGroupID;
                 if (!string.IsNullOrEmpty(userId) && !string.IsNullOrEmpty(userPwd))
                 {
-                    if (userPwd == "MASTER_PASSWORD_PLACEHOLDER")
-                    {
-                        return JsonConvert.SerializeObject(AjaxResult.Success("成功"));
-                    }
                     UserBll bll = new UserBll();
                     string pwd = Encrypt.Md5(cacheUser.tAccount + userId.ToLower() + userPwd);
                     UserModel user = bll.LoginIn(int.Parse(cacheUser.tAccount), cacheUser.wareHouseID, userId, pwd.ToUpper());
