@@ -401,7 +401,34 @@ namespace MELMEMEX.SuperMarket.control
                                 MELMEMEX.Common.Utility.LogHelper.WriteLog("payinfo:" + Newtonsoft.Json.JsonConvert.SerializeObject(modellist2) + ",traninfo:" + Newtonsoft.Json.JsonConvert.SerializeObject(modellist1) + ",时间：" + System.DateTime.Now.ToString());
                                 // The order is saved only after the wallet reports the payment as
                                 // successful.
-                                bool issucc = orderbll.SaveOrder(modellist1, modellist2, true, true);
+                                bool issucc = false;
+                                try
+                                {
+                                    issucc = orderbll.SaveOrder(modellist1, modellist2, true, true);
+                                }
+                                catch (Exception saveEx)
+                                {
+                                    MELMEMEX.Common.Utility.LogHelper.WriteLog("支付成功，保存订单失败,", saveEx);
+                                }
+                                if (!issucc)
+                                {
+                                    MELMEMEX.Common.Utility.CacheUser.tranflowList = modellist1;
+                                    MELMEMEX.Common.Utility.CacheUser.tranpayList = modellist2;
+                                    MELMEMEX.Common.Utility.CacheUser.PayBarCode = paycode;
+                                    int cid = new MELMEMEX.Bll.ActPayCheckFlow().AddOne(new MELMEMEX.Model.TdPayCheckFlow()
+                                    {
+                                        ClientTradeNo = ClientTradeNo,
+                                        OutTradeNo = result.Data.ResultVal.OutTradeNo,
+                                        PayBarcode = paycode,
+                                        TotalFee = DisAmt.ToString("#0.00"),
+                                        ErrMsg = "支付成功，保存订单失败",
+                                        PaywayChannel = PaywayChannel,
+                                        CreateTime = System.DateTime.Now,
+                                        CreateMan = cacheUser.userId
+                                    });
+                                    MELMEMEX.Common.Utility.LogHelper.WriteLog("支付成功，保存订单失败，支付流水：" + ClientTradeNo);
+                                    return Newtonsoft.Json.JsonConvert.SerializeObject(MELMEMEX.Common.AjaxResult.Error(1, "支付成功，保存订单失败"));
+                                }
                                 if (issucc)
                                 {
                                     MELMEMEX.Common.Utility.CacheUser.TranFlowno = FlowNo;
@@ -562,6 +589,14 @@ namespace MELMEMEX.SuperMarket.control
                         bool isCreditPay = mb.saveMbTranFlow(ihold, DisAmt, Discstr, FlowNo, modellist2, modellist1);
                         if (!isCreditPay)
                         {
+                            if (icMode == "2" && icAsMag == "N" && MELMEMEX.Common.Utility.CacheUser.mbInfoModel.MbExt.ToUpper() != "WX")
+                            {
+                                var vBack = IcCardHelper.AddCardAmt(icPrivateKey, MELMEMEX.Common.Utility.CacheUser.mbCardModel.CardID, DisAmt, currmbAmt.Value - DisAmt);
+                                if (vBack.BizCode == 0)
+                                {
+                                    MELMEMEX.Common.Utility.LogHelper.WriteLog("IC卡回写金额失败：" + vBack.Message);
+                                }
+                            }
                             return Newtonsoft.Json.JsonConvert.SerializeObject(MELMEMEX.Common.AjaxResult.Error("会员扣款失败"));
                         }
                         foreach (var item in modellist2)
