@@ -347,7 +347,10 @@ namespace MELMEMEX.SuperMarket.control
                 CacheUser.Shiftflowno = shiftflowno;//班次流水
                 //收银机中的上次交易流水
                 var baseresult = baseInfoBll.UpdateBaseInfo("TranFlowno", serialNo.Substring(serialNo.Length - 4));
-                if (baseresult)
+                if (!baseresult)
+                {
+                    LogHelper.WriteLog("更新流水号失败，单号：" + serialNo);
+                }
                 {
 
                     posinfoBll = new TsPosInfoBll();

@@ -263,7 +263,10 @@ namespace MELMEMEX.SuperMarket.control
                 CacheUser.TranFlowno = flowno;
                 CacheUser.Shiftflowno = shiftFlowno;
                 var updateBaseSeqFlow = baseInfoBll.UpdateBaseInfo("TranFlowno", flowno.Substring(flowno.Length - 4));
-                if (updateBaseSeqFlow)
+                if (!updateBaseSeqFlow)
+                {
+                    LogHelper.WriteLog("更新流水号失败，单号：" + flowno);
+                }
                 {
                     CacheUser.BarCode = "";
                     CacheUser.PayBarCode = "";

@@ -437,7 +437,10 @@ namespace MELMEMEX.SuperMarket.control
                                     // counter. The next sale builds its number from this value
                                     // plus one.
                                     bool issuc1 = baseInfoBll.UpdateBaseInfo("TranFlowno", FlowNo.Substring(FlowNo.Length - 4));
-                                    if (issuc1)
+                                    if (!issuc1)
+                                    {
+                                        MELMEMEX.Common.Utility.LogHelper.WriteLog("更新流水号失败，单号：" + FlowNo);
+                                    }
                                     {
                                         if (PrintBillAfterEndTran)
                                         {
@@ -615,7 +618,10 @@ namespace MELMEMEX.SuperMarket.control
                             MELMEMEX.Common.Utility.CacheUser.Shiftflowno = ShiftFlowNo;
 
                             bool issuc1 = baseInfoBll.UpdateBaseInfo("TranFlowno", FlowNo.Substring(FlowNo.Length - 4));
-                            if (issuc1)
+                            if (!issuc1)
+                            {
+                                MELMEMEX.Common.Utility.LogHelper.WriteLog("更新流水号失败，单号：" + FlowNo);
+                            }
                             {
                                 if (PrintBillAfterEndTran)
                                 {
@@ -677,7 +683,10 @@ namespace MELMEMEX.SuperMarket.control
                             MELMEMEX.Common.Utility.CacheUser.Shiftflowno = ShiftFlowNo;
 
                             bool issuc1 = baseInfoBll.UpdateBaseInfo("TranFlowno", FlowNo.Substring(FlowNo.Length - 4));
-                            if (issuc1)
+                            if (!issuc1)
+                            {
+                                MELMEMEX.Common.Utility.LogHelper.WriteLog("更新流水号失败，单号：" + FlowNo);
+                            }
                             {
                                 if (PrintBillAfterEndTran)
                                 {
@@ -729,7 +738,7 @@ namespace MELMEMEX.SuperMarket.control
 
                 #endregion
 
-                // This is reached when a save or a counter update returns false.
+                // This is reached when a save returns false.
                 return Newtonsoft.Json.JsonConvert.SerializeObject(MELMEMEX.Common.AjaxResult.Error("结算失败"));
 
             }

@@ -257,10 +257,25 @@ namespace MELMEMEX.SuperMarket.control
                         CacheUser.OutTradeNo = PayResult.Data.ResultVal.OutTradeNo;//加临时缓存保存
                         payinfos.First().OutTradeNo = PayResult.Data.ResultVal.OutTradeNo;
                         LogHelper.WriteLog("payinfo:" + JsonConvert.SerializeObject(payinfos) + ",traninfo:" + JsonConvert.SerializeObject(tranflowinfos) + ",时间：" + DateTime.Now.ToString());
-                        // The order is saved only after the wallet charge succeeds. If the save or
-                        // the counter update fails, the method falls through to the generic "结算失败"
-                        // error.
-                        bool ret = orderbll.SaveOrder(tranflowinfos, payinfos, true, true);
+                        // The order is saved only after the wallet charge succeeds. If the save
+                        // fails, the prepared data stays in CacheUser and error code 1 is returned.
+                        bool ret = false;
+                        try
+                        {
+                            ret = orderbll.SaveOrder(tranflowinfos, payinfos, true, true);
+                        }
+                        catch (Exception saveEx)
+                        {
+                            LogHelper.WriteLog("订单保存失败,", saveEx);
+                        }
+                        if (!ret)
+                        {
+                            CacheUser.tranflowList = tranflowinfos;
+                            CacheUser.tranpayList = payinfos;
+                            CacheUser.PayBarCode = ScanCode;
+                            LogHelper.WriteLog("订单保存失败，单号：" + flowno + ",时间：" + DateTime.Now.ToString());
+                            return JsonConvert.SerializeObject(AjaxResult.Error(1, "订单保存失败"));
+                        }
                         if (ret)
                         {
                             CacheUser.TranFlowno = flowno;
@@ -268,7 +283,10 @@ namespace MELMEMEX.SuperMarket.control
                             // Only the last four characters of flowno are stored back as the
                             // counter, and the next sale adds 1 to them.
                             bool updateSerno = baseInfoBll.UpdateBaseInfo("TranFlowno", flowno.Substring(flowno.Length - 4));
-                            if (updateSerno)
+                            if (!updateSerno)
+                            {
+                                LogHelper.WriteLog("更新流水号失败，单号：" + flowno);
+                            }
                             {
                                 if (orderAfterIsPrintStatement)
                                 {
@@ -360,6 +378,10 @@ namespace MELMEMEX.SuperMarket.control
                     Raccountret = uploadMemberInfo.saveMbTranFlow(isTotalFlag, payinfo, disc, flowno, payinfos, tranflowinfos);
                     if (!Raccountret)
                     {
+                        if (dealMode == "2" && (isEnableMagCard == "N" && CacheUser.mbInfoModel.MbExt.ToUpper() != "WX")) //API模式
+                        {
+                            IcCardHelper.AddCardAmt(privateKey, CacheUser.mbCardModel.CardID, payinfo, preAmt.Value - payinfo);
+                        }
                         return JsonConvert.SerializeObject(AjaxResult.Error("会员扣款失败"));
                     }
                     Raccountret = orderbll.SaveOrder(tranflowinfos, payinfos, true, true);
@@ -369,7 +391,10 @@ namespace MELMEMEX.SuperMarket.control
                         CacheUser.TranFlowno = flowno;
                         CacheUser.Shiftflowno = shiftFlowno;
                         bool ret = baseInfoBll.UpdateBaseInfo("TranFlowno", flowno.Substring(flowno.Length - 4));
-                        if (ret)
+                        if (!ret)
+                        {
+                            LogHelper.WriteLog("更新流水号失败，单号：" + flowno);
+                        }
                         {
                             if (orderAfterIsPrintStatement)
                             {
@@ -420,7 +445,10 @@ namespace MELMEMEX.SuperMarket.control
                         CacheUser.TranFlowno = flowno;
                         CacheUser.Shiftflowno = shiftFlowno;
                         bool ret = baseInfoBll.UpdateBaseInfo("TranFlowno", flowno.Substring(flowno.Length - 4));
-                        if (ret)
+                        if (!ret)
+                        {
+                            LogHelper.WriteLog("更新流水号失败，单号：" + flowno);
+                        }
                         {
                             if (orderAfterIsPrintStatement)
                             {

@@ -315,7 +315,7 @@ namespace MELMEMEX.SuperMarket.control
                             LogHelper.WriteLog("检查支付-payinfo:" + Newtonsoft.Json.JsonConvert.SerializeObject(payinfo) + ",traninfo:" + Newtonsoft.Json.JsonConvert.SerializeObject(traninfo) + ",时间：" + DateTime.Now.ToString());
                             // The order is saved only after the provider has reported the payment
                             // as successful. Printing, the drawer and the flow-number update all
-                            // depend on both this save and the base-info update succeeding.
+                            // depend on this save succeeding.
                             bool issuccess = orderbll.SaveOrder(traninfo, payinfo, true, true);
                             if (issuccess)
                             {
@@ -326,7 +326,10 @@ namespace MELMEMEX.SuperMarket.control
                                 // "0123", so flowno must be at least four characters long or
                                 // Substring throws.
                                 bool bb = baseInfoBll.UpdateBaseInfo("TranFlowno", flowno.Substring(flowno.Length - 4));
-                                if (bb)
+                                if (!bb)
+                                {
+                                    LogHelper.WriteLog("更新流水号失败，单号：" + flowno);
+                                }
                                 {
                                     if (isPrint)
                                     {
@@ -376,10 +379,9 @@ namespace MELMEMEX.SuperMarket.control
                             }
                         }
 
-                        // This is reached when payType is not 1, or when the save or the base-info
-                        // update fails. Either way it reports "付款成功" with the payment details
-                        // rather than "结算成功", so the caller can tell a settled sale from a
-                        // confirmed-but-unsaved payment.
+                        // This is reached when payType is not 1, or when the save fails. Either way
+                        // it reports "付款成功" with the payment details rather than "结算成功", so
+                        // the caller can tell a settled sale from a confirmed-but-unsaved payment.
                         CacheUser.BarCode = "";
                         return
                             Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Success(new
@@ -478,7 +480,10 @@ namespace MELMEMEX.SuperMarket.control
                                 CacheUser.TranFlowno = flowno;
                                 CacheUser.Shiftflowno = shiftflowno;
                                 bool bb = baseInfoBll.UpdateBaseInfo("TranFlowno", flowno.Substring(flowno.Length - 4));
-                                if (bb)
+                                if (!bb)
+                                {
+                                    LogHelper.WriteLog("更新流水号失败，单号：" + flowno);
+                                }
                                 {
                                     if (isPrint)
                                     {

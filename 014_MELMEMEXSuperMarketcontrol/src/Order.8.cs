@@ -527,10 +527,12 @@ namespace MELMEMEX.SuperMarket.control
                 LogHelper.WriteLog("部分退款成功[" + tranFlowno + "], 时间：" + DateTime.Now.ToString());
                 bool isUpdateTranFlow = orderbll.SaveOrder(tran, tranpay, false, false);//已经删除完,新增进去
                 // The counter keeps only the last four characters of the new flow number, and is
-                // saved only after the refund rows. The slip prints and success is returned only
-                // if this update succeeds.
+                // saved only after the refund rows.
                 bool isUpdateBaseInfo = baseInfoBll.UpdateBaseInfo("TranFlowno", tranFlowno.Substring(tranFlowno.Length - 4));
-                if (isUpdateBaseInfo)
+                if (!isUpdateBaseInfo)
+                {
+                    LogHelper.WriteLog("更新流水号失败，单号：" + tranFlowno);
+                }
                 {
                     //打印小票
                     TaskOrderPrint(listt, pp, "部分退款");

@@ -594,12 +594,14 @@ namespace MELMEMEX.SuperMarket.control
                 // Only the last four characters of flowno are stored as the counter. The next call
                 // adds 1 to this value.
                 bool retBaseInfo = baseInfoBll.UpdateBaseInfo("TranFlowno", flowno.Substring(flowno.Length - 4));//保存流水号
-                if (retBaseInfo)
+                if (!retBaseInfo)
+                {
+                    LogHelper.WriteLog("更新流水号失败，单号：" + flowno);
+                }
                 {
                     if (isPrint)
                     {
-                        // Printing happens only after both saves and the counter update have
-                        // succeeded.
+                        // Printing happens only after the new sale has been saved.
                         TaskOrderPrint(Tranflow, paylist, "换货");
                     }
                     return JsonConvert.SerializeObject(AjaxResult.Success("换货成功"));
