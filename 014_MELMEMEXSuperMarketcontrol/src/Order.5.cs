@@ -222,15 +222,14 @@ namespace MELMEMEX.SuperMarket.control
             decimal lzcAmt = 0;
             PosTranPayModel lzcPay = null;
             PosTranPayModel coinbase = null;
-            foreach (var i in tranpayList)
+            foreach (var i in tranpayList.ToList())
             {
                 if (i.payWay == "0" && CalcSmallMoney!="Y")
                 {
-                    // The loop breaks right after the removal because a List cannot be changed
-                    // while foreach runs over it. Only the first "0" payment is dropped, and
-                    // payment records after it get no ids.
+                    // The loop runs over a copy, so each "0" payment is removed from the list
+                    // and the payment records after it still get their ids.
                     tranpayList.Remove(i);
-                    break;
+                    continue;
                 }
 
                 maxTpayId++;
@@ -335,10 +334,11 @@ namespace MELMEMEX.SuperMarket.control
                     // Only coupon barcodes without the "DYCP_" prefix or "^" are redeemed online.
                     // Redemption happens before anything is saved, so a failure aborts the
                     // checkout without writing anything.
-                    if (!usedcoupons.Contains("DYCP_") && !usedcoupons.Contains("^"))
+                    string onlineCoupons = string.Join(",", usedcoupons.Split(',').Where(cp => !cp.Contains("DYCP_") && !cp.Contains("^")));
+                    if (!string.IsNullOrEmpty(onlineCoupons))
                     {
                         TblCouponInfoBll tblCouponInfoBll = new TblCouponInfoBll();
-                        bool iscou=tblCouponInfoBll.CouponsCancel(MELMEMEX.Common.Utility.CacheUser.Token, usedcoupons, flowno,false,1);
+                        bool iscou=tblCouponInfoBll.CouponsCancel(MELMEMEX.Common.Utility.CacheUser.Token, onlineCoupons, flowno,false,1);
                         if (!iscou)
                         {
                             return JsonConvert.SerializeObject(AjaxResult.Error("结算失败,优惠券核销失败"));
@@ -381,6 +381,7 @@ namespace MELMEMEX.SuperMarket.control
                 var SPC_IcCardAsMagcard= sysinfoBll.GetSysinfoByPName("SPC_IcCardAsMagcard");
                 // With setting "2" the IC card itself is debited first, except for WX members or
                 // cards treated as magnetic cards. A BizCode of 0 aborts the checkout.
+                bool icDebited = false;
                 if (sysProperty == "2" && SPC_IcCardAsMagcard == "N" && CacheUser.mbInfoModel.MbExt.ToUpper() != "WX")
                 {
                     //会员储值先扣余额
@@ -389,11 +390,16 @@ namespace MELMEMEX.SuperMarket.control
                     {
                         return JsonConvert.SerializeObject(AjaxResult.Error(amount.Message));
                     }
+                    icDebited = true;
                 }
                
                 // Only the first "D"/"E" payment is charged to the stored-value account. Its
                 // result decides whether the order is saved.
                 isSale = mb.saveMbTranFlow(isHold, coin.payAmt, coin.DiscAmt, flowno, tranpayList, tranflowList);
+                if (!isSale && icDebited)
+                {
+                    IcCardHelper.AddCardAmt(icCardPrivateKey, CacheUser.mbCardModel.CardID, coin.payAmt, allcardAmt.Value - coin.payAmt);
+                }
             }
 
             if (isSale)
@@ -470,20 +476,19 @@ namespace MELMEMEX.SuperMarket.control
 
                 LogHelper.WriteLog("payinfo:" + JsonConvert.SerializeObject(tranpayList) + ",traninfo:" + JsonConvert.SerializeObject(tranflowList) + ",时间：" + DateTime.Now.ToString());
 
-                //积分扣减
-                if (isIntegral > 0)
-                {
-                    member mb = new member();
-                    // Points are deducted before SaveOrder, so a failed save still leaves the
-                    // points deducted.
-                    mb.saveDeductionScore(cardNo, -isIntegral, flowno);
-                }
-
                 // Member and coupon changes have already been made at this point. Only a
                 // successful save moves the serial number forward.
                 bool isSuccess = orderbll.SaveOrder(tranflowList, tranpayList, true, true);
                 if (isSuccess)
                 {
+                    //积分扣减
+                    if (isIntegral > 0)
+                    {
+                        member mb = new member();
+                        // Points are deducted only after SaveOrder succeeds.
+                        mb.saveDeductionScore(cardNo, -isIntegral, flowno);
+                    }
+
                     // 检查是否有浩顺支付 (判断依据：支付列表中存在 HsPos 类型)
                     bool isHsPay = false;
                     foreach (var item in tranpayList)
@@ -510,7 +515,10 @@ namespace MELMEMEX.SuperMarket.control
                     // The last four characters of flowno are stored as the new TranFlowno, and the
                     // next sale's serial number is built from this value plus one.
                     bool isSaveNo = baseInfoBll.UpdateBaseInfo("TranFlowno", flowno.Substring(flowno.Length - 4));
-                    if (isSaveNo)
+                    if (!isSaveNo)
+                    {
+                        LogHelper.WriteLog("更新交易单号失败（" + flowno + "）,时间：" + DateTime.Now.ToString());
+                    }
                     {
                         //退回零转储
                         if (isLzc && lzcAmt > 0)
