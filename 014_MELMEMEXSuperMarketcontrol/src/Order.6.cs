@@ -101,7 +101,7 @@ namespace MELMEMEX.SuperMarket.control
                         tranNoInt = 1;
                         newShiftFlowNo = 1;
                     }
-                    string newShiftFlowNoStr = MELMEMEX.SuperMarket.control.Common.GetShiftNo(posNo, modelValue.AccDate, newShiftFlowNo);
+                    string newShiftFlowNoStr = MELMEMEX.SuperMarket.control.Common.GetShiftNo(posNo, now, newShiftFlowNo);
                     modelValue.ShiftFlowNo = newShiftFlowNoStr;
                     modelValue.AccDate = now;
                     modelValue.Remark = "新开班";
