@@ -197,6 +197,14 @@ namespace Tests
             Assert.Equal("B", till.Call("order.getPayWay(\"" + WeChatCode + "\")"));
             Assert.Equal("C", till.Call("order.getPayWay(\"" + AlipayCode + "\")"));
             Assert.Equal("", till.Call("order.getPayWay(\"999\")"));
+
+            // A wallet sale with a cola refunded in part: its reversal refunds at the gateway only what is left (12.30).
+            Sell("B", WeChatCode);
+            PayGateway.SetPaid(CacheUser.OutTradeNo);
+            Assert.Equal("结算成功", (string)Call("order.checkPay(1)")["Message"]);
+            flowno = CacheUser.TranFlowno;
+            Assert.Equal("部分退款成功", (string)Call("order.partialRefund(" + Arg(new { tranflow = new[] { new { flowno, itemseq = 1, num = 1, foodname = "Cola 330ml" } }, tranpay = new[] { new { payway = "B", sellway = "A", rtnprice = 3.5 } } }) + ")")["Message"]);
+            Assert.Equal("反结账成功", (string)Call("order.returnOrder(\"" + flowno + "\")")["Message"]);
         }
 
         [Fact]

@@ -214,7 +214,7 @@ namespace MELMEMEX.SuperMarket.control
 
                                 CacheUser.ClientTradeNo = OUT_TRADE_NO;//用于全局退款流水号
 
-                                var paymayoney = item.payAmt;
+                                var paymayoney = item.payAmt - item.rtnPayAmt;
                                 tsScInfobll = new TsScInfoBll();
                                 var terminal = Common.getTsScInfoPValueByPName(int.Parse(cacheUser.tAccount), cacheUser.wareHouseID, "SysThirdPayWay");//终端标志 0.收银机 1.掌中通 2.手机平板 3.PDA
                                 // Only WxBarcode sets this flag; AliBarcode and YsfBarcode both
@@ -627,20 +627,24 @@ namespace MELMEMEX.SuperMarket.control
                     LogHelper.WriteLog("总退款，" + orderPays.First().SaleAmt + ",时间：" + DateTime.Now.ToString());
                     LogHelper.WriteLog("反结账成功[" + newtranflowno + "], 时间：" + DateTime.Now.ToString());
                     var ssss = orderbll.SaveOrder(orderFlows2, orderPays2, false, false);
+                    if (!ssss)
+                    {
+                        LogHelper.WriteLog("原单退货状态保存失败[" + flowno + "],时间：" + DateTime.Now.ToString());
+                    }
                     //修改零售流水号
                     var response = baseInfoBll.UpdateBaseInfo("TranFlowno", newtranflowno.Substring(newtranflowno.Length - 4));
                     //异步打印
-                    if (response)
+                    if (!response)
                     {
-                        // The receipt prints only after the counter update succeeded. If that
-                        // update fails, both saved records stay but an error is returned.
-                        TaskOrderPrint(returnflow, returnpay, "反结账");
-                        return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Success("反结账成功"));
+                        LogHelper.WriteLog("更新流水号失败，单号：" + newtranflowno);
                     }
-                    else
                     {
-                        LogHelper.WriteLog("反结账失败,请稍后再试,时间：" + DateTime.Now.ToString());
-                        return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error("反结账失败,请稍后再试"));
+                        TaskOrderPrint(returnflow, returnpay, "反结账");
+                        if (!ssss)
+                        {
+                            return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error("原单退货状态保存失败[" + flowno + "]"));
+                        }
+                        return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Success("反结账成功"));
                     }
                 }
                 else

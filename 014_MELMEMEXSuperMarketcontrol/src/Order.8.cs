@@ -537,7 +537,11 @@ namespace MELMEMEX.SuperMarket.control
                     //打印小票
                     TaskOrderPrint(listt, pp, "部分退款");
 
-                  
+                    if (!isUpdateTranFlow)
+                    {
+                        LogHelper.WriteLog("原单退货状态保存失败[" + flowno + "],时间：" + DateTime.Now.ToString());
+                        return JsonConvert.SerializeObject(AjaxResult.Error("原单退货状态保存失败[" + flowno + "]"));
+                    }
                     return JsonConvert.SerializeObject(AjaxResult.Success("部分退款成功"));
                 }
             }

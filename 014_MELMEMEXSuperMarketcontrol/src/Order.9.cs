@@ -604,6 +604,11 @@ namespace MELMEMEX.SuperMarket.control
                         // Printing happens only after the new sale has been saved.
                         TaskOrderPrint(Tranflow, paylist, "换货");
                     }
+                    if (!retFlowDPR)
+                    {
+                        LogHelper.WriteLog("原单退货状态保存失败[" + ExchangeGoodsTranFlowNo + "],时间：" + DateTime.Now.ToString());
+                        return JsonConvert.SerializeObject(AjaxResult.Error("原单退货状态保存失败[" + ExchangeGoodsTranFlowNo + "]"));
+                    }
                     return JsonConvert.SerializeObject(AjaxResult.Success("换货成功"));
                 }
             }
