@@ -284,6 +284,13 @@ namespace Tests
             Assert.Equal("退款成功", (string)Call("order.noSingleReturn(" + colaReturned + ")")["Message"]);
             Assert.Equal(7m, Pays(CacheUser.TranFlowno).Single(p => p.sellWay == "B").payAmt);
             Assert.Equal(colas, Stock("6901234567892"));
+
+            // Paid by two cash payments: a partial refund is returned and recorded once.
+            Assert.Equal("结算成功", (string)Call("order.saveOrderInfoCombine(" + Arg(Order(Pay("A", 10), Pay("A", 5.8m))) + ")")["Message"]);
+            flowno = CacheUser.TranFlowno;
+            Assert.Equal("部分退款成功", (string)Call("order.partialRefund(" + Arg(new { tranflow = new[] { new { flowno, itemseq = 1, num = 1, foodname = "Cola 330ml" } }, tranpay = new[] { new { payway = "A", sellway = "A", rtnprice = 3.5 } } }) + ")")["Message"]);
+            Assert.Equal(3.5m, Pays(flowno).Sum(p => p.rtnPayAmt));
+            Assert.Equal(3.5m, decimal.Parse(TillFixture.Local("select sum(payAmt) from pos_tranpay where sellWay='B' and RtnFlowNo=@flowno", new { flowno })));
         }
 
         [Fact]

@@ -146,8 +146,8 @@ namespace MELMEMEX.SuperMarket.control
                 {
                     foreach (var pt in pay)
                     {
-                        // Each posted refund method is matched to every original payment row with
-                        // the same payway. Rows with sellWay "D" are skipped.
+                        // Each posted refund method is matched to the first original payment row
+                        // with the same payway. Rows with sellWay "D" are skipped.
                         if (p.payway == pt.payWay && pt.sellWay != "D")
                         {
                             if (d == 1)
@@ -444,6 +444,7 @@ namespace MELMEMEX.SuperMarket.control
                             pt.isInRoom = "Y";
                             pt.ShiftFlowNo = shiftFlowno;
                             pp.Add(pt);
+                            break;
                         }
                     }
                 }
@@ -497,15 +498,16 @@ namespace MELMEMEX.SuperMarket.control
             {
                 if (isRet)
                 {
-                    // The returned amount is added to every original payment row with the same
-                    // payway.
+                    // The returned amount is added to the first original payment row with the
+                    // same payway, the row the refund was taken from above.
                     foreach (var p in retpay)
                     {
                         foreach (var pt in tranpay)
                         {
-                            if (p.payway == pt.payWay)
+                            if (p.payway == pt.payWay && pt.sellWay != "D")
                             {
                                 pt.rtnPayAmt += p.rtnprice;
+                                break;
                             }
                         }
                     }
