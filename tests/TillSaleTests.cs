@@ -276,6 +276,8 @@ namespace Tests
             string juiceBack = Arg(new { tranflow = new[] { new { flowno, itemseq = 2, num = 1, foodname = "Orange juice 1L" } }, tranpay = new[] { new { payway = "A", sellway = "A", rtnprice = 8.8 } } });
             string twoColas = Arg(new { tranflow = Cart().Take(1), tranpay = new object[0] });
             decimal colas = Stock("6901234567892"), juices = Stock("6901234567908");
+            Assert.Equal("换货失败", (string)Call("order.saveExchangeGoods(" + juiceBack + ", \"" + flowno + "\", " + twoColas + ", \"1.8\")")["Message"]);
+            Assert.Equal(0m, Lines(flowno)[1].pluRtnQty);
             Assert.Equal("换货成功", (string)Call("order.saveExchangeGoods(" + juiceBack + ", \"" + flowno + "\", " + twoColas + ", \"-1.8\")")["Message"]);
             Assert.Equal(1m, Lines(flowno)[1].pluRtnQty);
             Assert.Equal(new[] { colas - 2, juices + 1 }, new[] { Stock("6901234567892"), Stock("6901234567908") });

@@ -35,17 +35,16 @@ namespace MELMEMEX.SuperMarket.control
                 result = AjaxResult.Error(0, "目前仅退货");
                 return JsonConvert.SerializeObject(result);
             }
+            // This check runs before partialRefund, so no return of goods is recorded when this
+            // error comes back. Only a total of zero or below goes on to the exchange.
+            if (decimal.Parse(receiptTotalPrice) > 0)//多退少补
+            {
+                return JsonConvert.SerializeObject(AjaxResult.Error("换货失败"));
+            }
             //退货
             if (!string.IsNullOrEmpty(ExchangeGoodsModel))
             {
                 partialRefund(ExchangeGoodsModel, false);
-            }
-            // Both callers of partialRefund have already run by this point, so the return of goods
-            // is already recorded when this error comes back. Only a total of zero or below goes
-            // on to the exchange.
-            if (decimal.Parse(receiptTotalPrice) > 0)//多退少补
-            {
-                return JsonConvert.SerializeObject(AjaxResult.Error("换货失败"));
             }
             CacheUser cacheUser = CacheUser.GetCacheUser();
             orderbll = new OrderBll();
@@ -578,13 +577,16 @@ namespace MELMEMEX.SuperMarket.control
             {
                 foreach (PartialRefundPayModel returnPay in returnlist)
                 {
+                    decimal remain = returnPay.rtnprice;
                     foreach (PosTranPayModel payModel in Tranpay)
                     {
-                        // The match is by payWay only, so every original row with the same payWay
-                        // gets the refunded amount added.
-                        if (returnPay.payway == payModel.payWay)
+                        // Each refunded amount is spread over the original rows of the same payWay
+                        // in list order, each taking at most what it has left.
+                        if (returnPay.payway == payModel.payWay && payModel.sellWay != "D" && remain > 0)
                         {
-                            payModel.rtnPayAmt += returnPay.rtnprice;
+                            decimal part = Math.Min(remain, payModel.payAmt - payModel.rtnPayAmt);
+                            payModel.rtnPayAmt += part;
+                            remain -= part;
                         }
                     }
                 }
