@@ -296,6 +296,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ReversalFromTheCloudCopy_RefundsWhatIsLeftOfAWalletPaymentRefundedInPart()
+        {
+            Sell("B", WeChatCode);
+            string flowno = CacheUser.tranflowList.First().flowno;
+            PayGateway.SetPaid(CacheUser.OutTradeNo);
+            Assert.Equal("结算成功", (string)Call("order.checkPay(1)")["Message"]);
+            new SQLiteDownLoadBll().UpLoadData(CacheUser.Token);
+            Assert.Equal("部分退款成功", (string)Call("order.partialRefund(" + Arg(new { tranflow = new[] { new { flowno, itemseq = 1, num = 1, foodname = "Cola 330ml" } }, tranpay = new[] { new { payway = "B", sellway = "A", rtnprice = 3.5 } } }) + ")")["Message"]);
+            new SQLiteDownLoadBll().UpLoadData(CacheUser.Token);
+            Assert.True((bool)Call("order.getCloudOrderList(\"" + Today + "\", \"" + Today + "\", \"" + flowno + "\")")["Data"]);
+            // 12.30 of the 15.80 paid is left to refund at the gateway.
+            Assert.Equal("反结账成功", (string)Call("order.returnOrderByServer(\"" + flowno + "\")")["Message"]);
+        }
+
+        [Fact]
         public void Receipts_PrintTheProducts_AndTheSaleIsListedAndReported()
         {
             string port = PrintToFile();

@@ -285,6 +285,14 @@ namespace MELMEMEX.SuperMarket.control
                                 var dyData = takeOutBll.DyGeneralClass("cancel", param, "", "", "", "", groupuuid, orderuuid);
                                 if (dyData.IsDefaultBizSuccess == "false")
                                 {
+                                    if (!string.IsNullOrEmpty(returnCouponNos))
+                                    {
+                                        var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
+                                        if (!isreturncoupon2)
+                                        {
+                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                        }
+                                    }
                                     LogHelper.WriteLog("抖音券退款失败," + dyData.Message + ",时间：" + DateTime.Now.ToString());
                                     return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error("抖音券退款失败," + dyData.Message));
                                 }
@@ -315,6 +323,14 @@ namespace MELMEMEX.SuperMarket.control
                                 }
                                 if (!mtstatus)
                                 {
+                                    if (!string.IsNullOrEmpty(returnCouponNos))
+                                    {
+                                        var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
+                                        if (!isreturncoupon2)
+                                        {
+                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                        }
+                                    }
                                     LogHelper.WriteLog("美团券退款失败," + message + ",时间：" + DateTime.Now.ToString());
                                     return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error("美团券退款失败," + message));
                                 }
@@ -338,6 +354,7 @@ namespace MELMEMEX.SuperMarket.control
 
                                 // Marks the sale as member-paid so the points-only reversal
                                 // further down is skipped for it.
+                                var scoreReduced = couponValue;
                                 couponValue = true;
                                 //再次获取该顾客会员消费明细
                                 var tcMbCardFlowModel_result = mbinfobll.getMbCardFlowByFlownoAndMbNo(item.vipNo, saletotranno == "" ? flowno : saletotranno, CacheUser.Token);
@@ -349,6 +366,14 @@ namespace MELMEMEX.SuperMarket.control
                                 }
                                 else
                                 {
+                                    if (!string.IsNullOrEmpty(returnCouponNos))
+                                    {
+                                        var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
+                                        if (!isreturncoupon2)
+                                        {
+                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                        }
+                                    }
                                     LogHelper.WriteLog("反结账失败,获取会员消费明细失败,时间：" + DateTime.Now.ToString());
                                     return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error("获取会员消费明细失败，请稍后再试"));
                                 }
@@ -361,6 +386,14 @@ namespace MELMEMEX.SuperMarket.control
                                 var getmbinfodata = mbinfobll.getOneMbInfo(tcMbCardFlowModel.cardId);//调用接口的
                                 if (!getmbinfodata.IsSucceed)
                                 {
+                                    if (!string.IsNullOrEmpty(returnCouponNos))
+                                    {
+                                        var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
+                                        if (!isreturncoupon2)
+                                        {
+                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                        }
+                                    }
                                     LogHelper.WriteLog("反结账失败,获取会员信息失败,时间：" + DateTime.Now.ToString());
                                     return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error("获取会员信息失败"));
                                 }
@@ -412,6 +445,14 @@ namespace MELMEMEX.SuperMarket.control
                                     if (tcICCardPayResult.BizCode == 0)
                                     {
                                         //退款失败
+                                        if (!string.IsNullOrEmpty(returnCouponNos))
+                                        {
+                                            var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
+                                            if (!isreturncoupon2)
+                                            {
+                                                LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                            }
+                                        }
                                         LogHelper.WriteLog("退款失败," + tcICCardPayResult.Message + ",时间：" + DateTime.Now.ToString());
                                         return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error(tcICCardPayResult.Message));
                                     }
@@ -448,7 +489,7 @@ namespace MELMEMEX.SuperMarket.control
                                             MbExt = tcMbIcModel.MbExt,
                                             tranFlowNo = flowno,//回退时录入
                                             UniqueFlowNo = CacheUser.posNo + DateTime.Now.ToString("yyyyMMddHHmmssfff") + cacheUser.random.Next(999).ToString().PadLeft(3, '0'),
-                                            AddScore = addScore == 0 ? 0 : -addScore//退加负积分
+                                            AddScore = (addScore == 0 || scoreReduced) ? 0 : -addScore//退加负积分
                                         };
                                         PosMbInfoLogModel addTcLog = new PosMbInfoLogModel()
                                         {
@@ -470,6 +511,14 @@ namespace MELMEMEX.SuperMarket.control
                                         if (!updatedata.IsSucceed)
                                         {
                                             //取消失败！
+                                            if (!string.IsNullOrEmpty(returnCouponNos))
+                                            {
+                                                var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
+                                                if (!isreturncoupon2)
+                                                {
+                                                    LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                                }
+                                            }
                                             LogHelper.WriteLog("记录会员退款成功，" + returnAmts.ToString() + ",时间：" + DateTime.Now.ToString());
                                             //退款失败，将退卡金额退回
                                             if (is_used == "2" && isSameNumMode == "N" && mbInfo.MbExt.ToUpper() != "WX")
@@ -525,7 +574,7 @@ namespace MELMEMEX.SuperMarket.control
                                         //退款标识
                                         tranFlowNo = flowno,
                                         UniqueFlowNo = CacheUser.posNo + DateTime.Now.ToString("yyyyMMddHHmmssfff") + cacheUser.random.Next(999).ToString().PadLeft(3, '0'),
-                                        AddScore = addScore == 0 ? 0 : -addScore
+                                        AddScore = (addScore == 0 || scoreReduced) ? 0 : -addScore
                                     };
                                     addMbCardFlows.Add(addTcMbCardFlow);
                                     //添加会员操作记录
@@ -545,6 +594,14 @@ namespace MELMEMEX.SuperMarket.control
                                     addTcLog, CacheUser.Token);
                                     if (!updatedata.IsSucceed)
                                     {
+                                        if (!string.IsNullOrEmpty(returnCouponNos))
+                                        {
+                                            var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
+                                            if (!isreturncoupon2)
+                                            {
+                                                LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                            }
+                                        }
                                         LogHelper.WriteLog("记录挂账会员" + tcMbIcModel.mbno + "退款成功，" + returnAmts.ToString() + ",时间：" + DateTime.Now.ToString());
                                         //退款失败 将退卡金额加回
                                         if (is_used == "2" && isSameNumMode == "N" && mbInfo.MbExt.ToUpper() != "WX")

@@ -121,9 +121,9 @@ namespace MELMEMEX.SuperMarket.control
             //优惠券退款
             if (!string.IsNullOrEmpty(coupons))
             {
-                // Coupons are cancelled before any money is refunded. If a later wallet refund
-                // fails, the same call is repeated with false to undo this cancellation before
-                // returning the error.
+                // Coupons are cancelled before any money is refunded. If a later refund fails, the
+                // same call is repeated with false to undo this cancellation before returning the
+                // error.
                 var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, true, 1);
                 if (!result)
                 {
@@ -208,7 +208,7 @@ namespace MELMEMEX.SuperMarket.control
                         {
                             string ClientTradeNo = MELMEMEX.Common.Client.Pay.PayClientUtils.GenOutTradeNo();
                             CacheUser.ClientTradeNo = ClientTradeNo;
-                            decimal money = item.payAmt;
+                            decimal money = item.payAmt - item.rtnPayAmt;
                             tsScInfobll = new TsScInfoBll();
                             //获取第三方支付设置
                             var Payway = Common.getTsScInfoPValueByPName(int.Parse(user.tAccount),
@@ -274,6 +274,14 @@ namespace MELMEMEX.SuperMarket.control
                             var Retdy = takebll.DyGeneralClass("cancel", security, "", "", "", "", cpcode, number);
                             if (Retdy.IsDefaultBizSuccess == "false")
                             {
+                                if (!string.IsNullOrEmpty(coupons))
+                                {
+                                    var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
+                                    if (!result)
+                                    {
+                                        LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                    }
+                                }
                                 LogHelper.WriteLog("抖音券退款失败," + Retdy.Message + ",时间：" + DateTime.Now.ToString());
                                 return JsonConvert.SerializeObject(AjaxResult.Error("抖音券退款失败," + Retdy.Message));
                             }
@@ -305,6 +313,14 @@ namespace MELMEMEX.SuperMarket.control
                             }
                             if (!CoustatusF)
                             {
+                                if (!string.IsNullOrEmpty(coupons))
+                                {
+                                    var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
+                                    if (!result)
+                                    {
+                                        LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                    }
+                                }
                                 LogHelper.WriteLog("美团券退款失败," + Recoumesmsg + ",时间：" + DateTime.Now.ToString());
                                 return JsonConvert.SerializeObject(AjaxResult.Error("美团券退款失败," + Recoumesmsg));
                             }
@@ -331,6 +347,7 @@ namespace MELMEMEX.SuperMarket.control
                                 }
                             }
 
+                            var scoreReduced = vipRePay;
                             vipRePay = true;
                             var cardFlowBack = mbinfobll.getMbCardFlowByFlownoAndMbNo(item.vipNo, wmOrderNo == "" ? flowno : wmOrderNo, CacheUser.Token);
                             PosmbCardFlowModel cardModel = null;
@@ -341,6 +358,14 @@ namespace MELMEMEX.SuperMarket.control
                             }
                             else
                             {
+                                if (!string.IsNullOrEmpty(coupons))
+                                {
+                                    var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
+                                    if (!result)
+                                    {
+                                        LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                    }
+                                }
                                 LogHelper.WriteLog("反结账失败,获取会员消费明细失败,时间：" + DateTime.Now.ToString());
                                 return JsonConvert.SerializeObject(AjaxResult.Error("获取会员消费明细失败，请稍后再试"));
                             }
@@ -350,6 +375,14 @@ namespace MELMEMEX.SuperMarket.control
                             var mbInfoBack = mbinfobll.getOneMbInfo(cardModel.cardId);
                             if (!mbInfoBack.IsSucceed)
                             {
+                                if (!string.IsNullOrEmpty(coupons))
+                                {
+                                    var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
+                                    if (!result)
+                                    {
+                                        LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                    }
+                                }
                                 LogHelper.WriteLog("反结账失败,获取会员信息失败,时间：" + DateTime.Now.ToString());
                                 return JsonConvert.SerializeObject(AjaxResult.Error("获取会员信息失败"));
                             }
@@ -396,6 +429,14 @@ namespace MELMEMEX.SuperMarket.control
                                 Rslt<decimal> rs = IcCardHelper.AddCardAmt(icCardPrivateKey, mbCardModel.CardID, returnAmt, cardAmt.Value);
                                 if (rs.BizCode == 0)
                                 {
+                                    if (!string.IsNullOrEmpty(coupons))
+                                    {
+                                        var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
+                                        if (!result)
+                                        {
+                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                        }
+                                    }
                                     LogHelper.WriteLog("退款失败," + rs.Message + ",时间：" + DateTime.Now.ToString());
                                     return JsonConvert.SerializeObject(AjaxResult.Error(rs.Message));
                                 }
@@ -440,7 +481,7 @@ namespace MELMEMEX.SuperMarket.control
                                         cardFlowModel.UniqueFlowNo = MELMEMEX.Common.Utility.CacheUser.posNo + System.DateTime.Now.ToString("yyyyMMddHHmmssfff") + s;
                                         // Points earned on the original sale are recorded as a
                                         // negative amount so they are taken back.
-                                        cardFlowModel.AddScore = addScore == 0 ? 0 : -addScore;
+                                        cardFlowModel.AddScore = (addScore == 0 || scoreReduced) ? 0 : -addScore;
                                         PosMbInfoLogModel mbInfoLog = new PosMbInfoLogModel();
                                         mbInfoLog.TId = 0;
                                         mbInfoLog.TAccount = int.Parse(user.tAccount);
@@ -454,6 +495,14 @@ namespace MELMEMEX.SuperMarket.control
                                         var rs2 = mbinfobll.UpdateMoinfoPrice(mbCardModel, cardFlowModel, mbInfoLog, CacheUser.Token);
                                         if (!rs2.IsSucceed)
                                         {
+                                            if (!string.IsNullOrEmpty(coupons))
+                                            {
+                                                var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
+                                                if (!result)
+                                                {
+                                                    LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                                }
+                                            }
                                             LogHelper.WriteLog("记录会员退款成功，" + returnAmt.ToString() + ",时间：" + DateTime.Now.ToString());
                                             if (iccardUsing == "2" && icCardAsMagCard == "N" && mbInfoModel.MbExt.ToUpper() != "WX")
                                             {
@@ -498,7 +547,7 @@ namespace MELMEMEX.SuperMarket.control
                                 cardFlowModel.tranFlowNo = flowno;
                                 string s = user.random.Next(999).ToString().PadLeft(3, '0');
                                 cardFlowModel.UniqueFlowNo = MELMEMEX.Common.Utility.CacheUser.posNo + System.DateTime.Now.ToString("yyyyMMddHHmmssfff") + s;
-                                cardFlowModel.AddScore = addScore == 0 ? 0 : -addScore;
+                                cardFlowModel.AddScore = (addScore == 0 || scoreReduced) ? 0 : -addScore;
                                 cardFlows.Add(cardFlowModel);
                                 PosMbInfoLogModel mbInfoLog = new PosMbInfoLogModel();
 
@@ -515,6 +564,14 @@ namespace MELMEMEX.SuperMarket.control
                                 var rs2 = mbinfobll.SaveMbCardFlow(false, mbCardModel, cardFlows, mbInfoModel, new PosmbHoldRecFlowModel(), mbInfoLog, CacheUser.Token);
                                 if (!rs2.IsSucceed)
                                 {
+                                    if (!string.IsNullOrEmpty(coupons))
+                                    {
+                                        var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
+                                        if (!result)
+                                        {
+                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+                                        }
+                                    }
                                     LogHelper.WriteLog("记录挂账会员" + mbCardModel.mbno + "退款成功，" + returnAmt.ToString() + ",时间：" + DateTime.Now.ToString());
                                     if (iccardUsing == "2" && icCardAsMagCard == "N" && mbInfoModel.MbExt.ToUpper() != "WX")
                                     {
@@ -612,6 +669,11 @@ namespace MELMEMEX.SuperMarket.control
                 if (tranNoResult)
                 {
                     TaskOrderPrint(newRflow, newRpay, "反结账");
+                    if (!oldFlowResult)
+                    {
+                        LogHelper.WriteLog("原单退货状态保存失败[" + flowno + "],时间：" + DateTime.Now.ToString());
+                        return JsonConvert.SerializeObject(AjaxResult.Error("原单退货状态保存失败[" + flowno + "]"));
+                    }
                     return JsonConvert.SerializeObject(AjaxResult.Success("反结账成功"));
                 }
             }
