@@ -335,6 +335,7 @@ namespace MELMEMEX.SuperMarket.control
         {
             orderbll = new OrderBll();
             //班次号
+            baseInfoBll = new TsBaseInfoBll();
             var baseList = baseInfoBll.getBaseInfoList();
             var shiftflowno = baseList.Where(t => t.pname == "ShiftFlowno").FirstOrDefault().pvalue;
             List<PosTranPayModel> tranPayList = orderbll.GetTranPayListByShiftFlowno(shiftflowno);
@@ -352,6 +353,7 @@ namespace MELMEMEX.SuperMarket.control
         {
             orderbll = new OrderBll();
             //班次号
+            baseInfoBll = new TsBaseInfoBll();
             var baseList = baseInfoBll.getBaseInfoList();
             if (string.IsNullOrEmpty(Shiftflowno))
             {
