@@ -1279,8 +1279,12 @@ namespace MELMEMEX.SuperMarket.control
                         break;
                     }
                 }
+                if (json == null)
+                {
+                    return;
+                }
                 var return_value = JsonConvert.DeserializeObject<ApiResultModel<string>>(json);
-                if (return_value.IsSucceed && return_value.StatusCode == 200)
+                if (return_value != null && return_value.IsSucceed && return_value.StatusCode == 200)
                 {
                     CacheUser.Token = return_value.entity;
                 }
