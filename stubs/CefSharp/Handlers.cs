@@ -30,7 +30,9 @@ namespace CefSharp
     public enum CefFileDialogMode
     {
         Open = 0,
-        OpenFolder = 2
+        OpenFolder = 2,
+        Save = 3,
+        TypeMask = 0xFF
     }
 
     public interface IFileDialogCallback

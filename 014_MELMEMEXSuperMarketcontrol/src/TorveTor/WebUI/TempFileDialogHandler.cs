@@ -21,9 +21,9 @@ namespace TorveTor.WebUI
 
         public bool OnFileDialog(IWebBrowser browserControl, IBrowser browser, CefFileDialogMode mode, string title, string defaultFilePath, List<string> acceptFilters, int selectedAcceptFilter, IFileDialogCallback callback)
         {
-            // Tested as a bit flag, so any mode carrying OpenFolder gets the folder dialog and
-            // every other mode gets a single-file open dialog.
-            if ((mode & CefFileDialogMode.OpenFolder) == CefFileDialogMode.OpenFolder)//目录选择框
+            // The low type bits are compared, so only OpenFolder gets the folder dialog, Save gets a
+            // save dialog and every other mode gets a single-file open dialog.
+            if ((mode & CefFileDialogMode.TypeMask) == CefFileDialogMode.OpenFolder)//目录选择框
             {
                 FolderBrowserDialog dlg = new FolderBrowserDialog();
                 dlg.Description = "请选择文件路径";
@@ -39,7 +39,7 @@ namespace TorveTor.WebUI
             }
             else//文件选择框
             {
-                FileDialog dlg = new OpenFileDialog();
+                FileDialog dlg = (mode & CefFileDialogMode.TypeMask) == CefFileDialogMode.Save ? (FileDialog)new SaveFileDialog() : new OpenFileDialog();
                 if (dlg.ShowDialog() == DialogResult.OK)
                 {
                     var path = dlg.FileName;
@@ -50,7 +50,7 @@ namespace TorveTor.WebUI
             }
             // Reached when either dialog is cancelled; setPath is not called.
             callback.Continue(1, null);
-            return false;
+            return true;
         }
     }
 }
