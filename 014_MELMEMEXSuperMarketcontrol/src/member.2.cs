@@ -94,9 +94,13 @@ namespace MELMEMEX.SuperMarket.control
             //获取支付方式
             PaymentModel pay_way= orderbll.GetPaymentInfoByPayNo(payWay);
             // Barcode wallet payments need a trade number from the scanner step; returning here
-            // comes after the card write above, so the card is not rolled back on this path.
+            // comes after the card write above, so the card write is reversed on this path.
             if ((pay_way.NetPay == "AliBarcode" || pay_way.NetPay == "WxBarcode") && string.IsNullOrEmpty(OutTradeNo))
             { 
+                if (icflag == "2")
+                {
+                    IcCardHelper.AddCardAmt(iccardprivatekey, mbCardModel.CardID, -realAddAmt, CardCurrAmt_bef + realAddAmt);
+                }
                 return JsonConvert.SerializeObject(AjaxResult.Error("请客户先扫码在确认结账"));
             }
 
@@ -117,6 +121,10 @@ namespace MELMEMEX.SuperMarket.control
                     // passed back unchanged.
                     if (result1.Data == null)
                     {
+                        if (icflag == "2")
+                        {
+                            IcCardHelper.AddCardAmt(iccardprivatekey, mbCardModel.CardID, -realAddAmt, CardCurrAmt_bef + realAddAmt);
+                        }
                         return JsonConvert.SerializeObject(AjaxResult.Error(result1.Message));
                     }
                     string data1 = result1.Data.ToString(); 
@@ -220,15 +228,21 @@ namespace MELMEMEX.SuperMarket.control
                 // Member details are reloaded from the server so the SMS and the receipt show the
                 // balance and score the server now holds rather than the cached values.
                 ApiResultModel<string> api_getinfo = bll.getOneMbInfo(mbCardModel.CardID);
+                string Json = api_getinfo.entity;
+                MbLoginModel mbLoginModel;
                 if(!api_getinfo.IsSucceed)
                 {
-                    // A refresh failure returns an error even though the top-up and local inserts
-                    // are already saved and the payment line below is not written.
-                    return JsonConvert.SerializeObject(AjaxResult.Error(api_getinfo.entity)); 
+                    // A refresh failure keeps the cached member data, with the balance taken from
+                    // the flow record, so the payment line below is still written.
+                    MELMEMEX.Common.Utility.LogHelper.WriteLog("刷新会员信息失败:" + Json);
+                    PosMbCardModel mbCardAfter = JsonConvert.DeserializeObject<PosMbCardModel>(JsonConvert.SerializeObject(mbCardModel));
+                    mbCardAfter.CardCurrAmt = flowModel.remainAmt;
+                    mbLoginModel = new MbLoginModel { mbInfo = mbInfoModel, mbCard = mbCardAfter, mbType = mbTypeModel };
                 }
-
-                string Json = api_getinfo.entity;
-                MbLoginModel mbLoginModel = JsonConvert.DeserializeObject<MbLoginModel>(Json);
+                else
+                {
+                    mbLoginModel = JsonConvert.DeserializeObject<MbLoginModel>(Json);
+                }
                 CacheUser.mbInfoModel = mbLoginModel.mbInfo;
                 CacheUser.mbCardModel = mbLoginModel.mbCard;
                 CacheUser.mbTypeModel = mbLoginModel.mbType;
@@ -441,7 +455,7 @@ namespace MELMEMEX.SuperMarket.control
                 if (icflag == "2")
                 {
                     //还原金额
-                    Rslt<decimal> Ic_rs = IcCardHelper.AddCardAmt(iccardprivatekey, mbCardModel.CardID, realAddAmt, CardCurrAmt_bef+realAddAmt);
+                    Rslt<decimal> Ic_rs = IcCardHelper.AddCardAmt(iccardprivatekey, mbCardModel.CardID, -realAddAmt, CardCurrAmt_bef+realAddAmt);
                     // When the server rejects the top-up, the card write above is reversed with
                     // the post-top-up balance as the expected current amount; if that reversal
                     // fails its message is returned instead of the server's.
