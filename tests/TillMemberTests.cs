@@ -120,6 +120,7 @@ namespace Tests
                 Assert.Contains("退款金额与订单金额不一致", till.Call("member.mbRechargeRefund(\"" + flowNo + "\", 20, \"" + mbNo + "\")"));
                 Assert.Equal("退款成功", (string)Call("member.mbRechargeRefund(\"" + flowNo + "\", 50, \"" + mbNo + "\")")["Message"]);
                 Assert.Equal(0m, (decimal)Member("C1003")["CardCurrAmt"]);
+                Assert.Contains("该订单已退款，不能重复退款", till.Call("member.mbRechargeRefund(\"" + flowNo + "\", 50, \"" + mbNo + "\")"));
             }
         }
 
@@ -165,6 +166,11 @@ namespace Tests
             JToken row = Call("member.getMbConsumptionDetails(\"" + Today + "\", \"" + Today + "\", \"" + mbNo + "\")")["Data"].Single();
             Assert.Equal("T9003", (string)row["tranFlowNo"]);
             Assert.Equal(-30m, (decimal)row["addAmt"]);
+
+            decimal bobAmt = (decimal)Member("M0002")["CardCurrAmt"];   // Bob buys on account: his card balance is neither read nor moved
+            Assert.Equal("true", till.Call("member.saveMbTranFlow(true, 20, 0, \"T9004\")"));
+            Assert.Equal("1", TillFixture.Cloud("select count(*) from pos_mbCardFlow where tranFlowNo=@flow and AddType='X'", new { flow = "T9004" }));
+            Assert.Equal(bobAmt, CacheUser.mbCardModel.CardCurrAmt);
         }
 
         [Fact]

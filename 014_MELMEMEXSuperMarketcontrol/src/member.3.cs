@@ -105,6 +105,10 @@ namespace MELMEMEX.SuperMarket.control
                     return Newtonsoft.Json.JsonConvert.SerializeObject(MELMEMEX.Common.AjaxResult.Error("订单不是充值订单号，请确认后再填写订单号"));
                 }
                 #region 3.验证退款金额是否与原订单金额一致
+                if (!string.IsNullOrEmpty(onlinePayOrder.RtnFlowNo))
+                {
+                    return Newtonsoft.Json.JsonConvert.SerializeObject(MELMEMEX.Common.AjaxResult.Error("该订单已退款，不能重复退款"));
+                }
                 // Only a full refund is accepted. Any amount other than the original online
                 // payment, higher or lower, is rejected before any money moves.
                 if (amount != onlinePayOrder.payAmt)
@@ -536,7 +540,7 @@ namespace MELMEMEX.SuperMarket.control
                     };
                 };
 
-                MELMEMEX.Common.Utility.LogHelper.WriteLog($"记录会员{MELMEMEX.Common.Utility.CacheUser.mbInfoModel.mbNo}消费前余额:{mbCardModel.CardCurrAmt.Value}");
+                MELMEMEX.Common.Utility.LogHelper.WriteLog($"记录会员{MELMEMEX.Common.Utility.CacheUser.mbInfoModel.mbNo}消费前余额:{mbCardModel.CardCurrAmt}");
                 // The type flag tells the service which of the two record sets it receives. The
                 // objects not used by the chosen branch are sent as freshly created empty models.
                 var rsp = bll.SaveMbCardFlow(type, mbCardModel, posmbCardFlowModel, mbno, mbHoldRecflow, mbinfoLog, MELMEMEX.Common.Utility.CacheUser.Token);
