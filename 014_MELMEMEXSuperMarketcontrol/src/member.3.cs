@@ -548,7 +548,7 @@ namespace MELMEMEX.SuperMarket.control
                 {
                     MELMEMEX.Common.Utility.LogHelper.WriteLog($"记录会员{MELMEMEX.Common.Utility.CacheUser.mbInfoModel.mbNo}消费成功:{price}");
                     //请求会员接口后，更新最新的会员数据
-                    var curMbRsp = bll.getOneMbInfo(mbCardModel.mbno);
+                    var curMbRsp = bll.getOneMbInfo(type ? mbno.mbNo : mbCardModel.mbno);
                     if (curMbRsp.IsSucceed)
                     {
                         string entity = curMbRsp.entity;

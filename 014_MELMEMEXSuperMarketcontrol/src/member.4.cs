@@ -90,9 +90,9 @@ namespace MELMEMEX.SuperMarket.control
                     }
                     if (ScoreRuleModel.ScoreFlag == "C")//支付积分
                     {
-                        // This takes the first stored-value or points payment only. If the sale
-                        // has neither, First() throws and the whole method returns false.
-                        mbAmt = tranPayList.Where(t => t.payWay == "D" || t.payWay == "E").First().payAmt;//找到储值支付或会员积分支付金额
+                        // This sums all stored-value and points payments; a sale with neither
+                        // scores from zero.
+                        mbAmt = tranPayList.Where(t => t.payWay == "D" || t.payWay == "E").Sum(t => t.payAmt);//找到储值支付或会员积分支付金额
                     }
                     if (ScoreRuleModel.ScoreFlag == "T")//固定积分
                     {
@@ -251,10 +251,13 @@ namespace MELMEMEX.SuperMarket.control
                     if (ScoreRuleModel.DateFlag == "Y")
                     {
                         string currDate = DateTime.Now.ToString("d");
-                        // The dates are compared as strings in the culture's short-date pattern,
-                        // so ordering is only chronological when that pattern runs year, month,
-                        // day with zero padding.
-                        if (currDate.CompareTo(ScoreRuleModel.startDate) >= 0 && currDate.CompareTo(ScoreRuleModel.endDate) <= 0)
+                        // The bounds are parsed as dates and compared by value; if they cannot be
+                        // parsed, they are compared as strings in the culture's short-date pattern.
+                        DateTime sDate, eDate;
+                        bool inDateRange = DateTime.TryParse(ScoreRuleModel.startDate, out sDate) && DateTime.TryParse(ScoreRuleModel.endDate, out eDate)
+                            ? DateTime.Now.Date >= sDate.Date && DateTime.Now.Date <= eDate.Date
+                            : currDate.CompareTo(ScoreRuleModel.startDate) >= 0 && currDate.CompareTo(ScoreRuleModel.endDate) <= 0;
+                        if (inDateRange)
                         {
                             times.Add((int)ScoreRuleModel.DateNum.Value);
                         }
@@ -380,7 +383,7 @@ namespace MELMEMEX.SuperMarket.control
                 {
                     LogHelper.WriteLog("记录会员" + CacheUser.mbInfoModel.mbNo + "添加积分:" + addScore);
                     //重新获取会员信息：
-                    ApiResultModel<string> MbData = bll.getOneMbInfo(mbCard.mbno); ;
+                    ApiResultModel<string> MbData = bll.getOneMbInfo(type ? PosMbInfoModel.mbNo : mbCard.mbno); ;
                     if (MbData.IsSucceed)
                     {
                         string jsonData = MbData.entity;

@@ -73,9 +73,9 @@ namespace MELMEMEX.SuperMarket.control
                             if (typeModel.ScoreFlag == "C")
                             {
 
-                                // Only the first payment with pay way "D" or "E" counts. A sale
-                                // with no such payment throws at First().
-                                scoreAmt = tranPayList.Where(t => t.payWay == "D" || t.payWay == "E").First().payAmt;
+                                // All payments with pay way "D" or "E" count. A sale with no
+                                // such payment scores from zero.
+                                scoreAmt = tranPayList.Where(t => t.payWay == "D" || t.payWay == "E").Sum(t => t.payAmt);
                             }
                             //是不是按笔积分
                             if (typeModel.ScoreFlag == "T")
@@ -450,7 +450,7 @@ namespace MELMEMEX.SuperMarket.control
 
                     // After a save, the member, card and type data are pulled again so the cache
                     // holds the balance and points on the server.
-                    var mbResult = bll.getOneMbInfo(mbCardModel.mbno);
+                    var mbResult = bll.getOneMbInfo(type ? mbInfoModel.mbNo : mbCardModel.mbno);
                     if (mbResult.IsSucceed)
                     {
                         string entity = mbResult.entity;
