@@ -239,10 +239,13 @@ namespace MELMEMEX.SuperMarket.control
                     if (ScoreRuleModel.TimeFlag == "Y")
                     {
                         string currTime = DateTime.Now.ToString("t");
-                        // The bounds are compared as plain strings against the culture's
-                        // short-time text, so the window only works when startTime and endTime use
-                        // that same format and zero padding.
-                        if (currTime.CompareTo(ScoreRuleModel.startTime) >= 0 && currTime.CompareTo(ScoreRuleModel.endTime) <= 0)
+                        // The bounds are parsed as times and compared by value; if they cannot be
+                        // parsed, they are compared as strings in the culture's short-time pattern.
+                        DateTime sTime, eTime;
+                        bool inTimeRange = DateTime.TryParse(ScoreRuleModel.startTime, out sTime) && DateTime.TryParse(ScoreRuleModel.endTime, out eTime)
+                            ? DateTime.Parse(currTime).TimeOfDay >= sTime.TimeOfDay && DateTime.Parse(currTime).TimeOfDay <= eTime.TimeOfDay
+                            : currTime.CompareTo(ScoreRuleModel.startTime) >= 0 && currTime.CompareTo(ScoreRuleModel.endTime) <= 0;
+                        if (inTimeRange)
                         {
                             times.Add((int)ScoreRuleModel.TimeNum.Value);
                         }

@@ -98,7 +98,7 @@ namespace MELMEMEX.SuperMarket.control
                     if (mbTypeModel.ScoreFlag == "C")
                     {
 
-                        scoreamt = tranPayList.Where(t => t.payWay == "D" || t.payWay == "E").First().payAmt;
+                        scoreamt = tranPayList.Where(t => t.payWay == "D" || t.payWay == "E").Sum(t => t.payAmt);
                     }
 
                     //每笔积分
@@ -245,11 +245,13 @@ namespace MELMEMEX.SuperMarket.control
 
                     if (mbTypeModel.TimeFlag == "Y")
                     {
-                        // This compares the short time and date strings as text against
-                        // startTime/endTime and startDate/endDate, so the result depends on both
-                        // sides using the same current-culture format.
+                        // The time and date bounds are parsed and compared as values; if they
+                        // cannot be parsed, they are compared as strings in the culture's short format.
                         string timestr = DateTime.Now.ToString("t");
-                        if (timestr.CompareTo(mbTypeModel.startTime) >= 0 && timestr.CompareTo(mbTypeModel.endTime) <= 0)
+                        DateTime sTime, eTime;
+                        if (DateTime.TryParse(mbTypeModel.startTime, out sTime) && DateTime.TryParse(mbTypeModel.endTime, out eTime)
+                            ? DateTime.Parse(timestr).TimeOfDay >= sTime.TimeOfDay && DateTime.Parse(timestr).TimeOfDay <= eTime.TimeOfDay
+                            : timestr.CompareTo(mbTypeModel.startTime) >= 0 && timestr.CompareTo(mbTypeModel.endTime) <= 0)
                         {
                             midlist.Add(mbTypeModel.TimeNum.Value);
                         }
@@ -259,7 +261,10 @@ namespace MELMEMEX.SuperMarket.control
                     {
                         string datestr = DateTime.Now.ToString("d");
 
-                        if (datestr.CompareTo(mbTypeModel.startDate) >= 0 && datestr.CompareTo(mbTypeModel.endDate) <= 0)
+                        DateTime sDate, eDate;
+                        if (DateTime.TryParse(mbTypeModel.startDate, out sDate) && DateTime.TryParse(mbTypeModel.endDate, out eDate)
+                            ? DateTime.Now.Date >= sDate.Date && DateTime.Now.Date <= eDate.Date
+                            : datestr.CompareTo(mbTypeModel.startDate) >= 0 && datestr.CompareTo(mbTypeModel.endDate) <= 0)
                         {
                             midlist.Add(mbTypeModel.DateNum.Value);
                         }
@@ -398,7 +403,7 @@ namespace MELMEMEX.SuperMarket.control
                     // Member data is fetched again so the cached member, card and type reflect the
                     // deducted score. If this fetch fails, the cache is left stale but the method
                     // still returns true.
-                    var mbResult = bll.getOneMbInfo(mbCardInfo.mbno);
+                    var mbResult = bll.getOneMbInfo(mbNo);
                     if (mbResult.IsSucceed)
                     {
                         string rr1 = mbResult.entity;

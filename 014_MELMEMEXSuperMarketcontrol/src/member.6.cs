@@ -241,11 +241,13 @@ namespace MELMEMEX.SuperMarket.control
 
                                 string todayTime = System.DateTime.Now.ToString("t");
 
-                                // These are plain string comparisons of the current short time
-                                // against startTime and endTime. They are only correct when both
-                                // sides use the same culture format with zero-padded hours, so
-                                // "9:05" sorts after "10:00".
-                                if (todayTime.CompareTo(typeModel.startTime) >= 0 && todayTime.CompareTo(typeModel.endTime) <= 0)
+                                // The bounds are parsed as times and compared by value; if they
+                                // cannot be parsed, they are compared as strings in the culture's
+                                // short-time pattern.
+                                DateTime sTime, eTime;
+                                if (DateTime.TryParse(typeModel.startTime, out sTime) && DateTime.TryParse(typeModel.endTime, out eTime)
+                                    ? DateTime.Parse(todayTime).TimeOfDay >= sTime.TimeOfDay && DateTime.Parse(todayTime).TimeOfDay <= eTime.TimeOfDay
+                                    : todayTime.CompareTo(typeModel.startTime) >= 0 && todayTime.CompareTo(typeModel.endTime) <= 0)
                                 {
                                     rates.Add(typeModel.TimeNum.Value);
                                 }
@@ -256,10 +258,13 @@ namespace MELMEMEX.SuperMarket.control
                             {
                                 string todayDateTime = System.DateTime.Now.ToString("d");
 
-                                // The date window is also compared as text in the culture's short
-                                // date format. The range only holds when the stored bounds use
-                                // that same format and it sorts year first.
-                                if (todayDateTime.CompareTo(typeModel.startDate) >= 0 && todayDateTime.CompareTo(typeModel.endDate) <= 0)
+                                // The date bounds are parsed and compared by value; if they cannot
+                                // be parsed, they are compared as strings in the culture's short-date
+                                // pattern.
+                                DateTime sDate, eDate;
+                                if (DateTime.TryParse(typeModel.startDate, out sDate) && DateTime.TryParse(typeModel.endDate, out eDate)
+                                    ? System.DateTime.Now.Date >= sDate.Date && System.DateTime.Now.Date <= eDate.Date
+                                    : todayDateTime.CompareTo(typeModel.startDate) >= 0 && todayDateTime.CompareTo(typeModel.endDate) <= 0)
                                 {
                                     rates.Add(typeModel.DateNum.Value);
                                 }
