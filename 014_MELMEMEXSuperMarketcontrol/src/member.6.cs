@@ -441,9 +441,9 @@ namespace MELMEMEX.SuperMarket.control
                     posMbInfoLogModel.MbExt = MELMEMEX.Common.Utility.CacheUser.mbInfoModel.MbExt;//远程中心对接会员扩展信息
                 }
 
-                // This logs the balance from before the sale. It needs mbCardModel.CardCurrAmt to
-                // be set in both branches.
-                MELMEMEX.Common.Utility.LogHelper.WriteLog("记录会员" + MELMEMEX.Common.Utility.CacheUser.mbInfoModel.mbNo + "消费前余额:" + mbCardModel.CardCurrAmt.Value.ToString());
+                // This logs the balance from before the sale. When mbCardModel.CardCurrAmt is not
+                // set, as in a charge-account sale, the balance is logged as empty.
+                MELMEMEX.Common.Utility.LogHelper.WriteLog("记录会员" + MELMEMEX.Common.Utility.CacheUser.mbInfoModel.mbNo + "消费前余额:" + mbCardModel.CardCurrAmt.ToString());
 
                 MELMEMEX.Model.ApiResultModel<string> result = bll.SaveMbCardFlow(type,mbCardModel, posmbCardFlowList, mbInfoModel, mbHoldCmodel, posMbInfoLogModel, MELMEMEX.Common.Utility.CacheUser.Token);
                 // The save counts as done only when the call succeeded and the status is 200. Any
