@@ -349,7 +349,7 @@ namespace MELMEMEX.SuperMarket.control
                         WarehouseID = cacheUser.wareHouseID,//门店编码
                         cardId = mbCardInfo.CardID, //会员卡号
                         MbNo = mbCardInfo.mbno,// 会员编码
-                        PhysiNo = userMbInfo.mbCardNo,//物理卡号
+                        PhysiNo = mbData.mbInfo.mbCardNo,//物理卡号
                         operDate = BalSystemTime,// 操作时间
                         AddType = "S", //操作类型
                         operId = cacheUser.userId,

@@ -59,7 +59,7 @@ namespace MELMEMEX.SuperMarket.control
                 mbcardflow.WarehouseID = cacheUser.wareHouseID;                     //商城编号
                 mbcardflow.cardId = mbcard.CardID;                                  //会员卡ID
                 mbcardflow.MbNo = mbcard.mbno;                                      //会员编号
-                mbcardflow.PhysiNo = mbinfo.mbCardNo;                               //会员物理卡号
+                mbcardflow.PhysiNo = modelMb.mbInfo.mbCardNo;                       //会员物理卡号
                 mbcardflow.operDate = time;                                         //操作时间
                 mbcardflow.AddType =  "Z";                                          //加减分类型
                 mbcardflow.operId = cacheUser.userId;                               //操作员编号
@@ -230,6 +230,8 @@ namespace MELMEMEX.SuperMarket.control
                             CreateTime = DateTime.Now,
                             CreateMan = cacheUser.userId,
                         });
+                        CacheUser.OutTradeNo = client_tradeno;
+                        CacheUser.PayBarCode = code;
                     }
                 }
                 else
@@ -495,7 +497,7 @@ namespace MELMEMEX.SuperMarket.control
             try
             {
                 MELMEMEX.Model.ApiResultModel<string> result = new MELMEMEX.Model.ApiResultModel<string>();
-                MELMEMEX.Model.PosMbInfoModel mbinfoModel = CacheUser.mbInfoModel;
+                MELMEMEX.Model.PosMbInfoModel mbinfoModel = JsonConvert.DeserializeObject<MELMEMEX.Model.PosMbInfoModel>(JsonConvert.SerializeObject(CacheUser.mbInfoModel));
                 //判断密码是否一致
 
                 if ((oldPass ?? "") != (mbinfoModel.mbPassword ?? ""))
