@@ -95,7 +95,7 @@ namespace MELMEMEX.SuperMarket.control
                         ExpireDate    = first.ExpireDate,
                         CreateDate    = first.CreateDate,
                         Status        = first.Status,
-                        TotalAmount   = Math.Round(g.Sum(x => x.PackagePrice * x.TotalCount), 1, MidpointRounding.AwayFromZero),
+                        TotalAmount   = RoundHalfUp2(g.Sum(x => x.PackagePrice * x.TotalCount)),
                         products      = productInList,
                         CommissionTime = subCardBll.GetActivityById(first.ActivityId).CommissionTime
                      };
