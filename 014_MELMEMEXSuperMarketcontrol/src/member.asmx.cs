@@ -109,6 +109,10 @@ namespace MELMEMEX.SuperMarket.control
                     {
                         LogHelper.WriteLog("会员转账:将" + mbAname + "（卡号:" + CacheUser.mbInfoModel.mbNo + "）中余额（" + price.ToString() + "元）转给" + mbBname + "（卡号:" + mbNoB + "）");
                     }
+                    else
+                    {
+                        return JsonConvert.SerializeObject(AjaxResult.Error("转帐失败"));
+                    }
                 }
                 catch (Exception ex)
                 {
