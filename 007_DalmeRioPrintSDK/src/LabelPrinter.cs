@@ -14,7 +14,7 @@ namespace DalmeRio.PrintSDK
         /// One hundredth of an inch equals 0.254 mm. Multiplying hundredths by this value gives
         /// millimetres.
         /// </summary>
-        private const double MM_TO_HUNDREDTH_INCH = 0.254;
+        private const double HUNDREDTH_INCH_TO_MM = 0.254;
         private LabelDesign _label;
         private List<PintFood> _foodList;
         /// <summary>
@@ -318,7 +318,7 @@ namespace DalmeRio.PrintSDK
 
                         // PageBounds is in hundredths of an inch whatever PageUnit is. Example:
                         // 1000 becomes 254 mm.
-                        float paperHeightMm = (float)(e.PageBounds.Height * MM_TO_HUNDREDTH_INCH);
+                        float paperHeightMm = (float)(e.PageBounds.Height * HUNDREDTH_INCH_TO_MM);
                         
                         float labelWidthOnPaper = _label.Width;
                         float labelHeightOnPaper = _label.Height;

@@ -743,8 +743,8 @@ namespace DalmeRio.UI.Modules.PrintPreview
             g.PageUnit = GraphicsUnit.Millimeter;
 
             // 计算页面尺寸（毫米）
-            float pageWidthMm = e.PageBounds.Width / 3.937008f;
-            float pageHeightMm = e.PageBounds.Height / 3.937008f;
+            float pageWidthMm = e.PageBounds.Width / MM_TO_HUNDREDTH_INCH;
+            float pageHeightMm = e.PageBounds.Height / MM_TO_HUNDREDTH_INCH;
 
             // 标签尺寸（毫米）
             float labelWidthMm = currentLabel.Width;
