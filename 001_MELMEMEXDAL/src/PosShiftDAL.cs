@@ -47,19 +47,19 @@ group by payway
             // is appended only when the net sum is positive; for example OverAmt values of 5 and
             // -2 give 3.
             decimal payOverAmt = 0;
-            StatisticalItem szww = new StatisticalItem();
-            szww.payname = "支付溢收";
+            StatisticalItem overPayItem = new StatisticalItem();
+            overPayItem.payname = "支付溢收";
             foreach (var p in xjsModel)
             {
                 if (p.OverAmt != 0)
                 {
                     payOverAmt = payOverAmt + p.OverAmt;
-                    szww.payAmt = szww.payAmt + p.OverAmt;
+                    overPayItem.payAmt = overPayItem.payAmt + p.OverAmt;
                 }
             }
             if (payOverAmt > 0)
             {
-                xjsModel.Add(szww);
+                xjsModel.Add(overPayItem);
             }
             #endregion
             #region 班结单头

@@ -1507,9 +1507,9 @@ namespace MELMEMEX.DAL
             // An empty or non-JSON response makes JObject.Parse throw; unlike DownLoadTableData,
             // there is no empty-response guard.
             JObject jo = JObject.Parse(data);
-            var AAA=jo["entity"]["data"];
-            var countt = AAA.Count();
-            if (countt == 0)
+            var rows=jo["entity"]["data"];
+            var rowCount = rows.Count();
+            if (rowCount == 0)
             {
                 return true;
             }
@@ -1535,10 +1535,8 @@ namespace MELMEMEX.DAL
                     Db.Execute(" delete from tbl_foodinfo where tid in (" + tidss + ")");
 
                     string[] foodnos = modelList.Select(t => EscapeSql(t.foodno)).ToArray();
-                    string foodnosss = string.Join(",", foodnos);
-                    string foodnossss = foodnosss.Replace(",", "','");
-                    string foodnosssss = $"'{foodnossss}'";
-                    Db.Execute(" delete from tbl_foodinfo where foodno in (" + foodnosssss + "  )");
+                    string quotedFoodNos = "'" + string.Join(",", foodnos).Replace(",", "','") + "'";
+                    Db.Execute(" delete from tbl_foodinfo where foodno in (" + quotedFoodNos + "  )");
                     Db.Insert(modelList, true);
 
                     // Saves the newest ModifyDate of this page as the starting point for the next
@@ -1618,39 +1616,39 @@ namespace MELMEMEX.DAL
                 // FirstOrDefault returns null when ShiftFlowno is missing, and reading pvalue then
                 // throws into the catch, which returns false.
                 var shiftFlowno = baseInfo.Where(t => t.pname == "ShiftFlowno").FirstOrDefault().pvalue;
-                StringBuilder sb43 = new StringBuilder();
+                StringBuilder minTidSql = new StringBuilder();
                 if (type == 1)
                 {
                     // accDate is cut to its first 10 characters, so it must be at least that long,
                     // or Substring throws and the method returns false.
-                    sb43.Append(string.Format(" select min(tid) from pos_tranpay where shiftflowno = '{0}' ;", EscapeSql(shiftFlowno)));
+                    minTidSql.Append(string.Format(" select min(tid) from pos_tranpay where shiftflowno = '{0}' ;", EscapeSql(shiftFlowno)));
                 }
                 else
                 {
                     // Both tables are read because older rows may already be in
                     // pos_tranpayhistory; 999999 stands in for a table with no rows that day, so
                     // the table with the smaller real TId wins.
-                    string sql121 = string.Format(" select ifnull(min(tid),999999) from pos_tranpayhistory where accdate = '{0}' ;", EscapeSql(accDate.Substring(0, 10)));
-                    var ls = Db.ExecuteScalar(sql121.ToString());
-                    string sql122 = string.Format(" select ifnull(min(tid),999999) from pos_tranpay where accdate = '{0}' ;", EscapeSql(accDate.Substring(0, 10)));
-                    var xs = Db.ExecuteScalar(sql122.ToString());
-                    if (int.Parse(ls)< int.Parse(xs))
+                    string historyMinTidSql = string.Format(" select ifnull(min(tid),999999) from pos_tranpayhistory where accdate = '{0}' ;", EscapeSql(accDate.Substring(0, 10)));
+                    var historyMinTid = Db.ExecuteScalar(historyMinTidSql);
+                    string payMinTidSql = string.Format(" select ifnull(min(tid),999999) from pos_tranpay where accdate = '{0}' ;", EscapeSql(accDate.Substring(0, 10)));
+                    var payMinTid = Db.ExecuteScalar(payMinTidSql);
+                    if (int.Parse(historyMinTid)< int.Parse(payMinTid))
                     {
-                        sb43.Append(string.Format(" select min(tid) from pos_tranpayhistory where accdate = '{0}' ;", EscapeSql(accDate.Substring(0, 10))));
+                        minTidSql.Append(string.Format(" select min(tid) from pos_tranpayhistory where accdate = '{0}' ;", EscapeSql(accDate.Substring(0, 10))));
                     }
                     else
                     {
-                        sb43.Append(string.Format(" select min(tid) from pos_tranpay where accdate = '{0}' ;", EscapeSql(accDate.Substring(0, 10))));
+                        minTidSql.Append(string.Format(" select min(tid) from pos_tranpay where accdate = '{0}' ;", EscapeSql(accDate.Substring(0, 10))));
                     }
                 }
-                if (!string.IsNullOrEmpty(sb43.ToString()))
+                if (!string.IsNullOrEmpty(minTidSql.ToString()))
                 {
-                    var cy = Db.ExecuteScalar(sb43.ToString());
-                    if (cy!="")
+                    var minTid = Db.ExecuteScalar(minTidSql.ToString());
+                    if (minTid!="")
                     {
                         // The cursor is set one below the first TId so that the next upload
                         // selects "tid > cursor" and includes that first row.
-                        dqid = int.Parse(cy) - 1;
+                        dqid = int.Parse(minTid) - 1;
                     }
                     else
                     {

@@ -88,8 +88,8 @@ namespace MELMEMEX.DAL
             var sql = " select * from tc_ordMaster where flowno=@flowno";
             // FirstOrDefault gives null when the flow number is not stored locally, and the next
             // line then throws.
-            var Ofj = Db.Query<TcOrdMasterModel>(sql, new { flowno = id }).FirstOrDefault();
-            int newCode = Ofj.StateFlag;
+            var master = Db.Query<TcOrdMasterModel>(sql, new { flowno = id }).FirstOrDefault();
+            int newCode = master.StateFlag;
 
             // Local state codes: confirm sets 2, cancel sets 3, agreerefund sets 4 and
             // disagreerefund sets 5. Other commands keep the current state.
@@ -113,10 +113,10 @@ namespace MELMEMEX.DAL
             newCode = obj.ReturnValue.IndexOf("被取消") > 0 ? 6 : newCode;
 
             // The row is written only when the state actually changes.
-            if (newCode != Ofj.StateFlag)
+            if (newCode != master.StateFlag)
             {
-                Ofj.StateFlag = newCode;
-                Db.Update(Ofj);
+                master.StateFlag = newCode;
+                Db.Update(master);
             }
             return obj;
         }

@@ -641,7 +641,7 @@ namespace DataAccess
             // Items are processed in pages of 200 to keep the IN list small. For example, 450
             // items give 450/200 = 2 full pages plus 1 for the remaining 50, so 3 pages.
             int pageAll = dataList.Count / Count + (dataList.Count % Count > 0 ? 1 : 0);
-            int upIgnoreata = 0, upFail = 0, upsuc = 0, addsuc = 0;
+            int ignoredCount = 0, upFail = 0, upsuc = 0, addsuc = 0;
             try
             {
                 //无效数据判定
@@ -786,7 +786,7 @@ namespace DataAccess
                                     }
                                     else
                                     {
-                                        upIgnoreata++;
+                                        ignoredCount++;
                                         resultDetail.IgnoreItems.Add(id);
                                     }
                                 }
@@ -882,7 +882,7 @@ namespace DataAccess
             result.Data = resultDetail;
             // The final message is any error message followed by a summary of the counts and the
             // elapsed time, e.g. "总数据:450,新增:10,更新:5,...".
-            result.Message = (string.IsNullOrEmpty(result.Message) ? "" : result.Message + ";") + $"总数据:{dataList.Count},新增:{addsuc},更新:{upsuc},无变化:{upIgnoreata},错误:{upFail},耗时:{stopwatch.ElapsedMilliseconds}毫秒";
+            result.Message = (string.IsNullOrEmpty(result.Message) ? "" : result.Message + ";") + $"总数据:{dataList.Count},新增:{addsuc},更新:{upsuc},无变化:{ignoredCount},错误:{upFail},耗时:{stopwatch.ElapsedMilliseconds}毫秒";
             return result;
 
         }

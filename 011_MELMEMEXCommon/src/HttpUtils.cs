@@ -269,10 +269,10 @@ namespace MELMEMEX.Common
                 // Success here needs IsSucceed and an entity of exactly "123". Any other answer
                 // falls through to the ping, including a failed GET, which yields "" and so a null
                 // result. Fully offline, this can take roughly 5 s timeout + 1 s sleep + 1 s ping.
-                ApiResultModel<string> Et= HttpUtils.Test();
-                if (Et != null && Et.IsSucceed)
+                ApiResultModel<string> testResult= HttpUtils.Test();
+                if (testResult != null && testResult.IsSucceed)
                 {
-                    if (Et.entity == "123")
+                    if (testResult.entity == "123")
                     {
                         return true;
                     }

@@ -932,7 +932,7 @@ namespace PosPrint
                 else
                 {
                     //判断是否null 或者非数字 停止格式化
-                    string wwewr = decimal.Parse(textvalue1).ToString();
+                    decimal.Parse(textvalue1);
 
                 }
             }
@@ -2782,7 +2782,7 @@ namespace PosPrint
                     else
                     {
                         //判断是否null 或者非数字 停止格式化
-                        string wwewr = decimal.Parse(textvlaue).ToString();
+                        decimal.Parse(textvlaue);
                     }
                 }
                 catch (Exception ex)

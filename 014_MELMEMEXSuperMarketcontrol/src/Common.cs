@@ -80,10 +80,10 @@ namespace MELMEMEX.SuperMarket.control
         /// </summary>
         public static string GetSerialNo(string PosNo, string AccDate, int no)
         {
-            DateTime aaa = DateTime.Now;
-            int h = aaa.Hour;//调用小时
-            int s = aaa.Minute;//调用分钟
-            int f = aaa.Second;//调用秒
+            DateTime now = DateTime.Now;
+            int h = now.Hour;//调用小时
+            int s = now.Minute;//调用分钟
+            int f = now.Second;//调用秒
             // Each part is padded to two digits, so the time always takes six characters.
             string hoursSecound = h.ToString().PadLeft(2, '0') + s.ToString().PadLeft(2, '0') + f.ToString().PadLeft(2, '0');
 
@@ -223,8 +223,8 @@ namespace MELMEMEX.SuperMarket.control
             // The dictionary is rebuilt on every call so a second call cannot fail on duplicate
             // keys.
             a_zto1_26Map = new Dictionary<string, string>();
-            string kkk = "A,B,C,D,E,F,G,H,I,J,K,L,M,N,O,P,Q,R,S,T,U,V,W,X,Y,Z";
-            string[] arr = kkk.Split(new char[] { ',' });
+            string letters = "A,B,C,D,E,F,G,H,I,J,K,L,M,N,O,P,Q,R,S,T,U,V,W,X,Y,Z";
+            string[] arr = letters.Split(new char[] { ',' });
             for (int i = 0; i < 26; i++)
             {
                 // Keys run "1" to "26" and map to A to Z in order, e.g. "3" maps to "C".

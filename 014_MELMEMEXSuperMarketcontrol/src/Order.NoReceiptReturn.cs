@@ -26,14 +26,14 @@ namespace MELMEMEX.SuperMarket.control
         public string noSingleReturn(string model1)
         {
 
-            AjaxResult ertAjaxResult = new AjaxResult();
-            var amodel =JsonConvert.DeserializeObject<OrderInfoModel>(model1);
+            AjaxResult ajaxResult = new AjaxResult();
+            var orderInfo =JsonConvert.DeserializeObject<OrderInfoModel>(model1);
             
             #region 异常处理
-            if (amodel == null)
+            if (orderInfo == null)
             {
-                ertAjaxResult = AjaxResult.Error("参数有误，请检查数据");
-                return JsonConvert.SerializeObject(ertAjaxResult);
+                ajaxResult = AjaxResult.Error("参数有误，请检查数据");
+                return JsonConvert.SerializeObject(ajaxResult);
             }
             #endregion
             LogHelper.WriteLog("无单退货");
@@ -47,16 +47,16 @@ namespace MELMEMEX.SuperMarket.control
             int itemseq = 0;
             int payitemseq = 0;
             string Tacc = user.tAccount;
-            List<TsBaseInfoModel> ibase = new List<TsBaseInfoModel>();
-            ibase = baseInfoBll.getBaseInfoList();
+            List<TsBaseInfoModel> baseInfoList = new List<TsBaseInfoModel>();
+            baseInfoList = baseInfoBll.getBaseInfoList();
             //收银机中的上次交易流水
-            string TranFlowno = ibase.Where(t => t.pname == "TranFlowno").FirstOrDefault().pvalue;
+            string TranFlowno = baseInfoList.Where(t => t.pname == "TranFlowno").FirstOrDefault().pvalue;
             //营业日期
-            string AccDate = ibase.Where(t => t.pname == "AccDate").FirstOrDefault().pvalue;
+            string AccDate = baseInfoList.Where(t => t.pname == "AccDate").FirstOrDefault().pvalue;
             //班次流水
-            string shiftflowno = ibase.Where(t => t.pname == "ShiftFlowno").FirstOrDefault().pvalue;
+            string shiftflowno = baseInfoList.Where(t => t.pname == "ShiftFlowno").FirstOrDefault().pvalue;
             //收银机编号
-            string posno = ibase.Where(t => t.pname == "PosNo").FirstOrDefault().pvalue;
+            string posno = baseInfoList.Where(t => t.pname == "PosNo").FirstOrDefault().pvalue;
             // The new flow number is built from the last transaction number plus one, so a last
             // value of "0041" gives sequence 42. A missing TranFlowno, AccDate, ShiftFlowno or
             // PosNo entry makes FirstOrDefault return null, and reading pvalue then throws.
@@ -69,8 +69,8 @@ namespace MELMEMEX.SuperMarket.control
         // used only for the member card flow.
         string AccDates = System.DateTime.Now.ToString("yyyy-MM-dd");
 
-            List<PosTranFlowModel> flowList = amodel.tranflow;
-            List<PosTranPayModel> payList = amodel.tranpay;
+            List<PosTranFlowModel> flowList = orderInfo.tranflow;
+            List<PosTranPayModel> payList = orderInfo.tranpay;
 
             TId = orderbll.GetMaxTID<PosTranFlowModel>("");
             PayTId = orderbll.GetMaxTID<PosTranPayModel>("");

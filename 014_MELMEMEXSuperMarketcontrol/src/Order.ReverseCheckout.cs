@@ -627,10 +627,10 @@ namespace MELMEMEX.SuperMarket.control
                                     }
                                 }
                                 //重新获取会员信息
-                                var data1111 = mbinfobll.getOneMbInfo(item.vipNo);//调用接口的
-                                if (data1111.IsSucceed)
+                                var mbInfoResult = mbinfobll.getOneMbInfo(item.vipNo);//调用接口的
+                                if (mbInfoResult.IsSucceed)
                                 {
-                                    var datacontent2 = data1111.entity;
+                                    var datacontent2 = mbInfoResult.entity;
                                     var apiLoginModel2 = JsonConvert.DeserializeObject<MbLoginModel>(datacontent2);
                                     CacheUser.mbInfoModel = apiLoginModel2.mbInfo;
                                     CacheUser.mbCardModel = apiLoginModel2.mbCard;
@@ -683,8 +683,8 @@ namespace MELMEMEX.SuperMarket.control
                     // dropped.
                     LogHelper.WriteLog("总退款，" + orderPays.First().SaleAmt + ",时间：" + DateTime.Now.ToString());
                     LogHelper.WriteLog("反结账成功[" + newtranflowno + "], 时间：" + DateTime.Now.ToString());
-                    var ssss = orderbll.SaveOrder(orderFlows2, orderPays2, false, false);
-                    if (!ssss)
+                    var originalSaved = orderbll.SaveOrder(orderFlows2, orderPays2, false, false);
+                    if (!originalSaved)
                     {
                         LogHelper.WriteLog("原单退货状态保存失败[" + flowno + "],时间：" + DateTime.Now.ToString());
                     }
@@ -697,7 +697,7 @@ namespace MELMEMEX.SuperMarket.control
                     }
                     {
                         TaskOrderPrint(returnflow, returnpay, "反结账");
-                        if (!ssss)
+                        if (!originalSaved)
                         {
                             return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error("原单退货状态保存失败[" + flowno + "]"));
                         }

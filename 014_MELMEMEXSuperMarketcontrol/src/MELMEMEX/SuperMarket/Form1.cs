@@ -133,16 +133,13 @@ namespace MELMEMEX.SuperMarket
             decimal a = System.Windows.Forms.SystemInformation.WorkingArea.Width;
             int b = System.Windows.Forms.SystemInformation.WorkingArea.Height;
 
-            decimal U1 = new decimal(1024);     //1280x720 14英寸笔记本
-            decimal U2 = new decimal(768);      //1366x768 14英寸笔记本
-            decimal U3 = Math.Round(a / U1, 1);     //系统宽度（显示器宽度）/设置的宽度
-            string New = (a / U1).ToString("#0.000");
-            string X = ((decimal)b / U2).ToString("#0.000");
-            decimal New1 = a / U1;
-            decimal X1 = b / U2;
+            decimal designWidth = new decimal(1024);     //1280x720 14英寸笔记本
+            decimal designHeight = new decimal(768);      //1366x768 14英寸笔记本
+            decimal widthRatio = a / designWidth;
+            decimal heightRatio = b / designHeight;
             // Width over 1024 divided by height over 768, so it only corrects the aspect ratio:
             // 1920x1040 gives 1.875 / 1.354 = "1.385", and any 4:3 area gives "1.000".
-            string _scaleFactor = (New1 / X1).ToString("#0.000");
+            string scaleFactor = (widthRatio / heightRatio).ToString("#0.000");
             var cachePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Path.Combine("MyApplication", "cache"));
             if (!Directory.Exists(cachePath)) Directory.CreateDirectory(cachePath);
             CefSettings co = new CefSettings()
@@ -159,7 +156,7 @@ namespace MELMEMEX.SuperMarket
             co.AcceptLanguageList = "zh-CN,zh";// 简体中文
             co.CefCommandLineArgs.Add("disable-web-security", "1");// 禁用web安全，解决浏览器跨域问题
             co.CefCommandLineArgs.Add("disable-gpu", "1");// 启动时禁用GPU
-            co.CefCommandLineArgs.Add("force-device-scale-factor", _scaleFactor);// 强制进行缩放
+            co.CefCommandLineArgs.Add("force-device-scale-factor", scaleFactor);// 强制进行缩放
             co.CefCommandLineArgs.Add("proxy-auto-detect", "0");// 代理自动检测
             co.CefCommandLineArgs.Add("no-proxy-server", "1");// 没有代理服务
             co.CefCommandLineArgs.Add("enable-media-stream", "1");// 支持方式访问摄像头&麦克风
