@@ -339,9 +339,9 @@ namespace MELMEMEX.SuperMarket.control
                     JObject jo = JObject.Parse(aa);
                     // The token values are compared as text. A missing IsError or Data key throws
                     // here.
-                    if (((object)jo["IsError"]).ToString() == "False" && ((object)jo["Data"]).ToString() != "")
+                    if (jo["IsError"].ToString() == "False" && jo["Data"].ToString() != "")
                     {
-                        string datastr = ((object)jo["Data"]).ToString();
+                        string datastr = jo["Data"].ToString();
                         FoodData foodm = JsonConvert.DeserializeObject<FoodData>(datastr);
 
                         ResultFoodInfo food = new ResultFoodInfo()

@@ -68,15 +68,12 @@ namespace MELMEMEX.SuperMarket.control
                 billModel.PrintBtmLogo = posInfo.PrintBtmLogo;
                 billModel.PrintBtmLogoPath = posInfo.PrintBtmLogoPath;
                 #region t_tran_pay
-                List<PosBillPayInfo> payInfo = new List<PosBillPayInfo>();
-                List<MELMEMEX.Model.PosTranPayModel> payList2 = payList.Where(t => t.sellWay != "D" && t.payWay != "0").ToList();
-                MELMEMEX.Model.PosTranPayModel seziyouModel = payList.Where(t => t.sellWay == "D").FirstOrDefault();
                 MELMEMEX.Bll.FoodInfoBll foodbll = new MELMEMEX.Bll.FoodInfoBll();
 
                 // A JSON round-trip copies payList into the printer's pay type. The loop below
                 // fills member and card fields on these copies, while payList itself is still read
                 // afterwards for flow number and amounts.
-                List<PosBillPayInfo> payList3 = Newtonsoft.Json.JsonConvert.DeserializeObject<List<PosBillPayInfo>>(Newtonsoft.Json.JsonConvert.SerializeObject(payList).ToString());
+                List<PosBillPayInfo> payList3 = Newtonsoft.Json.JsonConvert.DeserializeObject<List<PosBillPayInfo>>(Newtonsoft.Json.JsonConvert.SerializeObject(payList));
 
                 var isTkPrint = false;
                 foreach (var pl in payList3)

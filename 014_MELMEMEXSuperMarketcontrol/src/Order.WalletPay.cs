@@ -385,7 +385,7 @@ namespace MELMEMEX.SuperMarket.control
                         return JsonConvert.SerializeObject(AjaxResult.Error("会员扣款失败"));
                     }
                     Raccountret = orderbll.SaveOrder(tranflowinfos, payinfos, true, true);
-                    if (Raccountret & Raccountret)
+                    if (Raccountret)
                     {
                         LogHelper.WriteLog("记录收款成功，单号：" + flowno + ",会员编号" + CacheUser.mbInfoModel.mbNo + "支付：" + payinfo + ",打折/减免：" + disc + ",时间：" + DateTime.Now.ToString());
                         CacheUser.TranFlowno = flowno;

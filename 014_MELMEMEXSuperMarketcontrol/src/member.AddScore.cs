@@ -218,7 +218,7 @@ namespace MELMEMEX.SuperMarket.control
                     // 生日倍数
                     if (ScoreRuleModel.DbirthFlag == "Y" && (MbInfoModel.mbBirthday.HasValue && MbInfoModel.mbBirthday.Value.ToString("MM-dd") == DateTime.Now.ToString("MM-dd")))
                     {
-                        times.Add((int)ScoreRuleModel.DbirthNum.Value);
+                        times.Add(ScoreRuleModel.DbirthNum.Value);
                     }
                     //生日月倍数
                     if (ScoreRuleModel.MbirthFlag == "Y" && MbInfoModel.mbBirthday.HasValue)
@@ -227,13 +227,13 @@ namespace MELMEMEX.SuperMarket.control
                         // it does not combine with the birthday-day factor.
                         if (MbInfoModel.mbBirthday.Value.ToString("MM") == DateTime.Now.ToString("MM"))
                         {
-                            times.Add((int)ScoreRuleModel.MbirthNum.Value);
+                            times.Add(ScoreRuleModel.MbirthNum.Value);
                         }
                     }
                     //周倍数
                     if (ScoreRuleModel.IsTodayWork)
                     {
-                        times.Add((int)ScoreRuleModel.WeekNum.Value);
+                        times.Add(ScoreRuleModel.WeekNum.Value);
                     }
                     //时间倍数
                     if (ScoreRuleModel.TimeFlag == "Y")
@@ -247,7 +247,7 @@ namespace MELMEMEX.SuperMarket.control
                             : currTime.CompareTo(ScoreRuleModel.startTime) >= 0 && currTime.CompareTo(ScoreRuleModel.endTime) <= 0;
                         if (inTimeRange)
                         {
-                            times.Add((int)ScoreRuleModel.TimeNum.Value);
+                            times.Add(ScoreRuleModel.TimeNum.Value);
                         }
                     }
                     //时间段
@@ -262,7 +262,7 @@ namespace MELMEMEX.SuperMarket.control
                             : currDate.CompareTo(ScoreRuleModel.startDate) >= 0 && currDate.CompareTo(ScoreRuleModel.endDate) <= 0;
                         if (inDateRange)
                         {
-                            times.Add((int)ScoreRuleModel.DateNum.Value);
+                            times.Add(ScoreRuleModel.DateNum.Value);
                         }
                     }
 

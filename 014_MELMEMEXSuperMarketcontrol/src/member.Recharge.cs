@@ -22,7 +22,6 @@ using PosPrint;
 using MELMEMEX.Common.Client;
 using CL.BaseModel;
 using TALVITOR.Hardware;
-using MELMEMEX.Common.Utility;
 namespace MELMEMEX.SuperMarket.control
 {
     public partial class member

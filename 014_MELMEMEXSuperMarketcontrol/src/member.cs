@@ -16,9 +16,7 @@ using System.Data.SqlClient;
 using Aspose.Cells;
 using System.Reflection;
 using System.Data;
-using MELMEMEX.Common;
 using DataAccess.Entity;
-using Newtonsoft.Json.Linq;
 using DataAccess;
 
 namespace MELMEMEX.SuperMarket.control
@@ -85,7 +83,7 @@ namespace MELMEMEX.SuperMarket.control
                 {
                     pageData.Items = datas.Data.ToList<MbInfoViewModel>();
                 }
-                return JsonConvert.SerializeObject(AjaxResult.Success((object)pageData, "查询成功"));
+                return JsonConvert.SerializeObject(AjaxResult.Success(pageData, "查询成功"));
             }
             catch (Exception ex)
             {
@@ -101,7 +99,7 @@ namespace MELMEMEX.SuperMarket.control
                 // tAccount must be numeric. A parse failure is caught and reported as a query
                 // failure.
                 var pageData = bll.getList(page, perPage, int.Parse(cashUser.tAccount), cashUser.wareHouseID, mbno, LcMbView);
-                return JsonConvert.SerializeObject(AjaxResult.Success((object)pageData, "查询成功"));
+                return JsonConvert.SerializeObject(AjaxResult.Success(pageData, "查询成功"));
             }
             catch (Exception ex)
             {
@@ -143,7 +141,7 @@ namespace MELMEMEX.SuperMarket.control
                 mbInfoViewModel.CardCurrAmt = mdata.mbCard != null ? mdata.mbCard.CardCurrAmt.Value : 0;
                 mbInfoViewModel.SpPriceFlag = mdata.mbType.SpPriceFlag;
                 mbInfoViewModel.cardCurrScore = mdata.mbCard != null ? mdata.mbCard.CardCurrScore : 0;
-                return JsonConvert.SerializeObject(AjaxResult.Success((object)mbInfoViewModel));
+                return JsonConvert.SerializeObject(AjaxResult.Success(mbInfoViewModel));
             }
             catch (Exception ex)
             {
@@ -157,7 +155,7 @@ namespace MELMEMEX.SuperMarket.control
                 bll = new MbInfoBll();
                 CacheUser cashUser = CacheUser.GetCacheUser();
                 var datamodel = bll.getOneMbInfoByTId(Tid, int.Parse(cashUser.tAccount));
-                return JsonConvert.SerializeObject(AjaxResult.Success((object)datamodel));
+                return JsonConvert.SerializeObject(AjaxResult.Success(datamodel));
             }
             catch (Exception ex)
             {
@@ -208,7 +206,7 @@ namespace MELMEMEX.SuperMarket.control
                 {
                     return JsonConvert.SerializeObject(AjaxResult.Error("当前会员只能在所属门店使用"));
                 }
-                return JsonConvert.SerializeObject(AjaxResult.Success((object)viewModel));
+                return JsonConvert.SerializeObject(AjaxResult.Success(viewModel));
             }
             catch(Exception ex)
             {
@@ -287,7 +285,7 @@ namespace MELMEMEX.SuperMarket.control
                 {
                     return JsonConvert.SerializeObject(AjaxResult.Error("未找到相关记录"));
                 }
-                return JsonConvert.SerializeObject(AjaxResult.Success((object)viewList));
+                return JsonConvert.SerializeObject(AjaxResult.Success(viewList));
             }
             catch (Exception ex)
             {
@@ -459,7 +457,7 @@ namespace MELMEMEX.SuperMarket.control
                         // The cache is refreshed only after the server accepts the change, so a
                         // failed save leaves the cached member untouched.
                         CacheUser.mbInfoModel = mbInfoModel_Old;
-                        return JsonConvert.SerializeObject(AjaxResult.Success((object)mbInfoModel_Old, "保存成功"));
+                        return JsonConvert.SerializeObject(AjaxResult.Success(mbInfoModel_Old, "保存成功"));
                     }
                 }
                 
@@ -535,7 +533,7 @@ namespace MELMEMEX.SuperMarket.control
                         // Reloads the member by mbNo, or by mobile when mbNo is empty, so the
                         // caller gets the stored values back.
                         var s = bll.getOneMbInfo(string.IsNullOrEmpty(mbInfoModel_Old.mbNo) ? mbInfoModel_Old.mbMobile : mbInfoModel_Old.mbNo, int.Parse(cashUser.tAccount));
-                        return JsonConvert.SerializeObject(AjaxResult.Success((object)s, "保存成功"));
+                        return JsonConvert.SerializeObject(AjaxResult.Success(s, "保存成功"));
                     }
                 }
                 if (docResult)
@@ -560,7 +558,7 @@ namespace MELMEMEX.SuperMarket.control
             {
                 bll = new MbInfoBll();
                 var datas = bll.getMbTypeList();
-                return JsonConvert.SerializeObject(AjaxResult.Success((object)datas, "查询会员分类成功"));
+                return JsonConvert.SerializeObject(AjaxResult.Success(datas, "查询会员分类成功"));
             }
             catch(Exception ex)
             {
