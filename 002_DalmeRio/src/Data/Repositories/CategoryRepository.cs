@@ -55,7 +55,7 @@ namespace DalmeRio.Data.Repositories
         {
             // Selects every column, so CatDefine must map the tbl_catdefine columns by name.
             string query = "SELECT * FROM tbl_catdefine WHERE 1=1";
-            return _dbHelper.ExecuteList<CatDefine>(query, (SQLiteParameter[])null);
+            return _dbHelper.ExecuteList<CatDefine>(query);
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace DalmeRio.Data.Repositories
         {
             // 餐饮系统使用tbl_foodscat表，需要转换结构为CatDefine
             string query = "SELECT scatno as catid, scatname as catName, bcatno as pcatid, 2 as level, 1 as isenabled FROM tbl_foodscat WHERE 1=1";
-            return _dbHelper.ExecuteList<CatDefine>(query, (SQLiteParameter[])null);
+            return _dbHelper.ExecuteList<CatDefine>(query);
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace DalmeRio.Data.Repositories
         {
             // 超市系统使用tbl_catdefine表
             string query = "SELECT * FROM tbl_catdefine WHERE catno = @catNo";
-            var categories = _dbHelper.ExecuteList<CatDefine>(query, (object)new { catNo });
+            var categories = _dbHelper.ExecuteList<CatDefine>(query, new { catNo });
             // Only the first match is returned; if catno is duplicated, the other rows are
             // ignored.
             return categories.Count > 0 ? categories[0] : null;
@@ -115,7 +115,7 @@ namespace DalmeRio.Data.Repositories
         {
             // 餐饮系统使用tbl_foodscat表
             string query = "SELECT scatno as catid, scatname as catName, bcatno as pcatid, 2 as level, 1 as isenabled FROM tbl_foodscat WHERE scatno = @catNo";
-            var categories = _dbHelper.ExecuteList<CatDefine>(query, (object)new { catNo });
+            var categories = _dbHelper.ExecuteList<CatDefine>(query, new { catNo });
             return categories.Count > 0 ? categories[0] : null;
         }
 
@@ -148,7 +148,7 @@ namespace DalmeRio.Data.Repositories
             // Remark is stored as an empty string when null, so the column never gets a NULL from
             // this method.
             string query = "INSERT INTO tbl_catdefine (catid, catName, pcatid, Remark, fIndex) VALUES (@catid, @catName, @pcatid, @Remark, @fIndex)";
-            int result = _dbHelper.ExecuteNonQuery(query, (object)new
+            int result = _dbHelper.ExecuteNonQuery(query, new
             {
                 catid = category.catid,
                 catName = category.catName,
@@ -169,7 +169,7 @@ namespace DalmeRio.Data.Repositories
         {
             // 餐饮系统使用tbl_foodscat表，需要进行字段映射
             string query = "INSERT INTO tbl_foodscat (scatno, scatname, bcatno) VALUES (@catid, @catName, @pcatid)";
-            int result = _dbHelper.ExecuteNonQuery(query, (object)new
+            int result = _dbHelper.ExecuteNonQuery(query, new
             {
                 catid = category.catid,
                 catName = category.catName,
@@ -206,7 +206,7 @@ namespace DalmeRio.Data.Repositories
         {
             // Rows are found by catid, so catid itself cannot be changed by this method.
             string query = "UPDATE tbl_catdefine SET catName = @catName, pcatid = @pcatid, Remark = @Remark, fIndex = @fIndex WHERE catid = @catid";
-            int result = _dbHelper.ExecuteNonQuery(query, (object)new
+            int result = _dbHelper.ExecuteNonQuery(query, new
             {
                 catName = category.catName,
                 pcatid = category.pcatid,
@@ -227,7 +227,7 @@ namespace DalmeRio.Data.Repositories
         {
             // 餐饮系统使用tbl_foodscat表，需要进行字段映射
             string query = "UPDATE tbl_foodscat SET scatname = @catName, bcatno = @pcatid WHERE scatno = @catid";
-            int result = _dbHelper.ExecuteNonQuery(query, (object)new
+            int result = _dbHelper.ExecuteNonQuery(query, new
             {
                 catName = category.catName,
                 pcatid = category.pcatid,
@@ -264,7 +264,7 @@ namespace DalmeRio.Data.Repositories
         {
             // The catNo argument is compared with the catid column.
             string query = "DELETE FROM tbl_catdefine WHERE catid = @catId";
-            int result = _dbHelper.ExecuteNonQuery(query, (object)new { catId = catNo });
+            int result = _dbHelper.ExecuteNonQuery(query, new { catId = catNo });
             return result > 0;
         }
 
@@ -277,7 +277,7 @@ namespace DalmeRio.Data.Repositories
         {
             // 餐饮系统使用tbl_foodscat表，需要进行字段映射
             string query = "DELETE FROM tbl_foodscat WHERE scatno = @catId";
-            int result = _dbHelper.ExecuteNonQuery(query, (object)new { catId = catNo });
+            int result = _dbHelper.ExecuteNonQuery(query, new { catId = catNo });
             return result > 0;
         }
 
