@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Issues 13 and 14: the till's devices through its page objects, each device a plain stand-in:
+    // The till's devices through its page objects, each device a plain stand-in:
     // a serial device is this test at the other end of a socat pseudo-terminal pair, a native one a stub library.
     [Collection("Till")]
     public class TillDeviceTests

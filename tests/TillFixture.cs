@@ -19,7 +19,7 @@ namespace Tests
     }
 
     /// <summary>
-    /// One till shared by the job tests of the "Till" collection: the cloud replacement on the port of
+    /// One till shared by the tests of the "Till" collection: the cloud replacement on the port of
     /// ApiHost (tests/App.config) with a fresh store from seed.sql, Form1 run as Program.Main runs it, this POS
     /// bound and user 1001 logged in through the page object "user".
     /// </summary>

@@ -8,7 +8,7 @@ using static Tests.TillFixture;
 
 namespace Tests
 {
-    // Issue 7: binding the POS, login, staff users, hot-selling list, download and upload, through the page object "user".
+    // Binding the POS, login, staff users, hot-selling list, download and upload, through the page object "user".
     [Collection("Till")]
     public class TillLoginTests
     {

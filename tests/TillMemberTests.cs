@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Issue 9: members, recharge, points, sub-cards, activities and coupons, through the page objects "member", "order" and "coupon".
+    // Members, recharge, points, sub-cards, activities and coupons, through the page objects "member", "order" and "coupon".
     [Collection("Till")]
     public class TillMemberTests
     {

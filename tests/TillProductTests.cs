@@ -14,7 +14,7 @@ using static Tests.TillFixture;
 
 namespace Tests
 {
-    // Issue 11: products, categories, prices, promotions and the product import, through the page object "foodinfo".
+    // Products, categories, prices, promotions and the product import, through the page object "foodinfo".
     [Collection("Till")]
     public class TillProductTests
     {

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Issue 8: sale, payment, refund, receipts and sales reports, through the page objects "order" and "paycheckflow"
+    // Sale, payment, refund, receipts and sales reports, through the page objects "order" and "paycheckflow"
     // of the till TillFixture started and logged in; wallet codes go to the pay gateway stand-in (unpaid until a test pays).
     [Collection("Till")]
     public class TillSaleTests : IClassFixture<TillSaleTests.PayGateway>

@@ -15,7 +15,7 @@ using static Tests.TillFixture;
 
 namespace Tests
 {
-    // Issue 10: shifts, POS settings, print settings, customer screen, window, discounts and code table, through the page objects.
+    // Shifts, POS settings, print settings, customer screen, window, discounts and code table, through the page objects.
     [Collection("Till")]
     public class TillSettingsTests
     {

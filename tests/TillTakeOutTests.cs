@@ -17,7 +17,7 @@ using static Tests.TillFixture;
 
 namespace Tests
 {
-    // Issue 12: take-out orders from the back-end (polled, accepted into a sale with its slip, refused, cancelled),
+    // Take-out orders from the back-end (polled, accepted into a sale with its slip, refused, cancelled),
     // Douyin/Meituan group-buy coupons through the page object "takeout", and the SMS a member top-up sends.
     [Collection("Till")]
     public class TillTakeOutTests

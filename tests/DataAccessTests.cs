@@ -8,8 +8,8 @@ using Xunit;
 
 namespace Tests
 {
-    // The till's foundation: DataAccess on a local SQLite file through a 003 model.
-    public class FoundationTests
+    // DataAccess on a local SQLite file through a 003 model.
+    public class DataAccessTests
     {
         [Fact]
         public void DataBase_KeepsUnitsThroughNewTableInsertUpdateDeleteQueryAndPage()

@@ -12,8 +12,8 @@ using Xunit;
 
 namespace Tests
 {
-    // The till's middle parts: a bill template read through its Bll from the local SQLite file, and a receipt built as ESC/POS bytes.
-    public class MiddleTests
+    // A bill template read through its Bll from the local SQLite file, and a receipt built as ESC/POS bytes.
+    public class BillAndReceiptTests
     {
         [Fact]
         public void PosBillTemplate_IsTheBillAndItsRowsInPrintOrder()
