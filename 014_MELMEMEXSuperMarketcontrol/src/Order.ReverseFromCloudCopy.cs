@@ -18,11 +18,6 @@ namespace MELMEMEX.SuperMarket.control
 {
     public partial class Order
     {
-        #region Private Fields
-
-
-        #endregion Private Fields
-
         #region Public Methods
 
         /// <summary>

@@ -17,9 +17,6 @@ namespace MELMEMEX.SuperMarket.control
 {
     public partial class Order
     {
-        #region 前置方法
-        #endregion
-
         #region 收款和微信支付宝支付
         public string saveOrderInfo1(string model1, string ScanCode)
         {

@@ -15,9 +15,6 @@ namespace MELMEMEX.SuperMarket.control
     /// </summary>
     public partial class member
     {
-        #region 成员变量
-        #endregion
-
         /// <summary>
         /// 会员充值退款
         /// </summary>
