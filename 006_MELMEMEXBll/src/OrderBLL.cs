@@ -274,13 +274,11 @@ namespace MELMEMEX.Bll
         }
 
         /// <summary>
-        /// 获取最大销售单号
+        /// 获取最大班次单号
         /// </summary>
         /// <returns></returns>
         public string GetMaxShiftFlowNo()
         {
-            // Despite the summary's wording, the name and return type point to the highest shift
-            // flow number.
             return dal.GetMaxShiftFlowNo();
         }
 

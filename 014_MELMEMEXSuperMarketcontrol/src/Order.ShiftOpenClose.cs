@@ -35,9 +35,8 @@ namespace MELMEMEX.SuperMarket.control
                 int tranNoInt = 0;
                 int newShiftFlowNo = 0;
                 // The codes are used as follows: 0 means a shift is open, 1 means no shift is
-                // open, and 2 means the current shift is already handed over. The inline note does
-                // not match how the branches below use them.
-                int opType = orderbll.IsTranPayOperation(string.IsNullOrEmpty(AccDate) ? now : AccDate);//交班=1  开班 =0
+                // open, and 2 means the current shift is already handed over.
+                int opType = orderbll.IsTranPayOperation(string.IsNullOrEmpty(AccDate) ? now : AccDate);
                 // Capture the entered cash before a shift close zeroes payAmt. This value feeds
                 // RealRmbAmt for pay way A and the printed report.
                 decimal realRmb = modelValue.payAmt;
