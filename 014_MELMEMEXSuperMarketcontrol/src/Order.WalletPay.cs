@@ -337,10 +337,10 @@ namespace MELMEMEX.SuperMarket.control
                     sysinfoBll = new TsSysInfoBll();
                     member uploadMemberInfo = new member();
                     string mbmode = CacheUser.mbTypeModel.AmtFlag;
-                    bool isTotalFlag = mbmode == "H" ? true : false;
+                    bool isHoldMode = mbmode == "H" ? true : false;
                     // In holding mode ("H") the available balance is CanHoldAmt − HaveHoldAmt.
                     // Otherwise it is the card's current amount.
-                    decimal? preAmt = !isTotalFlag ? CacheUser.mbCardModel.CardCurrAmt : (CacheUser.mbInfoModel.CanHoldAmt) - (CacheUser.mbInfoModel.HaveHoldAmt);
+                    decimal? preAmt = !isHoldMode ? CacheUser.mbCardModel.CardCurrAmt : (CacheUser.mbInfoModel.CanHoldAmt) - (CacheUser.mbInfoModel.HaveHoldAmt);
                     string privateKey = sysinfoBll.GetSysinfoByPName("icCardPrivateKey");//密钥
                     //收款 会员卡模式
                     var dealMode = "";
@@ -372,7 +372,7 @@ namespace MELMEMEX.SuperMarket.control
                     }
                     // The member transaction is written before the order. A failure here returns
                     // without saving the order.
-                    Raccountret = uploadMemberInfo.saveMbTranFlow(isTotalFlag, payinfo, disc, flowno, payinfos, tranflowinfos);
+                    Raccountret = uploadMemberInfo.saveMbTranFlow(isHoldMode, payinfo, disc, flowno, payinfos, tranflowinfos);
                     if (!Raccountret)
                     {
                         if (dealMode == "2" && (isEnableMagCard == "N" && CacheUser.mbInfoModel.MbExt.ToUpper() != "WX")) //API模式
