@@ -241,15 +241,7 @@ namespace MELMEMEX.SuperMarket.control
                                         // On a refused refund the cancelled coupons are restored
                                         // through the same call with false. A failure to restore
                                         // is only logged.
-                                        if (!string.IsNullOrEmpty(returnCouponNos))
-                                        {
-                                            var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
-                                            if (!isreturncoupon2)
-                                            {
-                                                //取消失败！
-                                                LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                            }
-                                        }
+                                        restoreReturnedCoupons(tblCouponInfoBll, returnCouponNos, flowno);
                                         LogHelper.WriteLog("退款失败," + paydata.Data.ResultVal.Message + ",时间：" + DateTime.Now.ToString());
                                         // Payment lines refunded earlier in this loop are not
                                         // undone when a later one fails, and nothing is saved.
@@ -258,15 +250,7 @@ namespace MELMEMEX.SuperMarket.control
                                 }
                                 else
                                 {
-                                    if (!string.IsNullOrEmpty(returnCouponNos))
-                                    {
-                                        var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
-                                        if (!isreturncoupon2)
-                                        {
-                                            //取消失败！
-                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                        }
-                                    }
+                                    restoreReturnedCoupons(tblCouponInfoBll, returnCouponNos, flowno);
                                     LogHelper.WriteLog("退款失败," + paydata.Message + ",时间：" + DateTime.Now.ToString());
                                     return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error("退款失败," + paydata.Message));
                                 }
@@ -285,14 +269,7 @@ namespace MELMEMEX.SuperMarket.control
                                 var dyData = takeOutBll.DyGeneralClass("cancel", param, "", "", "", "", groupuuid, orderuuid);
                                 if (dyData.IsDefaultBizSuccess == "false")
                                 {
-                                    if (!string.IsNullOrEmpty(returnCouponNos))
-                                    {
-                                        var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
-                                        if (!isreturncoupon2)
-                                        {
-                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                        }
-                                    }
+                                    restoreReturnedCoupons(tblCouponInfoBll, returnCouponNos, flowno);
                                     LogHelper.WriteLog("抖音券退款失败," + dyData.Message + ",时间：" + DateTime.Now.ToString());
                                     return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error("抖音券退款失败," + dyData.Message));
                                 }
@@ -323,14 +300,7 @@ namespace MELMEMEX.SuperMarket.control
                                 }
                                 if (!mtstatus)
                                 {
-                                    if (!string.IsNullOrEmpty(returnCouponNos))
-                                    {
-                                        var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
-                                        if (!isreturncoupon2)
-                                        {
-                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                        }
-                                    }
+                                    restoreReturnedCoupons(tblCouponInfoBll, returnCouponNos, flowno);
                                     LogHelper.WriteLog("美团券退款失败," + message + ",时间：" + DateTime.Now.ToString());
                                     return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error("美团券退款失败," + message));
                                 }
@@ -366,14 +336,7 @@ namespace MELMEMEX.SuperMarket.control
                                 }
                                 else
                                 {
-                                    if (!string.IsNullOrEmpty(returnCouponNos))
-                                    {
-                                        var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
-                                        if (!isreturncoupon2)
-                                        {
-                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                        }
-                                    }
+                                    restoreReturnedCoupons(tblCouponInfoBll, returnCouponNos, flowno);
                                     LogHelper.WriteLog("反结账失败,获取会员消费明细失败,时间：" + DateTime.Now.ToString());
                                     return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error("获取会员消费明细失败，请稍后再试"));
                                 }
@@ -386,14 +349,7 @@ namespace MELMEMEX.SuperMarket.control
                                 var getmbinfodata = mbinfobll.getOneMbInfo(tcMbCardFlowModel.cardId);//调用接口的
                                 if (!getmbinfodata.IsSucceed)
                                 {
-                                    if (!string.IsNullOrEmpty(returnCouponNos))
-                                    {
-                                        var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
-                                        if (!isreturncoupon2)
-                                        {
-                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                        }
-                                    }
+                                    restoreReturnedCoupons(tblCouponInfoBll, returnCouponNos, flowno);
                                     LogHelper.WriteLog("反结账失败,获取会员信息失败,时间：" + DateTime.Now.ToString());
                                     return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error("获取会员信息失败"));
                                 }
@@ -445,14 +401,7 @@ namespace MELMEMEX.SuperMarket.control
                                     if (tcICCardPayResult.BizCode == 0)
                                     {
                                         //退款失败
-                                        if (!string.IsNullOrEmpty(returnCouponNos))
-                                        {
-                                            var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
-                                            if (!isreturncoupon2)
-                                            {
-                                                LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                            }
-                                        }
+                                        restoreReturnedCoupons(tblCouponInfoBll, returnCouponNos, flowno);
                                         LogHelper.WriteLog("退款失败," + tcICCardPayResult.Message + ",时间：" + DateTime.Now.ToString());
                                         return Newtonsoft.Json.JsonConvert.SerializeObject(AjaxResult.Error(tcICCardPayResult.Message));
                                     }
@@ -511,14 +460,7 @@ namespace MELMEMEX.SuperMarket.control
                                         if (!updatedata.IsSucceed)
                                         {
                                             //取消失败！
-                                            if (!string.IsNullOrEmpty(returnCouponNos))
-                                            {
-                                                var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
-                                                if (!isreturncoupon2)
-                                                {
-                                                    LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                                }
-                                            }
+                                            restoreReturnedCoupons(tblCouponInfoBll, returnCouponNos, flowno);
                                             LogHelper.WriteLog("记录会员退款成功，" + returnAmts.ToString() + ",时间：" + DateTime.Now.ToString());
                                             //退款失败，将退卡金额退回
                                             if (is_used == "2" && isSameNumMode == "N" && mbInfo.MbExt.ToUpper() != "WX")
@@ -594,14 +536,7 @@ namespace MELMEMEX.SuperMarket.control
                                     addTcLog, CacheUser.Token);
                                     if (!updatedata.IsSucceed)
                                     {
-                                        if (!string.IsNullOrEmpty(returnCouponNos))
-                                        {
-                                            var isreturncoupon2 = tblCouponInfoBll.CouponsCancel(CacheUser.Token, returnCouponNos, flowno, false, 1);
-                                            if (!isreturncoupon2)
-                                            {
-                                                LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                            }
-                                        }
+                                        restoreReturnedCoupons(tblCouponInfoBll, returnCouponNos, flowno);
                                         LogHelper.WriteLog("记录挂账会员" + tcMbIcModel.mbno + "退款成功，" + returnAmts.ToString() + ",时间：" + DateTime.Now.ToString());
                                         //退款失败 将退卡金额加回
                                         if (is_used == "2" && isSameNumMode == "N" && mbInfo.MbExt.ToUpper() != "WX")

@@ -228,14 +228,7 @@ namespace MELMEMEX.SuperMarket.control
                                 {
                                     CacheUser.OutTradeNo = rs.Data.ResultVal.OutTradeNo;
 
-                                    if (!string.IsNullOrEmpty(coupons))
-                                    {
-                                        var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
-                                        if (!result)
-                                        {
-                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                        }
-                                    }
+                                    restoreReturnedCoupons(cbll, coupons, flowno);
 
                                     LogHelper.WriteLog("退款失败," + rs.Data.ResultVal.Message + ",时间：" + DateTime.Now.ToString());
                                     return JsonConvert.SerializeObject(AjaxResult.Error("退款失败," + rs.Data.ResultVal.Message));
@@ -243,14 +236,7 @@ namespace MELMEMEX.SuperMarket.control
                             }
                             else
                             {//反结账（总退）异常退录
-                                if (!string.IsNullOrEmpty(coupons))
-                                {
-                                    var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
-                                    if (!result)
-                                    {
-                                        LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                    }
-                                }
+                                restoreReturnedCoupons(cbll, coupons, flowno);
 
                                 LogHelper.WriteLog("退款失败," + rs.Message + ",时间：" + DateTime.Now.ToString());
                                 return JsonConvert.SerializeObject(AjaxResult.Error("退款失败," + rs.Message));
@@ -269,14 +255,7 @@ namespace MELMEMEX.SuperMarket.control
                             var Retdy = takebll.DyGeneralClass("cancel", security, "", "", "", "", cpcode, number);
                             if (Retdy.IsDefaultBizSuccess == "false")
                             {
-                                if (!string.IsNullOrEmpty(coupons))
-                                {
-                                    var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
-                                    if (!result)
-                                    {
-                                        LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                    }
-                                }
+                                restoreReturnedCoupons(cbll, coupons, flowno);
                                 LogHelper.WriteLog("抖音券退款失败," + Retdy.Message + ",时间：" + DateTime.Now.ToString());
                                 return JsonConvert.SerializeObject(AjaxResult.Error("抖音券退款失败," + Retdy.Message));
                             }
@@ -308,14 +287,7 @@ namespace MELMEMEX.SuperMarket.control
                             }
                             if (!CoustatusF)
                             {
-                                if (!string.IsNullOrEmpty(coupons))
-                                {
-                                    var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
-                                    if (!result)
-                                    {
-                                        LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                    }
-                                }
+                                restoreReturnedCoupons(cbll, coupons, flowno);
                                 LogHelper.WriteLog("美团券退款失败," + Recoumesmsg + ",时间：" + DateTime.Now.ToString());
                                 return JsonConvert.SerializeObject(AjaxResult.Error("美团券退款失败," + Recoumesmsg));
                             }
@@ -353,14 +325,7 @@ namespace MELMEMEX.SuperMarket.control
                             }
                             else
                             {
-                                if (!string.IsNullOrEmpty(coupons))
-                                {
-                                    var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
-                                    if (!result)
-                                    {
-                                        LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                    }
-                                }
+                                restoreReturnedCoupons(cbll, coupons, flowno);
                                 LogHelper.WriteLog("反结账失败,获取会员消费明细失败,时间：" + DateTime.Now.ToString());
                                 return JsonConvert.SerializeObject(AjaxResult.Error("获取会员消费明细失败，请稍后再试"));
                             }
@@ -370,14 +335,7 @@ namespace MELMEMEX.SuperMarket.control
                             var mbInfoBack = mbinfobll.getOneMbInfo(cardModel.cardId);
                             if (!mbInfoBack.IsSucceed)
                             {
-                                if (!string.IsNullOrEmpty(coupons))
-                                {
-                                    var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
-                                    if (!result)
-                                    {
-                                        LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                    }
-                                }
+                                restoreReturnedCoupons(cbll, coupons, flowno);
                                 LogHelper.WriteLog("反结账失败,获取会员信息失败,时间：" + DateTime.Now.ToString());
                                 return JsonConvert.SerializeObject(AjaxResult.Error("获取会员信息失败"));
                             }
@@ -424,14 +382,7 @@ namespace MELMEMEX.SuperMarket.control
                                 Rslt<decimal> rs = IcCardHelper.AddCardAmt(icCardPrivateKey, mbCardModel.CardID, returnAmt, cardAmt.Value);
                                 if (rs.BizCode == 0)
                                 {
-                                    if (!string.IsNullOrEmpty(coupons))
-                                    {
-                                        var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
-                                        if (!result)
-                                        {
-                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                        }
-                                    }
+                                    restoreReturnedCoupons(cbll, coupons, flowno);
                                     LogHelper.WriteLog("退款失败," + rs.Message + ",时间：" + DateTime.Now.ToString());
                                     return JsonConvert.SerializeObject(AjaxResult.Error(rs.Message));
                                 }
@@ -490,14 +441,7 @@ namespace MELMEMEX.SuperMarket.control
                                         var rs2 = mbinfobll.UpdateMoinfoPrice(mbCardModel, cardFlowModel, mbInfoLog, CacheUser.Token);
                                         if (!rs2.IsSucceed)
                                         {
-                                            if (!string.IsNullOrEmpty(coupons))
-                                            {
-                                                var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
-                                                if (!result)
-                                                {
-                                                    LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                                }
-                                            }
+                                            restoreReturnedCoupons(cbll, coupons, flowno);
                                             LogHelper.WriteLog("记录会员退款成功，" + returnAmt.ToString() + ",时间：" + DateTime.Now.ToString());
                                             if (iccardUsing == "2" && icCardAsMagCard == "N" && mbInfoModel.MbExt.ToUpper() != "WX")
                                             {
@@ -559,14 +503,7 @@ namespace MELMEMEX.SuperMarket.control
                                 var rs2 = mbinfobll.SaveMbCardFlow(false, mbCardModel, cardFlows, mbInfoModel, new PosmbHoldRecFlowModel(), mbInfoLog, CacheUser.Token);
                                 if (!rs2.IsSucceed)
                                 {
-                                    if (!string.IsNullOrEmpty(coupons))
-                                    {
-                                        var result = cbll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1);
-                                        if (!result)
-                                        {
-                                            LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
-                                        }
-                                    }
+                                    restoreReturnedCoupons(cbll, coupons, flowno);
                                     LogHelper.WriteLog("记录挂账会员" + mbCardModel.mbno + "退款成功，" + returnAmt.ToString() + ",时间：" + DateTime.Now.ToString());
                                     if (iccardUsing == "2" && icCardAsMagCard == "N" && mbInfoModel.MbExt.ToUpper() != "WX")
                                     {
@@ -674,6 +611,17 @@ namespace MELMEMEX.SuperMarket.control
             }
             LogHelper.WriteLog("反结账失败,请稍后再试,时间：" + DateTime.Now.ToString());
             return JsonConvert.SerializeObject(AjaxResult.Error("反结账失败,请稍后再试"));
+        }
+
+        /// <summary>
+        /// 退款失败时，把已核销退回的优惠券恢复
+        /// </summary>
+        private static void restoreReturnedCoupons(TblCouponInfoBll couponBll, string coupons, string flowno)
+        {
+            if (!string.IsNullOrEmpty(coupons) && !couponBll.CouponsCancel(CacheUser.Token, coupons, flowno, false, 1))
+            {
+                LogHelper.WriteLog("退款失败,退回的优惠券核销返回失败");
+            }
         }
         #endregion Public Methods
     }
