@@ -1,7 +1,7 @@
 // Stands in for BarcodeLib's Barcode (not served by NuGet): only the members 012 PosPrint calls;
 // ZXing.Net encodes and draws the bars, and the label text below them when IncludeLabel.
 // 012 TagPrintSetting sends 13-digit codes (weighed goods, store codes) as EAN13 and 12-digit UPC-A
-// codes as UCC12; 13 digits are drawn as EAN-13 under either.
+// codes as UCC12.
 using System;
 using System.Drawing;
 using ZXing;
@@ -32,7 +32,7 @@ namespace BarcodeLib
         {
             BarcodeWriter writer = new BarcodeWriter
             {
-                Format = type == TYPE.CODE128 ? BarcodeFormat.CODE_128 : type == TYPE.LOGMARS ? BarcodeFormat.CODE_39 : type == TYPE.EAN13 || data.Length == 13 ? BarcodeFormat.EAN_13 : BarcodeFormat.UPC_A,
+                Format = type == TYPE.CODE128 ? BarcodeFormat.CODE_128 : type == TYPE.LOGMARS ? BarcodeFormat.CODE_39 : type == TYPE.EAN13 ? BarcodeFormat.EAN_13 : BarcodeFormat.UPC_A,
                 Options = new EncodingOptions { Width = Width, Height = Height, PureBarcode = !IncludeLabel },
                 Renderer = new BitmapRenderer { Background = BackColor, Foreground = ForeColor, TextFont = LabelFont }
             };

@@ -629,8 +629,8 @@ namespace TALVITOR.CommonTool.Http
                 }
                 if (proxy != null)
                     reqProperties.Proxy = proxy;
-                // Everything the callback needs travels in this state object, and the method keeps
-                // no other reference to the request.
+                // Everything the callback needs travels in this state object; the timeout wait
+                // holds the request only to abort it.
                 var asyncResult = reqProperties.BeginGetResponse(BeginGetResponseStringCallback, new AsyncContext()
                 {
                     Request = reqProperties,
