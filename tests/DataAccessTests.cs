@@ -33,6 +33,11 @@ namespace Tests
             Assert.Equal(2, page.TotalItems);
             Assert.Equal(2, page.TotalPages);
             Assert.Equal(2, page.Items.Single().TId);
+
+            db.BeginTransaction();
+            Assert.Equal(1, db.Execute("update tbl_unit set unitname = @n where TId = 1", new { n = "包" }));
+            db.Rollback();
+            Assert.Equal("个", db.Query<UnitModel>("select * from tbl_unit where TId = 1").Single().unitname);
         }
     }
 }

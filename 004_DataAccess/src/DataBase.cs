@@ -970,9 +970,8 @@ namespace DataAccess
         /// <returns></returns>
         public int Execute(string sql, object param = null)
         {
-            // The provider follows IsSqLiteConnection.
-            var connstr = this.ConnectionString;
-            using (var conn = this.IsSqLiteConnection ? (IDbConnection)new SQLiteConnection(connstr) : new SqlConnection(connstr))
+            // The provider follows IsSqLiteConnection, and a running transaction's connection is used.
+            using (IDbConnection conn = this.Connection)
             {
                 return conn.Execute(sql, param: param);
             }
