@@ -30,12 +30,12 @@ namespace MELMEMEX.Common.Client.Pay
             var rslt = MasterSvrClient.GetSaaSPayConfigDomainName(string.Format(routeHandlerHttp, routeHandlerWeb), tAccount.ToString());
             string tempPayHost = defaultPayHost;
             // If the lookup is not successful, the default host is used and RouteHost keeps its
-            // previous value.
+            // previous value. A successful lookup with an empty domain also keeps the default host.
             if (rslt.IsDefaultBizSuccess)
             {
                 rslt.Data = rslt.Data.NotNullOrEmpty().TrimStart("http://", System.StringComparison.CurrentCultureIgnoreCase).TrimStart("https://", System.StringComparison.CurrentCultureIgnoreCase);
                 RouteHost = rslt.Data;
-                if (tempPayHost != rslt.Data) {
+                if (tempPayHost != rslt.Data && rslt.Data != "") {
                     tempPayHost = rslt.Data;
                 }
             }
