@@ -80,6 +80,10 @@ namespace Tests
 
             Assert.StartsWith("<ClientCommand>", xml);
             Assert.Contains("<RC_CMD>WxOrderNotify</RC_CMD>", xml);
+
+            xml = MELMEMEX.Common.Client.PosServer.Builder.PosServerCommandBuilder.BuildDeskSaleListCommand("POS", 7, "001", "A1", "13800000000");
+            Assert.Contains("<PosNo>01</PosNo>", xml);
+            Assert.Contains("<CashierID>0000</CashierID>", xml);
         }
 
         static TblPosBill Row(string itemno, string area, string fontStyle, string deep, string valueStyle, int width)

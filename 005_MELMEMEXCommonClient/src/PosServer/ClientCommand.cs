@@ -582,6 +582,18 @@ namespace MELMEMEX.Common.Client.PosServer
             AppendIfNotNull(clientCommandStrBuilder, "wx_WaiMaiRemark", WxWaiMaiRemark);
             AppendIfNotNull(clientCommandStrBuilder, "wx_RoundOptionExt", WxRoundOptionExt);
             AppendIfNotNull(clientCommandStrBuilder, "DeskNo", DeskNo);
+            AppendIfNotNull(clientCommandStrBuilder, "OrderPackStyle", OrderPackStyle);
+            AppendIfNotNull(clientCommandStrBuilder, "PosNo", PosNo);
+            AppendIfNotNull(clientCommandStrBuilder, "CashierID", CashierID);
+            AppendIfNotNull(clientCommandStrBuilder, "WaiterMan", WaiterMan);
+            AppendIfNotNull(clientCommandStrBuilder, "CustCount", CustCount);
+            AppendIfNotNull(clientCommandStrBuilder, "OrdRemarkDef", OrdRemarkDef);
+            AppendIfNotNull(clientCommandStrBuilder, "OrdRemarkManual", OrdRemarkManual);
+            AppendIfNotNull(clientCommandStrBuilder, "wxCustName", WxCustName);
+            AppendIfNotNull(clientCommandStrBuilder, "wxCustAddr", WxCustAddr);
+            AppendIfNotNull(clientCommandStrBuilder, "wxCustRemark", WxCustRemark);
+            AppendIfNotNull(clientCommandStrBuilder, "wxBookPersons", WxBookPersons);
+            AppendIfNotNull(clientCommandStrBuilder, "wxBookTime", WxBookTime);
             AppendIfNotNull(clientCommandStrBuilder, "ClientSign", ClientSign);
             AppendIfNotNull(clientCommandStrBuilder, "CommandMode", CommandMode);
             AppendIfNotNull(clientCommandStrBuilder, "DevSerial", DevSerial);
