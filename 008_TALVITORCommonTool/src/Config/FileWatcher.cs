@@ -78,17 +78,16 @@ namespace TALVITOR.CommonTool.Config
                 if (writeTime.ToString() != lastRead.ToString())
                 {
                     lastRead = writeTime;
-                    // Delay gives the writer time to release the file; ReadFile runs on a timer
-                    // thread.
+                    // Delay gives the writer time to release the file; ReadFile and then
+                    // whenChanged run on a timer thread, so handlers see the new data.
                     Timer t = new Timer(1000) { AutoReset = false };
                     t.Elapsed += delegate (object timerElapsedSender, ElapsedEventArgs timerElapsedArgs)
                     {
                         ReadFile();
+                        whenChanged?.Invoke();
                     };
                     t.Start();
                 }
-                // Invoked before the delayed ReadFile, so handlers still see old data.
-                whenChanged?.Invoke();
             }
         }
     }
