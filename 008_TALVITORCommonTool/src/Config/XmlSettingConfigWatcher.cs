@@ -92,18 +92,16 @@ namespace TALVITOR.CommonTool.Config
                 if (writeTime.ToString() != lastRead.ToString())
                 {
                     lastRead = writeTime;
-                    // The 1 s delay lets the writer finish before rereading; the callback runs on
-                    // a thread-pool thread.
+                    // The 1 s delay lets the writer finish before rereading; the reload and then
+                    // whenChanged run on a thread-pool thread, so settings read inside it are new.
                     Timer t = new Timer(1000) { AutoReset = false };
                     t.Elapsed += delegate (object timerElapsedSender, ElapsedEventArgs timerElapsedArgs)
                     {
                         dictConfig = ReadConfigFile();
+                        whenChanged?.Invoke();
                     };
                     t.Start();
                 }
-                // whenChanged fires immediately, before the delayed reload, so reading settings
-                // inside it returns the old values.
-                whenChanged?.Invoke();
             }
         }
 
