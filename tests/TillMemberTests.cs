@@ -135,6 +135,9 @@ namespace Tests
             Assert.Equal("转帐成功", (string)Call("member.mbMerge(\"" + from + "\", \"" + to + "\", \"30\", \"Henry\", \"Ivy\")")["Message"]);
             Assert.Equal(50m, (decimal)Member("C1004")["CardCurrAmt"]);
             Assert.Equal(30m, (decimal)Member("C1005")["CardCurrAmt"]);
+
+            Assert.Contains("会员不存在或不可用", till.Call("member.mbMerge(\"" + from + "\", \"NOBODY9\", \"20\", \"Henry\", \"Nobody\")"));
+            Assert.Equal(50m, (decimal)Member("C1004")["CardCurrAmt"]);
         }
 
         [Fact]

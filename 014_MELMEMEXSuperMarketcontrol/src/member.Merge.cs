@@ -120,11 +120,23 @@ namespace MELMEMEX.SuperMarket.control
                     return JsonConvert.SerializeObject(AjaxResult.Error("调用会员接口失败"));
                 }
 
+                //会员B未入账时，以反向流水退回会员A已扣的金额
+                PosMbCardModel cardinfoA = cardinfo;
+                PosMbInfoLogModel mbinfologA = mbinfolog;
+                Func<string, string> backToA = message =>
+                {
+                    cardflow2.addAmt = cardflow2.realAmt = price;
+                    cardflow2.LastCardAmt = cardflow2.remainAmt = cardinfoA.CardCurrAmt.Value;
+                    cardflow2.remark = mbinfologA.mbRemark = "转给" + mbBname + "（卡号:" + mbNoB + "）失败，退回余额（" + price.ToString() + "元）";
+                    bll.SaveMbCardFlow(false, cardinfoA, cardflow, mbinfo, mbholdrecflow, mbinfologA, CacheUser.Token);
+                    return JsonConvert.SerializeObject(AjaxResult.Error(message));
+                };
+
                 //再对会员B操作
                 ApiResultModel<string> resultB = bll.getOneMbInfo(mbNoB);
                 if (resultB.IsSucceed != true)
                 {
-                    return JsonConvert.SerializeObject(AjaxResult.Error(resultB.entity));
+                    return backToA(resultB.entity);
                 }
                 else
                 {
@@ -156,7 +168,7 @@ namespace MELMEMEX.SuperMarket.control
                     string icCardUsing = sysinfoBll.GetSysinfoByPName("icCard_using");
                     if (icCardUsing == "2")//表示此门店为IC卡会员储值卡 
                     {
-                        return JsonConvert.SerializeObject(AjaxResult.Error("IC卡不能做转账！"));
+                        return backToA("IC卡不能做转账！");
                     }
                     else
                     {
@@ -216,7 +228,7 @@ namespace MELMEMEX.SuperMarket.control
                         }
                         else
                         {//上传失败
-                            return JsonConvert.SerializeObject(AjaxResult.Error("转帐失败"));
+                            return backToA("转帐失败");
                         }
                     }
                 }
