@@ -155,6 +155,7 @@ namespace MELMEMEX.SuperMarket.control
                 }
 
                 bool saved = false;
+                decimal leftAmount = refundAmount;
                 foreach (var item in payList)
                 {
                     if (item.sellWay != "D")
@@ -178,14 +179,15 @@ namespace MELMEMEX.SuperMarket.control
                         item.RtnFlowNo = rtnFlowNo;
                         item.operDate = saleDate;
                         item.AccDate = accdate;
-                        // Every cloned row gets payAmt equal to the whole refund amount, whatever
-                        // it originally paid. Each remote refund below also sends that whole
-                        // amount.
-                        item.payAmt = refundAmount;
+                        // Each cloned row returns what is left of the refund, but no more than it
+                        // originally paid. Example: rows of 30 and 20 with a refund of 40 return
+                        // 30 and 10. Each refund below sends the row's own amount.
+                        item.payAmt = Math.Min(item.payAmt, leftAmount);
+                        leftAmount -= item.payAmt;
                         item.tranType = "P";
 
                         //找出流水里面的交易支付主表先退款
-                        if (item.payWay != "0" && item.sellWay == "A")
+                        if (item.payWay != "0" && item.sellWay == "A" && item.payAmt > 0)
                         {
                             var payment = orderbll.GetPaymentByPayno(item.payWay);
 
@@ -194,7 +196,7 @@ namespace MELMEMEX.SuperMarket.control
                             {
                                 string outTradeNo = PayClientUtils.GenOutTradeNo();
                                 CacheUser.ClientTradeNo = outTradeNo;
-                                decimal payAmount = refundAmount;
+                                decimal payAmount = item.payAmt;
                                 int thirdPayWay = Common.getTsScInfoPValueByPName(int.Parse(cacheUser.tAccount), cacheUser.wareHouseID, "SysThirdPayWay");
                                 bool isWx = payment.Equals("WxBarcode");
                                 // isWx is true only for WxBarcode. AliBarcode and YsfBarcode both
@@ -240,7 +242,7 @@ namespace MELMEMEX.SuperMarket.control
                                     return JsonConvert.SerializeObject(AjaxResult.Error("获取会员消费明细失败，请稍后再试"));
                                 }
 
-                                decimal backAmount = refundAmount;
+                                decimal backAmount = item.payAmt;
                                 ApiResultModel<string> mbResult = mbinfoBll.getOneMbInfo(cardFlow.cardId);
                                 if (!mbResult.IsSucceed)
                                 {
