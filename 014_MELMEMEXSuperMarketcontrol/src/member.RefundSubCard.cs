@@ -467,11 +467,11 @@ namespace MELMEMEX.SuperMarket.control
                         item.isInRoom = "Y";
                         item.ShiftFlowNo = shiftFlowno;
                         orderitems.Add(item);
-                        // saved reflects only the last row written. An earlier failed save is
-                        // overwritten by a later success.
+                        // saved holds only while every row is written: once a save fails it stays
+                        // false, and a later row's success does not set it back.
                         if (orderbll.SavePosTranPayInfo(item) > 0)
                         {
-                            saved = true;
+                            saved = orderitems.Count == 1 || saved;
                         }
                         else
                         {
