@@ -350,6 +350,9 @@ namespace MELMEMEX.SuperMarket.control
 
 
            bool isSale = true;
+            bool icDebited = false;
+            decimal? allcardAmt = null;
+            string icCardPrivateKey = "";
             //储值消费处理
             PosTranPayModel coin = tranpayList.Where(t => t.payWay == "D" || t.payWay == "E").FirstOrDefault();
             if (coin != null)
@@ -361,9 +364,9 @@ namespace MELMEMEX.SuperMarket.control
                 var amtFlag = CacheUser.mbTypeModel.AmtFlag;
                 // For hold-type members ("H"), the balance is the remaining hold limit, CanHoldAmt
                 // - HaveHoldAmt. For other types it is the current card balance.
-                var allcardAmt = isHold ? CacheUser.mbInfoModel.CanHoldAmt - CacheUser.mbInfoModel.HaveHoldAmt : CacheUser.mbCardModel.CardCurrAmt;
+                allcardAmt = isHold ? CacheUser.mbInfoModel.CanHoldAmt - CacheUser.mbInfoModel.HaveHoldAmt : CacheUser.mbCardModel.CardCurrAmt;
            
-                var icCardPrivateKey = sysinfoBll.GetSysinfoByPName("icCardPrivateKey");
+                icCardPrivateKey = sysinfoBll.GetSysinfoByPName("icCardPrivateKey");
                 var sysProperty ="";
                 if (amtFlag.ToUpper() == "Y")
                 {
@@ -381,7 +384,6 @@ namespace MELMEMEX.SuperMarket.control
                 var SPC_IcCardAsMagcard= sysinfoBll.GetSysinfoByPName("SPC_IcCardAsMagcard");
                 // With setting "2" the IC card itself is debited first, except for WX members or
                 // cards treated as magnetic cards. A BizCode of 0 aborts the checkout.
-                bool icDebited = false;
                 if (sysProperty == "2" && SPC_IcCardAsMagcard == "N" && CacheUser.mbInfoModel.MbExt.ToUpper() != "WX")
                 {
                     //会员储值先扣余额
@@ -477,8 +479,16 @@ namespace MELMEMEX.SuperMarket.control
                 LogHelper.WriteLog("payinfo:" + JsonConvert.SerializeObject(tranpayList) + ",traninfo:" + JsonConvert.SerializeObject(tranflowList) + ",时间：" + DateTime.Now.ToString());
 
                 // Member and coupon changes have already been made at this point. Only a
-                // successful save moves the serial number forward.
-                bool isSuccess = orderbll.SaveOrder(tranflowList, tranpayList, true, true);
+                // successful save moves the serial number forward; a failed one undoes the charge below.
+                bool isSuccess = false;
+                try
+                {
+                    isSuccess = orderbll.SaveOrder(tranflowList, tranpayList, true, true);
+                }
+                catch (Exception saveEx)
+                {
+                    LogHelper.WriteLog("保存订单失败,", saveEx);
+                }
                 if (isSuccess)
                 {
                     //积分扣减
@@ -580,7 +590,16 @@ namespace MELMEMEX.SuperMarket.control
                 }
             }
 
-
+            // Reached only when the checkout failed: a stored-value charge that was made (the order
+            // save failed) is booked back and written back to the card.
+            if (coin != null && isSale)
+            {
+                reverseMbSale(CacheUser.mbTypeModel.AmtFlag == "H", coin.payAmt, flowno, date);
+                if (icDebited)
+                {
+                    IcCardHelper.AddCardAmt(icCardPrivateKey, CacheUser.mbCardModel.CardID, coin.payAmt, allcardAmt.Value - coin.payAmt);
+                }
+            }
             return JsonConvert.SerializeObject(AjaxResult.Error("结算失败"));
 
         }

@@ -608,7 +608,15 @@ namespace MELMEMEX.SuperMarket.control
                             // were cached before this sale.
                             item.Remark = MELMEMEX.Common.Utility.CacheUser.mbInfoModel.mbNo + "|" + MELMEMEX.Common.Utility.CacheUser.mbInfoModel.mbName + "L" + MELMEMEX.Common.Utility.CacheUser.mbCardModel.CardCurrAmt + "|" + MELMEMEX.Common.Utility.CacheUser.mbCardModel.CardCurrScore;
                         }
-                        issuc = orderbll.SaveOrder(modellist1, modellist2, true, true);
+                        try
+                        {
+                            issuc = orderbll.SaveOrder(modellist1, modellist2, true, true);
+                        }
+                        catch (Exception saveEx)
+                        {
+                            issuc = false;
+                            MELMEMEX.Common.Utility.LogHelper.WriteLog("会员扣款成功，保存订单失败,", saveEx);
+                        }
 
                         if (isCreditPay & issuc)
                         {
@@ -638,8 +646,10 @@ namespace MELMEMEX.SuperMarket.control
                         }
                         else
                         {
-                            // If saving fails, the same amount is written back to the card,
-                            // starting from the already reduced balance.
+                            // If saving fails, the member deduction is booked back, and the same
+                            // amount is written back to the card, starting from the already
+                            // reduced balance.
+                            reverseMbSale(ihold, DisAmt, FlowNo, accdate);
                             if (icMode == "2" && icAsMag == "N" && MELMEMEX.Common.Utility.CacheUser.mbInfoModel.MbExt.ToUpper() != "WX")
                             {
                                 var v = IcCardHelper.AddCardAmt(icPrivateKey, MELMEMEX.Common.Utility.CacheUser.mbCardModel.CardID, DisAmt, currmbAmt.Value - DisAmt);
@@ -751,6 +761,73 @@ namespace MELMEMEX.SuperMarket.control
             {
                 // The scanned code is cleared on every exit, including errors and exceptions.
                 MELMEMEX.Common.Utility.CacheUser.BarCode = "";
+            }
+        }
+
+        /// <summary>
+        /// 会员扣款已记录而订单保存失败时，冲回该笔扣款（储值或挂账）及其积分
+        /// </summary>
+        private static void reverseMbSale(bool isHold, decimal price, string flowno, string accDate)
+        {
+            var cache = MELMEMEX.Common.Utility.CacheUser.GetCacheUser();
+            var mbInfo = MELMEMEX.Common.Utility.CacheUser.mbInfoModel;
+            var mbCard = MELMEMEX.Common.Utility.CacheUser.mbCardModel;
+            var mbBll = new MELMEMEX.Bll.MbInfoBll();
+            // The points the sale earned are on its member flow; they are taken off again.
+            var saleFlow = mbBll.getMbCardFlowByFlownoAndMbNo(mbInfo.mbNo, flowno, MELMEMEX.Common.Utility.CacheUser.Token);
+            decimal addScore = saleFlow.IsSucceed && saleFlow.StatusCode == 200 ? saleFlow.entity.AddScore ?? 0 : 0;
+            var flow = new MELMEMEX.Model.PosmbCardFlowModel()
+            {
+                TId = 0,
+                TAccount = int.Parse(cache.tAccount),
+                WarehouseID = cache.wareHouseID,
+                cardId = isHold ? mbInfo.mbCardNo : mbCard.CardID,
+                MbNo = mbInfo.mbNo,
+                operDate = DateTime.Now,
+                AddType = isHold ? "X" : "S",
+                addAmt = isHold ? -price : price,
+                realAmt = isHold ? -price : price,
+                remainAmt = isHold ? 0 : mbCard.CardCurrAmt.Value + price,
+                LastCardAmt = isHold ? 0 : mbCard.CardCurrAmt.Value + price,
+                operId = cache.userId,
+                remark = "结算失败冲回",
+                POSNO = MELMEMEX.Common.Utility.CacheUser.posNo,
+                UploadStatus = "N",
+                PaidFlag = "N",
+                Accdate = accDate,
+                MbExt = mbInfo.MbExt,
+                tranFlowNo = flowno,
+                ShiftFlowNo = MELMEMEX.Common.Utility.CacheUser.Shiftflowno,
+                UniqueFlowNo = MELMEMEX.Common.Utility.CacheUser.posNo + DateTime.Now.ToString("yyyyMMddHHmmssfff") + cache.random.Next(999).ToString().PadLeft(3, '0'),
+                AddScore = -addScore
+            };
+            var mbLog = new MELMEMEX.Model.PosMbInfoLogModel()
+            {
+                TId = 0,
+                TAccount = int.Parse(cache.tAccount),
+                WarehouseID = cache.wareHouseID,
+                mbno = mbInfo.mbNo,
+                mbState = "冲回",
+                mbRemark = price.ToString() + "结算失败冲回",
+                operID = cache.userId,
+                operdate = DateTime.Now,
+                MbExt = mbInfo.MbExt
+            };
+            // The same call as the sale's, with the same kind of account.
+            var result = mbBll.SaveMbCardFlow(isHold, isHold ? new MELMEMEX.Model.PosMbCardModel() : mbCard, new List<MELMEMEX.Model.PosmbCardFlowModel> { flow },
+                isHold ? mbInfo : new MELMEMEX.Model.PosMbInfoModel(), new MELMEMEX.Model.PosmbHoldRecFlowModel(), mbLog, MELMEMEX.Common.Utility.CacheUser.Token);
+            if (!(result.IsSucceed && result.StatusCode == 200))
+            {
+                MELMEMEX.Common.Utility.LogHelper.WriteLog("冲回会员" + mbInfo.mbNo + "扣款失败:" + price + "," + result.Message);
+                return;
+            }
+            if (isHold)
+            {
+                mbInfo.HaveHoldAmt -= price;
+            }
+            else
+            {
+                mbCard.CardCurrAmt += price;
             }
         }
     }
