@@ -140,14 +140,14 @@ namespace Tests
             // A receipt still printing clears the member the page looked up when it ends, as after every receipt.
             Thread.Sleep(1000);
             decimal before = (decimal)Call("member.getMbInfoByCardNo(\"C0001\")")["Data"]["CardCurrAmt"];
-            // A card sale whose order cannot be saved leaves the member's balance and points as they were.
+            // A card sale whose order cannot be saved leaves the member's balance and points, and the coupon it used, as they were.
             decimal score = (decimal)Call("member.getMbInfoByCardNo(\"C0001\")")["Data"]["cardCurrScore"];
             string single, combined;
             TillFixture.Local("create trigger fail_sale before insert on pos_tranflow begin select raise(abort, 'disk full'); end");
             try
             {
                 single = (string)Sell("D", "", "M0001")["Message"];
-                combined = (string)Call("order.saveOrderInfoCombine(" + Arg(Order(Pay("D", 10.8m, "M0001"), Pay("A", 5))) + ")")["Message"];
+                combined = (string)Call("order.saveOrderInfoCombine(" + Arg(Order(Pay("D", 10.8m, "M0001"), new { sellWay = "A", payWay = "A", payAmt = 5, cpBarcode = "CP0001" })) + ")")["Message"];
             }
             finally
             {
@@ -156,6 +156,7 @@ namespace Tests
             Assert.Equal(new[] { "结算失败", "结算失败" }, new[] { single, combined });
             JToken alice = Call("member.getMbInfoByCardNo(\"C0001\")")["Data"];
             Assert.Equal(new[] { before, score }, new[] { (decimal)alice["CardCurrAmt"], (decimal)alice["cardCurrScore"] });
+            Assert.Equal("0", TillFixture.Cloud("select usedState from tbl_couponBarcode where cpBarcode='CP0001'"));
             Assert.Equal("结算成功", (string)Sell("D", "", "M0001")["Message"]);
             Assert.Equal(before - 15.8m, (decimal)Call("member.getMbInfoByCardNo(\"C0001\")")["Data"]["CardCurrAmt"]);
 

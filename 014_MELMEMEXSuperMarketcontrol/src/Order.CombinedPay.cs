@@ -327,14 +327,15 @@ namespace MELMEMEX.SuperMarket.control
                 }
             }
             //判断一下线上的优惠券是否使用成功
-
+            string onlineCoupons = "";
             if (!string.IsNullOrEmpty(usedcoupons))
             {
                 {
                     // Only coupon barcodes without the "DYCP_" prefix or "^" are redeemed online.
                     // Redemption happens before anything is saved, so a failure aborts the
-                    // checkout without writing anything.
-                    string onlineCoupons = string.Join(",", usedcoupons.Split(',').Where(cp => !cp.Contains("DYCP_") && !cp.Contains("^")));
+                    // checkout without writing anything. If the checkout fails after this, the
+                    // redeemed coupons are given back.
+                    onlineCoupons = string.Join(",", usedcoupons.Split(',').Where(cp => !cp.Contains("DYCP_") && !cp.Contains("^")));
                     if (!string.IsNullOrEmpty(onlineCoupons))
                     {
                         TblCouponInfoBll tblCouponInfoBll = new TblCouponInfoBll();
@@ -390,6 +391,7 @@ namespace MELMEMEX.SuperMarket.control
                     var amount = IcCardHelper.AddCardAmt(icCardPrivateKey, CacheUser.mbCardModel.CardID, (-1 * coin.payAmt), allcardAmt.Value);
                     if (amount.BizCode==0)
                     {
+                        returnRedeemedCoupons(onlineCoupons, flowno);
                         return JsonConvert.SerializeObject(AjaxResult.Error(amount.Message));
                     }
                     icDebited = true;
@@ -479,7 +481,7 @@ namespace MELMEMEX.SuperMarket.control
                 LogHelper.WriteLog("payinfo:" + JsonConvert.SerializeObject(tranpayList) + ",traninfo:" + JsonConvert.SerializeObject(tranflowList) + ",时间：" + DateTime.Now.ToString());
 
                 // Member and coupon changes have already been made at this point. Only a
-                // successful save moves the serial number forward; a failed one undoes the charge below.
+                // successful save moves the serial number forward; a failed one undoes them below.
                 bool isSuccess = false;
                 try
                 {
@@ -591,7 +593,7 @@ namespace MELMEMEX.SuperMarket.control
             }
 
             // Reached only when the checkout failed: a stored-value charge that was made (the order
-            // save failed) is booked back and written back to the card.
+            // save failed) is booked back and written back to the card, and the coupons are given back.
             if (coin != null && isSale)
             {
                 reverseMbSale(CacheUser.mbTypeModel.AmtFlag == "H", coin.payAmt, flowno, date);
@@ -600,8 +602,20 @@ namespace MELMEMEX.SuperMarket.control
                     IcCardHelper.AddCardAmt(icCardPrivateKey, CacheUser.mbCardModel.CardID, coin.payAmt, allcardAmt.Value - coin.payAmt);
                 }
             }
+            returnRedeemedCoupons(onlineCoupons, flowno);
             return JsonConvert.SerializeObject(AjaxResult.Error("结算失败"));
 
+        }
+
+        /// <summary>
+        /// 结算失败时，把已核销的优惠券退回
+        /// </summary>
+        private static void returnRedeemedCoupons(string coupons, string flowno)
+        {
+            if (!string.IsNullOrEmpty(coupons) && !new TblCouponInfoBll().CouponsCancel(CacheUser.Token, coupons, flowno, true, 1))
+            {
+                LogHelper.WriteLog("结算失败,已核销的优惠券退回失败");
+            }
         }
 
 
