@@ -148,21 +148,22 @@ namespace MELMEMEX.SuperMarket.control
                             return;
 
                         Common.playSound(4, 0, 1);
-                        AddOrdInfo(serverResultJson, wmFrom);
-
-                        var str = bll.WmOrderOption(wmFrom, "accept", serverResultJson.ReturnValue, Gou);
-                        if (!str.IsSuccess)
+                        if (AddOrdInfo(serverResultJson, wmFrom))
                         {
-                            MELMEMEX.Common.Utility.LogHelper.WriteLog("ele外卖客户端接收用户新订单失败," + str.ReturnMsg);
-                        }
-                        MELMEMEX.Common.Utility.CacheUser.WMNewOrderCount++;
-                        wmRemindChange();
+                            var str = bll.WmOrderOption(wmFrom, "accept", serverResultJson.ReturnValue, Gou);
+                            if (!str.IsSuccess)
+                            {
+                                MELMEMEX.Common.Utility.LogHelper.WriteLog("ele外卖客户端接收用户新订单失败," + str.ReturnMsg);
+                            }
+                            MELMEMEX.Common.Utility.CacheUser.WMNewOrderCount++;
+                            wmRemindChange();
 
-                        var splJson = baseInfoBll.getTsBaseInfoByPname("WmAutoAcceptBill").pvalue;
-                        if (splJson == "Y")
-                        {
-                            var splJsonTask = new Task(() => TaskOrderAutoAccept("ele", serverResultJson.ReturnValue, "confirm"));
-                            splJsonTask.Start();
+                            var splJson = baseInfoBll.getTsBaseInfoByPname("WmAutoAcceptBill").pvalue;
+                            if (splJson == "Y")
+                            {
+                                var splJsonTask = new Task(() => TaskOrderAutoAccept("ele", serverResultJson.ReturnValue, "confirm"));
+                                splJsonTask.Start();
+                            }
                         }
                     }
 
@@ -178,7 +179,8 @@ namespace MELMEMEX.SuperMarket.control
                             return;
 
                         Common.playSound(3, 0, 1);
-                        AddOrdInfo(serverResultJson, wmFrom);
+                        if (!AddOrdInfo(serverResultJson, wmFrom))
+                            return;
                         var str = bll.WmOrderOption(wmFrom, "accept", serverResultJson.ReturnValue, Gou);
                         if (!str.IsSuccess)
                         {
@@ -235,7 +237,8 @@ namespace MELMEMEX.SuperMarket.control
                                     return;
 
                                 Common.playSound(5, 0, 1);
-                                AddOrdInfo(serverResultJson, wmFrom);
+                                if (!AddOrdInfo(serverResultJson, wmFrom))
+                                    return;
 
                                 var str = bll.WmOrderOption(wmFrom, "accept", serverResultJson.ReturnValue, Gou);
                                 if (!str.IsSuccess)
