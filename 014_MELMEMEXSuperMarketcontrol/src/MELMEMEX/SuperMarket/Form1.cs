@@ -312,7 +312,6 @@ namespace MELMEMEX.SuperMarket
                 if (!f)
                 {
                     Form2 newForm = new Form2();
-                    newForm.Close();
                     newForm.FormBorderStyle = FormBorderStyle.None; //消除边框 
                     newForm.Top = scr.Bounds.Top;
                     newForm.Left = scr.Bounds.Left; //move the window into position
