@@ -895,6 +895,10 @@ namespace MELMEMEX.SuperMarket
                 {
                     newForm.Show();//开启子窗体
                 }
+                else
+                {
+                    newForm.Dispose();
+                }
 
             }
         }
