@@ -76,7 +76,8 @@ namespace MELMEMEX.SuperMarket.control
                     // Padding then cutting gives exactly 36 characters to match the SizeConst of
                     // NAME. A null name throws, which aborts this scale.
                     plu.NAME = item.GoodsName.PadRight(36).Substring(0, 36);
-                    plu.PRICE = item.Price;
+                    // A null price throws, which aborts this scale.
+                    plu.PRICE = (decimal)item.Price;
                     plu.BARCODE_TYPE = barcodeType;
                     plu.DEPARTMENT = 1;
                     // This is trimmed or padded to 10 characters for the same reason. A null
@@ -152,7 +153,7 @@ namespace MELMEMEX.SuperMarket.control
             public int PLUNO;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 36)]
             public string NAME;
-            public decimal? PRICE;
+            public decimal PRICE;
             public int BARCODE_TYPE;
             public int DEPARTMENT;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 10)]
