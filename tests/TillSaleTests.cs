@@ -142,18 +142,19 @@ namespace Tests
             decimal before = (decimal)Call("member.getMbInfoByCardNo(\"C0001\")")["Data"]["CardCurrAmt"];
             // A card sale whose order cannot be saved leaves the member's balance and points, and the coupon it used, as they were.
             decimal score = (decimal)Call("member.getMbInfoByCardNo(\"C0001\")")["Data"]["cardCurrScore"];
-            string single, combined;
+            string single, combined, counter;
             TillFixture.Local("create trigger fail_sale before insert on pos_tranflow begin select raise(abort, 'disk full'); end");
             try
             {
                 single = (string)Sell("D", "", "M0001")["Message"];
+                counter = (string)Call("order.saveOrderInfo1(" + Arg(Order(Pay("D", 15.8m, "M0001"))) + ", \"\")")["Message"];
                 combined = (string)Call("order.saveOrderInfoCombine(" + Arg(Order(Pay("D", 10.8m, "M0001"), new { sellWay = "A", payWay = "A", payAmt = 5, cpBarcode = "CP0001" })) + ")")["Message"];
             }
             finally
             {
                 TillFixture.Local("drop trigger fail_sale");
             }
-            Assert.Equal(new[] { "结算失败", "结算失败" }, new[] { single, combined });
+            Assert.Equal(new[] { "结算失败", "结算失败", "结算失败" }, new[] { single, combined, counter });
             JToken alice = Call("member.getMbInfoByCardNo(\"C0001\")")["Data"];
             Assert.Equal(new[] { before, score }, new[] { (decimal)alice["CardCurrAmt"], (decimal)alice["cardCurrScore"] });
             Assert.Equal("0", TillFixture.Cloud("select usedState from tbl_couponBarcode where cpBarcode='CP0001'"));

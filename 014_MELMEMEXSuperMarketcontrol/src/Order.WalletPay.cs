@@ -381,7 +381,15 @@ namespace MELMEMEX.SuperMarket.control
                         }
                         return JsonConvert.SerializeObject(AjaxResult.Error("会员扣款失败"));
                     }
-                    Raccountret = orderbll.SaveOrder(tranflowinfos, payinfos, true, true);
+                    try
+                    {
+                        Raccountret = orderbll.SaveOrder(tranflowinfos, payinfos, true, true);
+                    }
+                    catch (Exception saveEx)
+                    {
+                        Raccountret = false;
+                        LogHelper.WriteLog("会员扣款成功，保存订单失败,", saveEx);
+                    }
                     if (Raccountret)
                     {
                         LogHelper.WriteLog("记录收款成功，单号：" + flowno + ",会员编号" + CacheUser.mbInfoModel.mbNo + "支付：" + payinfo + ",打折/减免：" + disc + ",时间：" + DateTime.Now.ToString());
@@ -408,9 +416,10 @@ namespace MELMEMEX.SuperMarket.control
                     }
                     else
                     {
-                        // If the order save fails in API mode, the same amount is credited back to
-                        // the card with the balance after the debit (preAmt − payinfo). The result
-                        // is still the generic failure.
+                        // If the order save fails, the member deduction is booked back, and in API
+                        // mode the same amount is credited back to the card with the balance after
+                        // the debit (preAmt − payinfo). The result is still the generic failure.
+                        reverseMbSale(isHoldMode, payinfo, flowno, AccDate);
                         if (dealMode == "2" && (isEnableMagCard == "N" && CacheUser.mbInfoModel.MbExt.ToUpper() != "WX")) //API模式
                         {
                             Rslt<decimal> r = IcCardHelper.AddCardAmt(privateKey, CacheUser.mbCardModel.CardID, payinfo, preAmt.Value - payinfo);
