@@ -535,11 +535,16 @@ namespace Tests
                 ((FileDialog)Get(form, "openFileDialog1")).FileName = Path.Combine(dir, "after.txt");
                 Modal(() => Call(form, "导入ToolStripMenuItem_Click", form, EventArgs.Empty), f => f.AcceptButton.PerformClick());
                 Assert.Equal(1, ((LabelDesign)Get(form, "currentLabel")).Elements.Count);
+                File.WriteAllText(Path.Combine(dir, "bad.txt"), "not a label");
+                ((FileDialog)Get(form, "openFileDialog1")).FileName = Path.Combine(dir, "bad.txt");
+                Assert.Contains("错误", Modal(() => Call(form, "打开标签ToolStripMenuItem_Click", form, EventArgs.Empty), f => f.AcceptButton.PerformClick()));
+                Assert.Equal(1, ((LabelDesign)Get(form, "currentLabel")).Elements.Count);
                 Modal(() => Call(form, "取消ToolStripMenuItem_Click", form, EventArgs.Empty));
                 Call(form, "LabelDesignForm_KeyDown", form, new KeyEventArgs(Keys.Escape));
                 Assert.True(form.IsDisposed);
             }
             File.Delete(Path.Combine(dir, "after.txt"));
+            File.Delete(Path.Combine(dir, "bad.txt"));
         }
 
         [Fact]

@@ -3295,9 +3295,15 @@ namespace DalmeRio.UI.Modules.LabelDesign
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 string fileName = openFileDialog1.FileName;
-                // LoadLabelFromJson returns null on any failure, in which case currentLabel is
-                // cleared as well.
-                currentLabel = LoadLabelFromJson(fileName);
+                // LoadLabelFromJson returns null on any failure, in which case the current label
+                // stays and an error is shown.
+                LabelDesign label = LoadLabelFromJson(fileName);
+                if (label == null)
+                {
+                    MessageBox.Show("打开失败：文件格式不正确，不是有效的标签JSON数据", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
+                currentLabel = label;
                 selectedElement = null;
                 propertyGrid.SelectedObject = currentLabel;
                 
