@@ -539,12 +539,20 @@ namespace Tests
                 ((FileDialog)Get(form, "openFileDialog1")).FileName = Path.Combine(dir, "bad.txt");
                 Assert.Contains("错误", Modal(() => Call(form, "打开标签ToolStripMenuItem_Click", form, EventArgs.Empty), f => f.AcceptButton.PerformClick()));
                 Assert.Equal(1, ((LabelDesign)Get(form, "currentLabel")).Elements.Count);
+                File.Copy(Path.Combine(dir, "after.txt"), Path.Combine(dir, "other.txt"), true);
+                ((FileDialog)Get(form, "openFileDialog1")).FileName = Path.Combine(dir, "other.txt");
+                Modal(() => Call(form, "打开标签ToolStripMenuItem_Click", form, EventArgs.Empty), f => f.AcceptButton.PerformClick());
+                Drop(form, "单位");
+                Modal(() => Call(form, "保存标签ToolStripMenuItem_Click", form, EventArgs.Empty));
+                Assert.Single(((LabelDesign)Call(form, "LoadLabelFromJson", Path.Combine(dir, "after.txt"))).Elements);
+                Assert.Equal(2, ((LabelDesign)Call(form, "LoadLabelFromJson", Path.Combine(dir, "other.txt"))).Elements.Count);
                 Modal(() => Call(form, "取消ToolStripMenuItem_Click", form, EventArgs.Empty));
                 Call(form, "LabelDesignForm_KeyDown", form, new KeyEventArgs(Keys.Escape));
                 Assert.True(form.IsDisposed);
             }
             File.Delete(Path.Combine(dir, "after.txt"));
             File.Delete(Path.Combine(dir, "bad.txt"));
+            File.Delete(Path.Combine(dir, "other.txt"));
         }
 
         [Fact]

@@ -3312,6 +3312,12 @@ namespace DalmeRio.UI.Modules.LabelDesign
                 
                 UpdateDesignAreaSize();
                 designAreaPanel.Invalidate();
+                // Like an imported label, the opened one is saved back to its own file.
+                currentLabelFilePath = fileName;
+                statusStripPathLabel.Text = fileName;
+                isLabelModified = false;
+                isImportedLabel = true;
+                UpdateToolStripButtonsState();
             }
             
             // 保持窗体焦点以便接收方向键事件
