@@ -3353,23 +3353,30 @@ namespace DalmeRio.UI.Modules.LabelDesign
                     if (saveFileDialog1.ShowDialog() == DialogResult.OK)
                     {
                         string fileName = saveFileDialog1.FileName;
-                        SaveLabelToJson(currentLabel, fileName);
+                        try
+                        {
+                            SaveLabelToJson(currentLabel, fileName);
                         
-                        // 关键：更新当前标签的路径和状态，使其变为导入/打开的标签
-                        currentLabelFilePath = fileName;
-                        // After the first save, the label is treated like an imported one, so
-                        // later saves go straight to this path and Rename and Export become
-                        // available.
-                        isImportedLabel = true;
+                            // 关键：更新当前标签的路径和状态，使其变为导入/打开的标签
+                            currentLabelFilePath = fileName;
+                            // After the first save, the label is treated like an imported one, so
+                            // later saves go straight to this path and Rename and Export become
+                            // available.
+                            isImportedLabel = true;
                         
-                        // 更新底部路径
-                        statusStripPathLabel.Text = fileName;
+                            // 更新底部路径
+                            statusStripPathLabel.Text = fileName;
                         
-                        MessageBox.Show("标签已保存到：" + fileName, "操作成功", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            MessageBox.Show("标签已保存到：" + fileName, "操作成功", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         
-                        // 保存后重置修改标记并更新按钮状态
-                        isLabelModified = false;
-                        UpdateToolStripButtonsState();
+                            // 保存后重置修改标记并更新按钮状态
+                            isLabelModified = false;
+                            UpdateToolStripButtonsState();
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show("保存标签失败：" + ex.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        }
                     }
                 }
             }
