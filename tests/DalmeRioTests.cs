@@ -252,6 +252,9 @@ namespace Tests
                 Call(form, "LabelDesignForm_KeyDown", form, new KeyEventArgs(Keys.Delete));
                 Assert.Equal(16, label.Elements.Count);
                 label.BackgroundImage = new Bitmap(20, 20);
+                ((FileDialog)Get(form, "saveFileDialog1")).FileName = "/sys/test-design.txt";
+                Assert.Contains("错误", Modal(() => Call(form, "保存标签ToolStripMenuItem_Click", form, EventArgs.Empty), f => f.AcceptButton.PerformClick()));
+                Assert.Null(Get(form, "currentLabelFilePath"));
                 string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Labels", "test-design.txt");
                 Set(form, "currentLabelFilePath", file);
                 Set(form, "isImportedLabel", true);

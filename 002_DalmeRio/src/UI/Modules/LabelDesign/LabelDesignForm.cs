@@ -4109,14 +4109,20 @@ namespace DalmeRio.UI.Modules.LabelDesign
             // 因为BackgroundImageData已经包含了图片数据，保存Image对象是冗余的且可能导致序列化问题
             Image tempBackgroundImage = label.BackgroundImage;
             // The Image object is taken off for serialization, so only BackgroundImageData is
-            // written. It is put back afterwards so the design view keeps showing the background.
+            // written. It is put back afterwards, even when the write fails, so the design view
+            // keeps showing the background.
             label.BackgroundImage = null;
             
-            string json = JsonConvert.SerializeObject(label, Formatting.Indented);
-            File.WriteAllText(fileName, json);
-            
-            // 恢复背景图对象
-            label.BackgroundImage = tempBackgroundImage;
+            try
+            {
+                string json = JsonConvert.SerializeObject(label, Formatting.Indented);
+                File.WriteAllText(fileName, json);
+            }
+            finally
+            {
+                // 恢复背景图对象
+                label.BackgroundImage = tempBackgroundImage;
+            }
         }
         
         // 处理方向键事件
