@@ -295,8 +295,8 @@ namespace DalmeRio.PrintSDK
                 pd.DefaultPageSettings.Margins = new Margins(0, 0, 0, 0);
 
                 // Printing starts from CurrentProductIndex, not from 0. A second Print without
-                // SetFoodList resumes, or prints nothing if the index has reached the end.
-                int currentIndex = CurrentProductIndex;
+                // SetFoodList resumes, or starts the list again if the index has reached the end.
+                int currentIndex = CurrentProductIndex < printList.Count ? CurrentProductIndex : 0;
 
                 pd.PrintPage += (sender, e) =>
                 {
