@@ -399,12 +399,15 @@ namespace Tests
                 string pdf = PrintedPdfText(since, "Cake", () => true);
                 AssertPrintedAt(pdf, "Latte 拿铁", label.Elements[0]);
                 AssertPrintedAt(pdf, "22.00", label.Elements[1]);
+                printer.CurrentLabel.Elements[1].Type = "销售金额";
                 since = DateTime.Now;
                 result = printer.Print("PDF");
                 Assert.True(result.Success, result.ErrorMessage);
                 Assert.Equal(3, result.PrintedCount);
                 pdf = PrintedPdfText(since, "Cake", () => true);
                 AssertPrintedAt(pdf, "Cake", label.Elements[0]);
+                AssertPrintedAt(pdf, "0.00", label.Elements[1]);
+                Assert.DoesNotContain(">88.88<", pdf);
             }
             File.Delete(file);
         }

@@ -578,9 +578,7 @@ namespace DalmeRio.PrintSDK.Rendering
                     // decimal places. For example, with 2 places this gives "1.00".
                     return food.SaleQuantity > 0 ? food.SaleQuantity.ToString($"F{element.DecimalPlaces}") : 1.ToString($"F{element.DecimalPlaces}");
                 case "销售金额":
-                    // A non-positive amount shows a fixed sample amount. With 2 decimal places
-                    // this gives "88.88".
-                    return food.SaleAmount > 0 ? food.SaleAmount.ToString($"F{element.DecimalPlaces}") : 88.88M.ToString($"F{element.DecimalPlaces}");
+                    return food.SaleAmount.ToString($"F{element.DecimalPlaces}");
                 case "包装日期":
                     return string.IsNullOrEmpty(food.PackDate) ? DateTime.Now.ToString("yyyy-MM-dd HH:mm") : food.PackDate;
                 case "零售价":
