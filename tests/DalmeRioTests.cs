@@ -357,6 +357,9 @@ namespace Tests
                 doc.PrintController = controller;
                 doc.Print();
                 Assert.Equal(2, controller.GetPreviewPageInfo().Length);
+                // A product sold for nothing shows its real sale amount.
+                var sale = new LabelDesign { Elements = { new LabelElement { Type = "销售金额", DecimalPlaces = 2 } } };
+                Assert.Equal("0.00", ((List<LabelElement>)Call(preview, "GenerateProductLabelElements", sale, new PintFood()))[0].Text);
                 // A print of page 2 only prints the second product's page.
                 Set(preview, "isPrintPreviewMode", false);
                 doc.PrinterSettings.PrintRange = PrintRange.SomePages;

@@ -942,13 +942,12 @@ namespace DalmeRio.UI.Modules.PrintPreview
                         // DecimalPlaces selects the fixed-point format. For example, DecimalPlaces
                         // 2 turns 3.5 into "3.50".
                         string qtyFormat = string.Format("F{0}", element.DecimalPlaces);
-                        // A non-positive quantity or amount shows a fixed placeholder instead of
-                        // the value.
+                        // A non-positive quantity shows a fixed placeholder instead of the value.
                         newElement.Text = pintFood.SaleQuantity > 0 ? pintFood.SaleQuantity.ToString(qtyFormat) : "1.000";
                         break;
                     case "销售金额":
                         string amtFormat = string.Format("F{0}", element.DecimalPlaces);
-                        newElement.Text = pintFood.SaleAmount > 0 ? pintFood.SaleAmount.ToString(amtFormat) : "88.88";
+                        newElement.Text = pintFood.SaleAmount.ToString(amtFormat);
                         break;
                     case "包装日期":
                         newElement.Text = string.IsNullOrEmpty(pintFood.PackDate) ? DateTime.Now.ToString("yyyy-MM-dd HH:mm") : pintFood.PackDate;
