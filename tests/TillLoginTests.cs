@@ -3,6 +3,8 @@ using DataAccess;
 using MELMEMEX.Bll;
 using MELMEMEX.Common;
 using MELMEMEX.Common.Utility;
+using MELMEMEX.DAL;
+using MELMEMEX.Model;
 using Xunit;
 using static Tests.TillFixture;
 
@@ -47,6 +49,11 @@ namespace Tests
 
             Assert.True(new SQLiteDownLoadBll().UpLoadData(CacheUser.Token));
             Assert.Equal("1", Cloud("select count(*) from pos_tranflow where flowno=@flowno", new { flowno }));
+
+            // Two D pay rows of one line and no A row: nothing to keep them by, and the upload goes on.
+            Local("insert into pos_tranpay (TAccount, WarehouseID, flowno, itemseq, sellWay, payWay, payAmt, SaleAmt) values (10001, '001', 'D0001', 1, 'D', '1', 2, 0), (10001, '001', 'D0001', 1, 'D', '1', 3, 0)");
+            Assert.True(new SQLiteDownLoadBll().UpLoadData(CacheUser.Token));
+            Assert.Equal("2", Cloud("select count(*) from pos_tranpay where flowno='D0001'"));
         }
 
         [Fact]
@@ -89,11 +96,29 @@ namespace Tests
         {
             Assert.True(new SQLiteDownLoadBll().DelAllTable(true));
             Assert.Equal("0", Local("select count(*) from tbl_users"));
-            Assert.False(new SQLiteDownLoadBll().DelAllTable(true));
+            Assert.True(new SQLiteDownLoadBll().DelAllTable(true));   // also when the tables are empty already
 
             Assert.Contains("\"IsError\":false", till.Call("user.downAllData()"));
             Assert.Equal("2", Local("select count(*) from tbl_users"));
             Assert.Equal(Cloud("select count(*) from tbl_stock"), Local("select count(*) from tbl_stock"));
+
+            // One row a page: the first page, whose first TId is its LastId, replaces the settings.
+            Local("insert into ts_sysinfo (TId, TAccount, PName, PValue) values (99, 10001, 'Stale', 'Y')");
+            Assert.True(new SQLiteDownLoadDAL().DownLoadTableData<TsSysInfoModel>("ts_sysinfo", 1, 0, CacheUser.Token, 0, true));
+            Assert.Equal(Cloud("select group_concat(PName) from (select PName from ts_sysinfo order by TId)"), Local("select group_concat(PName) from (select PName from ts_sysinfo order by TId)"));
+
+            // Multi-prices of another warehouse are left out, and the pages after them still come.
+            Cloud("create table tbl_foodInfo_multi (TId INTEGER PRIMARY KEY, TCreateTime TEXT, TAccount INTEGER, mainpluno TEXT, extpluno TEXT, ysWarehouseNo TEXT)");
+            Cloud("insert into tbl_foodInfo_multi values (1, null, 10001, '6901234567892', '6901234567011', '002'), (2, null, 10001, '6901234567892', '6901234567012', '')");
+            Assert.True(new SQLiteDownLoadDAL().DownLoadTableData<FoodInfoMultiModel>("tbl_foodInfo_multi", 1, 0, CacheUser.Token, 0, true));
+            Cloud("drop table tbl_foodInfo_multi");
+            Assert.Equal("6901234567012", Local("select group_concat(extpluno) from tbl_foodInfo_multi where TId in (1, 2)"));
+            Local("delete from tbl_foodInfo_multi where TId in (1, 2)");
+
+            // The incremental product download with the back-end out of reach downloads nothing.
+            var dal = new SQLiteDownLoadDAL();
+            typeof(SQLiteDownLoadDAL).GetField("apiHost", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dal, "http://localhost:1");
+            Assert.False(dal.DownLoadApiDataByModify<FoodInfoModel>(CacheUser.Token));
         }
     }
 }

@@ -75,10 +75,9 @@ namespace MELMEMEX.DAL
                     var stockCount = Db.Delete<StockModel>();
                     var unitCount = Db.Delete<UnitModel>();
                     var userCount = Db.Delete<UserModel>();
-                    // Commits only when every table had at least one row; if any of the five
-                    // tables was already empty, all five deletes are rolled back and false is
-                    // returned.
-                    if (foodCount > 0 && catCount > 0 && stockCount > 0 && unitCount > 0 && userCount > 0)
+                    // Commits once all five deletes have run, also when a table was already empty;
+                    // a delete that fails throws, and the catch below rolls all five back.
+                    if (foodCount >= 0 && catCount >= 0 && stockCount >= 0 && unitCount >= 0 && userCount >= 0)
                     {
                         Db.Commit();
                         return true;
@@ -774,9 +773,9 @@ namespace MELMEMEX.DAL
                             if (del)
                             {
                                 int tid = modelList.FirstOrDefault().TId;
-                                // The table is replaced only when the first TId differs from
-                                // lastId.
-                                if (tid != lastId)
+                                // The table is replaced only when the page starts past the lastId
+                                // it was asked from.
+                                if (tid != tlastid)
                                 {
                                     int i = Db.Delete<TsSysInfoModel>();
                                     Db.Insert(modelList, true);
@@ -807,15 +806,15 @@ namespace MELMEMEX.DAL
                         {
                             // Rows are filtered here to this account; menu 99998 keeps only this
                             // warehouse's rows, and every other menu keeps only rows with no
-                            // warehouse. The page count then uses the filtered count, not the
-                            // server's Count.
+                            // warehouse. The page count uses the server's Count, so the pages after
+                            // a filtered one are still requested.
                             list = model_FoodInfoMultiModel.entity.Data.Where(p => p.TAccount == int.Parse(user.tAccount) && p.ysWarehouseNo == user.wareHouseID).ToList();
                         }
                         else
                         {
                             list = model_FoodInfoMultiModel.entity.Data.Where(p => p.TAccount == int.Parse(user.tAccount) && (p.ysWarehouseNo == null || p.ysWarehouseNo == "")).ToList();
                         }
-                        double total = list.Count;
+                        double total = model_FoodInfoMultiModel.entity.Count;
                         lastId = model_FoodInfoMultiModel.entity.LastId == null ? 0 : model_FoodInfoMultiModel.entity.LastId.Value;
                         decimal num = Convert.ToDecimal(total) / Convert.ToDecimal(pageSize);
                         //获取总页数  
@@ -1191,12 +1190,15 @@ namespace MELMEMEX.DAL
                         var query1 = payQuery.Where(t => t.sellWay == "D").ToList();
                         // Two or more D rows for one flowno: only the D row whose payAmt equals
                         // payAmt minus SaleAmt of the first A row is kept. Example: A row payAmt
-                        // 100, SaleAmt 80 keeps the D row of 20.
+                        // 100, SaleAmt 80 keeps the D row of 20. Without an A row all D rows stay.
                         if (query1.Count() > 1)
                         {
                             var queryAmt = payQuery.Where(t => t.sellWay == "A").FirstOrDefault();
-                            var payAmt = queryAmt.payAmt - queryAmt.SaleAmt;
-                            Db.Execute(string.Format(" delete from pos_tranpay where sellway='D' and payAmt!={0} and flowno='{1}' ",payAmt,EscapeSql(item.flowno)));
+                            if (queryAmt != null)
+                            {
+                                var payAmt = queryAmt.payAmt - queryAmt.SaleAmt;
+                                Db.Execute(string.Format(" delete from pos_tranpay where sellway='D' and payAmt!={0} and flowno='{1}' ",payAmt,EscapeSql(item.flowno)));
+                            }
                         }
                     }
                     else
@@ -1504,9 +1506,16 @@ namespace MELMEMEX.DAL
             }
             HttpUtils hp = new HttpUtils();
             var data = hp.HttpGet(url, token);
-            // An empty or non-JSON response makes JObject.Parse throw; unlike DownLoadTableData,
-            // there is no empty-response guard.
-            JObject jo = JObject.Parse(data);
+            // An empty (failed) or non-JSON response downloads nothing and returns false.
+            JObject jo;
+            try
+            {
+                jo = JObject.Parse(data);
+            }
+            catch (JsonReaderException)
+            {
+                return false;
+            }
             var rows=jo["entity"]["data"];
             var rowCount = rows.Count();
             if (rowCount == 0)
@@ -1517,8 +1526,7 @@ namespace MELMEMEX.DAL
             if (model.IsSucceed)
             {
                 double total = model.entity.Count;
-                // LastId must be present here; a null value throws instead of falling back to 0.
-                lastId = model.entity.LastId.Value;
+                lastId = model.entity.LastId == null ? 0 : model.entity.LastId.Value;
                 decimal num = Convert.ToDecimal(total) / Convert.ToDecimal(pageSize);
                 //获取总页数  
                 totalPageQty = (int)Math.Ceiling(num);

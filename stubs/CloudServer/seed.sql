@@ -194,7 +194,6 @@ INSERT OR REPLACE INTO tbl_posBill VALUES
   (4, 10001, '', 'PosBillSubAmt', 'Amount', 'PosBill', 4, '02', 'Items', 'Amount:', 32, 'Y', 'Y', 1, 10, 'N', 'F|0.00', 0, 9, '', '', '', 'N', 'left', 'R', '', 'N', '', '', '', 'lv', ''),
   (5, 10001, '', 'PosBillShouldAmt', 'Total', 'PosBill', 5, '03', 'Footer', 'Total:', 32, 'Y', 'Y', 1, 10, 'N', '|', 0, 9, '', '', '', 'N', 'left', 'R', '', 'N', '', '', '', 'lv', '');
 
--- The till replaces ts_sysinfo only when the first row's TId differs from the page's LastId, so keep at least two rows.
 CREATE TABLE IF NOT EXISTS ts_sysinfo (TId INTEGER PRIMARY KEY, TAccount INTEGER, PName TEXT, PValue TEXT, Remark TEXT);
 INSERT OR REPLACE INTO ts_sysinfo VALUES (1, 10001, 'StoreName', 'Demo Shop', ''), (2, 10001, 'Currency', 'CNY', ''),
   (3, 10001, 'icCardUniqueMobileNo', 'Y', ''),
