@@ -108,6 +108,16 @@ namespace Tests
             Assert.Equal("confirmed", Cloud("select State from srv_wmorder where FlowNo='M2002'"));
             Slip(start, "美团外卖单", Local("select TranFlowNo from tc_ordMaster where FlowNo='M2002'"), "Orange juice 1L");
             SavePosSetting("WmAutoAcceptBill", "N");
+
+            // An ele order stored here but still offered by its platform holds back no meituan order.
+            Post("order", new { WmFrom = "ele", FlowNo = "E1003", CustName = "Hal", CustAddr = "Demo Road 12",
+                Items = new[] { new { foodNo = "6901234567892", foodName = "Cola 330ml", SaleQty = "1", SalePrice = "3.5" } }, Pays = new[] { new { PayNo = "EL", PayAmt = "3.5" } } });
+            Local("insert into tc_ordMaster (Tid, wmFrom, FlowNo, StateFlag) values ((select max(Tid) + 1 from tc_ordMaster), 'ele', 'E1003', 1)");
+            Post("order", new { WmFrom = "meituan", FlowNo = "M2003", CustName = "Ivy", CustAddr = "Demo Road 13",
+                Items = new[] { new { foodNo = "6901234567908", foodName = "Orange juice 1L", SaleQty = "1", SalePrice = "8.8" } }, Pays = new[] { new { PayNo = "MT", PayAmt = "8.8" } } });
+            TakeOut.GetNewOrder(new TimerExampleState2());
+            Until(() => Local("select count(*) from tc_ordMaster where FlowNo='M2003'") == "1");
+            Cloud("update srv_wmorder set Pending='' where FlowNo='E1003'");
         }
 
         [Fact]

@@ -144,11 +144,9 @@ namespace MELMEMEX.SuperMarket.control
                     if (serverResultJson.IsSuccess && !string.IsNullOrEmpty(serverResultJson.ReturnValue))
                     {
                         TcOrdMasterModel existingOrder = bll.getMasterWM(serverResultJson.ReturnValue);
-                        if (existingOrder != null)
-                            return;
-
-                        Common.playSound(4, 0, 1);
-                        if (AddOrdInfo(serverResultJson, wmFrom))
+                        if (existingOrder == null)
+                            Common.playSound(4, 0, 1);
+                        if (existingOrder == null && AddOrdInfo(serverResultJson, wmFrom))
                         {
                             var str = bll.WmOrderOption(wmFrom, "accept", serverResultJson.ReturnValue, Gou);
                             if (!str.IsSuccess)
