@@ -248,6 +248,15 @@ namespace Tests
                 Assert.Equal(1.5f, element.Y);
                 Call(form, "LabelDesignForm_KeyDown", form, new KeyEventArgs(Keys.Down | Keys.Control));
                 Assert.Equal(1.6f, element.Y);
+                var zoom = (TextBox)Get(form, "zoomTextBox");
+                Assert.True(zoom.Focus());   // typing in the zoom box: arrows and Delete stay with its text
+                float x = element.X;
+                Assert.False((bool)Call(form, "ProcessCmdKey", new Message(), Keys.Left));
+                Call(form, "LabelDesignForm_KeyDown", form, new KeyEventArgs(Keys.Right));
+                Call(form, "LabelDesignForm_KeyDown", form, new KeyEventArgs(Keys.Delete));
+                Assert.Equal(x, element.X);
+                Assert.Equal(17, label.Elements.Count);
+                ((Control)Get(form, "designAreaPanel")).Focus();   // back on the design area, as its buttons put it
                 Set(form, "selectedElement", label.Elements.Last());
                 Call(form, "LabelDesignForm_KeyDown", form, new KeyEventArgs(Keys.Delete));
                 Assert.Equal(16, label.Elements.Count);

@@ -4125,11 +4125,21 @@ namespace DalmeRio.UI.Modules.LabelDesign
             }
         }
         
+        // Whether a text box inside the control has the focus: the zoom box, or the box a
+        // property value is edited in.
+        private static bool IsTextBoxFocused(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+                if ((child is TextBoxBase && child.Focused) || IsTextBoxFocused(child)) return true;
+            return false;
+        }
+
         // 处理方向键事件
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            // 先判断是否有选中的元素
-            if (selectedElement != null && currentLabel != null)
+            // 先判断是否有选中的元素; while text is typed in a text box (the zoom box or a property
+            // value), the arrows stay with that text.
+            if (selectedElement != null && currentLabel != null && !IsTextBoxFocused(this))
             {
                 // 方向键向上
                 if (keyData == Keys.Up)
@@ -4234,15 +4244,15 @@ namespace DalmeRio.UI.Modules.LabelDesign
                 Close();
                 e.Handled = true;
             }
-            // 处理Delete删除选中元素
-            else if (e.KeyCode == Keys.Delete)
+            // 处理Delete删除选中元素 (not while text is typed in a text box)
+            else if (e.KeyCode == Keys.Delete && !IsTextBoxFocused(this))
             {
                 // 删除选中的元素
                 DeleteSelectedElements();
                 e.Handled = true;
             }
             // 处理方向键移动选中元素（如果尚未被ProcessCmdKey处理）
-            else if (selectedElement != null && currentLabel != null)
+            else if (selectedElement != null && currentLabel != null && !IsTextBoxFocused(this))
             {
                 // 检查是否是方向键
                 if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down || e.KeyCode == Keys.Left || e.KeyCode == Keys.Right)
