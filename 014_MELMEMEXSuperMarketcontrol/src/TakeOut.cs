@@ -141,12 +141,11 @@ namespace MELMEMEX.SuperMarket.control
                 {
                     wmFrom = "ele";
                     ServerResultOrderDetail serverResultJson = bll.GetWmNewOrder("ele", "new", Gou);
-                    if (serverResultJson.IsSuccess && !string.IsNullOrEmpty(serverResultJson.ReturnValue))
+                    // An order already stored here is skipped, and the poll goes on to meituan.
+                    if (serverResultJson.IsSuccess && !string.IsNullOrEmpty(serverResultJson.ReturnValue) && bll.getMasterWM(serverResultJson.ReturnValue) == null)
                     {
-                        TcOrdMasterModel existingOrder = bll.getMasterWM(serverResultJson.ReturnValue);
-                        if (existingOrder == null)
-                            Common.playSound(4, 0, 1);
-                        if (existingOrder == null && AddOrdInfo(serverResultJson, wmFrom))
+                        Common.playSound(4, 0, 1);
+                        if (AddOrdInfo(serverResultJson, wmFrom))
                         {
                             var str = bll.WmOrderOption(wmFrom, "accept", serverResultJson.ReturnValue, Gou);
                             if (!str.IsSuccess)
