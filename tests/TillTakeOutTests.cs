@@ -37,8 +37,14 @@ namespace Tests
 
         private static void Post(string hook, object body)
         {
-            using (var web = new WebClient { Encoding = Encoding.UTF8 })
-                web.UploadString(Hooks + hook + Cert, JsonConvert.SerializeObject(body));
+            // A new connection each time: the stand-in's listener may close a kept-alive connection left idle a while.
+            var request = (HttpWebRequest)WebRequest.Create(Hooks + hook + Cert);
+            request.Method = "POST";
+            request.KeepAlive = false;
+            byte[] data = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(body));
+            using (var stream = request.GetRequestStream())
+                stream.Write(data, 0, data.Length);
+            request.GetResponse().Dispose();
         }
 
         private static void Until(Func<bool> done)
